@@ -1,0 +1,42 @@
+using System.Linq;
+using BELTETRA.OCDotNet;
+using GALRERIO.Cad.CoreLib;
+using GALRERIO.Cad.Translator;
+using SOLSAREL.ModelView;
+using VelviZa.FrameEditor.Tools;
+
+namespace VelviZa.FrameEditor
+{
+	/// <summary>
+	/// One-shot tool: removes every vertex in the document as soon as it is activated, then closes
+	/// itself.
+	/// </summary>
+	class DeletePoints:FETool
+	{
+		public DeletePoints(IViewToolContext context) : base(context)
+		{
+			Name = TR.Translate("Delete points");
+			Id = "delp";
+			ToolCategory.PanelName = TR.Translate("Delete");
+			ToolCategory.ImageIndex = SOLSAREL.AppFrameWork.ImageIndices.CategoryTubeTool;
+			ImageIndex = SOLSAREL.AppFrameWork.ImageIndices.DeletePoints;
+		}
+		public override void OnMouseListenerActivate()
+		{
+			base.OnMouseListenerActivate();
+			var items = Document.LookupByShapeType(OCTopAbs_ShapeEnum.TopAbs_VERTEX).ToList();
+			// No command is queued when there are no points, so the undo stack gets no empty
+			// entry.
+			if(items.Count > 0)
+			{
+				var cmd = RemoveItemCommand.Batch(Document, items);
+				cmd.Description = TR.Translate("Delete points");
+				// View updates are suspended so the removals are redrawn once.
+				View.BeginUpdate();
+				CommandManager.ExecuteCommand(cmd,false);
+				View.EndUpdate();
+			}
+			CloseThis();
+		}
+	}
+}

@@ -1,0 +1,190 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BELTETRA.OCDotNet;
+
+namespace GALRERIO.Cad.CCUtils
+{
+    /// <summary>
+    /// Splitowanie krzywej przy punktach
+    /// </summary>
+    public class SplitWireWithPoints
+    {
+        #region fields
+
+        private OCBRepAdaptor_CompCurve adWire;
+
+        private ExtremeOnWire extreme;
+
+        private OCTopoDS_Wire wire;
+
+        #endregion fields
+
+        #region methods
+
+        /// <summary>
+        /// Convenience overload that splits at a single point; same result rules as the list
+        /// overload.
+        /// </summary>
+        public SplitWireResult SplitWire(OCTopoDS_Wire wire, OCgp_Pnt point,
+            double gap = 0)
+        {
+            return SplitWire(wire, new[] { point }, gap);
+        }
+
+        public SplitWireResult SplitWire(OCTopoDS_Wire wire, IEnumerable<OCgp_Pnt> points,
+            double gap = 0)
+        {
+            // A zero gap is replaced by 0.1, so the pieces are always separated by a gap of at
+            // least that size.
+            if (gap.IsZero())
+                gap = 0.1;
+
+            this.wire = wire;
+            adWire = new OCBRepAdaptor_CompCurve(wire, true);
+            var pts = new List<PointOnWire>();
+            foreach (var item in points)
+            {
+                var prData = ProjectPoint(item);
+                if (prData != null)
+                    pts.Add(prData);
+            }
+
+            // Returns null, not an empty result, when no point projects onto the wire.
+            if (pts.Count == 0)
+                return null;
+            // Points are ordered by parameter along the whole wire so the edge walk below meets
+            // them in order; points at equal parameters compare as equal.
+            pts.Sort((a, b) =>
+            {
+                var valueResault = a.OnWire.Parameter() - b.OnWire.Parameter();
+                if (valueResault.IsZero()) return 0;
+                else if (valueResault > 0) return 1;
+                else return -1;
+            });
+
+            var edges = OCIt.EdgesOfWire(wire).ToList();
+            // A closed wire has no natural start, so it is first cut at the lowest-parameter point
+            // and the edge list is rotated to begin just after that cut. Without this the first
+            // and last sections would stay joined.
+            if (wire.Closed())
+            {
+                PointOnWire prj = pts.First();
+                pts.Remove(prj);
+                SplittedEdge r = Split(prj, gap);
+                int index = prj.IndexOfEdgeOnWire;
+                OCTopoDS_Edge edge = edges[index];
+
+                // NewEdge2 is inserted first so that NewEdge1 ends up before it at the same index.
+                if (r.NewEdge2 != null)
+                    edges.Insert(index, r.NewEdge2);
+                if (r.NewEdge1 != null)
+                    edges.Insert(index, r.NewEdge1);
+                edges.Remove(edge);
+                // index + 1 is the position of NewEdge2 only when NewEdge1 exists; if it is null
+                // the rotation starts one edge later.
+                SetStartIndex(edges, index + 1);
+            }
+
+            var wires = new List<OCTopoDS_Wire>();
+
+            var section = new List<OCTopoDS_Edge>();
+            foreach (var w in edges)
+            {
+                // Only the head of the sorted list is checked, so at most one point is cut per
+                // edge.
+                var pr = pts.FirstOrDefault();
+                if (pr != null && w.IsPartner(pr.EdgeOnWire))
+                {
+                    pts.Remove(pr);
+                    SplittedEdge r = Split(pr, gap);
+                    if (r.NewEdge1 != null)
+                        section.Add(r.NewEdge1);
+                    // A section can be empty here when the cut falls at the wire start, producing
+                    // a wire from no edges.
+                    wires.Add(MakeWire(section));
+                    section = new List<OCTopoDS_Edge>();
+                    if (r.NewEdge2 != null)
+                        section.Add(r.NewEdge2);
+                }
+                else
+                {
+                    section.Add(w);
+                }
+            }
+
+            if (section.Count > 0)
+                wires.Add(MakeWire(section));
+
+            return new SplitWireResult(wires);
+        }
+
+        /// <summary>
+        /// Trims half the gap off each side of the projected parameter. A piece shorter than zero,
+        /// or equal to the edge end, is left null, so a cut near an end yields one piece or none.
+        /// </summary>
+        private SplittedEdge Split(PointOnWire prj, double gap)
+        {
+            var halfGap = gap * 0.5;
+            double first;
+            double last;
+            OCGeom_Curve curve = prj.EdgeOnWire.Curve(out first, out last);
+            OCTopoDS_Edge e1 = null;
+            OCTopoDS_Edge e2 = null;
+            double t1 = prj.ParamOnEdge - halfGap;
+            double t2 = prj.ParamOnEdge + halfGap;
+            if (first < t1 && !first.EqualValue(t1))
+                e1 = new OCBRepBuilderAPI_MakeEdge(curve, first, t1).Edge();
+
+            if (last > t2 && !last.EqualValue(t2))
+                e2 = new OCBRepBuilderAPI_MakeEdge(curve, t2, last).Edge();
+
+            return new SplittedEdge { NewEdge1 = e1, NewEdge2 = e2 };
+        }
+
+        private OCTopoDS_Wire MakeWire(IEnumerable<OCTopoDS_Edge> edges)
+        {
+            OCBRepBuilderAPI_MakeWire wireBuilder = new OCBRepBuilderAPI_MakeWire();
+            foreach (OCTopoDS_Edge item in edges)
+            {
+                wireBuilder.Add(item);
+            }
+
+            return wireBuilder.Wire();
+        }
+
+        public PointOnWire ProjectPoint(OCgp_Pnt point)
+        {
+            if (extreme == null)
+                extreme = new ExtremeOnWire(adWire);
+            return extreme.Perform(point);
+        }
+
+        #endregion methods
+
+        #region auxiliary
+
+        private class SplittedEdge
+        {
+            public OCTopoDS_Edge NewEdge1;
+            public OCTopoDS_Edge NewEdge2;
+        }
+
+        /// <summary>
+        /// Rotates the list in place so the element at index becomes first; index 0 leaves it
+        /// unchanged.
+        /// </summary>
+        private static void SetStartIndex(List<OCTopoDS_Edge> list, int index)
+        {
+            if (index > 0)
+            {
+                var newList = new List<OCTopoDS_Edge>(list);
+                list.Clear();
+                list.AddRange(newList.Skip(index));
+                list.AddRange(newList.Take(index));
+            }
+        }
+
+        #endregion auxiliary
+    }
+}

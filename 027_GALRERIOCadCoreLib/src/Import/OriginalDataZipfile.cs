@@ -1,0 +1,38 @@
+using System.IO;
+using ICSharpCode.SharpZipLib.Zip;
+using GALRERIO.Cad.Utils;
+using GALRERIO.Cad.CoreLib.Transaction;
+using GALRERIO.Cad.CCUtils;
+using GALRERIO.Cad.CoreLib.Groups;
+
+namespace GALRERIO.Cad.CoreLib.Import
+{
+	public class OriginalDataZipfile
+	{
+		public static void WriteZipFile(Project project, string zipfilename)
+		{
+			using (ZipOutputStream ZipStream = new ZipOutputStream(File.Create(zipfilename)))
+			{
+				// Zip64 is off, so no entry or archive may exceed the classic 4 GB zip limits.
+				ZipStream.UseZip64 = UseZip64.Off;
+				foreach (ItemGroup ig in project.ItemGroups)
+				{
+					if (ig.RawImportData != null)
+					{
+						// Only the file name goes into the archive, never its folder path, so two
+						// groups importing files with the same name produce duplicate entry names.
+						ZipEntry ZipEntry = new ZipEntry(Path.GetFileName(Path.GetFileName(ig.FullPathImportFileName)));
+						ZipStream.PutNextEntry(ZipEntry);
+						using (var ms = new MemoryStream(ig.RawImportData))
+						{
+							ZipHelper.CopyStream(ms, ZipStream);
+						}
+					}
+				}
+				// Finish writes the central directory; the using block then closes the file
+				// stream.
+				ZipStream.Finish();
+			}
+		}
+	}
+}
