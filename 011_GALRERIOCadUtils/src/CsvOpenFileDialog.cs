@@ -1,7 +1,6 @@
 using System.IO;
 using System.Windows.Forms;
 using GALRERIO.Cad.Utils.Log;
-using GALRERIO.Cad.Utils.Translator;
 
 namespace GALRERIO.Cad.Utils;
 

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using GALRERIO.Cad.Utils.Log;
-using GALRERIO.Cad.Utils.Translator;
 
 namespace GALRERIO.Cad.Utils;
 

@@ -1,4 +1,3 @@
-using Autodesk.AutoCAD.DatabaseServices;
 using GALRERIO.Cad.Utils.Log;
 
 namespace GALRERIO.Cad.Utils;

@@ -14,7 +14,7 @@ namespace GALRERIO.Cad.Utils
         /// The result is true whenever this method returns; any failure surfaces as an exception
         /// instead of false.
         /// </summary>
-        public static bool MakeZipFile(string zipfilename, List<string> filenames, UseZip64Type useZip64)
+        public static bool MakeZipFile(string zipfilename, List<string> filenames, UseZip64 useZip64)
         {
             bool flag = false;
             // File.Create overwrites an existing archive of the same name.
