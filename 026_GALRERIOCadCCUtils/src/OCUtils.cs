@@ -1,5 +1,5 @@
 using BELTETRA.OCDotNet;
-using GALRERIO.CCUtils;
+using GALRERIO.Cad.CCUtils;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -250,7 +250,7 @@ namespace GALRERIO.Cad.CCUtils
         {
             // Partner shapes share the same underlying TShape, so orientation and location may
             // differ and the test still passes. The first match ends the search.
-            foreach (OCTopoDS_Face f in OCIt.Faces(shape, OCTopAbs_ShapeEnum.SHAPE))
+            foreach (OCTopoDS_Face f in OCIt.Faces(shape, OCTopAbs_ShapeEnum.TopAbs_SHAPE))
             {
                 if (f.IsPartner(face))
                 {

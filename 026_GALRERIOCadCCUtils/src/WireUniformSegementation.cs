@@ -25,7 +25,7 @@ namespace GALRERIO.Cad.CCUtils
                 var len = edge.Length();
                 // For reversed edges the parameters are swapped so points follow the wire
                 // direction.
-                if (edge.Orientation() == OCTopAbs_Orientation.REVERSED)
+                if (edge.Orientation() == OCTopAbs_Orientation.TopAbs_REVERSED)
                 {
                     var tmp = firstParam;
                     firstParam = lastParam;
@@ -53,7 +53,7 @@ namespace GALRERIO.Cad.CCUtils
 
         public static List<OCgp_Pnt> UniformWholeWireDeflection(this OCTopoDS_Wire wire, double deflection)
         {
-            var needreverse = wire.Orientation() == OCTopAbs_Orientation.REVERSED;
+            var needreverse = wire.Orientation() == OCTopAbs_Orientation.TopAbs_REVERSED;
             var pointsAll = new List<OCgp_Pnt>();
 
             var adWire = new OCBRepAdaptor_CompCurve(wire, false);
@@ -98,7 +98,7 @@ namespace GALRERIO.Cad.CCUtils
                 segmentLengt = 2.5;
             var firstParam = adWire.FirstParameter();
             var lastParam = adWire.LastParameter();
-            var needreverse = wire.Orientation() == OCTopAbs_Orientation.REVERSED;
+            var needreverse = wire.Orientation() == OCTopAbs_Orientation.TopAbs_REVERSED;
             if (needreverse)
             {
                 var tmp = firstParam;

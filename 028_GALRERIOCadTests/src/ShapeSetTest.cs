@@ -23,8 +23,8 @@ namespace GALRERIO.Cad.Tests
             var shape2 = makeBox2.Shape();
             // Each box is expected to come back as a single solid, both before writing and after
             // reading.
-            Assert.IsTrue(shape1.ShapeType() == OCTopAbs_ShapeEnum.OCTopAbs_SOLID);
-            Assert.IsTrue(shape2.ShapeType() == OCTopAbs_ShapeEnum.OCTopAbs_SOLID);
+            Assert.IsTrue(shape1.ShapeType() == OCTopAbs_ShapeEnum.TopAbs_SOLID);
+            Assert.IsTrue(shape2.ShapeType() == OCTopAbs_ShapeEnum.TopAbs_SOLID);
 
             var edges1 = new List<OCTopoDS_Edge>(shape1.Edges());
             var edges2 = new List<OCTopoDS_Edge>(shape2.Edges());
@@ -68,8 +68,8 @@ namespace GALRERIO.Cad.Tests
             Assert.IsFalse(shape1.IsNull());
             Assert.IsFalse(shape2.IsNull());
 
-            Assert.IsTrue(shape1.ShapeType() == OCTopAbs_ShapeEnum.OCTopAbs_SOLID);
-            Assert.IsTrue(shape2.ShapeType() == OCTopAbs_ShapeEnum.OCTopAbs_SOLID);
+            Assert.IsTrue(shape1.ShapeType() == OCTopAbs_ShapeEnum.TopAbs_SOLID);
+            Assert.IsTrue(shape2.ShapeType() == OCTopAbs_ShapeEnum.TopAbs_SOLID);
 
 
             Assert.IsTrue(IsSharedEdge(edge3, shape1));
@@ -89,8 +89,8 @@ namespace GALRERIO.Cad.Tests
             var shape1 = makeBox1.Shape();
             var makeBox2 = new OCBRepPrimAPI_MakeBox(20.0, 20.0, 20.0);
             var shape2 = makeBox2.Shape();
-            Assert.IsTrue(shape1.ShapeType() == OCTopAbs_ShapeEnum.OCTopAbs_SOLID);
-            Assert.IsTrue(shape2.ShapeType() == OCTopAbs_ShapeEnum.OCTopAbs_SOLID);
+            Assert.IsTrue(shape1.ShapeType() == OCTopAbs_ShapeEnum.TopAbs_SOLID);
+            Assert.IsTrue(shape2.ShapeType() == OCTopAbs_ShapeEnum.TopAbs_SOLID);
 
             var edges1 = new List<OCTopoDS_Edge>(shape1.Edges());
             var edges2 = new List<OCTopoDS_Edge>(shape2.Edges());
@@ -122,8 +122,8 @@ namespace GALRERIO.Cad.Tests
             Assert.IsFalse(shape1.IsNull());
             Assert.IsFalse(shape2.IsNull());
 
-            Assert.IsTrue(shape1.ShapeType() == OCTopAbs_ShapeEnum.OCTopAbs_SOLID);
-            Assert.IsTrue(shape2.ShapeType() == OCTopAbs_ShapeEnum.OCTopAbs_SOLID);
+            Assert.IsTrue(shape1.ShapeType() == OCTopAbs_ShapeEnum.TopAbs_SOLID);
+            Assert.IsTrue(shape2.ShapeType() == OCTopAbs_ShapeEnum.TopAbs_SOLID);
 
             Assert.IsTrue(IsSharedEdge(edge3, shape1));
             Assert.IsTrue(IsSharedEdge(edge4, shape2));

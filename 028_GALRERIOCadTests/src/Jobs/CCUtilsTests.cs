@@ -1,0 +1,73 @@
+using System.Linq;
+using BELTETRA.OCDotNet;
+using GALRERIO.Cad.CCUtils;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+using WindMill.Archive;
+
+namespace GALRERIO.Cad.Tests
+{
+    /// <summary>Shapes built, moved and stored by GALRERIO.Cad.CCUtils on the OCDotNet stand-in.</summary>
+    [TestClass]
+    public class CCUtilsTests
+    {
+        private static OCTopoDS_Wire Triangle() =>
+            new[] { OC.Pnt(0, 0, 0), OC.Pnt(10, 0, 0), OC.Pnt(10, 5, 0), OC.Pnt(0, 0, 0) }.WireFromPoints();
+
+        [TestMethod]
+        public void ShapeStorage_ShapesComeBackFromDataDictionaryThroughShapeSetBytes()
+        {
+            var set = new ShapeSet();
+            var dd = new DataDictionary();
+            var wire = Triangle();
+            dd.AddShape("wire", wire, set);
+            dd.AddShapes("list", new OCTopoDS_Shape[] { OC.Pnt(0, 0, 0).MakeEdgeTo(OC.Pnt(0, 0, 7)), wire }, set);
+
+            var loaded = ShapeSet.FromByteArray(set.ToByteArray());
+            var w = dd.GetWire("wire", loaded);
+            var list = dd.GetShapes("list", loaded);
+
+            Assert.IsTrue(w.Closed());
+            Assert.AreEqual(3, w.EdgesOfWire().Count());
+            Assert.AreEqual(10 + 5 + System.Math.Sqrt(125), w.LengthOfWire(), 1e-9);
+            Assert.AreEqual(2, list.Count);
+            Assert.AreEqual(7, list[0].AsEdge().Length(), 1e-9);
+            // The same wire stored twice is one shape after loading, and a new one.
+            Assert.IsTrue(list[1].IsSame(w));
+            Assert.IsFalse(w.IsPartner(wire));
+        }
+
+        [TestMethod]
+        public void OCSerialize_ShapeBytesInDataDictionaryKeepPlacement()
+        {
+            var dd = new DataDictionary();
+            var moved = OCUtils.TranslateShape(Triangle(), OCgp.DZ(), 3);
+            OCSerialize.AddShapeToDataDicTionary(dd, "shape", moved);
+
+            var back = OCSerialize.GetShapeFromDataDicTionary(dd, "shape").AsWire();
+            var points = back.PointsOfWire();
+
+            Assert.AreEqual(4, points.Count);
+            Assert.IsTrue(points[2].EqualPoint(OC.Pnt(10, 5, 3)));
+            Assert.IsTrue(points[0].EqualPoint(points[3]));
+        }
+
+        [TestMethod]
+        public void ConnectEdgesToWires_JoinsReversedAndShuffledEdges()
+        {
+            var edges = new[]
+            {
+                OC.Pnt(10, 0, 0).MakeEdgeTo(OC.Pnt(10, 10, 0)),
+                OC.Pnt(0, 0, 0).MakeEdgeTo(OC.Pnt(10, 0, 0)),
+                OC.Pnt(0, 0, 0).MakeEdgeTo(OC.Pnt(10, 10, 0)),
+                OC.Pnt(50, 0, 0).MakeEdgeTo(OC.Pnt(60, 0, 0)),
+            };
+
+            var wires = edges.ConnectEdgesToWires(0.001);
+
+            Assert.AreEqual(2, wires.Count);
+            Assert.IsTrue(wires[0].Closed());
+            Assert.AreEqual(4, wires[0].PointsOfWire().Count);
+            Assert.IsFalse(wires[1].Closed());
+        }
+    }
+}

@@ -1,0 +1,182 @@
+// Stand-in for the BELTETRA.OCDotNet CAD kernel wrapper: modelling algorithms that need the real
+// kernel (booleans, fillets, offsets, prisms, meshing, fixing, checking, classifying, free-bound
+// analysis) give a plain result here: done, with the input shape or an empty solid, and never
+// throw. ShapeAnalysis_FreeBounds really chains edges (or wires) whose ends meet into wires.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace BELTETRA.OCDotNet
+{
+    public enum OCGeomAbs_JoinType { GeomAbs_Arc, GeomAbs_Tangent, GeomAbs_Intersection }
+    public enum OCBRepOffset_Mode { BRepOffset_Skin, BRepOffset_Pipe, BRepOffset_RectoVerso }
+
+    /// <summary>Boolean operations need the kernel: the result is the first argument.</summary>
+    public partial class OCBRepAlgoAPI_Fuse : OCBRepBuilderAPI_MakeShape
+    {
+        public OCBRepAlgoAPI_Fuse(OCTopoDS_Shape s1, OCTopoDS_Shape s2) { result = s1; }
+    }
+
+    public partial class OCBRepAlgoAPI_Cut : OCBRepBuilderAPI_MakeShape
+    {
+        public OCBRepAlgoAPI_Cut(OCTopoDS_Shape s1, OCTopoDS_Shape s2) { result = s1; }
+    }
+
+    public partial class OCBRepAlgoAPI_Common : OCBRepBuilderAPI_MakeShape
+    {
+        public OCBRepAlgoAPI_Common(OCTopoDS_Shape s1, OCTopoDS_Shape s2) { result = s1; }
+    }
+
+    /// <summary>Needs the kernel: an empty solid.</summary>
+    public partial class OCBRepPrimAPI_MakePrism : OCBRepBuilderAPI_MakeShape
+    {
+        public OCBRepPrimAPI_MakePrism(OCTopoDS_Shape s, OCgp_Vec v, bool copy = false, bool canonize = true) { result = EmptySolid(); }
+    }
+
+    /// <summary>Needs the kernel: the face comes back without fillets.</summary>
+    public partial class OCBRepFilletAPI_MakeFillet2d : OCBRepBuilderAPI_MakeShape
+    {
+        public OCBRepFilletAPI_MakeFillet2d(OCTopoDS_Face f) { result = f; }
+        public OCTopoDS_Edge AddFillet(OCTopoDS_Vertex v, double radius) => new OCTopoDS_Edge();
+    }
+
+    /// <summary>Needs the kernel: the shape comes back as it is.</summary>
+    public partial class OCBRepOffsetAPI_MakeOffsetShape : OCBRepBuilderAPI_MakeShape
+    {
+        public OCBRepOffsetAPI_MakeOffsetShape(OCTopoDS_Shape s, double offset, double tol, OCBRepOffset_Mode mode, bool intersection, bool selfInter, OCGeomAbs_JoinType join) { result = s; }
+    }
+
+    /// <summary>Needs the kernel: no mesh is made.</summary>
+    public partial class OCBRepMesh_IncrementalMesh
+    {
+        public OCBRepMesh_IncrementalMesh(OCTopoDS_Shape s, double deflection) { }
+        public void Perform() { }
+    }
+
+    /// <summary>Needs the kernel: nothing is fixed, the shape comes back as it is.</summary>
+    public partial class OCShapeFix_Shape
+    {
+        private readonly OCTopoDS_Shape shape;
+        public OCShapeFix_Shape(OCTopoDS_Shape s) { shape = s; }
+        public bool Perform() => true;
+        public OCTopoDS_Shape Shape() => shape;
+    }
+
+    /// <summary>Needs the kernel: every shape counts as valid.</summary>
+    public partial class OCBRepCheck_Analyzer
+    {
+        public OCBRepCheck_Analyzer(OCTopoDS_Shape s, bool geomControls = true) { }
+        public bool IsValid() => true;
+    }
+
+    public partial class OCBRepClass_FaceExplorer
+    {
+        public OCBRepClass_FaceExplorer(OCTopoDS_Face f) { }
+    }
+
+    /// <summary>Needs the kernel: the state is unknown.</summary>
+    public partial class OCBRepClass_FaceClassifier
+    {
+        public void Perform(OCBRepClass_FaceExplorer f, OCgp_Pnt2d p, double tol) { }
+        public OCTopAbs_State State() => OCTopAbs_State.TopAbs_UNKNOWN;
+        public bool Rejected() => false;
+    }
+
+    /// <summary>Needs the kernel: no free bounds are found.</summary>
+    public partial class OCShapeAnalysis_FreeBoundsProperties
+    {
+        public OCShapeAnalysis_FreeBoundsProperties(OCTopoDS_Shape s, double tolerance, bool splitClosed, bool splitOpen) { }
+        public bool Perform() => true;
+        public int NbFreeBounds() => 0;
+        public int NbClosedFreeBounds() => 0;
+        public int NbOpenFreeBounds() => 0;
+        public OCShapeAnalysis_FreeBoundData ClosedFreeBound(int i) => new OCShapeAnalysis_FreeBoundData();
+    }
+
+    public partial class OCShapeAnalysis_FreeBoundData
+    {
+        public OCTopoDS_Wire FreeBound() => new OCTopoDS_Wire();
+    }
+
+    /// <summary>Needs the kernel: the order stays as the edges were added.</summary>
+    public partial class OCShapeAnalysis_WireOrder
+    {
+        private int count;
+        public OCShapeAnalysis_WireOrder(bool mode3d, double tolerance) { }
+        public void Add(OCgp_XYZ start, OCgp_XYZ end) => count++;
+        public void Perform(bool closed = true) { }
+        public bool IsDone() => true;
+        public int NbEdges() => count;
+        public int Ordered(int n) => n;
+    }
+
+    /// <summary>
+    /// Joins edges (or whole wires) into wires where their ends meet within the tolerance; an
+    /// edge is reversed when it fits the other way round.
+    /// </summary>
+    public static partial class OCShapeAnalysis_FreeBounds
+    {
+        public static void ConnectEdgesToWires(OCTopTools_HSequenceOfShape edges, double tolerance, bool shared, OCTopTools_HSequenceOfShape wires)
+            => Connect(edges.items.Select(e => new List<OCTopoDS_Edge> { OCTopoDS.Edge(e) }).ToList(), tolerance, wires);
+
+        public static void ConnectWiresToWires(OCTopTools_HSequenceOfShape iwires, double tolerance, bool shared, OCTopTools_HSequenceOfShape owires)
+            => Connect(iwires.items.Select(w => new OCBRepTools_WireExplorer(OCTopoDS.Wire(w)).All()).ToList(), tolerance, owires);
+
+        private static OCgp_Pnt Start(List<OCTopoDS_Edge> chain) => OCBRep_Tool.Pnt(OCTopExp.FirstVertex(chain[0], true));
+        private static OCgp_Pnt End(List<OCTopoDS_Edge> chain) => OCBRep_Tool.Pnt(OCTopExp.LastVertex(chain[chain.Count - 1], true));
+        private static List<OCTopoDS_Edge> Reversed(List<OCTopoDS_Edge> chain) => chain.Select(e => OCTopoDS.Edge(e.Reversed())).Reverse().ToList();
+
+        private static void Connect(List<List<OCTopoDS_Edge>> pieces, double tolerance, OCTopTools_HSequenceOfShape wires)
+        {
+            pieces = pieces.Where(p => p.Count > 0).ToList();
+            while (pieces.Count > 0)
+            {
+                var chain = pieces[0];
+                pieces.RemoveAt(0);
+                bool grown = true;
+                while (grown && Start(chain).Distance(End(chain)) > tolerance)
+                {
+                    grown = false;
+                    for (int i = 0; i < pieces.Count && !grown; i++)
+                    {
+                        var p = pieces[i];
+                        List<OCTopoDS_Edge> add = null;
+                        bool atEnd = true;
+                        if (End(chain).Distance(Start(p)) <= tolerance) add = p;
+                        else if (End(chain).Distance(End(p)) <= tolerance) add = Reversed(p);
+                        else if (Start(chain).Distance(End(p)) <= tolerance) { add = p; atEnd = false; }
+                        else if (Start(chain).Distance(Start(p)) <= tolerance) { add = Reversed(p); atEnd = false; }
+                        if (add == null) continue;
+                        chain = atEnd ? chain.Concat(add).ToList() : add.Concat(chain).ToList();
+                        pieces.RemoveAt(i);
+                        grown = true;
+                    }
+                }
+                var mw = new OCBRepBuilderAPI_MakeWire();
+                foreach (var e in chain) mw.Add(Moved(e, mw, tolerance));
+                wires.Append(mw.Wire());
+            }
+        }
+
+        /// <summary>
+        /// Edges whose ends are apart by more than the wire builder's own precision (but within
+        /// the tolerance) are joined by sharing the vertex already in the wire.
+        /// </summary>
+        private static OCTopoDS_Edge Moved(OCTopoDS_Edge e, OCBRepBuilderAPI_MakeWire mw, double tolerance)
+        {
+            if (mw.result.IsNull()) return e;
+            var wireVertices = new OCTopExp_Explorer(mw.result, OCTopAbs_ShapeEnum.TopAbs_VERTEX).All();
+            var copy = e.With(e.Loc, e.Ori);
+            copy.TS = new TShape(OCTopAbs_ShapeEnum.TopAbs_EDGE) { Curve = e.TS.Curve, First = e.TS.First, Last = e.TS.Last };
+            int k = 0;
+            foreach (var v in e.SubShapes())
+            {
+                var p = OCBRep_Tool.Pnt(OCTopoDS.Vertex(v));
+                var match = wireVertices.FirstOrDefault(w => OCBRep_Tool.Pnt(OCTopoDS.Vertex(w)).Distance(p) <= tolerance);
+                var stored = e.TS.Children[k++];
+                copy.TS.Children.Add(match == null ? stored : match.With(e.Loc.Inverted().Multiplied(match.Loc), stored.Ori));
+            }
+            return OCTopoDS.Edge(copy);
+        }
+    }
+}

@@ -1,0 +1,145 @@
+// Stand-in for the BELTETRA.OCDotNet CAD kernel wrapper: projections, extrema and intersections
+// (Extrema, GeomAPI, Geom2dInt, IntCurvesFace, GeomLib_Tool) need the real kernel and give a plain
+// result here: done with no solution (a nearest point is the input point). The elementary
+// helpers ElSLib, ProjLib (point on a plane) and Precision are real.
+using System;
+using System.IO;
+using System.Text;
+
+namespace BELTETRA.OCDotNet
+{
+    public enum OCExtrema_ExtAlgo { Extrema_ExtAlgo_Grad, Extrema_ExtAlgo_Tree }
+
+    public partial class OCExtrema_POnCurv
+    {
+        internal OCgp_Pnt point = new OCgp_Pnt();
+        internal double param;
+        public OCgp_Pnt Value() => new OCgp_Pnt(point);
+        public double Parameter() => param;
+    }
+
+    public partial class OCExtrema_ExtPC
+    {
+        public OCExtrema_ExtPC(OCgp_Pnt p, OCAdaptor3d_Curve c) { }
+        public void Perform(OCgp_Pnt p) { }
+        public bool IsDone() => true;
+        public int NbExt() => 0;
+        public OCExtrema_POnCurv Point(int i) => new OCExtrema_POnCurv();
+    }
+
+    public partial class OCExtrema_ExtCC
+    {
+        public OCExtrema_ExtCC(OCAdaptor3d_Curve c1, OCAdaptor3d_Curve c2) { }
+        public void Perform() { }
+        public bool IsDone() => true;
+        public int NbExt() => 0;
+        public void Points(int i, OCExtrema_POnCurv p1, OCExtrema_POnCurv p2) { }
+    }
+
+    public partial class OCGeomAPI_ProjectPointOnCurve
+    {
+        private readonly OCgp_Pnt point;
+        public OCGeomAPI_ProjectPointOnCurve(OCgp_Pnt p, OCGeom_Curve c) { point = p; }
+        public int NbPoints() => 0;
+        public OCgp_Pnt NearestPoint() => new OCgp_Pnt(point);
+    }
+
+    public partial class OCGeomAPI_ProjectPointOnSurf
+    {
+        private readonly OCgp_Pnt point;
+        public OCGeomAPI_ProjectPointOnSurf(OCgp_Pnt p, OCGeom_Surface s, OCExtrema_ExtAlgo algo) { point = p; }
+        public OCGeomAPI_ProjectPointOnSurf(OCgp_Pnt p, OCGeom_Surface s, double umin, double umax, double vmin, double vmax, double tol, OCExtrema_ExtAlgo algo) { point = p; }
+        public bool IsDone() => true;
+        public int NbPoints() => 0;
+        public OCgp_Pnt NearestPoint() => new OCgp_Pnt(point);
+        public OCgp_Pnt Point(int i) => new OCgp_Pnt(point);
+        public double LowerDistance() => 0;
+        public void LowerDistanceParameters(ref double u, ref double v) { }
+        public void Parameters(int i, ref double u, ref double v) { }
+    }
+
+    public partial class OCGeomAPI_ExtremaCurveCurve
+    {
+        public OCGeomAPI_ExtremaCurveCurve(OCGeom_Curve c1, OCGeom_Curve c2) { }
+        public OCGeomAPI_ExtremaCurveCurve(OCGeom_Curve c1, OCGeom_Curve c2, double u1min, double u1max, double u2min, double u2max) { }
+        public int NbExtrema() => 0;
+        public void NearestPoints(OCgp_Pnt p1, OCgp_Pnt p2) { }
+        public void LowerDistanceParameters(ref double u1, ref double u2) { }
+        public void Parameters(int i, ref double u1, ref double u2) { }
+    }
+
+    public partial class OCGeomAPI_IntCS
+    {
+        public OCGeomAPI_IntCS(OCGeom_Curve c, OCGeom_Surface s) { }
+        public bool IsDone() => true;
+        public int NbPoints() => 0;
+        public OCgp_Pnt Point(int i) => new OCgp_Pnt();
+        public void Parameters(int i, ref double u, ref double v, ref double w) { }
+    }
+
+    public partial class OCIntCurvesFace_ShapeIntersector
+    {
+        public void Load(OCTopoDS_Shape s, double tol) { }
+        public void Perform(OCgp_Lin l, double pinf, double psup) { }
+        public bool IsDone() => true;
+        public int NbPnt() => 0;
+        public OCgp_Pnt Pnt(int i) => new OCgp_Pnt();
+        public double WParameter(int i) => 0;
+        public OCTopoDS_Face Face(int i) => new OCTopoDS_Face();
+    }
+
+    public static partial class OCGeomLib_Tool
+    {
+        public static bool Parameters(OCGeom_Surface s, OCgp_Pnt p, double maxDist, ref double u, ref double v) => false;
+    }
+
+    public abstract partial class OCGeom2d_Curve : OCStandard_Transient { }
+
+    public static partial class OCGeomAPI
+    {
+        /// <summary>Needs the kernel: no 2d curve is made (null).</summary>
+        public static OCGeom2d_Curve To2d(OCGeom_Curve c, OCgp_Pln p) => null;
+    }
+
+    public partial class OCGeom2dAdaptor_Curve
+    {
+        public OCGeom2dAdaptor_Curve(OCGeom2d_Curve c) { }
+    }
+
+    public partial class OCIntRes2d_IntersectionPoint
+    {
+        public double ParamOnFirst() => 0;
+        public double ParamOnSecond() => 0;
+    }
+
+    public partial class OCGeom2dInt_GInter
+    {
+        public OCGeom2dInt_GInter(OCGeom2dAdaptor_Curve c1, OCGeom2dAdaptor_Curve c2, double tolInter, double tol) { }
+        public bool IsDone() => true;
+        public int NbPoints() => 0;
+        public OCIntRes2d_IntersectionPoint Point(int i) => new OCIntRes2d_IntersectionPoint();
+    }
+
+    public static partial class OCElSLib
+    {
+        public static OCgp_Pnt Value(double u, double v, OCgp_Pln p) => new OCGeom_Plane(p).Value(u, v);
+    }
+
+    public static partial class OCProjLib
+    {
+        /// <summary>The (u, v) of the point projected onto the plane.</summary>
+        public static OCgp_Pnt2d Project(OCgp_Pln p, OCgp_Pnt point) => new OCgp_Pnt2d(new OCGeom_Plane(p).ParametersOf(point));
+    }
+
+    public static partial class OCPrecision
+    {
+        public static double Infinite() => 2e100;
+    }
+
+    public static partial class OCGeomTools
+    {
+        /// <summary>A short text description, written as one length-prefixed string.</summary>
+        public static void Dump(OCStandard_Transient g, Stream stream) =>
+            new BinaryWriter(stream, Encoding.UTF8, true).Write(g == null ? "Null" : g.DynamicType().Name() + "\n");
+    }
+}
