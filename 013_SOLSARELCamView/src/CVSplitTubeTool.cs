@@ -58,7 +58,7 @@ namespace SOLSAREL.CamView
 
 			var ui = this.UiBuilder;
 			UiVBuilder grp = ui.AddGroupBox("X Location", 160);
-			TrackBar = grp.AddControl(new TrackBar(), h: 28);
+			TrackBar = grp.AddControl(new TrackBar(), height: 28);
 			this.DistanceInputBox = grp.AddUnitLengthBox(TR.Translate("Distance: "), this.DistanceInputBox_ValueChanged);
 			ButtonMid = grp.AddButton("Set At Middle", this.AtMid, ImageIndices.BreakLineTool);
 

@@ -106,7 +106,7 @@ namespace SOLSAREL.ModelUI
             this.unitTextBoxDiam.Size = new System.Drawing.Size(447, 34);
             this.unitTextBoxDiam.TabIndex = 9;
             this.unitTextBoxDiam.Value = double.NaN;
-            this.unitTextBoxDiam.ValueChanged += new SOLSAREL.UI.Utils.UnitTextBox.ValueChangedHandler(this.unitTextBox_ValueChanged);
+            this.unitTextBoxDiam.ValueChanged += new System.Action(this.unitTextBox_ValueChanged);
             this.unitTextBoxDiam.Enter += new System.EventHandler(this.unitTextBox_Enter);
             // 
             // textInfo
@@ -140,7 +140,7 @@ namespace SOLSAREL.ModelUI
             this.unitTextBoxL2.Size = new System.Drawing.Size(447, 34);
             this.unitTextBoxL2.TabIndex = 4;
             this.unitTextBoxL2.Value = double.NaN;
-            this.unitTextBoxL2.ValueChanged += new SOLSAREL.UI.Utils.UnitTextBox.ValueChangedHandler(this.unitTextBox_ValueChanged);
+            this.unitTextBoxL2.ValueChanged += new System.Action(this.unitTextBox_ValueChanged);
             this.unitTextBoxL2.Enter += new System.EventHandler(this.unitTextBox_Enter);
             // 
             // unitTextBoxL1
@@ -159,7 +159,7 @@ namespace SOLSAREL.ModelUI
             this.unitTextBoxL1.Size = new System.Drawing.Size(447, 34);
             this.unitTextBoxL1.TabIndex = 3;
             this.unitTextBoxL1.Value = double.NaN;
-            this.unitTextBoxL1.ValueChanged += new SOLSAREL.UI.Utils.UnitTextBox.ValueChangedHandler(this.unitTextBox_ValueChanged);
+            this.unitTextBoxL1.ValueChanged += new System.Action(this.unitTextBox_ValueChanged);
             this.unitTextBoxL1.Enter += new System.EventHandler(this.unitTextBox_Enter);
             // 
             // unitTextBoxCLR
@@ -178,7 +178,7 @@ namespace SOLSAREL.ModelUI
             this.unitTextBoxCLR.Size = new System.Drawing.Size(447, 34);
             this.unitTextBoxCLR.TabIndex = 2;
             this.unitTextBoxCLR.Value = double.NaN;
-            this.unitTextBoxCLR.ValueChanged += new SOLSAREL.UI.Utils.UnitTextBox.ValueChangedHandler(this.unitTextBox_ValueChanged);
+            this.unitTextBoxCLR.ValueChanged += new System.Action(this.unitTextBox_ValueChanged);
             this.unitTextBoxCLR.Enter += new System.EventHandler(this.unitTextBox_Enter);
             // 
             // unitTextBoxL
@@ -197,7 +197,7 @@ namespace SOLSAREL.ModelUI
             this.unitTextBoxL.Size = new System.Drawing.Size(447, 34);
             this.unitTextBoxL.TabIndex = 1;
             this.unitTextBoxL.Value = double.NaN;
-            this.unitTextBoxL.ValueChanged += new SOLSAREL.UI.Utils.UnitTextBox.ValueChangedHandler(this.unitTextBox_ValueChanged);
+            this.unitTextBoxL.ValueChanged += new System.Action(this.unitTextBox_ValueChanged);
             this.unitTextBoxL.Enter += new System.EventHandler(this.unitTextBox_Enter);
             // 
             // FormKFactorCalc

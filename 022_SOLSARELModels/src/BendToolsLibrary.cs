@@ -85,12 +85,12 @@ namespace SOLSAREL.Models
 
         static double ToMM(double inchValue)
         {
-            return SOLSAREL.Units.Converter.ConvertLength(inchValue, Units.LengthUnit.Inch, Units.LengthUnit.MilliMeter);
+            return SOLSAREL.Units.Converter.ConvertLength(inchValue, Units.LengthUnit.Inch, Units.LengthUnit.Milimeter);
         }
 
         static double ToInch(double mmValue)
         {
-            return SOLSAREL.Units.Converter.ConvertLength(mmValue, Units.LengthUnit.MilliMeter, Units.LengthUnit.Inch);
+            return SOLSAREL.Units.Converter.ConvertLength(mmValue, Units.LengthUnit.Milimeter, Units.LengthUnit.Inch);
         }
 
         /// <summary>

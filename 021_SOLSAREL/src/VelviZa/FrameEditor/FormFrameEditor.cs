@@ -635,7 +635,7 @@ namespace VelviZa.FrameEditor
 
 		private static double ToMM(double inch)
 		{
-			return SOLSAREL.Units.Converter.ConvertLength(inch, SOLSAREL.Units.LengthUnit.Inch, SOLSAREL.Units.LengthUnit.Millimeter);
+			return SOLSAREL.Units.Converter.ConvertLength(inch, SOLSAREL.Units.LengthUnit.Inch, SOLSAREL.Units.LengthUnit.Milimeter);
 		}
 
 		private void View_GridChanged()

@@ -1,0 +1,99 @@
+using System.Linq;
+using System.Windows.Forms;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+using SOLSAREL.AppFrameWork;
+using SOLSAREL.UI.Utils;
+using SOLSAREL.Units;
+using WeifenLuo.WinFormsUI.Docking;
+
+namespace GALRERIO.Cad.Tests
+{
+    [TestClass]
+    public class UiTests
+    {
+        /// <summary>
+        /// A length typed while inches are chosen is held in millimetres, and a unit switch shows
+        /// the held value in the new unit.
+        /// </summary>
+        [TestMethod]
+        public void UnitBoxFollowsGlobalUnitSystem()
+        {
+            var before = GlobalUnitSystem.Units;
+            try
+            {
+                GlobalUnitSystem.Units = new UnitSystem { Length = LengthUnit.Inch };
+                var box = new UnitTextBox();
+                var text = box.Controls.OfType<TextBox>().Single();
+                int changed = 0;
+                box.ValueChanged += () => changed++;
+                text.Text = "2";
+                Assert.AreEqual(50.8, box.Value, 1e-6);
+                Assert.AreEqual(1, changed);
+                GlobalUnitSystem.Units = new UnitSystem { Length = LengthUnit.Milimeter };
+                Assert.AreEqual("50.8", text.Text);
+                Assert.AreEqual(50.8, box.Value, 1e-6);
+                box.HasUnits = false;
+                text.Text = "7";
+                Assert.AreEqual(7, box.Value, 1e-9);
+            }
+            finally
+            {
+                GlobalUnitSystem.Units = before;
+            }
+        }
+
+        /// <summary>
+        /// Undo and redo walk a project's history step by step; a joined command undoes with its
+        /// predecessor, and a new command drops what could be redone.
+        /// </summary>
+        [TestMethod]
+        public void CommandManagerUndoesAndRedoesProjectEdits()
+        {
+            var project = new JD2Project();
+            var model = new JD2Model { Name = "A" };
+            var commands = new CommandManager();
+            commands.ExecuteCommand(new AddCommand(project, model));
+            commands.ExecuteCommand(new ChangePropertyCommand(model, "Name", "B"));
+            commands.ExecuteCommand(new ChangeNameCmd(model, "C"), true);
+            Assert.AreEqual("C", model.Name);
+
+            commands.Undo();
+            Assert.AreEqual("A", model.Name);
+            commands.Undo();
+            Assert.AreEqual(0, project.Count);
+            Assert.IsFalse(commands.CanUndo());
+
+            commands.Redo();
+            Assert.IsTrue(project.IsChild(model));
+            commands.Redo();
+            Assert.AreEqual("C", model.Name);
+
+            commands.Undo();
+            commands.ExecuteCommand(new ChangeNameCmd(model, "D"));
+            Assert.IsFalse(commands.CanRedo());
+            Assert.AreEqual("D", model.Name);
+        }
+
+        /// <summary>
+        /// The dock manager's panel, themed with VS2015LightTheme, shows a registered panel.
+        /// </summary>
+        [TestMethod]
+        public void DockPanelWithThemeShowsContent()
+        {
+            var manager = new PersistDockMgr();
+            using (var form = new Form { Width = 800, Height = 600 })
+            {
+                form.Controls.Add(manager.DockPanel);
+                var layers = new ListView();
+                manager.AddDockPanel(layers, "Layers", "LayersID");
+                form.Show();
+                manager.LoadDefault();
+                Application.DoEvents();
+                var content = manager.FindContent(layers);
+                Assert.IsInstanceOfType(manager.DockPanel.Theme, typeof(VS2015LightTheme));
+                Assert.AreEqual(DockState.DockLeft, content.DockState);
+                Assert.IsTrue(content.Visible && layers.Visible);
+            }
+        }
+    }
+}
