@@ -74,7 +74,7 @@ namespace GALRERIO.Cad.Jobs
         debugShapes.AddShape("newShape", newShape);
         // Inner helpers need their fused shape cut back by the overlapping neighbour tubes. The
         // first helper's type decides this for the whole list.
-        if (firstHelper.PosHelperType == PosHelperShapeType.Inner)
+        if (firstHelper.PosHelperType == PosHelperShapeType.StraightShapeCutToInner)
           newShape = CutShapeToInner(project, helpers, newShape);
         orgTube.Shape = newShape;
         // The fused tube only counts as a success if hole creation returns a result.

@@ -35,7 +35,7 @@ namespace GALRERIO.Cad.CoreLib
             _transparency = transparency;
             _lineAspect = null;
             _pointAspect = new OCPrs3d_PointAspect(
-                OCAspect_TypeOfMarker.OCAspect_TOM_POINT,
+                OCAspect_TypeOfMarker.Aspect_TOM_POINT,
                 OCColors.GetOCCColor(_color),
                 3);
         }

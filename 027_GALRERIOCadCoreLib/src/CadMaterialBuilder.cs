@@ -57,7 +57,7 @@ namespace GALRERIO.Cad.CoreLib
             return new MaterialDescription()
             {
                 ProfileInfo = { ProfileType = ProfileType.Round },
-                TubeLen = 10000d,
+                TubeLenMax = 10000d,
                 TubeLenMin = 10d,
                 Available = true,
                 Diameter = diameter,

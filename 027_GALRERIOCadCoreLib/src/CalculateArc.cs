@@ -22,7 +22,7 @@ namespace GALRERIO.Cad.CoreLib
             // The corner point pMid is passed third, as p0, so the two lines meet there.
             if (Calculate(p1, p3, pMid, radius, ref u, ref v, ref alfa, ref pu,ref pv, ref pm, ref N)) 
             {
-                OCgp_Ax2 axis = new OCgp_Ax2(pm, N, pm.GetDir(pu));
+                OCgp_Ax2 axis = new OCgp_Ax2(pm, N, OCUtils.GetDir(pm, pu));
                 return new ArcInfo(axis, radius, alfa);
             }
             return null;            
@@ -50,8 +50,8 @@ namespace GALRERIO.Cad.CoreLib
             if (p0.EqualPoint(pui)) return false;
             if (pvi.EqualPoint(p0)) return false;
 
-            OCgp_Dir Rui = p0.GetDir(pui);
-            OCgp_Dir Rvi = pvi.GetDir(p0);
+            OCgp_Dir Rui = OCUtils.GetDir(p0, pui);
+            OCgp_Dir Rvi = OCUtils.GetDir(pvi, p0);
 
             // Nearly parallel directions would make N degenerate. The cross-product solve below
             // would then divide by a near-zero uz.

@@ -33,7 +33,7 @@ namespace GALRERIO.Cad.CoreLib
 
             foreach (OCTopoDS_Edge edge in wire.Edges())
             {
-                var curve = edge.CurveFromEdge();
+                var curve = OCUtils.CurveFromEdge(edge);
                 if (curve is OCGeom_Circle)
                 {
                     var circle = curve as OCGeom_Circle;

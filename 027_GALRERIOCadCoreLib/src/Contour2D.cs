@@ -1,5 +1,6 @@
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
+using GALRERIO.Cad.CoreLib.WindingMaking;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -443,7 +444,7 @@ namespace GALRERIO.Cad.CoreLib
                     // Edges are collected in the explorer's order, which need not follow the
                     // wire's connection order. Vertices below use a wire explorer, which does
                     // follow it.
-                    OCTopExp_Explorer ex = new OCTopExp_Explorer(Wire, OCTopAbs_ShapeEnum.EDGE, OCTopAbs_ShapeEnum.SHAPE);
+                    OCTopExp_Explorer ex = new OCTopExp_Explorer(Wire, OCTopAbs_ShapeEnum.TopAbs_EDGE, OCTopAbs_ShapeEnum.TopAbs_SHAPE);
                     while (ex.More())
                     {
                         OCTopoDS_Edge edges = OCTopoDS.Edge(ex.Current());
@@ -905,8 +906,8 @@ namespace GALRERIO.Cad.CoreLib
                 {
                     // Only the two bounding-box corners are probed. A wire counts as enclosed when
                     // both corners are not OUT of the current outer face.
-                    if ((cls.Perform(min, true) == OCTopAbs_State.OUT)
-                        || (cls.Perform(max, true) == OCTopAbs_State.OUT))
+                    if ((cls.Perform(min, true) == OCTopAbs_State.TopAbs_OUT)
+                        || (cls.Perform(max, true) == OCTopAbs_State.TopAbs_OUT))
                     {
                         cls = new OCBRepTopAdaptor_FClass2d(tmp.Face, 0.01);
                         outer = tmp;

@@ -56,7 +56,7 @@ namespace GALRERIO.Cad.CoreLib
                 subKV.AddShape("nonOverlaps", nonOverlaps.ToCompound());
                 // Edges on one line that touch within 0.001 are joined, so separate runs on the
                 // same line become separate wires and separate cutting lines.
-                var wires = nonOverlaps.GetConnectEdgesToWires(0.001);
+                var wires = OCUtils.GetConnectEdgesToWires(nonOverlaps, 0.001);
                 foreach (var wire in wires)
                 {
                     var fuziedEdge = FuseEdgesToOneEdge(wire.Edges());

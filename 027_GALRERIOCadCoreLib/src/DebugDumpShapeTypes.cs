@@ -16,14 +16,14 @@ namespace GALRERIO.Cad.CoreLib
         public static void DumpSurfacesTypes(OCTopoDS_Shape shape)
         {
             OCTopExp_Explorer faceExplorer = new OCTopExp_Explorer(shape,
-                OCTopAbs_ShapeEnum.FACE,
-                OCTopAbs_ShapeEnum.SHAPE);
+                OCTopAbs_ShapeEnum.TopAbs_FACE,
+                OCTopAbs_ShapeEnum.TopAbs_SHAPE);
 
             // The explorer must be advanced with Next() after reading Current(), or the loop never
             // ends.
             while (faceExplorer.More())
             {
-                OCBRepAdaptor_Surface s = OCUtils.ThreadSafeOCBRep_ToolSurface(OCTopoDS.Face(faceExplorer.Current()));
+                var s = OCUtils.ThreadSafeOCBRep_ToolSurface(OCTopoDS.Face(faceExplorer.Current()));
                 faceExplorer.Next();
             }
         }
@@ -31,14 +31,14 @@ namespace GALRERIO.Cad.CoreLib
         public static void DumpCurveTypes(OCTopoDS_Shape shape)
         {
             OCTopExp_Explorer edgeExplorer = new OCTopExp_Explorer(shape,
-               OCTopAbs_ShapeEnum.EDGE,
-               OCTopAbs_ShapeEnum.SHAPE);
+               OCTopAbs_ShapeEnum.TopAbs_EDGE,
+               OCTopAbs_ShapeEnum.TopAbs_SHAPE);
 
             // Same walk as for faces, but over edges; each edge is visited once per occurrence in
             // the shape.
             while (edgeExplorer.More())
             {
-                OCBRepAdaptor_Curve c = OCUtils.GetCurveFromEdge(OCTopoDS.Edge(edgeExplorer.Current()));
+                var c = OCUtils.GetCurveFromEdge(OCTopoDS.Edge(edgeExplorer.Current()));
                 edgeExplorer.Next();
             }
 

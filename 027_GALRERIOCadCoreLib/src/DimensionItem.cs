@@ -213,7 +213,7 @@ namespace GALRERIO.Cad.CoreLib
 						aspect.MakeUnitsDisplayed(false);
 						result.DimensionAspect().MakeUnitsDisplayed(false);
                         aspect.SetValueStringFormat(new OCTCollection_AsciiString(txt));
-						result.SetDisplaySpecialSymbol(OCAIS_DisplaySpecialSymbol.AIS_DS_None);
+						result.SetDisplaySpecialSymbol(OCAIS_DisplaySpecialSymbol.AIS_DSS_No);
 						result.SetDisplayUnits(new OCTCollection_AsciiString("text"));
 						// The custom value is the projected distance rounded to one decimal, e.g.
 						// 99.96 becomes 100.0.

@@ -1,7 +1,5 @@
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
-using GALRERIO.Cad.IO.Brep;
-using GALRERIO.Cad.IO.Step;
 using GALRERIO.Cad.Utils;
 using System;
 using System.Linq;
@@ -94,9 +92,9 @@ namespace GALRERIO.Cad.CoreLib
         /// </summary>
         private void MakeCurve()
         {
-            _curve = Edge.GetCurveFromEdge(out _param1, out _param2);
-            V1 = new VertexOnEdge(Edge.GetFirstVertex(), this);
-            V2 = new VertexOnEdge(Edge.GetLastVertex(), this);
+            _curve = OCUtils.GetCurveFromEdge(Edge, out _param1, out _param2);
+            V1 = new VertexOnEdge(OCUtils.GetFirstVertex(Edge), this);
+            V2 = new VertexOnEdge(OCUtils.GetLastVertex(Edge), this);
         }
 
         public OCGeom_Curve Curve
@@ -114,7 +112,7 @@ namespace GALRERIO.Cad.CoreLib
         /// </summary>
         public bool HandleOrientation()
         {
-            bool reversed = Edge.Orientation() == OCTopAbs_Orientation.REVERSED;
+            bool reversed = Edge.Orientation() == OCTopAbs_Orientation.TopAbs_REVERSED;
             if (reversed)
             {
                 CurveOnSurface.Swap();

@@ -1,7 +1,5 @@
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
-using GALRERIO.Cad.IO.Step;
-using GALRERIO.Cad.Logger.Log;
 using GALRERIO.Cad.Utils;
 using System;
 using System.Collections.Generic;
@@ -118,7 +116,7 @@ namespace GALRERIO.Cad.CoreLib
                 if (_vertices == null)
                 {
                     _vertices = new List<FaceVertexInfo>();
-                    OCTopExp_Explorer exp = new OCTopExp_Explorer(Face, OCTopAbs_ShapeEnum.VERTEX, OCTopAbs_ShapeEnum.SHAPE);
+                    OCTopExp_Explorer exp = new OCTopExp_Explorer(Face, OCTopAbs_ShapeEnum.TopAbs_VERTEX, OCTopAbs_ShapeEnum.TopAbs_SHAPE);
                     while (exp.More())
                     {
                         var vertex = OCTopoDS.Vertex(exp.Current());
@@ -230,8 +228,8 @@ namespace GALRERIO.Cad.CoreLib
             double Resolution = 0.01;
             var slsp1 = new OCGeomLProp_SLProps(cs1.Surface, N, Resolution);
             var slsp2 = new OCGeomLProp_SLProps(cs2.Surface, N, Resolution);
-            bool reversed1 = e1.FaceInfo.Orientation == OCTopAbs_Orientation.REVERSED;
-            bool reversed2 = e2.FaceInfo.Orientation == OCTopAbs_Orientation.REVERSED;
+            bool reversed1 = e1.FaceInfo.Orientation == OCTopAbs_Orientation.TopAbs_REVERSED;
+            bool reversed2 = e2.FaceInfo.Orientation == OCTopAbs_Orientation.TopAbs_REVERSED;
             for (int i = 0; i < nCheckPoints; i++)
             {
                 double p1 = cs1.p1 + step1 * i;
@@ -281,7 +279,7 @@ namespace GALRERIO.Cad.CoreLib
                 return false;
             }
             // Any continuity above C0 along the first shared edge counts as continuous.
-            return OCBRep_Tool.Continuity(e, Face, other.Face) != OCGeomAbs_Shape.C0;
+            return OCBRep_Tool.Continuity(e, Face, other.Face) != OCGeomAbs_Shape.GeomAbs_C0;
         }
 
         private OCTopoDS_Edge GetSharedEdge(FaceInfo other)
@@ -324,7 +322,7 @@ namespace GALRERIO.Cad.CoreLib
             var v1Lin = new OCgp_Lin(v1);
             // The second axis origin is projected onto the first normal line; the planes are
             // coaxial when that projection falls on the first origin.
-            OCgp_Pnt point = v2.Location().ProjectPointOnLine(v1Lin);
+            OCgp_Pnt point = OCUtils.ProjectPointOnLine(v2.Location(), v1Lin);
             return point.EqualPoint(v1.Location());
         }
 
@@ -459,6 +457,14 @@ namespace GALRERIO.Cad.CoreLib
             }
         }
 
+        /// <summary>
+        /// The surface as T; a trimmed surface answers with the surface it trims. Null otherwise.
+        /// </summary>
+        public T GetSurfaceOfType<T>() where T : OCGeom_Surface
+        {
+            return (Surface as T) ?? (RectangularTrimmedSurface?.BasisSurface() as T);
+        }
+
         public bool IsPlane => Plane != null;
 
         public bool IsRectangularTrimmedSurface => RectangularTrimmedSurface != null;
@@ -474,7 +480,7 @@ namespace GALRERIO.Cad.CoreLib
                     var normal = PropsAtMid.Normal();
                     // The surface normal ignores face orientation, so it is flipped here to match
                     // the face.
-                    if (Face.Orientation() == OCTopAbs_Orientation.REVERSED)
+                    if (Face.Orientation() == OCTopAbs_Orientation.TopAbs_REVERSED)
                     {
                         normal.Reverse();
                     }
@@ -515,7 +521,7 @@ namespace GALRERIO.Cad.CoreLib
         {
             var props = GetPropsAt(u, v);
             var normal = props.Normal();
-            if (Face.Orientation() == OCTopAbs_Orientation.REVERSED)
+            if (Face.Orientation() == OCTopAbs_Orientation.TopAbs_REVERSED)
             {
                 normal.Reverse();
             }
@@ -537,7 +543,7 @@ namespace GALRERIO.Cad.CoreLib
         {
             var props = GetPropsAt(u, v);
             var normal = props.Normal();
-            if (Face.Orientation() == OCTopAbs_Orientation.REVERSED)
+            if (Face.Orientation() == OCTopAbs_Orientation.TopAbs_REVERSED)
             {
                 normal.Reverse();
             }
@@ -624,7 +630,7 @@ namespace GALRERIO.Cad.CoreLib
             get
             {
                 double a = Area;
-                if (Orientation == OCTopAbs_Orientation.REVERSED)
+                if (Orientation == OCTopAbs_Orientation.TopAbs_REVERSED)
                 {
                     a = -a;
                 }

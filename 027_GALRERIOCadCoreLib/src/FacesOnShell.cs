@@ -126,7 +126,7 @@ namespace GALRERIO.Cad.CoreLib
 
         private OCGeom_Surface GetSurface(OCTopoDS_Face face)
         {
-            return face.GetSurface();
+            return OCUtils.GetSurface(face);
         }
 
         /// <summary>
@@ -137,7 +137,7 @@ namespace GALRERIO.Cad.CoreLib
         {
             double a; double b; double c; double d;
 
-            face.GetBoundsOfFace(out a, out b, out c, out d);
+            OCUtils.GetBoundsOfFace(face, out a, out b, out c, out d);
 
             OCGeom_Surface gf1 = GetSurface(face);
 
@@ -234,7 +234,7 @@ namespace GALRERIO.Cad.CoreLib
         {
             // The angular tolerance here is 0.1, much looser than the 0.01 used for cylinders.
             if (!p1.Axis().IsParallel(p2.Axis(), 0.1)) return false;
-            if (!p1.Location().IsOnPlane(p2.Pln())) return false;
+            if (!OCUtils.IsOnPlane(p1.Location(), p2.Pln())) return false;
             return true;
         }
     }

@@ -1,6 +1,7 @@
 using System.Linq;
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
+using GALRERIO.Cad.CoreLib.WindingMaking;
 
 namespace GALRERIO.Cad.CoreLib
 {

@@ -127,12 +127,12 @@ namespace GALRERIO.Cad.CoreLib
 
         public int GetNrOfEngravings()
         {
-            return this.Count(h => h.IsEngraved);
+            return this.Count<T>(h => h.IsEngraved);
         }
 
         public bool HasEngravings()
         {
-            return this.Any(h => h.IsEngraved);
+            return this.Any<T>(h => h.IsEngraved);
         }
 
         public T LookupByHash(string hash)
@@ -219,27 +219,27 @@ namespace GALRERIO.Cad.CoreLib
         /// </summary>
         public virtual void MarkBlindHolesAsOuter()
         {
-            this.BlindHoles().ForEach(h => h.CuttingAttribute = HoleCuttingAttribute.Outer);
+            this.BlindHoles().ToList().ForEach(h => h.CuttingAttribute = HoleCuttingAttribute.Outer);
         }
 
         public virtual void MarkBlindHolesAsIgnored()
         {
-            this.BlindHoles().ForEach(h => h.CuttingAttribute = HoleCuttingAttribute.Ignore);
+            this.BlindHoles().ToList().ForEach(h => h.CuttingAttribute = HoleCuttingAttribute.Ignore);
         }
 
         public virtual void MarkBlindHolesAsEngraved()
         {
-            this.BlindHoles().ForEach(h => h.CuttingAttribute = HoleCuttingAttribute.Engraved);
+            this.BlindHoles().ToList().ForEach(h => h.CuttingAttribute = HoleCuttingAttribute.Engraved);
         }
 
         public virtual void MarkBlindHolesAsCuttings()
         {
-            this.BlindHoles().ForEach(h => h.CuttingAttribute = HoleCuttingAttribute.Combined);
+            this.BlindHoles().ToList().ForEach(h => h.CuttingAttribute = HoleCuttingAttribute.Combined);
         }
 
         public bool HasBlindHoles()
         {
-            return this.Any(h => h.IsBlindHole);
+            return this.Any<T>(h => h.IsBlindHole);
         }
 
         #endregion

@@ -104,10 +104,10 @@ namespace GALRERIO.Cad.CoreLib
                 if (_allVertices == null) {
                     OCTopTools_IndexedMapOfShape map = new OCTopTools_IndexedMapOfShape();
                     if (InnerWire != null) {
-                        OCTopExp.MapShapes(InnerWire, OCTopAbs_ShapeEnum.OCTopAbs_VERTEX, map);
+                        OCTopExp.MapShapes(InnerWire, OCTopAbs_ShapeEnum.TopAbs_VERTEX, map);
                     }
                     if (OuterWire != null) {
-                        OCTopExp.MapShapes(OuterWire, OCTopAbs_ShapeEnum.OCTopAbs_VERTEX, map);
+                        OCTopExp.MapShapes(OuterWire, OCTopAbs_ShapeEnum.TopAbs_VERTEX, map);
                     }
                     var hash = (map.ToDictionary<OCTopoDS_Vertex>().Keys).ToPoints();
                     _allVertices = new List<OCgp_Pnt>(hash);

@@ -75,7 +75,7 @@ namespace GALRERIO.Cad.CoreLib
 
             // C0 continuity allows sharp creases between sections, which ruled faces between
             // straight edges produce.
-            aGenerator.SetContinuity(OCGeomAbs_Shape.C0);
+            aGenerator.SetContinuity(OCGeomAbs_Shape.GeomAbs_C0);
             return aGenerator;
         }
     }

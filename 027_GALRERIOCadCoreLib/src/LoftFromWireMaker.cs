@@ -145,7 +145,7 @@ namespace GALRERIO.Cad.CoreLib
             OCBRepOffsetAPI_ThruSections aGenerator = new OCBRepOffsetAPI_ThruSections(aIsSolid, aIsRuled, 0.001);
 
 
-            aGenerator.SetContinuity(OCGeomAbs_Shape.C0);
+            aGenerator.SetContinuity(OCGeomAbs_Shape.GeomAbs_C0);
             return aGenerator;
         }
     }

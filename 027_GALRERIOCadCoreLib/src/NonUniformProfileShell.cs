@@ -36,7 +36,7 @@ namespace GALRERIO.Cad.CoreLib
             }
 
             SortSections();
-            freeboundWires = shell.GetClosedFreeBoudedWires(0.001);
+            freeboundWires = OCUtils.GetClosedFreeBoudedWires(shell, 0.001);
         }
 
         /// <summary>
@@ -66,9 +66,9 @@ namespace GALRERIO.Cad.CoreLib
             var p2 = s.Value(u1, v2);
             var p3 = s.Value(u2, v1);
 
-            p1 = p1.ProjectPointOnLine(l);
-            p2 = p2.ProjectPointOnLine(l);
-            p3 = p3.ProjectPointOnLine(l);
+            p1 = OCUtils.ProjectPointOnLine(p1, l);
+            p2 = OCUtils.ProjectPointOnLine(p2, l);
+            p3 = OCUtils.ProjectPointOnLine(p3, l);
 
             double d1 = O.Distance(p1);
             double d2 = O.Distance(p2);
@@ -167,7 +167,7 @@ namespace GALRERIO.Cad.CoreLib
         public OCgp_Pnt2d To2D(OCgp_Pnt point3D)
         {
             OCgp_Pnt p0 = ProjectOnAxis(point3D);
-            var dx = p0.SignedDistance(Parent.AxisPlane);
+            var dx = OCUtils.SignedDistance(p0, Parent.AxisPlane);
             var rv = point3D.Distance(p0);
 
             var k = p0.Direction(point3D);

@@ -4,8 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BELTETRA.OCDotNet;
-using BELTETRA.OCDotNet.ModelingAlgorithms;
-using BELTETRA.OCDotNet.ModelingData;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.Logger;
 

@@ -1,7 +1,6 @@
 namespace GALRERIO.Cad.CoreLib;
 
 using BELTETRA.OCDotNet;
-using BELTETRA.OCDotNet.ModelingData;
 using GALRERIO.Cad.CCUtils;
 
 /// <summary>

@@ -19,7 +19,7 @@ public static class NonUniformTubeMaker
         Profile2D material = nonUniformProfile.Profile;
         MaterialDescription? materialDescription = nonUniformProfile.MaterialDescription;
 
-        Tube tube = new FixedStraightTube(shape, dir, material, materialDescription, p1, p2, reversed: false)
+        Tube tube = new FixedStraightTube(shape, dir, material, materialDescription, p1, p2, createTubeHoles: false)
             { HasUniformProfile = false };
         return tube;
     }

@@ -4,8 +4,6 @@ using System.Linq;
 using System.Text;
 using GALRERIO.Cad.CCUtils;
 using BELTETRA.OCDotNet;
-using BELTETRA.OCDotNet.Visualization;
-using BELTETRA.OCDotNet.DataExchange;
 using GALRERIO.Cad.Translator;
 
 

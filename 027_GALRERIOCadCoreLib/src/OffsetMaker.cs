@@ -40,19 +40,19 @@ namespace GALRERIO.Cad.CoreLib
                 }
 
                 wireToOffset = wire2D;
-                result = MakeOffset(wireToOffset, OCGeomAbs_JoinType.OCGeomAbs_Arc, isOpenWire, offset);
+                result = MakeOffset(wireToOffset, OCGeomAbs_JoinType.GeomAbs_Arc, isOpenWire, offset);
                 if (result != null) { return result; }
                 if (!isOpenWire)
                 {
                     // Closed wires get a second try after colinear points are merged into straight
                     // edges, using tangent joins.
-                    result = MakeOffset(BuildWireFromColinearPoints(new ColinearPoints(wire2D.PointsOfWire())), OCGeomAbs_JoinType.OCGeomAbs_Tangent, isOpenWire, offset);
+                    result = MakeOffset(BuildWireFromColinearPoints(new ColinearPoints(wire2D.PointsOfWire())), OCGeomAbs_JoinType.GeomAbs_Tangent, isOpenWire, offset);
                     if (result != null) { return result; }
                 }
 
-                result = MakeOffset(wireToOffset, OCGeomAbs_JoinType.OCGeomAbs_Intersection, isOpenWire, offset);
+                result = MakeOffset(wireToOffset, OCGeomAbs_JoinType.GeomAbs_Intersection, isOpenWire, offset);
                 if (result != null) { return result; }
-                result = MakeOffset(wireToOffset, OCGeomAbs_JoinType.OCGeomAbs_Tangent, isOpenWire, offset);
+                result = MakeOffset(wireToOffset, OCGeomAbs_JoinType.GeomAbs_Tangent, isOpenWire, offset);
                 return result;
             }
             catch { return null; }

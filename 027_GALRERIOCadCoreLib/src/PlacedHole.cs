@@ -157,11 +157,11 @@ namespace GALRERIO.Cad.CoreLib
 			double p1, p2;
 			foreach (var e in edgePnt)
 			{
-				var curve = e.GetCurveFromEdge(out p1, out p2);
+				var curve = OCUtils.GetCurveFromEdge(e, out p1, out p2);
 				if (curve is OCGeom_Line)
 				{
 
-					double d = e.GetEdgeLength();
+					double d = OCUtils.GetEdgeLength(e);
 					// Only straight edges are considered; if the hole has none the result is null
 					// and no rewind happens.
 					if (longestEdge == null || d > length)
@@ -349,7 +349,7 @@ namespace GALRERIO.Cad.CoreLib
 		{
 			foreach (var face in t.TubeShapeSorter.GetInnerOrOuterFacesOfShape(true))
 			{
-				var surface = face.GetSurface();
+				var surface = OCUtils.GetSurface(face);
 				var ppos = OCUtils.GetProjectPointOnSurf(point, surface);
 				if (ppos.IsDone())
 				{
@@ -386,9 +386,9 @@ namespace GALRERIO.Cad.CoreLib
 			faceOnPoint = null;
 			foreach (var face in faces)
 			{
-				var surface = face.GetSurface();
+				var surface = OCUtils.GetSurface(face);
 				double uMin, uMax, vMin, vMax;
-				face.GetBoundsOfFace(out uMin, out uMax, out vMin, out vMax);
+				OCUtils.GetBoundsOfFace(face, out uMin, out uMax, out vMin, out vMax);
 				var ppos = new OCGeomAPI_ProjectPointOnSurf(point, surface, uMin, uMax, vMin, vMax, tolerance, OCExtrema_ExtAlgo.Extrema_ExtAlgo_Grad);
 				if (ppos.IsDone() && ppos.NearestPoint().Distance(point) < tolerance)
 				{

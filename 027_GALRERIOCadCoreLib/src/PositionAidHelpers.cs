@@ -17,7 +17,7 @@ namespace GALRERIO.Cad.CoreLib
             var ret = OCUtils.CreateRoundedRectangularFace(len, width, 0.0);
             // Shifting by half the length makes the centred rectangle start at the origin and run
             // along +X.
-            ret = ret.TranslateShape(new OCgp_Vec(0.5 * len, 0.0, 0.0), false);
+            ret = OCUtils.TranslateShape(ret, new OCgp_Vec(0.5 * len, 0.0, 0.0), false);
             ret = ret.Rotated(new OCgp_Ax1(OCgp.Origin(), OCgp.DZ()), angle, false);
             var cut = new OCBRepAlgoAPI_Common(f, ret);
             if (cut.IsDone())
@@ -34,30 +34,30 @@ namespace GALRERIO.Cad.CoreLib
             var inner = GetPosAidFaceOnProfile(false, profile, angle, width);
 
             // Outer minus inner leaves the wall section of the profile under the strip.
-            var cut = outer.CutShape(inner);
+            var cut = OCUtils.CutShape(outer, inner);
             if (reversed)
             {
                 dir = dir.Reversed();
                 // Moves the section from the XY plane at the origin to point, with Z along dir and
                 // Y along up.
-                cut = cut.TransformShape(OCgp.Origin(), point,
+                cut = OCUtils.TransformShape(cut, OCgp.Origin(), point,
                     OCgp.DZ(), dir, OCgp.DY(), up);
                 // Reversed: extruded over length plus offset along the flipped dir, then moved
                 // back by the length.
-                cut = cut.MakePrism(dir, 0.0, posAidLenght + posAidBeginOffset);
-                cut = cut.TranslateShape(dir.Reversed().GetVec(posAidLenght), false);
+                cut = OCUtils.MakePrism(cut, dir, 0.0, posAidLenght + posAidBeginOffset);
+                cut = OCUtils.TranslateShape(cut, OCUtils.GetVec(dir.Reversed(), posAidLenght), false);
             }
             else
             {
-                cut = cut.TransformShape(OCgp.Origin(), point,
+                cut = OCUtils.TransformShape(cut, OCgp.Origin(), point,
                     OCgp.DZ(), dir, OCgp.DY(), up);
                 // Extruded from -offset to length along dir.
-                cut = cut.MakePrism(dir, -posAidBeginOffset, posAidLenght);
+                cut = OCUtils.MakePrism(cut, dir, -posAidBeginOffset, posAidLenght);
             }
             if (!posAidBeginOffset.IsZero())
             {
                 // The result of this call is discarded, so cut stays where the prism left it.
-                cut.TranslateShape(dir.GetVec(posAidBeginOffset), false);
+                OCUtils.TranslateShape(cut, OCUtils.GetVec(dir, posAidBeginOffset), false);
             }
             return cut;
         }

@@ -1,6 +1,5 @@
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
-using GALRERIO.Cad.CoreLib.PartAlgorithms;
 using GALRERIO.Cad.Translator;
 using System;
 using System.Collections.Generic;
@@ -119,7 +118,7 @@ namespace GALRERIO.Cad.CoreLib
                 return r;
             }
 
-            if (mat1.ProfileType == ProfileType.Tube)
+            if (mat1.ProfileType == ProfileType.Round)
             {
                 // Tubes compare diameter and wall thickness; SizeX and SizeY are not checked.
                 if (Math.Abs(mat1.Diameter - mat2.Diameter) > tolerance.OuterDimensionTolerance)
@@ -222,7 +221,7 @@ namespace GALRERIO.Cad.CoreLib
                 return r;
             }
             
-            if (mat1.ProfileType==ProfileType.Tube)
+            if (mat1.ProfileType==ProfileType.Round)
             {
                 if(Math.Abs(mat1.Diameter-mat2.Diameter)> tolerance.OuterDimensionTolerance)
                 {
@@ -309,7 +308,7 @@ namespace GALRERIO.Cad.CoreLib
                 return r;
             }
 
-            if (mat1.ProfileType == ProfileType.Tube)
+            if (mat1.ProfileType == ProfileType.Round)
             {
                 if (Math.Abs(mat1.Diameter - mat2.Diameter) > tolerance.OuterDimensionTolerance)
                 {

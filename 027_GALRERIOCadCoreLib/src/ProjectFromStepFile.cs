@@ -1,5 +1,4 @@
 using BELTETRA.OCDotNet;
-using BELTETRA.OCDotNet.DataExchange;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
 using GALRERIO.Cad.CoreLib.Groups;

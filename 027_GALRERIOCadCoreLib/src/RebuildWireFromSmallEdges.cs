@@ -86,7 +86,7 @@ namespace GALRERIO.Cad.CoreLib
                 wire.UniformWholeWireDeflection(1);
 
                 // Spline degree 3 to 8 with C2 continuity, passed through the run's points.
-                var splinegenerator = new OCGeomAPI_PointsToBSpline(currentPoints.ToArray1OfPnt(), 3, 8, OCGeomAbs_Shape.OCGeomAbs_C2);
+                var splinegenerator = new OCGeomAPI_PointsToBSpline(currentPoints.ToArray1OfPnt(), 3, 8, OCGeomAbs_Shape.GeomAbs_C2);
 
                 if (splinegenerator.IsDone())
                 {

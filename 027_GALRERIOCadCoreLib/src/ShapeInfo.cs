@@ -352,9 +352,9 @@ namespace GALRERIO.Cad.CoreLib
         public static OCTopoDS_Face FusePlanerFacesToOneFace(List<FaceInfo> faces)
         {
             var shell = BuildShellFromFaces(faces);
-            var wires = shell.GetClosedFreeBoudedWires(0.001);
+            var wires = OCUtils.GetClosedFreeBoudedWires(shell, 0.001);
             new DebugShapes("Planer wires").AddShape("Closed wires", shell);
-            return wires.BuildPlanerFaceFromWires();
+            return OCUtils.BuildPlanerFaceFromWires(wires);
         }
         public OCTopoDS_Shell BuildShellFromFaces()
         {

@@ -92,7 +92,7 @@ namespace GALRERIO.Cad.CoreLib
             }
 
             // A repair that returns null keeps the unrepaired shape rather than aborting.
-            var fixedShape = shape.EnsureGoodShape();
+            var fixedShape = OCUtils.EnsureGoodShape(shape);
             if(fixedShape != null)
             {
                 shape = fixedShape;
@@ -154,7 +154,7 @@ namespace GALRERIO.Cad.CoreLib
                 return result;
             }
 
-            var fixedShape = shape.EnsureGoodShape();
+            var fixedShape = OCUtils.EnsureGoodShape(shape);
             if(fixedShape != null)
             {
                 shape = fixedShape;
@@ -236,14 +236,14 @@ namespace GALRERIO.Cad.CoreLib
 
             if (outerShell != null)
             {
-                result.ShellFeature.OuterShell.Shell = outerShell.BuildShellFromFaces().EnsureGoodShape();
+                result.ShellFeature.OuterShell.Shell = OCUtils.EnsureGoodShape(outerShell.BuildShellFromFaces());
                 result.ShellFeature.OuterShell.HoleWires = GetShellWires(result.ShellFeature.OuterShell.Shell);
                 result.ShellFeature.OuterShell.ContourWire = GetContourWire(result.ShellFeature.OuterShell.Shell);
             }
 
             if (innerShell != null)
             {
-                result.ShellFeature.InnerShell.Shell = innerShell.BuildShellFromFaces().EnsureGoodShape();
+                result.ShellFeature.InnerShell.Shell = OCUtils.EnsureGoodShape(innerShell.BuildShellFromFaces());
                 result.ShellFeature.InnerShell.HoleWires = GetShellWires(result.ShellFeature.InnerShell.Shell);
                 result.ShellFeature.InnerShell.ContourWire = GetContourWire(result.ShellFeature.InnerShell.Shell);
             }
@@ -255,7 +255,7 @@ namespace GALRERIO.Cad.CoreLib
                 HoleFeature holeFeature = new HoleFeature();
                 holeFeature.SideShell = hole.BuildShellFromFaces();
                 // 0.001 is the tolerance for closing the free boundary wires of the hole side.
-                holeFeature.AllWires = holeFeature.SideShell.GetClosedFreeBoudedWires(0.001);
+                holeFeature.AllWires = OCUtils.GetClosedFreeBoudedWires(holeFeature.SideShell, 0.001);
 
                 if (outerShell != null)
                 {
@@ -300,7 +300,7 @@ namespace GALRERIO.Cad.CoreLib
 
         private static List<OCTopoDS_Wire> GetShellWires(OCTopoDS_Shape shell)
         {
-            return shell.GetClosedFreeBoudedWires(OCPrecision.Confusion());
+            return OCUtils.GetClosedFreeBoudedWires(shell, OCPrecision.Confusion());
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
+using GALRERIO.Cad.CoreLib.WindingMaking;
 using System;
 using System.Collections.Generic;
 using System.Linq;

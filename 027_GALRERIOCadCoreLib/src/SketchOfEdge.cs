@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using GALRERIO.Cad.CCUtils;
+using GALRERIO.Cad.CoreLib.WindingMaking;
 using BELTETRA.OCDotNet;
 
 namespace GALRERIO.Cad.CoreLib
@@ -13,7 +14,7 @@ namespace GALRERIO.Cad.CoreLib
         /// </summary>
         public static SketchOfEdge Make(OCTopoDS_Edge edge2D, IEnumerable<OCTopoDS_Edge> newEdges2D, ISurfaceCoordCalculator calc, SegmentationParameters segmentationParameters)
         {
-            if (edge2D.Orientation() == OCTopAbs_Orientation.OCTopAbs_REVERSED)
+            if (edge2D.Orientation() == OCTopAbs_Orientation.TopAbs_REVERSED)
             {
                 var reversedEdges = new List<OCTopoDS_Edge>();
                 foreach (var newEdge in newEdges2D)

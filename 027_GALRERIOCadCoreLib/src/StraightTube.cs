@@ -1,9 +1,7 @@
 using BELTETRA.OCDotNet;
-using GALRERIO.Cad.AnnotationLib;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.Logger;
 using GALRERIO.Cad.Utils;
-using GALRERIO.Cad.WindmillUtils;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -48,7 +46,7 @@ namespace GALRERIO.Cad.CoreLib
             // Axis direction runs from p1 to p2, so p1 and p2 must differ for the direction to be
             // defined.
             OCgp_Dir p1p2 = OCUtils.GetDir(p1, p2);
-            p1p2.IsNormal(up, OCUtils.AngularPrecision);
+            p1p2.IsNormal(up, OCUtils.ANG_TOLERANCE);
             // The X direction is up crossed with the axis, so up must not be parallel to p1-p2 or
             // the axis cannot be built.
             Axis3 = new OCgp_Ax3(p1, p1p2, up.Crossed(p1p2));
@@ -69,7 +67,7 @@ namespace GALRERIO.Cad.CoreLib
         public static OCTopoDS_Shape CretaeStraightTubeShape(OCgp_Ax3 axis, Profile2D profile, double length)
         {
             var p1 = axis.Location();
-            var p2 = p1.MovePoint(axis.Direction(), length);
+            var p2 = OCUtils.MovePoint(p1, axis.Direction(), length);
             return Profile2D.MakePrismFromProfile(profile, p1, p2, axis.YDirection());
         }
         public static OCTopoDS_Shape CretaeStraightTubeShape(OCgp_Ax3 axis, MaterialProfile2D p, double length)
@@ -87,7 +85,7 @@ namespace GALRERIO.Cad.CoreLib
                 return Axis3; //The original
             // Works on a copy so that moving and reversing it leaves the tube's own Axis3
             // unchanged.
-            var newAxis = Axis3.CopyAx3();
+            var newAxis = OCUtils.CopyAx3(Axis3);
             newAxis.SetLocation(Point(1));
             newAxis.ZReverse();
             return newAxis;
@@ -225,13 +223,13 @@ namespace GALRERIO.Cad.CoreLib
 
                 var axisDir = axisNew.Direction();
                 var pDir = OCUtils.GetDir(pOld, pNew);
-                if (!axisDir.IsEqual(pDir, OCUtils.AngularPrecision))
+                if (!axisDir.IsEqual(pDir, OCUtils.ANG_TOLERANCE))
                 {
                     var angle = axisDir.Angle(pDir);
                     OCgp_Dir crossDir;
                     // For an antiparallel direction the cross product vanishes, so any normal of
                     // the axis serves as the pivot for the 180 degree turn.
-                    if (axisDir.IsParallel(pDir, OCUtils.AngularPrecision))
+                    if (axisDir.IsParallel(pDir, OCUtils.ANG_TOLERANCE))
                         crossDir = OCUtils.GetNormal(axisDir);
                     else
                         crossDir = axisDir.Crossed(pDir);
@@ -253,11 +251,11 @@ namespace GALRERIO.Cad.CoreLib
 
                 var axisDir = axisNew.Direction();
                 var pDir = OCUtils.GetDir(pNew, pOld);
-                if (!axisDir.IsEqual(pDir, OCUtils.AngularPrecision))
+                if (!axisDir.IsEqual(pDir, OCUtils.ANG_TOLERANCE))
                 {
                     var angle = axisDir.Angle(pDir);
                     OCgp_Dir crossDir;
-                    if (axisDir.IsParallel(pDir, OCUtils.AngularPrecision))
+                    if (axisDir.IsParallel(pDir, OCUtils.ANG_TOLERANCE))
                         crossDir = OCUtils.GetNormal(axisDir);
                     else
                         crossDir = axisDir.Crossed(pDir);
@@ -314,7 +312,7 @@ namespace GALRERIO.Cad.CoreLib
                     var lin = gLine.Lin();
                     // An edge matches only if it is a straight line parallel to d that passes
                     // through p; curved edges are skipped.
-                    if (lin.Direction().IsParallel(d, OCUtils.AngularPrecision) &&
+                    if (lin.Direction().IsParallel(d, OCUtils.ANG_TOLERANCE) &&
                         lin.Distance(p).IsZero())
                         list.Add(edge);
                 }
@@ -533,19 +531,19 @@ namespace GALRERIO.Cad.CoreLib
             // length. For any other version the points stay null and the length NaN.
             if (dd.Version.Major == 1)
             {
-                p1 = new OCgp_Pnt(dd.GetPointFromDataDicTionary("Point(0)")); ;
-                p2 = new OCgp_Pnt(dd.GetPointFromDataDicTionary("Point(1)"));
-                OCgp_Dir up = new OCgp_Dir(dd.GetPointFromDataDicTionary("UpVector"));
+                p1 = new OCgp_Pnt(OCSerialize.GetPointFromDataDicTionary(dd, "Point(0)")); ;
+                p2 = new OCgp_Pnt(OCSerialize.GetPointFromDataDicTionary(dd, "Point(1)"));
+                OCgp_Dir up = new OCgp_Dir(OCSerialize.GetPointFromDataDicTionary(dd, "UpVector"));
                 var p1p2 = OCUtils.GetDir(p1, p2);
                 ax3 = new OCgp_Ax3(p1, p1p2, up.Crossed(p1p2));
                 length = p1.Distance(p2);
             }
             else if (dd.Version.Major == 2)
             {
-                ax3 = dd.GetAx3FromDataDicTionary("Axis3");
+                ax3 = OCSerialize.GetAx3FromDataDicTionary(dd, "Axis3");
                 length = dd.GetDouble("Length");
                 p1 = ax3.Location();
-                p2 = p1.MovePoint(ax3.Direction(), length);
+                p2 = OCUtils.MovePoint(p1, ax3.Direction(), length);
             }
             EndPoints = new OCgp_Pnt[2] { p1, p2 };
         }
@@ -607,7 +605,7 @@ namespace GALRERIO.Cad.CoreLib
             dd.AddValue("_profileModifiedDate", ProfileModifiedDate);
             dd.AddValue("Length", Length);
             dd.AddValue("ReverseIsChecked", ReverseIsChecked);
-            dd.AddAx3ToDataDicTionary("Axis3", Axis3);
+            OCSerialize.AddAx3ToDataDicTionary(dd, "Axis3", Axis3);
         }
 
 

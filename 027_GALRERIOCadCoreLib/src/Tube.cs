@@ -897,7 +897,7 @@ namespace GALRERIO.Cad.CoreLib
             distMax = double.NaN;
             distMin = double.NaN;
             var vertexMap = new OCTopTools_IndexedMapOfShape(10);
-            OCTopExp.MapShapes(transformToLocal, OCTopAbs_ShapeEnum.VERTEX, vertexMap);
+            OCTopExp.MapShapes(transformToLocal, OCTopAbs_ShapeEnum.TopAbs_VERTEX, vertexMap);
             var pln = GetEndPlane(0);
 
             for (var i = 1; i <= vertexMap.Extent(); i++)
@@ -1221,14 +1221,14 @@ namespace GALRERIO.Cad.CoreLib
             res.ValidForProduction = false;
             res.InvalidDescription = "";
 
-            // A length equal to TubeLen, within tolerance, already counts as too long.
-            if (Length > MaterialDescription.TubeLen || OCUtils.EqualValue(Length, MaterialDescription.TubeLen))
+            // A length equal to TubeLenMax, within tolerance, already counts as too long.
+            if (Length > MaterialDescription.TubeLenMax || OCUtils.EqualValue(Length, MaterialDescription.TubeLenMax))
             {
                 res.InvalidDescription = TR.Translate("Tube is too long");
                 return res;
             }
 
-            if (Length < MaterialDescription.TubeLenMin || OCUtils.EqualValue(Length, MaterialDescription.TubeLen))
+            if (Length < MaterialDescription.TubeLenMin || OCUtils.EqualValue(Length, MaterialDescription.TubeLenMax))
             {
                 res.InvalidDescription = TR.Translate("Tube is too short");
                 return res;
@@ -1478,6 +1478,16 @@ namespace GALRERIO.Cad.CoreLib
         public SurfaceCoordinatePair GetSurfaceCoordinate(OCgp_Pnt2d windingCoordinate)
         {
             return GetSurfaceCalculator().To3D(windingCoordinate);
+        }
+
+        public virtual bool GetSurfaceCoordinate(OCgp_Pnt2d wc, out OCgp_Pnt p, out OCgp_Dir normal)
+        {
+            return GetSurfaceCalculator().Get3D(wc, out p, out normal);
+        }
+
+        public virtual OCgp_Pnt2d GetWindingCoordinate(OCgp_Pnt pointOnOuterShell)
+        {
+            return GetSurfaceCalculator().To2D(pointOnOuterShell);
         }
 
 
@@ -2000,7 +2010,7 @@ namespace GALRERIO.Cad.CoreLib
             {
                 if (_shellDetection == null)
                 {
-                    this._shellDetection = ShellsDetect.Detect(Shape, GetTubeData(), printDebugInfo: false);
+                    this._shellDetection = ShellsDetect.Detect(Shape, GetTubeData());
                 }
 
                 return this._shellDetection;

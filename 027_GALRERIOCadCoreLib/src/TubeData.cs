@@ -14,7 +14,7 @@ namespace GALRERIO.Cad.CoreLib
     {
         public TubeData(OCgp_Pnt p1, OCgp_Pnt p2, OCgp_Dir up, double length, Profile2D profile)
         {
-            OCgp_Dir dir = Direction(p1, p2);
+            OCgp_Dir dir = GALRERIO.Cad.CCUtils.TopoExtensions.Direction(p1, p2);
             // up must not be parallel to p1→p2, or the cross product has no direction. UpVector
             // ends up as up with its component along dir removed.
             OCgp_Dir normal = up.Crossed(dir);

@@ -68,7 +68,7 @@ namespace GALRERIO.Cad.CoreLib
             {
                 foreach (OCgp_Pnt pt in ed.SegementateEdge(deflection, 0, true).Points)
                 {
-                    double ext = pt.SignedDistance(pln);
+                    double ext = SignedDistance(pt, pln);
                     b.Join(ext);
                 }
             }

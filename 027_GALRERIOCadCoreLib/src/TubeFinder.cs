@@ -99,7 +99,7 @@ namespace GALRERIO.Cad.CoreLib
 					double paramOnBase;
 					double paramOnOther;
 
-					if (((other as StraightTube).Line).IntersectLineLine((baseTube as StraightTube).Line, out paramOnBase, out paramOnOther))
+					if (OCUtils.IntersectLineLine(((other as StraightTube).Line), (baseTube as StraightTube).Line, out paramOnBase, out paramOnOther))
 					{
 						// Divides by length to turn the intersection parameters into fractions
 						// along the tube, 0 at one end and 1 at the other.
@@ -158,7 +158,7 @@ namespace GALRERIO.Cad.CoreLib
 				{
 					double paramOnBase;
 					double paramOnOther;
-					if (((other as StraightTube).Line).IntersectLineLine((baseTube as StraightTube).Line, out paramOnBase, out paramOnOther))
+					if (OCUtils.IntersectLineLine(((other as StraightTube).Line), (baseTube as StraightTube).Line, out paramOnBase, out paramOnOther))
 					{
 						paramOnBase = paramOnBase / other.Length;
 						paramOnOther = paramOnOther / baseTube.Length;

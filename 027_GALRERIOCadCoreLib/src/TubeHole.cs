@@ -1,6 +1,5 @@
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
-using GALRERIO.Cad.CoreLib.Diagnosis;
 using GALRERIO.Cad.CoreLib.TubeReconstruction;
 using System;
 using System.Collections.Generic;
@@ -167,7 +166,7 @@ namespace GALRERIO.Cad.CoreLib
                 break;
             }
 
-            var d1 = m1.Tube.GetNormalToSurface(pnt1, debugForCornerRadius: true);
+            var d1 = m1.Tube.GetNormalToSurface(pnt1, outer: true);
             // Both normals use m1's tube axis, so comparing holes from different tubes mixes
             // frames.
             d1 = TubeReconstructionHelpers.GetNormalAxis(new OCgp_Ax1(pnt1, d1), m1.Tube.Axis3.Axis()).Direction();
@@ -179,7 +178,7 @@ namespace GALRERIO.Cad.CoreLib
                 break;
             }
 
-            var d2 = m2.Tube.GetNormalToSurface(pnt2, debugForCornerRadius: true);
+            var d2 = m2.Tube.GetNormalToSurface(pnt2, outer: true);
             d2 = TubeReconstructionHelpers.GetNormalAxis(new OCgp_Ax1(pnt2, d2), m1.Tube.Axis3.Axis()).Direction();
 
             var result = CompareDir(d1, d2);
@@ -609,7 +608,7 @@ namespace GALRERIO.Cad.CoreLib
             var outerWire = OuterWire;
             foreach (var e in OCIt.Edges(outerWire))
             {
-                if (e.Curve() is OCGeom_Line && e.GetEdgeLength() > criteriaLength)
+                if (e.Curve() is OCGeom_Line && OCUtils.GetEdgeLength(e) > criteriaLength)
                 {
                     lines.Add(e);
                 }

@@ -1,16 +1,13 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ModelingData = BELTETRA.OCDotNet.ModelingData;
 using System.Linq;
-using Foundation = BELTETRA.OCDotNet.Foundation;
 using System.Drawing;
 using BELTETRA.OCDotNet;
 using StructuredStorage = WindMill.StructStorage;
 using Archive = WindMill.Archive;
 using GALRERIO.Cad.Utils;
 using GALRERIO.Cad.Translator;
-using GALRERIO.Cad.Logger.DebugLog;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib.TubeReconstruction;
 using ICSharpCode.SharpZipLib.Zip;
@@ -139,7 +136,7 @@ namespace GALRERIO.Cad.CoreLib
             {
                 foreach (var item in this)
                 {
-                    if (item.TubeHoleCalcualationStatus.HoleCutCalculationResult ==  HoleCutCalculationResult.Failed || item.TubeHoleCalcualationStatus.HoleCutCalculationResult == HoleCutCalculationResult.NotDone)
+                    if (item.TubeHoleCalcualationStatus.HoleCutCalculationResult ==  HoleCutCalculationResult.Failed || item.TubeHoleCalcualationStatus.HoleCutCalculationResult == HoleCutCalculationResult.NotCalculated)
                     {
                         return false;
                     }

@@ -58,6 +58,14 @@ namespace GALRERIO.Cad.CoreLib
         }
 
         /// <summary>
+        /// Returns the cylindrical surface of the face, or null.
+        /// </summary>
+        public static OCGeom_CylindricalSurface GetCilindrical(FaceInfo face)
+        {
+            return face.GetSurfaceOfType<OCGeom_CylindricalSurface>();
+        }
+
+        /// <summary>
         /// Returns the toroidal surface of the face. A revolved circle is turned into an equivalent
         /// torus: the major radius is the distance from the circle centre to the revolution
         /// location, and the minor radius is the circle radius. Returns null otherwise.

@@ -3,7 +3,6 @@ using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.Logger;
 using GALRERIO.Cad.Utils;
-using GALRERIO.Cad.WindmillUtils;
 using WindMill.StructStorage;
 
 namespace GALRERIO.Cad.CoreLib

@@ -1,6 +1,7 @@
 using System;
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
+using GALRERIO.Cad.CoreLib.WindingMaking;
 using GALRERIO.Cad.Logger;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -180,7 +181,7 @@ namespace GALRERIO.Cad.CoreLib
             // min -150 with wl=100 takes two moves and ends at 50.
             while(!min1.IsZero() && min1 < 0)
             {
-                MovePoints(points, 0, wl);
+                OCGP.MovePoints(points, 0, wl);
                 min1 += wl;
                 shift++;
             }
@@ -216,7 +217,7 @@ namespace GALRERIO.Cad.CoreLib
             var pointsFirst = points.GetRange(0, index + 1);
             var pointsSecond = OCGP.Copy(points.GetRange(index, points.Count - index - 1)).ToList();
 
-            MovePoints(pointsSecond, 0, deltaY);
+            OCGP.MovePoints(pointsSecond, 0, deltaY);
 
             pointsSecond.AddRange(pointsFirst);
 
@@ -379,13 +380,13 @@ namespace GALRERIO.Cad.CoreLib
         private IEnumerable<OCgp_Pnt2d> ShiftPointsY(double wl, IEnumerable<OCgp_Pnt2d> points2D)
         {
             foreach (var p0 in points2D)
-                yield return Pnt(p0.X(), p0.Y() + wl);
+                yield return OC.Pnt(p0.X(), p0.Y() + wl);
         }
 
         static OCTopoDS_Edge MakeInfiniteHorizontalEdge(double y)
         {
             var len = 100000.0;
-            return Pnt(-len, y).MakeEdgeTo(Pnt(len, y));
+            return OC.Pnt(-len, y).MakeEdgeTo(OC.Pnt(len, y));
         }
 
         /// <summary>
@@ -399,7 +400,7 @@ namespace GALRERIO.Cad.CoreLib
             foreach (var curParam in parameters)
             {
                 if (lastValue.HasValue && !CompareExtensions.EqualValue(curParam, lastValue.Value))
-                    edges.Add(Edge(curve, lastValue.Value, curParam));
+                    edges.Add(OC.Edge(curve, lastValue.Value, curParam));
                 lastValue = curParam;
             }
             return edges;

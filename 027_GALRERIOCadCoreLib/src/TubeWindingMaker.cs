@@ -1,17 +1,13 @@
-using BELTETRA.NPlugins.GALRERIO.DeltaTube;
 using BELTETRA.OCDotNet;
 using Exception = System.Exception;
 using GALRERIO.Cad.CoreLib.WindingMaking;
 using GALRERIO.Cad.CCUtils;
-using GALRERIO.Cad.CoreLib.Transformation;
-using GALRERIO.CAD.Model;
 using GALRERIO.Cad.Translator;
 using GALRERIO.Cad.Utils;
 using GALRERIO.Cad.Logger;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UI.Models.Tube;
 
 namespace GALRERIO.Cad.CoreLib
 {
@@ -20,11 +16,11 @@ namespace GALRERIO.Cad.CoreLib
     /// </summary>
     public static class TubeWindingMaker
     {
-        public static  WindingServices.TubeWindingInfo MakeWindingInfo(TubeData tubeData, double deflection, ISurfaceCoordCalculator calculator)
+        public static  TubeWindingInfo MakeWindingInfo(TubeData tubeData, double deflection, ISurfaceCoordCalculator calculator)
         {
             // Builds the flat strip layout for a tube: the strip runs along X from the first tube
             // point for the length between points 0 and 1, and spans one profile period along Y.
-            var result = new WindingServices.TubeWindingInfo() { Deflection = deflection };
+            var result = new TubeWindingInfo() { Deflection = deflection };
             // 产生管子的展开
             var windingLocation = tubeData.CalcWindingLocation(calculator);
             result.WindingLocation = windingLocation;
@@ -171,7 +167,7 @@ namespace GALRERIO.Cad.CoreLib
 
             bool isSinglePlanerFace = false;
 
-            OCTopoDS_Shape sideFacesCompoundOnLayoutSurfaces = wiresOnTubeHole.SideFacesCompound;
+            OCTopoDS_Compound sideFacesCompoundOnLayoutSurfaces = wiresOnTubeHole.SideFacesCompound;
             return new ContourWiresInfo(combinedFace2DOnLayoutSurfaces,
                 combinedPointsList2d,
                 combinedWire2DCorrected,
@@ -185,9 +181,9 @@ namespace GALRERIO.Cad.CoreLib
                 outerShell,
                 innerShell,
                 wiresOnTubeHole.ContourType,
-                isPartOfTorus: isPartOfTorus,
-                isSinglePlanerFace: isSinglePlanerFace,
-                shell: shellInfo.Shape);
+                isOpenWire: isPartOfTorus,
+                isInternal: isSinglePlanerFace,
+                tubeShape: shellInfo.Shape);
         }
 
         /// <summary>

@@ -106,7 +106,7 @@ namespace GALRERIO.Cad.CoreLib
 
             // Sewing yields a shell for a closed boundary; it is turned into a solid so the output
             // matches a solid input.
-            if (s4.ShapeType() == OCTopAbs_ShapeEnum.Shell)
+            if (s4.ShapeType() == OCTopAbs_ShapeEnum.TopAbs_SHELL)
             {
                 s4 = new OCBRepBuilderAPI_MakeSolid(s4.AsShell()).Solid();
             }
@@ -114,7 +114,7 @@ namespace GALRERIO.Cad.CoreLib
 
             // A compound input with a non-compound result is wrapped so the output keeps the
             // input's top-level type.
-            if (te == OCTopAbs_ShapeEnum.Compound && s4.ShapeType() != OCTopAbs_ShapeEnum.Compound)
+            if (te == OCTopAbs_ShapeEnum.TopAbs_COMPOUND && s4.ShapeType() != OCTopAbs_ShapeEnum.TopAbs_COMPOUND)
             {
                 var cp = OCCBuilder.MakeCompound();
                 OCCBuilder.Add(cp, s4);
@@ -142,7 +142,7 @@ namespace GALRERIO.Cad.CoreLib
                 OCGeom_Curve c = e.Curve(out double p1, out double p2);
                 // Each boundary edge must project onto the cylinder as a 2D curve; one failed
                 // projection abandons the whole merge.
-                if (!proj.Perform(c, p1, p2, c2, OCGeomAbs_Shape.C2))
+                if (!proj.Perform(c, p1, p2, c2, OCGeomAbs_Shape.GeomAbs_C2))
                 {
                     return null;
                 }

@@ -84,7 +84,7 @@ namespace GALRERIO.Cad.CoreLib
             List<OCTopoDS_Vertex> vtxList = new List<OCTopoDS_Vertex>();
             foreach (var item in this)
             {
-                vtxList.Add(item.MakeVertex());
+                vtxList.Add(OCUtils.MakeVertex(item));
             }
             return vtxList;
         }

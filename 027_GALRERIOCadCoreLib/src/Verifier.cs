@@ -88,7 +88,7 @@ namespace GALRERIO.Cad.CoreLib
             if (tube.IsUserDefined)
                 return 0;
 
-            double tubeLenMax = tube.MaterialDescription.TubeLen;
+            double tubeLenMax = tube.MaterialDescription.TubeLenMax;
             double tubeLenMin = tube.MaterialDescription.TubeLenMin;
             int count = 0;
             // Only one bound is reported: a tube below the minimum is never also tested against

@@ -141,21 +141,21 @@ namespace GALRERIO.Cad.CoreLib
         /// </summary>
         public static OCTopoDS_Wire MakeOffset(OCTopoDS_Wire wire, double offset, bool isOpen)
         {
-            OCTopoDS_Wire offsetWire = MakeOffset(wire, offset, OCGeomAbs_JoinType.OCGeomAbs_Arc, isOpen);
+            OCTopoDS_Wire offsetWire = MakeOffset(wire, offset, OCGeomAbs_JoinType.GeomAbs_Arc, isOpen);
             if (offsetWire == null && !isOpen)
             {
                 // Rebuilding from ColinearPoints gives a simpler wire when the arc join fails on
                 // the original edges.
                 var colinearWire = BuildWireFromColinearPoints(new ColinearPoints(wire.PointsOfWire()));
-                offsetWire = MakeOffset(colinearWire, offset, OCGeomAbs_JoinType.OCGeomAbs_Tangent, isOpen);
+                offsetWire = MakeOffset(colinearWire, offset, OCGeomAbs_JoinType.GeomAbs_Tangent, isOpen);
             }
             if (offsetWire == null)
             {
-                offsetWire = MakeOffset(wire, offset, OCGeomAbs_JoinType.OCGeomAbs_Intersection, isOpen);
+                offsetWire = MakeOffset(wire, offset, OCGeomAbs_JoinType.GeomAbs_Intersection, isOpen);
             }
             if (offsetWire == null)
             {
-                offsetWire = MakeOffset(wire, offset, OCGeomAbs_JoinType.OCGeomAbs_Tangent, isOpen);
+                offsetWire = MakeOffset(wire, offset, OCGeomAbs_JoinType.GeomAbs_Tangent, isOpen);
             }
 
             if (offsetWire != null)

@@ -33,7 +33,7 @@ namespace GALRERIO.Cad.CoreLib
 
             // The plain explorer visits a vertex once per edge it bounds, so shared vertices
             // appear more than once in Vertices.
-            var exp1 = new OCTopExp_Explorer(Wire, OCTopAbs_ShapeEnum.SHAPE_VERTEX, OCTopAbs_ShapeEnum.SHAPE_SHAPE);
+            var exp1 = new OCTopExp_Explorer(Wire, OCTopAbs_ShapeEnum.TopAbs_VERTEX, OCTopAbs_ShapeEnum.TopAbs_SHAPE);
             while (exp1.More())
             {
                 var vertex = OCTopoDS.Vertex(exp1.Current());

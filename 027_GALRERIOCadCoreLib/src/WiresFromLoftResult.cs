@@ -147,7 +147,7 @@ namespace GALRERIO.Cad.CoreLib
 
 
                 // Any type other than UniformPoint yields just the two end parameters of the edge.
-                if (type == LoftPointsMakerType.UniformPoint)
+                if (type == LoftPointsMakerType.Uniform)
                 {
                     foreach (double param in CurveUniform.Uniform(aCurve, reversedOnOutEdge, isStraightEdge))
                     {

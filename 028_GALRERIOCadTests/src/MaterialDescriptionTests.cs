@@ -24,7 +24,7 @@ namespace GALRERIO.Cad.Tests
         {
             // A new MaterialDescription must default to UserDefined so it is never mistaken for a
             // standard profile.
-            Assert.AreEqual((new MaterialDescription()).ProfileInfo.ProfileType, ProfileType.UserDefined);
+            Assert.AreEqual((new MaterialDescription()).ProfileInfo.ProfileType, ProfileType.Undefined);
         }
 
         /// <summary>

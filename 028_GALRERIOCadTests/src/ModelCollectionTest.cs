@@ -93,7 +93,7 @@ namespace GALRERIO.Cad.Tests
         public void ModelCollectionContainsTest()
         {
             // Contains on null must return false, without throwing, even on an empty collection.
-            Assert.AreEqual(false, collection.Contains(null));
+            Assert.AreEqual(false, collection.Contains((ModelItem)null));
             var item = new ModelItem();
             collection.Add(item);
             Assert.AreEqual(true, collection.Contains(item));

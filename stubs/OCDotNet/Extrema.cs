@@ -93,7 +93,7 @@ namespace BELTETRA.OCDotNet
         public static bool Parameters(OCGeom_Surface s, OCgp_Pnt p, double maxDist, ref double u, ref double v) => false;
     }
 
-    public abstract partial class OCGeom2d_Curve : OCStandard_Transient { }
+    public partial class OCGeom2d_Curve : OCStandard_Transient { }
 
     public static partial class OCGeomAPI
     {

@@ -56,9 +56,9 @@ namespace GALRERIO.Cad.CoreLib.Algorithms
             OCgp_Trsf tr1 = tube.TransFormationXY.Inverted();
             
             OCTopoDS_Shape cuttingShape =
-                CuttingShape
+                OCUtils.MakePrism(CuttingShape
                     .TransformShape(tr1)
-                    .MakePrism(tube.Dir, param1 * tube.Length, param2 * tube.Length);
+                    , tube.Dir, param1 * tube.Length, param2 * tube.Length);
             return cuttingShape;
         }
     }
@@ -119,7 +119,7 @@ namespace GALRERIO.Cad.CoreLib.Algorithms
 
                 foreach (var inputCutting in _input.InputCuttingShapes)
                 {
-                    var cuttedShape = outShape.NewShape.CutShape(inputCutting.Shape);
+                    var cuttedShape = OCUtils.CutShape(outShape.NewShape, inputCutting.Shape);
                     if (cuttedShape != null)
                     {
                         outShape.NewShape = cuttedShape;

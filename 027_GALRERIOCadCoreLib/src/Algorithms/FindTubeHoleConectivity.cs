@@ -122,10 +122,10 @@ namespace GALRERIO.Cad.CoreLib.Algorithms
         {
             foreach (var edge in wire.EdgesOfWire())
             {
-                var c = edge.CurveFromEdge();
+                var c = OCUtils.CurveFromEdge(edge);
                 if (c != null)
                 {
-                    var p2 = c.ProjectPointOnCurve(p);
+                    var p2 = OCUtils.ProjectPointOnCurve(p, c);
                     if (p2 != null)
                     {
                         // A point counts as on the wire when its projection lies within 0.2.

@@ -301,7 +301,7 @@ namespace GALRERIO.Cad.CoreLib.DSTV
         
         private OCTopoDS_Shape GetHoleShapeFromData(DSTVHolePoint holePoint)
         {
-            if(holePoint.HoleType == DSTVHoleType.Through|| holePoint.HoleType == DSTVHoleType.RightThread || holePoint.HoleType == DSTVHoleType.LeftThread && !holePoint.IsSlotted)
+            if(holePoint.HoleType == DSTVHoleType.Full|| holePoint.HoleType == DSTVHoleType.RightThread || holePoint.HoleType == DSTVHoleType.LeftThread && !holePoint.IsSlotted)
             {
                 var holeheight = holePoint.Depth;
                 if(holeheight.IsZero())
@@ -522,7 +522,7 @@ namespace GALRERIO.Cad.CoreLib.DSTV
         {
             switch(dimensionReferenceType)
             {
-                case (DSTVPointDimensionReferenceType.FromEdge):
+                case (DSTVPointDimensionReferenceType.BottomEdge):
                     {
                         // Both reference types are treated the same way. Y is shifted by the
                         // plane's bottom edge value, which is negative flange width on the flange

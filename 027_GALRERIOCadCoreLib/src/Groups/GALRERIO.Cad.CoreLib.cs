@@ -2,11 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using BELTETRA.OCDotNet.ModelingData;
 
 namespace GALRERIO.Cad.CoreLib.Groups
 {
-    public class ItemGroupItem : BELTETRA.OCDotNet.ModelingData.ModelItem
+    public class ItemGroupItem : GALRERIO.Cad.CoreLib.ModelItem
     {
         protected const string CATEGORY_VISUAL_ASPECTS = "3) Visibility aspects";
         protected const string CATEGORY_INFO = "2) Info";
@@ -18,7 +17,7 @@ namespace GALRERIO.Cad.CoreLib.Groups
 
         public ItemGroupItem() { }
 
-        public ItemGroupItem(BELTETRA.OCDotNet.ModelingData.ModelItem owner) : base(owner) { }
+        public ItemGroupItem(GALRERIO.Cad.CoreLib.ModelItem owner) : base(owner) { }
 
         public string GroupId
         {
@@ -54,7 +53,7 @@ namespace GALRERIO.Cad.CoreLib.Groups
         }
     }
 
-    public class ItemGroup : BELTETRA.OCDotNet.ModelingData.ModelItem
+    public class ItemGroup : GALRERIO.Cad.CoreLib.ModelItem
     {
         public static class EventType
         {
@@ -86,7 +85,7 @@ namespace GALRERIO.Cad.CoreLib.Groups
         /// Items are returned lazily as the caller enumerates. Changing the group during that
         /// enumeration throws, so use GetItemsOfType when a snapshot is needed.
         /// </summary>
-        public IEnumerable<T> ItemsOfType<T>() where T : BELTETRA.OCDotNet.ModelingData.ModelItem
+        public IEnumerable<T> ItemsOfType<T>() where T : GALRERIO.Cad.CoreLib.ModelItem
         {
             foreach (ItemGroupItem item in _items)
             {
@@ -97,7 +96,7 @@ namespace GALRERIO.Cad.CoreLib.Groups
             }
         }
 
-        public List<T> GetItemsOfType<T>() where T : BELTETRA.OCDotNet.ModelingData.ModelItem
+        public List<T> GetItemsOfType<T>() where T : GALRERIO.Cad.CoreLib.ModelItem
         {
             return new List<T>(ItemsOfType<T>());
         }
@@ -355,9 +354,9 @@ namespace GALRERIO.Cad.CoreLib.Groups
             List<BELTETRA.OCDotNet.OCTopoDS_Shape> shapes = new List<BELTETRA.OCDotNet.OCTopoDS_Shape>();
             foreach (ItemGroupItem item in Items)
             {
-                if (item is GALRERIO.Cad.CoreLib.Plates.ShapeItem)
+                if (item is GALRERIO.Cad.CoreLib.ShapeItem)
                 {
-                    shapes.AddRange((item as GALRERIO.Cad.CoreLib.Plates.ShapeItem).GetAllShapes());
+                    shapes.AddRange((item as GALRERIO.Cad.CoreLib.ShapeItem).GetAllShapes());
                 }
             }
             return shapes;
@@ -371,9 +370,9 @@ namespace GALRERIO.Cad.CoreLib.Groups
         {
             foreach (ItemGroupItem item in Items)
             {
-                if (item is GALRERIO.Cad.CoreLib.Plates.ShapeItem)
+                if (item is GALRERIO.Cad.CoreLib.ShapeItem)
                 {
-                    GALRERIO.Cad.CoreLib.Plates.ShapeItem shapeItem = item as GALRERIO.Cad.CoreLib.Plates.ShapeItem;
+                    GALRERIO.Cad.CoreLib.ShapeItem shapeItem = item as GALRERIO.Cad.CoreLib.ShapeItem;
                     yield return shapeItem.Shape;
                     foreach (BELTETRA.OCDotNet.OCTopoDS_Shape partnerShape in shapeItem.PartnerShapes)
                     {
@@ -399,9 +398,9 @@ namespace GALRERIO.Cad.CoreLib.Groups
                 int count = 0;
                 foreach (ItemGroupItem item in _items)
                 {
-                    if (item is GALRERIO.Cad.CoreLib.Plates.ShapeItem)
+                    if (item is GALRERIO.Cad.CoreLib.ShapeItem)
                     {
-                        GALRERIO.Cad.CoreLib.Plates.ShapeItem shapeItem = item as GALRERIO.Cad.CoreLib.Plates.ShapeItem;
+                        GALRERIO.Cad.CoreLib.ShapeItem shapeItem = item as GALRERIO.Cad.CoreLib.ShapeItem;
                         count += shapeItem.NrOfItems;
                     }
                     else
@@ -554,7 +553,7 @@ namespace GALRERIO.Cad.CoreLib.Groups
             return false;
         }
 
-        public BELTETRA.OCDotNet.ModelingData.ModelItem SingleItem()
+        public GALRERIO.Cad.CoreLib.ModelItem SingleItem()
         {
             // IsSingleItem checks the weighted Count, not the list length. A lone item with
             // NrOfItems of 2 therefore gives null here, and a single item that reports one gives
@@ -611,7 +610,7 @@ namespace GALRERIO.Cad.CoreLib.Groups
             Name = name;
             // The item is renamed only when SingleItem returns one, so a group with several items,
             // or one weighted item, keeps its item names unchanged.
-            BELTETRA.OCDotNet.ModelingData.ModelItem singleItem = SingleItem();
+            GALRERIO.Cad.CoreLib.ModelItem singleItem = SingleItem();
             if (singleItem != null)
             {
                 singleItem.Name = name;
@@ -619,7 +618,7 @@ namespace GALRERIO.Cad.CoreLib.Groups
         }
     }
 
-    public class ItemGroups : BELTETRA.OCDotNet.ModelingData.TypedModelItemCollection<ItemGroup>
+    public class ItemGroups : GALRERIO.Cad.CoreLib.TypedModelItemCollection<ItemGroup>
     {
         public static class EventType
         {
@@ -730,7 +729,7 @@ namespace GALRERIO.Cad.CoreLib.Groups
             return -1;
         }
 
-        public ItemGroup GetOrCreateGroupByShapeItem(GALRERIO.Cad.CoreLib.Plates.ShapeItem shapeItem)
+        public ItemGroup GetOrCreateGroupByShapeItem(GALRERIO.Cad.CoreLib.ShapeItem shapeItem)
         {
             string groupName = Path.GetFileNameWithoutExtension(shapeItem.ImportFileName);
             // Groups are keyed by the full import path, so shape items imported from the same file
@@ -920,7 +919,7 @@ namespace GALRERIO.Cad.CoreLib.Groups
 
         public void HideAllItems()
         {
-            foreach (BELTETRA.OCDotNet.ModelingData.ModelItem item in _items)
+            foreach (GALRERIO.Cad.CoreLib.ModelItem item in _items)
             {
                 ((ItemGroup)item).HideAllItems();
             }

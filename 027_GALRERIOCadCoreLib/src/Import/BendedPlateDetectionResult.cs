@@ -52,7 +52,7 @@ namespace GALRERIO.Cad.CoreLib.Import
 			if (KFactorTables.Instance != null)
 				kfTable = KFactorTables.Instance.DefaultTable;
 
-			var algo = new UnfoldBendedPlateAlgo(shapeToUnfold, kfTable);
+			var algo = new UnfoldBendedPlateAlgo(shapeToUnfold, kfTable, null, false);
 
 			result.Exceptions.AddRange(algo.Exceptions);
 			result.DebugShapes.AddSubShape(algo.DebugShapes);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BELTETRA.OCDotNet;
-using BELTETRA.OCDotNet.OCTools;
 using GALRERIO.Cad.CCUtils;
 
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GALRERIO.CurveEditor;
 using GALRERIO.Cad.CCUtils;
 using BELTETRA.OCDotNet;
 

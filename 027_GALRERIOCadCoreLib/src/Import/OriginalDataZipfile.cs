@@ -1,7 +1,6 @@
 using System.IO;
 using ICSharpCode.SharpZipLib.Zip;
 using GALRERIO.Cad.Utils;
-using GALRERIO.Cad.CoreLib.Transaction;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib.Groups;
 

@@ -113,7 +113,7 @@ namespace GALRERIO.Cad.CoreLib.Import
 
 		public void LoadFromDataDictionary(DataDictionary dd)
 		{
-			int version = dd.Version;
+			int version = dd.Version.Major;
 			this.IsDetermined = dd.GetBoolean("IsDetermined");
 			this.IsCircular = dd.GetBoolean("IsCircular");
 			this.IsRectangular = dd.GetBoolean("IsRectangular");

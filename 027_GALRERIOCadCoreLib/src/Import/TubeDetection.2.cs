@@ -43,10 +43,10 @@ namespace GALRERIO.Cad.CoreLib.Import
       var list = FindTubeAxisCandidates(shape);
       if (list.Count == 0)
       {
-        var edge = shape.FindLongestStraightEdge();
+        var edge = OCUtils.FindLongestStraightEdge(shape);
         if (edge != null)
         {
-          edgeLength = edge.GetEdgeLength();
+          edgeLength = OCUtils.GetEdgeLength(edge);
           // May return null when the edge's end points coincide; the null axis is then rejected by
           // the axis-based TryDetect.
           ax = GetAx1FromEdge(edge);
@@ -68,19 +68,19 @@ namespace GALRERIO.Cad.CoreLib.Import
     }
     public static bool IsStraightEdge(OCTopoDS_Edge edge)
     {
-      var curve = edge.GetCurveFromEdge();
+      var curve = OCUtils.GetCurveFromEdge(edge);
       return curve is OCGeom_Line;
     }
     private static TubeDetectionResult TryDetect(OCTopoDS_Solid shape, OCTopoDS_Edge longestEdge)
     {
-      var length = longestEdge.GetEdgeLength();
+      var length = OCUtils.GetEdgeLength(longestEdge);
       var ax = GetAx1FromEdge(longestEdge);
       return TryDetect(shape, ax, length);
     }
     private static List<TubeAxisCandidate> FindTubeAxisCandidates(OCTopoDS_Solid shape)
     {
       var result = new List<TubeAxisCandidate>();
-      var faces = shape.Faces(OCTopAbs_ShapeEnum.SHAPE).ToList();
+      var faces = shape.Faces(OCTopAbs_ShapeEnum.TopAbs_SHAPE).ToList();
       // Takes faces from the end of the list so that each removal is cheap; every face is visited
       // exactly once.
       while (faces.Count > 0)
@@ -144,7 +144,7 @@ namespace GALRERIO.Cad.CoreLib.Import
       edgeLength = double.MinValue;
       ax = null;
       bool result = false;
-      foreach (var f in shape.Faces(OCTopAbs_ShapeEnum.SHAPE))
+      foreach (var f in shape.Faces(OCTopAbs_ShapeEnum.TopAbs_SHAPE))
       {
         double x1 = 0,
                x2 = 0,
@@ -221,7 +221,7 @@ namespace GALRERIO.Cad.CoreLib.Import
             var f = faceResult.IntersectingProfileFace;
             // The result axis runs from the profile centre projected onto the min plane to its
             // projection onto the max plane.
-            OCgp_Ax1 ax1 = new OCgp_Ax1(points[0], points[0].GetDir(points[1]));
+            OCgp_Ax1 ax1 = new OCgp_Ax1(points[0], OCUtils.GetDir(points[0], points[1]));
             bool okOk = true;
             if (checkBoundingBox)
             {
@@ -335,7 +335,7 @@ namespace GALRERIO.Cad.CoreLib.Import
         // vertices still count.
         foreach (var pnt in p.AsEdge().GetSegementatedEdge(0.5))
         {
-          var d = pnt.SignedDistance(plane);
+          var d = OCUtils.SignedDistance(pnt, plane);
           if (double.IsNaN(xMax))
           {
             xMax = d;
@@ -355,10 +355,10 @@ namespace GALRERIO.Cad.CoreLib.Import
       xMax = double.NaN;
       xMin = double.NaN;
       var plane = new OCgp_Pln(ax1.Location(), ax1.Direction());
-      OCTopExp_Explorer expVert = new OCTopExp_Explorer(shape, OCTopAbs_ShapeEnum.VERTEX, OCTopAbs_ShapeEnum.SHAPE);
+      OCTopExp_Explorer expVert = new OCTopExp_Explorer(shape, OCTopAbs_ShapeEnum.TopAbs_VERTEX, OCTopAbs_ShapeEnum.TopAbs_SHAPE);
       while (expVert.More())
       {
-        var d = OCTopoDS.Vertex(expVert.Current()).VertextToPnt().SignedDistance(plane);
+        var d = OCUtils.SignedDistance(OCUtils.VertextToPnt(OCTopoDS.Vertex(expVert.Current())), plane);
         if (double.IsNaN(xMax))
         {
           xMax = d;
@@ -456,14 +456,14 @@ namespace GALRERIO.Cad.CoreLib.Import
       {
         throw new ArgumentException("Invalid edge", "edge");
       }
-      var c = edge.GetCurveFromEdge();
+      var c = OCUtils.GetCurveFromEdge(edge);
       OCgp_Pnt p1, p2;
-      edge.GetPointsOfEdge(out p1, out p2);
+      OCUtils.GetPointsOfEdge(edge, out p1, out p2);
       // A closed edge has coincident ends and no direction to take, so null is returned.
       if (p1.IsEqual(p2, 0.001))
         return null;
 
-      return new OCgp_Ax1(p1, p1.GetDir(p2));
+      return new OCgp_Ax1(p1, OCUtils.GetDir(p1, p2));
     }
 
     public static double AreaOfFace(OCTopoDS_Face face)
@@ -495,7 +495,7 @@ namespace GALRERIO.Cad.CoreLib.Import
       if (face != null)
       {
         List<OCTopoDS_Wire> wires = new List<OCTopoDS_Wire>();
-        face.ConnectEdgesToWires(wires, 0.001);
+        OCUtils.ConnectEdgesToWires(face, wires, 0.001);
         // Two wires confirms the face has one outer boundary and one hole.
         if (wires.Count == 2)
         {
@@ -509,7 +509,7 @@ namespace GALRERIO.Cad.CoreLib.Import
     {
       // Shifts the plane by x along the axis, so x uses the same coordinates as CalcMinMax.
       return new OCgp_Pln(ax1.Location(), ax1.Direction())
-                .Translated(ax1.Direction().GetVec(x));
+                .Translated(OCUtils.GetVec(ax1.Direction(), x));
     }
 
     public static bool IsValidIntersectingLocation(double x, OCgp_Ax1 ax1,
@@ -587,7 +587,7 @@ namespace GALRERIO.Cad.CoreLib.Import
     private static OCTopoDS_Wire GetCircularWire(OCTopoDS_Wire wire)
     {
       var edges = new List<OCTopoDS_Edge>(wire.EdgesOfWire());
-      var eb = new OCBRepBuilderAPI_MakeEdge((edges[0].CurveFromEdge() as OCGeom_Circle).Circ());
+      var eb = new OCBRepBuilderAPI_MakeEdge((OCUtils.CurveFromEdge(edges[0]) as OCGeom_Circle).Circ());
       var wb = new OCBRepBuilderAPI_MakeWire(eb.Edge());
 
       return wb.Wire();
@@ -660,11 +660,11 @@ namespace GALRERIO.Cad.CoreLib.Import
 
     public static OCgp_Ax1 GetAxisForStraightEdge(OCTopoDS_Edge edge)
     {
-      var edgeCurve = edge.GetCurveFromEdge();
+      var edgeCurve = OCUtils.GetCurveFromEdge(edge);
       OCgp_Pnt p1, p2;
-      edge.GetPointsOfEdge(out p1, out p2);
+      OCUtils.GetPointsOfEdge(edge, out p1, out p2);
 
-      return new OCgp_Ax1(p1, p1.GetDir(p2));
+      return new OCgp_Ax1(p1, OCUtils.GetDir(p1, p2));
     }
     
 
@@ -681,8 +681,8 @@ namespace GALRERIO.Cad.CoreLib.Import
       OCgp_Pln plane1 = GetPlaneAt(xmin, ax);
       OCgp_Pln plane2 = GetPlaneAt(xmax, ax);
 
-      var p1 = loc.ProjectPointOnPlane(plane1);
-      var p2 = loc.ProjectPointOnPlane(plane2);
+      var p1 = OCUtils.ProjectPointOnPlane(loc, plane1);
+      var p2 = OCUtils.ProjectPointOnPlane(loc, plane2);
       return new OCgp_Pnt[] { p1, p2 };
     }
 

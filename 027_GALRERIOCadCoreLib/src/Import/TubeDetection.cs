@@ -2,7 +2,6 @@ using BELTETRA.OCDotNet;
 using GALRERIO.Cad.Utils;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.Translator;
-using GALRERIO.Cad.CoreLib.Utils;
 
 namespace GALRERIO.Cad.CoreLib.Import
 {

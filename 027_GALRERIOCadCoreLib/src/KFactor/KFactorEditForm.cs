@@ -10,7 +10,6 @@ using GALRERIO.Cad.Logger;
 
 namespace GALRERIO.Cad.CoreLib.KFactor
 {
-    using UIEvents = GALRERIO.Cad.CCUtils.BaseCAD.UIEvents;
     
     public class KFactorEditForm : Form
     {

@@ -1,5 +1,6 @@
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
+using WindMill.Archive;
 using System.Linq;
 
 namespace GALRERIO.Cad.CoreLib.Plates
@@ -61,8 +62,8 @@ namespace GALRERIO.Cad.CoreLib.Plates
 
             this.OuterShell = this.ShellDetection.ShellFeature.OuterShell.Shell;
             this.InnerShell = this.ShellDetection.ShellFeature.InnerShell.Shell;
-            this.OuterPlanerFace = this.OuterShell.Faces(OCTopAbs_ShapeEnum.SHAPE).First();
-            this.InnerPlanerFace = this.InnerShell.Faces(OCTopAbs_ShapeEnum.SHAPE).First();
+            this.OuterPlanerFace = this.OuterShell.Faces(OCTopAbs_ShapeEnum.TopAbs_SHAPE).First();
+            this.InnerPlanerFace = this.InnerShell.Faces(OCTopAbs_ShapeEnum.TopAbs_SHAPE).First();
             this.PlateDimension = GetPlateDimension(TopPlanerFace());
             // A flip occurs when the new corner direction is opposite the old one within an
             // angular tolerance of 0.01.

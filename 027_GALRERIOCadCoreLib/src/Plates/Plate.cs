@@ -1075,7 +1075,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
 			if (shapeSet == null)
 			{
                 //geen shape set dan uit datadictionary halen
-				ShapeSet.Face(dd.GetShapeFromDataDicTionary("PlanerFace"));
+				ShapeSet.Face(OCSerialize.GetShapeFromDataDicTionary(dd, "PlanerFace"));
 			}
          else if (shapeSet!=null&&dd.Contains("PlanerFaceIndex"))
          {
@@ -1086,10 +1086,10 @@ namespace GALRERIO.Cad.CoreLib.Plates
 			if (shapeSet == null)
 			{
                 //geen shape set dan uit datadictionary halen
-                _shape = dd.GetShapeFromDataDicTionary("Shape");
+                _shape = OCSerialize.GetShapeFromDataDicTionary(dd, "Shape");
                 if (dd.Contains("OrginalShape"))
                 {
-                    _orginalShape = dd.GetShapeFromDataDicTionary("OrginalShape");
+                    _orginalShape = OCSerialize.GetShapeFromDataDicTionary(dd, "OrginalShape");
                 }
                 else
                 {
@@ -1585,7 +1585,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
 		private List<OCTopoDS_Edge> TransformEdges(IEnumerable<OCTopoDS_Edge> edges, OCgp_Trsf tr)
 		{
 			var trEdges = new List<OCTopoDS_Edge>();
-			edges.ForEach(e =>
+			edges.ToList().ForEach(e =>
 			{
 				trEdges.Add(e.Transformed(tr));
 			});
@@ -1686,7 +1686,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
 						plateHole
 						);
 				}
-				if (plateHole.CuttingAttribute == HoleCuttingAttribute.Cut)
+				if (plateHole.CuttingAttribute == HoleCuttingAttribute.Combined)
 				{
 					AddOpenWires(
 						PlateSides[(int)ShellSide.Outer].OpenCuttings,

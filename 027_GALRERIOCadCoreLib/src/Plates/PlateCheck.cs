@@ -176,7 +176,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
 
             // X grinding always swaps the limits; Unknown swaps them only when the first
             // orientation fails, so either orientation may fit.
-            if (plate.GrindingDirectionType == GrindingDirectionType.X || (plate.GrindingDirectionType == GrindingDirectionType.Unknown && (bToSmallLength || bToLargeLength || bToSmallWidth || bToLargeWidth)))
+            if (plate.GrindingDirectionType == GrindingDirectionType.X || (plate.GrindingDirectionType == GrindingDirectionType.DontCare && (bToSmallLength || bToLargeLength || bToSmallWidth || bToLargeWidth)))
             {
                 bToSmallWidth = plate.Width < plate.PlateMaterial.MinLen - 0.001;
                 bToLargeWidth = plate.Width > plate.PlateMaterial.MaxLenNetto + 0.001;

@@ -25,7 +25,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
             this.Name = TR.Translate("Plates");
         }
 
-        public PlateCollection() : this(null) { }
+        public PlateCollection() : this((ModelItem)null) { }
 
         public PlateCollection(IEnumerable<Plate> plates)
             : this()

@@ -45,7 +45,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
                 // kept apart because only closed wires bound the face.
                 foreach (var w in engravingEdges.ConnectEdgesToWires(0.01, false))
                 {
-                    if (w.WireClosed())
+                    if (OCUtils.WireClosed(w))
                     {
                         closedEWs.Add(w);
                     }
@@ -60,7 +60,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
             {
                 foreach (var w in ignoredEdges.ConnectEdgesToWires(0.01, false))
                 {
-                    if (w.WireClosed())
+                    if (OCUtils.WireClosed(w))
                     {
                         closedIgnoredWs.Add(w);
                     }
@@ -73,7 +73,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
 
             foreach (var w in cuttingEdges.ConnectEdgesToWires(0.01, false))
             {
-                if (w.WireClosed())
+                if (OCUtils.WireClosed(w))
                 {
                     closedCWs.Add(w);
                 }
@@ -113,7 +113,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
 
 
 
-            OCTopoDS_Face planerFace = Cad.CCUtils.FaceBuilder.BuildFaceFromWires(sortedClosedWires, true, true);
+            OCTopoDS_Face planerFace = FaceBuilder.BuildFaceFromWires(sortedClosedWires, true, true);
             // The face normal is flipped to match direction, so the plate always faces the
             // requested side.
             if (!planerFace.GetAxisAtUVMid().Direction().EqualDir(direction))
@@ -166,7 +166,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
             // already rejected any other curve.
             foreach (OCTopoDS_Edge edge in startPointEdges)
             {
-                OCGeom_Curve curve = edge.GetCurveFromEdge();
+                OCGeom_Curve curve = OCUtils.GetCurveFromEdge(edge);
 
                 if (curve is OCGeom_Circle)
                 {
@@ -192,7 +192,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
 
             foreach (OCTopoDS_Edge edge in edgeList)
             {
-                OCGeom_Curve curve = edge.GetCurveFromEdge();
+                OCGeom_Curve curve = OCUtils.GetCurveFromEdge(edge);
 
                 List<OCTopoDS_Edge> edges = new List<OCTopoDS_Edge>();
                 edges.Add(edge);
@@ -228,7 +228,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
             // Only the longest edge decides the direction; shorter edges in the list are ignored.
             foreach (OCTopoDS_Edge e in edgeList)
             {
-                double l = e.GetEdgeLength();
+                double l = OCUtils.GetEdgeLength(e);
                 if (l > length)
                 {
                     edge = e;
@@ -236,7 +236,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
                 }
             }
 
-            OCGeom_Curve curve = edge.GetCurveFromEdge();
+            OCGeom_Curve curve = OCUtils.GetCurveFromEdge(edge);
 
             if (curve is OCGeom_Line)
             {
@@ -311,7 +311,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
 
             foreach (OCTopoDS_Wire wire in wireList)
             {
-                if (!wire.WireClosed())
+                if (!OCUtils.WireClosed(wire))
                 {
                     // An open outer contour gives an OpenWireException with false as its last
                     // argument, other open wires with true.
@@ -387,11 +387,11 @@ namespace GALRERIO.Cad.CoreLib.Plates
                 return false;
             }
 
-            OCGeom_Curve curve1 = e1.GetCurveFromEdge();
+            OCGeom_Curve curve1 = OCUtils.GetCurveFromEdge(e1);
             if (!(curve1 is OCGeom_Line))
                 return false;
 
-            OCGeom_Curve curve2 = e2.GetCurveFromEdge();
+            OCGeom_Curve curve2 = OCUtils.GetCurveFromEdge(e2);
             if (!(curve2 is OCGeom_Line))
                 return false;
 
@@ -427,14 +427,14 @@ namespace GALRERIO.Cad.CoreLib.Plates
         {
             double lowerdistanceparameter = 0;
             double upperdistanceparameter = 0;
-            OCGeom_Curve curve = edge.GetCurveFromEdge(out lowerdistanceparameter, out upperdistanceparameter);
+            OCGeom_Curve curve = OCUtils.GetCurveFromEdge(edge, out lowerdistanceparameter, out upperdistanceparameter);
             OCGeomAPI_ProjectPointOnCurve classifier = new OCGeomAPI_ProjectPointOnCurve(p, curve, lowerdistanceparameter, upperdistanceparameter);
             if (classifier.NbPoints() > 0)
             {
                 double parameter = classifier.LowerDistanceParameter();
                 // LessValue excludes the edge ends, so edges that only meet at a shared vertex do
                 // not count as overlapping or on the edge.
-                if (classifier.LowerDistance() <= 0.001 && lowerdistanceparameter.LessValue(parameter) && parameter.LessValue(upperdistanceparameter))
+                if (classifier.LowerDistance() <= 0.001 && OCUtils.LessValue(lowerdistanceparameter, parameter) && OCUtils.LessValue(parameter, upperdistanceparameter))
                 {
                     return true;
                 }
@@ -449,7 +449,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
                 foreach (OCTopoDS_Edge edge in wire.EdgesOfWire())
                 {
                     OCgp_Pnt firstPnt, secondPnt;
-                    edge.GetPointsOfEdge(out firstPnt, out secondPnt);
+                    OCUtils.GetPointsOfEdge(edge, out firstPnt, out secondPnt);
 
                     // Only the first point of each edge is tested; any state other than IN,
                     // including ON or UNKNOWN, marks the wire as outside.
@@ -472,7 +472,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
             foreach (OCTopoDS_Wire wire1 in wireList)
             {
                 // An open wire ends the whole check, so wires after it are not tested either.
-                if (!wire1.WireClosed())
+                if (!OCUtils.WireClosed(wire1))
                 {
                     // keine closed wires kann man nicht auf Innercontour prüfen.
                     return;
@@ -489,7 +489,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
                             foreach (OCTopoDS_Edge edge in wire2.EdgesOfWire())
                             {
                                 OCgp_Pnt firstPnt, secondPnt;
-                                edge.GetPointsOfEdge(out firstPnt, out secondPnt);
+                                OCUtils.GetPointsOfEdge(edge, out firstPnt, out secondPnt);
                                 // One edge start point inside another contour is enough to flag
                                 // wire2 as nested.
                                 if (GetPointOnFaceState(innerFace, firstPnt) == OCTopAbs_State.TopAbs_IN)

@@ -6,8 +6,6 @@ using GALRERIO.Cad.CoreLib.Model;
 using GALRERIO.Cad.Translator;
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
-using BELTETRA.OCDotNet.BRepBndLib;
-using BELTETRA.OCDotNet.OCBOPAlgo;
 using GALRERIO.Cad.CoreLib.Plates.UnfoldAlgo;
 using GALRERIO.Cad.CoreLib.BendingMachines;
 
@@ -209,7 +207,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
                 var ret = KTable.LookupKFactor(_material.MaterialShortId, thickness, angle, radiusInside);
                 // Only void_return counts as a hit; any other code leaves k at 0.5 and clears
                 // AllKFactorsFound.
-                if (ret.Ret == LookupResults.ReturnCode.void_return)
+                if (ret.Ret == LookupResults.Returns.Ok)
                 {
                     kfactor = ret.KFactor;
                     found = true;
@@ -261,7 +259,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
             var radius = (bend.FaceInfo.Face.Surface() as OCGeom_CylindricalSurface).Radius();
             // A reversed cylinder face lies on the inner side, so the opposite face is one
             // thickness further out; otherwise it is one thickness further in.
-            if (bend.FaceInfo.Face.Orientation() == OCTopAbs_Orientation.REVERSED)
+            if (bend.FaceInfo.Face.Orientation() == OCTopAbs_Orientation.TopAbs_REVERSED)
             {
                 return radius + Thickness;
             }

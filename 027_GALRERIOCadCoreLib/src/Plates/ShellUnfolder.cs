@@ -153,8 +153,8 @@ namespace GALRERIO.Cad.CoreLib.Plates
                 return;
             }
 
-            var shapes = DebugShapes.New(name)
-                .AddShape("MasterPlaner", masterPlane.FaceInfo.Face);
+            var shapes = DebugShapes.New(name);
+            shapes.AddShape("MasterPlaner", masterPlane.FaceInfo.Face);
 
             var ss = shapes.AddSubShape("PlanerPart");
             foreach (var planerPart in plateParts)
@@ -272,7 +272,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
 
                     // Samples the edge's 2D curve in parameter space with a deflection of 0.01, so
                     // each curved edge becomes a chain of straight segments.
-                    var ud = new OCGCPnts_QuasiUniformDeflection(new OCGeom2dAdaptor_Curve(cs.Curve), 0.01, cs.p1, cs.p2, OCGeomAbs_Shape.__OCGeomAbs_C1);
+                    var ud = new OCGCPnts_QuasiUniformDeflection(new OCGeom2dAdaptor_Curve(cs.Curve), 0.01, cs.p1, cs.p2, OCGeomAbs_Shape.GeomAbs_C1);
                     // Points are 1-based. The loop stops at NbPoints - 1 because each pass joins
                     // point i to point i + 1.
                     for (var i = 1; i < ud.NbPoints(); i++)
@@ -286,7 +286,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
                         p2 = GetSignedPointRelativeToConnectionPoint(p2, connectionUV);
                         p2.SetX(p2.X() * angle * r);
 
-                        es.Add(p.MakeEdge(p2));
+                        es.Add(OCUtils.MakeEdge(p, p2));
                     }
                 }
 
@@ -343,7 +343,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
 
                 if (lastPoint != null && !OCUtils.EqualPoint(lastPoint, p))
                 {
-                    edges.Add(lastPoint.MakeEdge(p));
+                    edges.Add(OCUtils.MakeEdge(lastPoint, p));
                 }
 
                 lastPoint = p;
@@ -479,7 +479,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
                 var trans = new OCgp_Trsf();
                 // Each child plate is shifted by its bend's BendLength along TranslateDirection
                 // before its own bends are handled.
-                trans.SetTranslation(bend.TranslateDirection.GetVec(bend.BendLength));
+                trans.SetTranslation(OCUtils.GetVec(bend.TranslateDirection, bend.BendLength));
                 var planers = bend.ChildPlaners();
                 foreach (var planer in planers)
                 {

@@ -332,7 +332,7 @@ namespace GALRERIO.Cad.CoreLib.PosHelpers
             var reversed = location.IsReversed;
             // Inner direction inverts the end- and flip-based orientation. The combined flag then
             // turns the tab 180° about the end direction.
-            if(direction == PosHelperDirectionType.InnerDirection)
+            if(direction == PosHelperDirectionType.DownWards)
             {
                 reversed = !reversed;
             }

@@ -43,7 +43,7 @@ namespace GALRERIO.Cad.CoreLib.Step
                     i++;
                 }
             }
-            return ((i > 0) && OCSerialize.ShapeToStepFile(cmpd, filename, OCSTEPControl_StepModelType.AsIs));
+            return ((i > 0) && OCSerialize.ShapeToStepFile(cmpd, filename, OCSTEPControl_StepModelType.STEPControl_AsIs));
         }
 
         /// <summary>
@@ -58,7 +58,7 @@ namespace GALRERIO.Cad.CoreLib.Step
                 foreach (ShapeItem item in items)
                 {
                     string file = Path.Combine(directory, item.Name + ".STP");
-                    if (!OCSerialize.ShapeToStepFile(item.Shape, file, OCSTEPControl_StepModelType.AsIs))
+                    if (!OCSerialize.ShapeToStepFile(item.Shape, file, OCSTEPControl_StepModelType.STEPControl_AsIs))
                     {
                         success = false;
                     }
@@ -80,7 +80,7 @@ namespace GALRERIO.Cad.CoreLib.Step
                 foreach (Tube tube in tubes)
                 {
                     string file = Path.Combine(directory, tube.Name + ".STP");
-                    if (!OCSerialize.ShapeToStepFile(tube.MostCompleteShape, file, OCSTEPControl_StepModelType.AsIs))
+                    if (!OCSerialize.ShapeToStepFile(tube.MostCompleteShape, file, OCSTEPControl_StepModelType.STEPControl_AsIs))
                     {
                         success = false;
                     }
@@ -91,7 +91,7 @@ namespace GALRERIO.Cad.CoreLib.Step
                 foreach (Plate plate in plates)
                 {
                     string file = Path.Combine(directory, plate.Name + ".STP");
-                    if (!OCSerialize.ShapeToStepFile(plate.Shape, file, OCSTEPControl_StepModelType.AsIs))
+                    if (!OCSerialize.ShapeToStepFile(plate.Shape, file, OCSTEPControl_StepModelType.STEPControl_AsIs))
                     {
                         platesSuccess = false;
                     }

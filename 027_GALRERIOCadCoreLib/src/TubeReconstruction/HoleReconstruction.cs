@@ -351,7 +351,7 @@ namespace GALRERIO.Cad.CoreLib.TubeReconstruction
         {
             var ret = OCCBuilder.MakeCompound();
             var mapOfEdges = OCIt.MapEdges(edges);
-            foreach (var face in OCIt.Faces(shapeIn, OCTopAbs_ShapeEnum.OCTopAbs_SHAPE)) {
+            foreach (var face in OCIt.Faces(shapeIn, OCTopAbs_ShapeEnum.TopAbs_SHAPE)) {
                 foreach (var edge in OCIt.Edges(face)) {
                     if (mapOfEdges.Contains(edge)) {
                         OCCBuilder.Add(ret, face);
@@ -446,7 +446,7 @@ namespace GALRERIO.Cad.CoreLib.TubeReconstruction
     {
       OCTopoDS_Shape combinedHoleShape = null;
         // The inner pass always ignores the cutting attribute and goes on to the uniformity rule.
-        if (isOuter && Hole.CuttingAttribute != HoleCuttingAttribute.Unspecified) {
+        if (isOuter && Hole.CuttingAttribute != HoleCuttingAttribute.Combined) {
             if (Hole.CuttingAttribute == HoleCuttingAttribute.Inner)
                 combinedHoleShape = holeShapeInner;
             else
@@ -507,7 +507,7 @@ namespace GALRERIO.Cad.CoreLib.TubeReconstruction
                 Outer.SplitResult = SplitWithShape(data.Outer.StartWire, data.Outer.EndWire, tr.ReconstructedOuterShell, isOuter: true);
                 Inner.SplitResult = SplitWithShape(data.Inner.StartWire, data.Inner.EndWire, tr.ReconstructedInnerShell, isOuter: false);
             }
-            else if (Hole.HoleType == HoleType.StartHole) {
+            else if (Hole.HoleType == HoleType.StartContour) {
                 Outer.SplitResult = SplitWithShape(data.Outer.StartWire, data.Outer.EndWire, tr.ReconstructedOuterShell, isOuter: true);
                 Inner.SplitResult = SplitWithShape(data.Inner.StartWire, data.Inner.EndWire, tr.ReconstructedInnerShell, isOuter: false);
             }

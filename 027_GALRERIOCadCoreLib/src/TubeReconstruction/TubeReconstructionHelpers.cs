@@ -365,7 +365,7 @@ namespace GALRERIO.Cad.CoreLib.TubeReconstruction
         {
             int num = 0;
             OCTopoDS_Shape shell = OCCBuilder.MakeShell();
-            OCTopAbs_Orientation orientation = OCTopAbs_Orientation.FORWARD;
+            OCTopAbs_Orientation orientation = OCTopAbs_Orientation.TopAbs_FORWARD;
             foreach (OCTopoDS_Shape face in OCIt.FaceShapes(shape))
             {
                 num++;
@@ -379,7 +379,7 @@ namespace GALRERIO.Cad.CoreLib.TubeReconstruction
             {
                 // The sewn result is used only if it is still a single shell. Otherwise the unsewn
                 // shell goes on to ShapeFix.
-                if (shellFixShape.ShapeType() == OCTopAbs_ShapeEnum.SHELL)
+                if (shellFixShape.ShapeType() == OCTopAbs_ShapeEnum.TopAbs_SHELL)
                 {
                     shell = shellFixShape;
                 }
@@ -460,7 +460,7 @@ namespace GALRERIO.Cad.CoreLib.TubeReconstruction
             connected = OCCBuilder.MakeCompound();
             notConnected = OCCBuilder.MakeCompound();
 
-            OCTopTools_IndexedMapOfShape indexMapHole2 = OCIt.MapShapes(edges, OCTopAbs_ShapeEnum.EDGE);
+            OCTopTools_IndexedMapOfShape indexMapHole2 = OCIt.MapShapes(edges, OCTopAbs_ShapeEnum.TopAbs_EDGE);
 
             int extend = indexMapHole2.Extent();
 
@@ -531,7 +531,7 @@ namespace GALRERIO.Cad.CoreLib.TubeReconstruction
             // gives neighbouring loft sections.
             holeWire = OCUtils.FixWireOrder(holeWire);
             OCTopTools_IndexedDataMapOfShapeListOfShape map = new OCTopTools_IndexedDataMapOfShapeListOfShape();
-            OCTopExp.MapShapesAndAncestors(holeShape, OCTopAbs_ShapeEnum.VERTEX, OCTopAbs_ShapeEnum.FACE, map);
+            OCTopExp.MapShapesAndAncestors(holeShape, OCTopAbs_ShapeEnum.TopAbs_VERTEX, OCTopAbs_ShapeEnum.TopAbs_FACE, map);
             OCBRepOffsetAPI_ThruSections sweep = new OCBRepOffsetAPI_ThruSections(false, true, 1.0e-3);
             
             var exp = new OCBRepTools_WireExplorer(holeWire);
@@ -689,7 +689,7 @@ namespace GALRERIO.Cad.CoreLib.TubeReconstruction
             
             OCTopTools_IndexedDataMapOfShapeListOfShape map = new OCTopTools_IndexedDataMapOfShapeListOfShape(10);
 
-            OCTopExp.MapShapesAndAncestors(sidefaces, OCTopAbs_ShapeEnum.EDGE, OCTopAbs_ShapeEnum.FACE, map);
+            OCTopExp.MapShapesAndAncestors(sidefaces, OCTopAbs_ShapeEnum.TopAbs_EDGE, OCTopAbs_ShapeEnum.TopAbs_FACE, map);
 
 
             int extent = map.Extent();
@@ -710,7 +710,7 @@ namespace GALRERIO.Cad.CoreLib.TubeReconstruction
 
                     // The parameter range is swapped for reversed edges so it runs in the wire's
                     // direction, matching the reversed point order in the sampling.
-                    if (edge.Orientation() == OCTopAbs_Orientation.REVERSED)
+                    if (edge.Orientation() == OCTopAbs_Orientation.TopAbs_REVERSED)
                     {
                         TCUtils.Swap(ref curveOnSurface.Param1, ref curveOnSurface.Param2);
                     }
@@ -726,7 +726,7 @@ namespace GALRERIO.Cad.CoreLib.TubeReconstruction
            
 
             map = new OCTopTools_IndexedDataMapOfShapeListOfShape(10);
-            OCTopExp.MapShapesAndAncestors(shell, OCTopAbs_ShapeEnum.EDGE, OCTopAbs_ShapeEnum.FACE, map);
+            OCTopExp.MapShapesAndAncestors(shell, OCTopAbs_ShapeEnum.TopAbs_EDGE, OCTopAbs_ShapeEnum.TopAbs_FACE, map);
             foreach (OCTopoDS_Edge edge in edges)
             {
                 if (map.Contains(edge))
@@ -739,7 +739,7 @@ namespace GALRERIO.Cad.CoreLib.TubeReconstruction
 
                     curveOnSurface.Curve2D = OCBRep_Tool.CurveOnSurface(edge, edH.ShellFace, ref curveOnSurface.Param1, ref curveOnSurface.Param2);
 
-                    if (edge.Orientation() == OCTopAbs_Orientation.REVERSED)
+                    if (edge.Orientation() == OCTopAbs_Orientation.TopAbs_REVERSED)
                     {
                         TCUtils.Swap(ref curveOnSurface.Param1, ref curveOnSurface.Param2);
                     }
@@ -777,7 +777,7 @@ namespace GALRERIO.Cad.CoreLib.TubeReconstruction
         /// <returns></returns>
         private static UniformResult UniformDeflectionOfLineEdge(OCTopoDS_Edge edge, double abscissa, double tolerance)
         {
-            bool isReverse = edge.Orientation() == OCTopAbs_Orientation.REVERSED;
+            bool isReverse = edge.Orientation() == OCTopAbs_Orientation.TopAbs_REVERSED;
             UniformResult result = new UniformResult();
             result.LengthForLineEdges = abscissa;
             result.Edge = edge;
@@ -808,7 +808,7 @@ namespace GALRERIO.Cad.CoreLib.TubeReconstruction
         /// <returns></returns>
         private static UniformResult UniformDeflectionOfCurvedEdge(OCTopoDS_Edge edge, double deflection, bool withControl)
         {
-            bool isReverse = edge.Orientation() == OCTopAbs_Orientation.REVERSED;
+            bool isReverse = edge.Orientation() == OCTopAbs_Orientation.TopAbs_REVERSED;
             UniformResult result = new UniformResult();
             result.Deflection = deflection;
             result.Edge = edge;
@@ -837,7 +837,7 @@ namespace GALRERIO.Cad.CoreLib.TubeReconstruction
         {
             OCTopoDS_Compound connectedFaces = OCCBuilder.MakeCompound();
 
-            foreach (OCTopoDS_Face face in OCIt.Faces(shape, OCTopAbs_ShapeEnum.SHAPE))
+            foreach (OCTopoDS_Face face in OCIt.Faces(shape, OCTopAbs_ShapeEnum.TopAbs_SHAPE))
             {
                 if (ShareEdge(face, connectedShape))
                 {
@@ -852,7 +852,7 @@ namespace GALRERIO.Cad.CoreLib.TubeReconstruction
         {
             OCTopoDS_Compound connectedFaces = OCCBuilder.MakeCompound();
 
-            foreach (OCTopoDS_Face face in OCIt.Faces(shape, OCTopAbs_ShapeEnum.SHAPE))
+            foreach (OCTopoDS_Face face in OCIt.Faces(shape, OCTopAbs_ShapeEnum.TopAbs_SHAPE))
             {
                 if (!ShareEdge(face, connectedShape))
                 {
@@ -882,9 +882,9 @@ namespace GALRERIO.Cad.CoreLib.TubeReconstruction
         internal static OCTopoDS_Shape GetCommonFaces(OCTopoDS_Shape shape1, OCTopoDS_Shape shape2)
         {
             OCTopoDS_Compound faces = OCCBuilder.MakeCompound();
-            foreach (OCTopoDS_Face face1 in OCIt.Faces(shape1, OCTopAbs_ShapeEnum.SHAPE))
+            foreach (OCTopoDS_Face face1 in OCIt.Faces(shape1, OCTopAbs_ShapeEnum.TopAbs_SHAPE))
             {
-                foreach (OCTopoDS_Face face2 in OCIt.Faces(shape2, OCTopAbs_ShapeEnum.SHAPE))
+                foreach (OCTopoDS_Face face2 in OCIt.Faces(shape2, OCTopAbs_ShapeEnum.TopAbs_SHAPE))
                 {
                     // Partner faces share the same underlying face, whatever their orientation or
                     // location.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GALRERIO.Cad.CCUtils;
-using GALRERIO.CAD.Model;
 using BELTETRA.OCDotNet;
 namespace GALRERIO.Cad.CoreLib.WindingMaking
 {

@@ -11,7 +11,7 @@ namespace BELTETRA.OCDotNet
 {
     public enum OCAspect_TypeOfLine { Aspect_TOL_SOLID, Aspect_TOL_DASH, Aspect_TOL_DOT, Aspect_TOL_DOTDASH }
     public enum OCAspect_TypeOfMarker { Aspect_TOM_POINT, Aspect_TOM_PLUS, Aspect_TOM_STAR, Aspect_TOM_X, Aspect_TOM_O, Aspect_TOM_RING1, Aspect_TOM_RING2, Aspect_TOM_RING3, Aspect_TOM_BALL }
-    public enum OCGraphic3d_NameOfMaterial { Graphic3d_NOM_PLASTIC, Graphic3d_NOM_MATT, Graphic3d_NOM_DEFAULT }
+    public enum OCGraphic3d_NameOfMaterial { Graphic3d_NOM_PLASTIC, Graphic3d_NOM_MATT, Graphic3d_NOM_DEFAULT, Graphic3d_NOM_SILVER }
 
     public partial class OCPrs3d_LineAspect
     {
