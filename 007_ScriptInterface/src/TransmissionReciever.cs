@@ -72,8 +72,9 @@ namespace ScriptInterface
         {
             object info;
             // One pipe instance per message: the server accepts a single client, reads one
-            // message, then is disposed and recreated by the Receive loop.
-            using (NamedPipeServerStream pipeStream = new NamedPipeServerStream(pipeName, PipeDirection.InOut, 1, PipeTransmissionMode.Message, PipeOptions.None))
+            // message, then is disposed and recreated by the Receive loop. Byte mode, as Mono
+            // supports no message mode on Unix.
+            using (NamedPipeServerStream pipeStream = new NamedPipeServerStream(pipeName, PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.None))
             {
                 pipeStream.WaitForConnection();
                 StringBuilder sb = new StringBuilder();
@@ -81,17 +82,16 @@ namespace ScriptInterface
                 {
                     string line = string.Empty;
                     var buffer = new byte[1024];
-                    // Message mode: a read may return only part of a message longer than the
-                    // 1024-byte buffer, so reads continue until IsMessageComplete.
-                    do
+                    // The sender closes its end after its one message, so reads continue until
+                    // Read returns 0.
+                    int bytesRead;
+                    while ((bytesRead = pipeStream.Read(buffer, 0, buffer.Length)) > 0)
                     {
-                        int bytesRead = pipeStream.Read(buffer, 0, buffer.Length);
                         // Decoding each chunk separately can split a multi-byte UTF-8 character
                         // that crosses a 1024-byte boundary.
                         line = Encoding.UTF8.GetString(buffer, 0, bytesRead);
                         sb.Append(line);
                     }
-                    while (!pipeStream.IsMessageComplete);
                 }
                 finally
                 {
