@@ -8,6 +8,9 @@ namespace GALRERIO.Cad.DxfLib
         /// Unknown is the value that tells AddLayer, AddEdge and AddEntity to leave the line type
         /// unset.
         /// </summary>
-        Unknown
+        Unknown,
+        Continuous,
+        Center,
+        BreakLeft
     }
 }

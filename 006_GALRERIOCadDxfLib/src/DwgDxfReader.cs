@@ -108,8 +108,7 @@ namespace GALRERIO.Cad.DxfLib
                 return;
             }
 
-            entity
-                .On<DxfEntity>()
+            TypeSwitch.On<DxfEntity>(entity)
                 .Case<DxfCircle>(ReadDxfCircle)
                 .Case<DxfEllipse>(ReadDxfEllipse)
                 .Case<DxfInsert>(ReadDxfInsert)

@@ -23,16 +23,16 @@ namespace GALRERIO.Cad.DxfLib
     public class DwgDxfWriter
     {
         /// <summary>
-        /// Deflection sets both the sampling spacing and the simplification tolerance for curves
-        /// turned into polylines. Circles and ellipses shorter than MinimalElementLength become
-        /// straight lines.
+        /// scale is the Deflection, both the sampling spacing and the simplification tolerance for
+        /// curves turned into polylines. Circles and ellipses shorter than lineScale
+        /// (MinimalElementLength) become straight lines.
         /// </summary>
-        public DwgDxfWriter(bool exportSplines = true, double deflection = 0.05, double minimalElementLength = 0.1)
+        public DwgDxfWriter(bool exportSplines = true, double scale = 0.05, double lineScale = 0.1)
         {
             DxfModel = new DxfModel();
             ExportSplines = exportSplines;
-            Deflection = deflection;
-            MinimalElementLength = minimalElementLength;
+            Deflection = scale;
+            MinimalElementLength = lineScale;
         }
 
         public void Write(string path)
@@ -77,7 +77,7 @@ namespace GALRERIO.Cad.DxfLib
             return DxfModel.Layers[name];
         }
 
-        public void AddEdges(IEnumerable<OCTopoDS_Edge> edges, string layer, Drawing.Color? lineColor = null,
+        public void AddEdges(IEnumerable<OCTopoDS_Edge> edges, string layer = "0", Drawing.Color? lineColor = null,
             DwgDxfLineType lineType = DwgDxfLineType.Unknown, int lineWeight = -1)
         {
             if (edges == null)
@@ -95,10 +95,10 @@ namespace GALRERIO.Cad.DxfLib
             DwgDxfLineType lineType = DwgDxfLineType.Unknown, int lineWeight = -1)
         {
             // The curve is disposed when this block ends, so no entity may keep a reference to it.
-            using (var curve = edge.GetCurveFromEdge(out var startParam, out var endParam))
+            using (var curve = OCUtils.GetCurveFromEdge(edge, out var startParam, out var endParam))
             {
                 DxfEntity entity = null;
-                curve.On<OCGeom_Curve>()
+                TypeSwitch.On<OCGeom_Curve>(curve)
                     .Case<OCGeom_Line>(line => { entity = AddLine(line, startParam, endParam); })
                     .Case<OCGeom_Circle>(circle => { entity = AddCircle(circle, startParam, endParam); })
                     .Case<OCGeom_Ellipse>(ellipse => { entity = AddEllipse(ellipse, startParam, endParam); })

@@ -8,9 +8,9 @@ using SOLSAREL.Units;
 namespace SOLSAREL.Dxf {
     public static class DxfUnitsConvert {
         private static List<OCTopoDS_Wire> ConvertExportWires(IEnumerable<OCTopoDS_Wire> wiresToExport, LengthUnit unit) {
-            // m is treated as the internal unit, so no scaling is done; any other unit is scaled
-            // by how many of that unit make one internal unit.
-            if (unit == LengthUnit.m) return wiresToExport.ToList();
+            // The internal unit (mm) needs no scaling; any other unit is scaled by how many of
+            // that unit make one internal unit.
+            if (unit == LengthUnit.Milimeter) return wiresToExport.ToList();
 
             var scale = Converter.ConvertLength(1, Converter.InternalLength, unit);
             return ConvertWires(wiresToExport, scale);
@@ -18,9 +18,9 @@ namespace SOLSAREL.Dxf {
 
         public static List<ImportDXFResult> ConvertImportResults(IEnumerable<ImportDXFResult> results, LengthUnit unit) {
             List<ImportDXFResult> newResults = new List<ImportDXFResult>();
-            if (unit != LengthUnit.m) {
+            if (unit != LengthUnit.Milimeter) {
                 // Import uses the inverse factor of export: one drawing unit expressed in internal
-                // units, e.g. 0.001 for mm if the internal unit is m.
+                // units, e.g. 1000 for Meter as the internal unit is mm.
                 var scale = Converter.ConvertLength(1, unit, Converter.InternalLength);
                 foreach (var importDxfResult in results) {
                     var wires = ConvertWires(importDxfResult.Wires, scale);

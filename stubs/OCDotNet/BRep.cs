@@ -200,8 +200,9 @@ namespace BELTETRA.OCDotNet
                 Tolerance = t.Tolerance,
                 Point = t.Point?.Transformed(at),
                 Curve = t.Curve == null ? null : move ? t.Curve.Moved(at) : t.Curve,
-                First = t.First,
-                Last = t.Last,
+                // A moved line keeps its origin, so its parameter range scales with the move.
+                First = t.Curve is OCGeom_Line ? t.First * Math.Abs(at.ScaleFactor()) : t.First,
+                Last = t.Curve is OCGeom_Line ? t.Last * Math.Abs(at.ScaleFactor()) : t.Last,
                 Surface = t.Surface == null ? null : move ? t.Surface.Moved(at) : t.Surface,
             };
             foreach (var c in t.Children)
