@@ -6,7 +6,6 @@ using BELTETRA.OCDotNet.ModelingGeometry.Base;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
 using GALRERIO.Cad.View;
-using GALRERIO.Cad.View.NativeOCC;
 using GALRERIO.Cad.View.Visualizers;
 using SOLSAREL.AppFrameWork;
 using SOLSAREL.CamViewBase;
@@ -310,7 +309,7 @@ namespace SOLSAREL.CamView
                     itemNode.AddShape(shape, System.Drawing.Color.Green);
                 }
             }
-            root.SetSelectionMode(JD2SelectionModes.Shape, true);
+            root.SetSelectionMode(OCSelectionMode.ShapeSelf, true);
             root.Show();
             this.NestView3D.EndUpdate();
         }

@@ -277,7 +277,7 @@ namespace SOLSAREL.CamView
         internal void ViewNormal2D()
         {
             // Looks along the Z axis, then fits the whole content.
-            View.SetProjection(OCV3d_TypeOfOrientation.OCV3d_Zpos);
+            View.SetProjection(OCV3d_TypeOfOrientation.V3d_Zpos);
             View.ZoomAll();
         }
 

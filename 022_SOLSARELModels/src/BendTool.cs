@@ -80,8 +80,8 @@ namespace SOLSAREL.Models
                     OD = p.Diameter;
                     Wall = p.Thickness;
                 }
-                else if (p.ProfileType == GALRERIO.Cad.CoreLib.ProfileType.RoundSquare ||
-                    p.ProfileType == GALRERIO.Cad.CoreLib.ProfileType.Rectangle)
+                else if (p.ProfileType == GALRERIO.Cad.CoreLib.ProfileType.Square ||
+                    p.ProfileType == GALRERIO.Cad.CoreLib.ProfileType.Rectangular)
                 {
                     Width = p.SizeX;
                     Height = p.SizeY;

@@ -1,5 +1,6 @@
 namespace SOLSAREL.Models
 {
+    using BELTETRA.OCDotNet;
     using GALRERIO.Cad.CCUtils;
     using GALRERIO.Cad.CoreLib;
     using SOLSAREL.AppFrameWork;

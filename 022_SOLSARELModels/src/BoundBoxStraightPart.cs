@@ -46,8 +46,8 @@ namespace SOLSAREL.Models
             OCgp_Pnt min = box.CornerMin();
 
             var pln = new OCgp_Pln(OCgp.Origin(), OCgp.DX());
-            double dMin = min.SignedDistance(pln);
-            double dMax = max.SignedDistance(pln);
+            double dMin = OCUtils.SignedDistance(min, pln);
+            double dMax = OCUtils.SignedDistance(max, pln);
             OCgp_Pnt p1 = startPnt.Translated(dir.ToVec(dMin));
             OCgp_Pnt p2 = startPnt.Translated(dir.ToVec(dMax));
             return new ExtremePoints(p1, p2);

@@ -1,5 +1,4 @@
 using SOLSAREL.AppFrameWork;
-using SOLSAREL.AppFrameWork.Documents;
 
 namespace SOLSAREL.Models
 {

@@ -1,7 +1,6 @@
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
 using SOLSAREL.AppFrameWork;
-using SOLSAREL.DXF.Entities;
 using SOLSAREL.PlasmaTech;
 using System;
 using System.Collections.Generic;
@@ -59,7 +58,7 @@ namespace SOLSAREL.Models
         /// Initialised from the machine defaults when the instance is created, independent of the
         /// ReverseContours property above.
         /// </summary>
-        public ContourOrderMethod ContourOrder { get; set; } = MachineDefaultParams.Instance.ReverseContours ? ContourOrderMethod.Reverse : ContourOrderMethod.Direct;
+        public ContourOrderMethod ContourOrder { get; set; } = MachineDefaultParams.Instance.ReverseContours ? ContourOrderMethod.FromHighToLow : ContourOrderMethod.FromLowToHigh;
 
         public CamModelBase()
         {

@@ -1,7 +1,6 @@
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
 
-using SOLSAREL.PlasmaTech.Profile;
 
 
 using System;
@@ -9,7 +8,6 @@ using System.Collections.Generic;
 
 using System.Linq;
 using BELTETRA.OCDotNet;
-using GALRERIO.Cad.CoreLib.Dialogs;
 
 namespace SOLSAREL.Models
 {

@@ -18,7 +18,7 @@ namespace SOLSAREL.Models
             //   so definitley not a small arc. We do this to
             // avoid dividing by a very small number which can result
             // in a nan which causes a crash. 
-            return point.Curvature.IsNotZero() && (1.0 / point.Curvature) < SmallerThen; 
+            return !point.Curvature.IsZero() && (1.0 / point.Curvature) < SmallerThen; 
         }
         protected override string GetName()
         {

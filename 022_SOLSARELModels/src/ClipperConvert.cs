@@ -1,7 +1,6 @@
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
 using System.Collections.Generic;
-using CSUtils;
 using System;
 using BELTETRA.OCDotNet;
 using System.Linq;
@@ -29,7 +28,7 @@ namespace SOLSAREL.Models
 
         public static Int64 ToClipper(this double worldValue)
         {
-             return (Int64)(Clipper.Round(worldValue) * CLIPPER_SCALE); 
+             return Clipper.Round(worldValue * CLIPPER_SCALE);
         }
 
         public static double ToWorld(this Int64 value)
@@ -46,7 +45,7 @@ namespace SOLSAREL.Models
 
         public static Int64 ToClipperSqr(this double valueSqr)
         {
-            return (Int64)(Clipper.Round(valueSqr) * CLIPPER_SCALE * CLIPPER_SCALE);
+            return Clipper.Round(valueSqr * CLIPPER_SCALE * CLIPPER_SCALE);
         }
 
         public static OCgp_Pnt ToOCC(this IntPoint pnt)

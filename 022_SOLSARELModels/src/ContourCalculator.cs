@@ -1,6 +1,5 @@
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
-using Solsarel.Core.Log;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
-using GALRERIO.Cad.ModelingAlgorithms;
 using SOLSAREL.AppFrameWork;
 using WindMill.Archive;
 

@@ -1,6 +1,7 @@
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
+using GALRERIO.Cad.CoreLib.WindingMaking;
 using System;
 using System.Collections.Generic;
 using System.Linq;

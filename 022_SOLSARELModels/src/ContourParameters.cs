@@ -216,9 +216,9 @@ namespace SOLSAREL.Models
 
 
 
-            // Only laser cutting tools keep lead-in, lead-out and overcut; for any other tool type
-            // they are zero.
-            if (operation.Tool.ToolType != CamToolType.LaserCut)
+            // Only the plasma cutting tool keeps lead-in, lead-out and overcut; for any other tool
+            // type they are zero.
+            if (operation.Tool.ToolType != MachineToolType.Plasma)
             {
                 LeadInLength = 0.0;
                 LeadOutLength = 0.0;

@@ -87,7 +87,7 @@ namespace SOLSAREL.Models
                 return null;
 
 
-            var axis = firstPart.GetAxis();
+            var axis = firstPart.GetAxis(0);
             // Half the largest profile size taken along the up direction, so the projected edge
             // reaches the outer contour before the intersection is taken.
             var sqrsize = firstPart.Profile.MaxProfileSize  *0.5 ;

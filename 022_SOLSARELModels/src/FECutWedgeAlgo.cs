@@ -162,7 +162,7 @@ public sealed class FECutWedgeAlgo
             new OCGeom_Plane(OC.Pnt(wg.CLR, -t0, 0), OCgp.DY().Reversed()),
             -sizeo, sizeo, -sizeo, sizeo).Shell();
 
-        var shapeShell1 = planeShell.ToGlobalShape(wg).AsShell();
+        var shapeShell1 = wg.ToGlobalShape(planeShell).AsShell();
         var solid = new OCBRepBuilderAPI_MakeSolid(shapeShell1).Solid();
 
         // FÃ€ssche und Profil schneideen, auf Konturschnitt achten
@@ -311,7 +311,7 @@ public sealed class FECutWedgeAlgo
             var fm1 = new OCBRepFilletAPI_MakeFillet2d(f1);
             var pointF3 = e3.FirstVertex().ToPoint();
             var pointL3 = e3.LastVertex().ToPoint();
-            foreach (var v in f1.MapVertex().ToList())
+            foreach (var v in f1.MapVertex().ToList<OCTopoDS_Vertex>())
             {
                     var l = v.ToPoint();
                     if (l.EqualPoint(pointF3) || l.EqualPoint(pointL3))

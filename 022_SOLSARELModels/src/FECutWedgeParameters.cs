@@ -2,7 +2,7 @@ using System;
 using BELTETRA.OCDotNet;
 using WindMill.Archive;
 using SOLSAREL.AppFrameWork;
-using static GALRERIO.Cad.CCUtils.ConvertExtensions;
+using GALRERIO.Cad.CCUtils;
 
 namespace SOLSAREL.Models
 
@@ -19,15 +19,15 @@ namespace SOLSAREL.Models
         static readonly double MINIMAL_DISTANCE_BORDER = 1;
         public FECutWedgeParameters()
         {
-            this.ASW = InchToMM(0.080);
-            this.ASO = InchToMM(0.030);
-            this.Gap2 = InchToMM(0.0);
-            this.BR = InchToMM(1.5);
-            this.Gap1 = InchToMM(0.0);
-            this.Gap2 = InchToMM(0.0);
+            this.ASW = ConvertExtensions.InchToMM(0.080);
+            this.ASO = ConvertExtensions.InchToMM(0.030);
+            this.Gap2 = ConvertExtensions.InchToMM(0.0);
+            this.BR = ConvertExtensions.InchToMM(1.5);
+            this.Gap1 = ConvertExtensions.InchToMM(0.0);
+            this.Gap2 = ConvertExtensions.InchToMM(0.0);
             // Default name is R followed by BR in inches to one decimal, e.g. 1.5 inches gives
             // R1.5.
-            this.Name = "R" + Math.Round(MMToInch(this.BR), 1);
+            this.Name = "R" + Math.Round(ConvertExtensions.MMToInch(this.BR), 1);
         }
         public FECutWedgeParameters(double aSW, double oBR, double aSO, double gap1, double gap2, string name = null)
         {
@@ -79,7 +79,7 @@ namespace SOLSAREL.Models
         {
             if (string.IsNullOrEmpty(this.Name))
             {
-                this.Name = "R" + Math.Round(MMToInch(this.BR), 1);
+                this.Name = "R" + Math.Round(ConvertExtensions.MMToInch(this.BR), 1);
             }
         }
 

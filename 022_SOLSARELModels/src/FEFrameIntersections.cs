@@ -3,7 +3,6 @@ using GALRERIO.Cad.CCUtils;
 using BELTETRA.OCDotNet;
 
 using System.Collections.Generic;
-using GALRERIO.Cad.Utils.Common;
 using GALRERIO.Cad.CoreLib;
 
 namespace SOLSAREL.Models

@@ -544,7 +544,7 @@ namespace SOLSAREL.Models
 
                 List<BendTool> tools = MakeBendTools(points, tool);
 
-                return BendedTubePartMaker.MakeBendedTubeFromXYZ(points, profile, tools, upvectorHint);
+                return BendedTubePartMaker.MakeBendedTubeFromXYZ(points, profile, tools, upvectorHint, true);
             }
         }
         static FETubeStraightPart MakeSingleStraightPart(List<FEXYZPoint> points, OCgp_Dir upvectorHint, Profile2D profile)

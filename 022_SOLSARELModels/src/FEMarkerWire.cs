@@ -2,6 +2,7 @@ namespace SOLSAREL.Models
 {
     using BELTETRA.OCDotNet;
     using GALRERIO.Cad.CCUtils;
+    using SOLSAREL.AppFrameWork;
     using WindMill.Archive;
 
     /// <summary>
@@ -68,7 +69,7 @@ namespace SOLSAREL.Models
             var fcontext = context as ItemSerializeContext;
             var ar = folder.LoadDataDictionary("FEMarkerWire");
             // Requires a "FEMarkerWire" entry; unlike the base class there is no existence check.
-            this.wire = fcontext.ShapeSet[ar.GetInt32("wire")].Wire();
+            this.wire = fcontext.ShapeSet[ar.GetInt32("wire")].AsWire();
         }
 
         /// <inheritdoc/>

@@ -1,7 +1,5 @@
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
-using GALRERIO.Cad.CoreLib.Algorithms.Curbing;
-using GALRERIO.Cad.CoreLib.Fix;
 using GALRERIO.Cad.Utils;
 using SOLSAREL.AppFrameWork;
 using System;

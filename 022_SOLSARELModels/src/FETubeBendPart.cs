@@ -283,7 +283,7 @@ namespace SOLSAREL.Models
         {
             var param = CalclationParameters.Default.MakeSegmentParam();
             // Each marker wire is sampled into points, and every point is unrolled separately.
-            var points=GALRERIO.Cad.CoreLib.WindingMaker.GetSegementatedWire(wire, param);
+            var points=GALRERIO.Cad.CoreLib.WindingMaking.WindingMaker.GetSegementatedWire(wire, param);
             List<OCgp_Pnt> psOnStraightLine = new List<OCgp_Pnt>();
 
             OCgp_Dir straightDir=this.StartDirection();

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
-using GALRERIO.Cad.CCUtils.Solvers;
 using SOLSAREL.Config;
 
 namespace SOLSAREL.Models

@@ -62,14 +62,14 @@ namespace SOLSAREL.Models
                 OCgp_Dir hint = TopoExtensions.Direction(lastPoint, next.GetPoint());
                 // With no hint, any normal to the first direction serves as up.
                 if (upVector == null)
-                    upVector = hint.GetNormal();
+                    upVector = OCUtils.GetNormal(hint);
                 else
                 {
                     // A hint parallel to the first direction cannot give a normal. Otherwise the
                     // double cross product keeps the part of the hint at right angles to the
                     // direction.
                     if (upVector.Parallel(hint))
-                       upVector = hint.GetNormal();
+                       upVector = OCUtils.GetNormal(hint);
                     else
                         upVector = hint.Crossed(upVector).Crossed(hint);
                 }

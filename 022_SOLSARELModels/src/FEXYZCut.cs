@@ -83,7 +83,7 @@ namespace SOLSAREL.Models
 
             if (hasmodofied)
             {
-                return partitionMaker.Modified(shape).First().EnsureGoodShape();
+                return OCUtils.EnsureGoodShape(partitionMaker.Modified(shape).First());
             }
             else
             {
@@ -97,8 +97,8 @@ namespace SOLSAREL.Models
         /// </summary>
         public static OCTopoDS_Shape Cut(OCTopoDS_Shape shape, OCTopoDS_Shape tools)
         {
-            shape = shape.EnsureGoodShape();
-            tools = tools.EnsureGoodShape();
+            shape = OCUtils.EnsureGoodShape(shape);
+            tools = OCUtils.EnsureGoodShape(tools);
 
             var list = new OCTopTools_ListOfShape();
             list.Append(shape);
@@ -118,7 +118,7 @@ namespace SOLSAREL.Models
             cutMaker.Build();
 
             if (cutMaker.IsDone())
-                return cutMaker.Shape().EnsureGoodShape();
+                return OCUtils.EnsureGoodShape(cutMaker.Shape());
             else
                 return null;
         }
@@ -137,7 +137,7 @@ namespace SOLSAREL.Models
             {
                 // Form a shell on our own
 
-                var faces = OCIt.Faces(tools, OCTopAbs_ShapeEnum.SHAPE).ToList();
+                var faces = OCIt.Faces(tools, OCTopAbs_ShapeEnum.TopAbs_SHAPE).ToList();
 
                 if (faces.Count > 0)
                 {

@@ -51,7 +51,7 @@ namespace SOLSAREL.Models
                         var newShape = FEXYZCut.Cut(child.Shape, toolShape);
                         // Only the largest solid is kept. When the cut leaves none, the part keeps
                         // its previous shape.
-                        newShape = newShape.GetLargestSolid();
+                        newShape = OCUtils.GetLargestSolid(newShape);
                         if (newShape != null)
                         {
                             child.Shape = newShape;
@@ -61,7 +61,7 @@ namespace SOLSAREL.Models
                 else
                 {
                     var newShape = FEXYZCut.Cut(part.Shape, toolShape);
-                    newShape = newShape.GetLargestSolid();
+                    newShape = OCUtils.GetLargestSolid(newShape);
                     if (newShape != null)
                     {
                         part.Shape = newShape;

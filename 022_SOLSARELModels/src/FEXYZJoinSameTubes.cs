@@ -234,7 +234,7 @@ namespace SOLSAREL.Models
                 xyzs.Reverse();
             }
             // punten draaien dus moet het laatste ook nog draaien
-            xyzs.ChangePoint(xyzs.Count - 1, intersection, doNotRound: true);
+            xyzs.ChangePoint(xyzs.Count - 1, intersection, solve: false);
             
             /// nu de te joinen frame
             FEXYZPoints joinXyzs = frameToJoin.XyzPoints.Clone();
@@ -276,9 +276,9 @@ namespace SOLSAREL.Models
             /// de frame is met xyz opvulling beschikbaar
             FEFrame newFrame = FEFrameMaker.MakeFrame(xyzs, profile,
                                                       bgToolEmpty,
-                                                      alwaysNew: false,
-                                                      refFrame: frame,
-                                                      refPoint: null);
+                                                      fuse: false,
+                                                      orginalFrame: frame,
+                                                      upvectorHint: null);
 
             /// en deze vervangt de oude frame in de lijst
             int i = newFrames.IndexOf(frame);

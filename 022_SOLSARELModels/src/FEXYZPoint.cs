@@ -48,7 +48,7 @@ namespace SOLSAREL.Models
 
         public override string ToString()
         {
-            return GetPoint().PointToStr();
+            return OCUtils.PointToStr(GetPoint());
         }
 
         /// <summary>
@@ -502,7 +502,7 @@ namespace SOLSAREL.Models
 
         public bool DoCut()
         {
-            return CutType != CutType.noCut;
+            return CutType != CutType.None;
         }
 
         public double Distance(FEXYZPoint other)

@@ -1,7 +1,6 @@
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
-using GALRERIO.Cad.Utils.Extensions;
 using SOLSAREL.AppFrameWork;
 using System.Collections.Generic;
 using System.Linq;

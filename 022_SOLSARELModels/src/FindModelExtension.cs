@@ -99,19 +99,19 @@ namespace SOLSAREL.Models
 		/// </summary>
 		public static string GetProfileDescription(this ProfileInfo profile)
 		{
-			if (profile.ProfileType == ProfileType.VRohr) //Round/Tube
+			if (profile.ProfileType == ProfileType.Round) //Round/Tube
 			{
 				var desc = TR.Translate("Round");
 				return $"{desc}: {Round(profile.Diameter)}x{Round(profile.Thickness)}"
 						+ $" [{GlobalUnitSystem.LengthName()}]";
 			}
-			if (profile.ProfileType == ProfileType.VRechteck) //re
+			if (profile.ProfileType == ProfileType.Rectangular) //re
 			{
 				var desc = TR.Translate("Rectangular");
 				return $"{desc}: {Round(profile.SizeX)}x{Round(profile.SizeY)}x{Round(profile.Thickness)}"
 						+ $" [{GlobalUnitSystem.LengthName()}]";
 			}
-			if (profile.ProfileType == ProfileType.VKantenTerlochte) //qu
+			if (profile.ProfileType == ProfileType.Square) //qu
 			{
 				var desc = TR.Translate("Square");
 				return $"{desc}: {Round(profile.SizeX)}x{Round(profile.Thickness)}"

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
 using SOLSAREL.AppFrameWork;
-using SOLSAREL.Model.Convert;
 using log4net;
 using SOLSAREL.Config;
 

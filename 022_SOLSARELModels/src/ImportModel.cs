@@ -41,7 +41,7 @@ namespace SOLSAREL.Models
         public void ImportNc1File(string nc1file)
         {
             var tubeFactory = new GALRERIO.Cad.CoreLib.DSTV.DSTVShapeFactory();
-            ShapeItem tube = tubeFactory.Create(nc1file);
+            var tube = tubeFactory.Create(nc1file);
             if (tube != null)
             {
                 string topname = Path.GetFileNameWithoutExtension(nc1file);

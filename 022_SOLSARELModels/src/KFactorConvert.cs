@@ -1,5 +1,4 @@
 using GALRERIO.Cad.CCUtils;
-using SOLSAREL.PlasmaTech.BendAngleCalculation;
 using System;
 using System.Linq;
 

@@ -1,5 +1,4 @@
 using GALRERIO.Cad.CCUtils;
-using GALRERIO.Cad.Utils.Common;
 
 using BELTETRA.OCDotNet;
 
@@ -84,8 +83,8 @@ namespace SOLSAREL.Models
                     // CutShape still holds the uncut end piece, since DoMitter only replaces
                     // TempShape. Removing it from the tube and fusing the cut piece back swaps the
                     // end for its mitred form.
-                    var cut = minterData.Result.Tube.Shape.CutShape(minterData.CutShape);
-                    minterData.Result.ResultShape = minterData.TempShape.FuseShape(cut);
+                    var cut = OCUtils.CutShape(minterData.Result.Tube.Shape, minterData.CutShape);
+                    minterData.Result.ResultShape = OCUtils.FuseShape(minterData.TempShape, cut);
                     results.Add(minterData.Result);
                     minterData.Result.CommonPoint = minterData.CommonPoint;
                 }
@@ -124,7 +123,7 @@ namespace SOLSAREL.Models
             {
                 // When the axes do not cross, the midpoint of the two axis origins is used as the
                 // meeting point.
-                intersectionPoint = i1.Axis.Location().MidPoint(i2.Axis.Location());
+                intersectionPoint = OCUtils.MidPoint(i1.Axis.Location(), i2.Axis.Location());
             }
 
             if (intersectionPoint == null) return;
@@ -161,11 +160,11 @@ namespace SOLSAREL.Models
                                                          dirRev2, dz, offset);
 
             // A null cut keeps the previous shape, but the pair still counts as mitred.
-            var cuttingResut1 = i1.TempShape.CutShape(box1);
+            var cuttingResut1 = OCUtils.CutShape(i1.TempShape, box1);
             if (cuttingResut1 != null)
                 i1.TempShape = cuttingResut1;
 
-            var cuttingResut2 = i2.TempShape.CutShape(box2);
+            var cuttingResut2 = OCUtils.CutShape(i2.TempShape, box2);
             if (cuttingResut2 != null)
                 i2.TempShape = cuttingResut2;
 
@@ -185,7 +184,7 @@ namespace SOLSAREL.Models
                     new OCgp_Pnt(-boxSize / 2, -boxSize / 2, -offset),
                     new OCgp_Pnt(boxSize / 2, boxSize / 2, boxSize - offset));
 
-            return makeCuttingBox.Shape().TransformShape(
+            return OCUtils.TransformShape(makeCuttingBox.Shape(),
                 OCgp.Origin(), point,
                 OCgp.DZ(), dz,
                 OCgp.DY(), dy);

@@ -4,7 +4,6 @@ namespace SOLSAREL.Models
     using GALRERIO.Cad.CCUtils;
     using GALRERIO.Cad.CoreLib;
     using GALRERIO.Cad.CoreLib.Import;
-    using GALRERIO.Cad.CoreLib.Operations;
     using GALRERIO.Cad.CoreLib.Plates;
     using GALRERIO.Cad.Translator;
     using SOLSAREL.AppFrameWork;
@@ -188,7 +187,7 @@ namespace SOLSAREL.Models
                 // tube, is accepted; anything else gives null.
                 if (candidates.Count == 1 && candidates[0].IsTube)
                 {
-                    var tubes = candidates.MakeTubes();
+                    var tubes = FeatureMake.MakeTubes(candidates);
                     if (tubes.Count == 1)
                     {
                         Tube tube = tubes[0];

@@ -154,13 +154,13 @@ namespace SOLSAREL.Models
             {
                 if (poly == null)
                 {
-                    poly = OCCPoly.PolygonFromWire(wire.Oriented(OCTopAbs_Orientation.FORWARD).AsWire(), deflection);
+                    poly = OCCPoly.PolygonFromWire(wire.Oriented(OCTopAbs_Orientation.TopAbs_FORWARD).AsWire(), deflection);
                 }
                 else
                 {
                     if (useHoles == false)
                         break;
-                    var holePoly = OCCPoly.PolygonFromWire(wire.Oriented(OCTopAbs_Orientation.FORWARD).AsWire(), deflection);
+                    var holePoly = OCCPoly.PolygonFromWire(wire.Oriented(OCTopAbs_Orientation.TopAbs_FORWARD).AsWire(), deflection);
                     holePoly.reverse();
                     poly.InsertChild(holePoly);
                 }
@@ -174,7 +174,7 @@ namespace SOLSAREL.Models
         {
             // Non-face shapes are nested by their bounding rectangle.
             if (shape.IsFace())
-                return MakePolygonFromWires(shape.Wires().ToList().SortWiresByMass(), useHoles);
+                return MakePolygonFromWires(OCUtils.SortWiresByMass(shape.Wires().ToList()), useHoles);
 
             var rectOuterWire = shape.BoundingBox(true).MakeWire2D();
             return MakePolygonFromWires(new List<OCTopoDS_Wire>() { rectOuterWire }, useHoles);

@@ -1,7 +1,6 @@
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
-using GALRERIO.Cad.Geometrics;
 using GALRERIO.Cad.Utils;
 using System;
 

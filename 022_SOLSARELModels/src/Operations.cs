@@ -5,7 +5,6 @@ using GALRERIO.Cad.CoreLib;
 using GALRERIO.Cad.CCUtils;
 using System.Xml.Serialization;
 using WindMill.Archive;
-using Solsarel.Core.Utils;
 
 namespace SOLSAREL.Models
 {

@@ -1,7 +1,6 @@
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
-using GALRERIO.Cad.Geometrics;
 using GALRERIO.Cad.Utils;
 using System;
 using System.Linq;
@@ -48,7 +47,7 @@ namespace SOLSAREL.Models
             Tangent = v;
             // For a reversed edge the tangent is flipped, so it follows the edge's orientation
             // rather than the parameter direction of the curve.
-            if (EdgeOnFaces.Edge.Orientation()==OCTopAbs_Orientation.REVERSED)
+            if (EdgeOnFaces.Edge.Orientation()==OCTopAbs_Orientation.TopAbs_REVERSED)
             {
                 Tangent.Reverse();
             }

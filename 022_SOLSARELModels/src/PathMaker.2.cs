@@ -5,7 +5,6 @@ using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
 
 using BELTETRA.OCDotNet;
-using GALRERIO.Cad.CoreLib.Algorithms.CamPaths;
 
 namespace SOLSAREL.Models
 {

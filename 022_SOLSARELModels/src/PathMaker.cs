@@ -591,8 +591,8 @@ namespace SOLSAREL.Models
             if (next == null || prev == null)
                 return null;
             var distance = prev.Point.Distance(next.Point);
-            var dir1 = prev.Point.GetDir(mid.Point);
-            var dir2 = mid.Point.GetDir(next.Point);
+            var dir1 = OCUtils.GetDir(prev.Point, mid.Point);
+            var dir2 = OCUtils.GetDir(mid.Point, next.Point);
             OCgp_Dir dirCombined = null;
             // At a corner, the lead direction bisects the incoming and outgoing directions.
             if (dir1.Parallel(dir2))
@@ -720,7 +720,7 @@ namespace SOLSAREL.Models
             var p2p = p2.Point;
             // Moves restLength from p1 toward p2 in a straight line, then snaps the point onto the
             // surface.
-            var vec = p1p.GetDir(p2p).ToVec(paramValue);
+            var vec = OCUtils.GetDir(p1p, p2p).ToVec(paramValue);
 
             var inter = new OCgp_Pnt(p1p.Translated(vec).XYZ());
             var p2dInter = calculator.To2D(inter);

@@ -1,6 +1,7 @@
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
+using GALRERIO.Cad.CoreLib.WindingMaking;
 using SOLSAREL.AppFrameWork;
 using System;
 using System.Collections.Generic;
@@ -104,7 +105,7 @@ namespace SOLSAREL.Models
 
         public List<OCTopoDS_Wire> GetSortedWires()
         {
-            return PlateShape.Wires().ToList().SortWiresByMass();
+            return OCUtils.SortWiresByMass(PlateShape.Wires().ToList());
         }
 
         /// <summary>

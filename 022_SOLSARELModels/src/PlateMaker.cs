@@ -4,6 +4,7 @@ using Solsarel.Core.Units;
 using Solsarel.Tech.Plasma;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
+using GALRERIO.Cad.CoreLib.WindingMaking;
 using SOLSAREL.PlasmaTech;
 using log4net;
 using Newtonsoft.Json;
@@ -75,7 +76,7 @@ namespace SOLSAREL.Models
         {
             try
             {
-                var shape = OCUtils.BuildPlanerFaceFromWires(wires);
+                OCTopoDS_Shape shape = OCUtils.BuildPlanerFaceFromWires(wires);
                 if (shape == null)
                     shape = wires.ToCompound();
                 return MakePlate(name, shape, thickness);
@@ -110,7 +111,7 @@ namespace SOLSAREL.Models
             var idx = 0;
             // Wires are sorted by mass, so the first is treated as the outer outline and the rest
             // as holes.
-            foreach (var wire in shape.Wires().ToList().SortWiresByMass())
+            foreach (var wire in OCUtils.SortWiresByMass(shape.Wires().ToList()))
             {
                 var dirWire = wire;
                 var isClockWise = TopoCast.To2D(WindingMaker.GetSegementatedWire(dirWire,

@@ -2,7 +2,6 @@ using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib.Plates;
 using SOLSAREL.AppFrameWork;
-using PW.Plasma;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using SOLSAREL.Local;
 using System.Collections.Generic;
 
 namespace SOLSAREL.Models

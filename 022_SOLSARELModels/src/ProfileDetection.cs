@@ -1,7 +1,7 @@
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
-using GALRERIO.Cad.Geometrics;
+using GALRERIO.Cad.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -64,11 +64,11 @@ namespace SOLSAREL.Models
             p = p.Translated(info.AxisAtMid.Direction().ToVec(x));
             var plane = new OCGeom_Plane(info.AxisAtMid.Located(p).To3D());
             var pnts = Getintersection(info.Shape, plane);
-            var compound = pnts.MakeCompound();
+            var compound = OCCBuilder.MakeCompound(pnts);
 
             // The centre is the middle of the bounding box of the section vertices, not a
             // centroid.
-            var shapeInfo = new BoundsXYZ(OCIt.VerticesPoints(compound, OCTopAbs_ShapeEnum.SHAPE));
+            var shapeInfo = new BoundsXYZ(OCIt.VerticesPoints(compound, OCTopAbs_ShapeEnum.TopAbs_SHAPE));
             OCGProp_GProps props = new OCGProp_GProps();
             OCBRepGProp.LinearProperties(compound, props);
             var center = shapeInfo.MidPoint();
@@ -128,7 +128,7 @@ namespace SOLSAREL.Models
 
         public static OCTopoDS_Edge GetLongestLineEdge(OCTopoDS_Shape shape)
         {
-            return FindLongEdge(shape.MapEdges().ToList());
+            return FindLongEdge(shape.MapEdges().ToList<OCTopoDS_Edge>());
         }
 
         /// <summary>

@@ -57,12 +57,12 @@ namespace SOLSAREL.Models
 
         private static double ToMM(double inchValue)
         {
-            return Converter.ConvertLength(inchValue, LengthUnit.Inch, LengthUnit.MilliMeters);
+            return Converter.ConvertLength(inchValue, LengthUnit.Inch, LengthUnit.Milimeter);
         }
 
         private static double ToInch(double mmValue)
         {
-            return Converter.ConvertLength(mmValue, LengthUnit.MilliMeters, LengthUnit.Inch);
+            return Converter.ConvertLength(mmValue, LengthUnit.Milimeter, LengthUnit.Inch);
         }
         public static ProfileManager Instance { get { return instance; } }
 
@@ -303,7 +303,7 @@ namespace SOLSAREL.Models
             {
                 // Matching uses EqualValue on diameter and wall so near-equal doubles find the
                 // existing profile instead of adding a duplicate.
-                if ((p.ProfileInfo.ProfileType == ProfileType.UTP) && p.ProfileInfo.Diameter.EqualValue(od) && p.ProfileInfo.Thickness.EqualValue(wall))
+                if ((p.ProfileInfo.ProfileType == ProfileType.Round) && p.ProfileInfo.Diameter.EqualValue(od) && p.ProfileInfo.Thickness.EqualValue(wall))
                 {
                     return p;
                 }
@@ -318,7 +318,7 @@ namespace SOLSAREL.Models
             {
                 // Both rectangular and square tubing types are accepted, so a square section
                 // matches whichever of the two types it was created with.
-                if (!((p.ProfileInfo.ProfileType == ProfileType.RectangularTubing) || (p.ProfileInfo.ProfileType == ProfileType.SquareTubing))) continue;
+                if (!((p.ProfileInfo.ProfileType == ProfileType.Rectangular) || (p.ProfileInfo.ProfileType == ProfileType.Square))) continue;
                 if (p.ProfileInfo.SizeX.EqualValue(width) &&
                     p.ProfileInfo.SizeY.EqualValue(height) &&
                     p.ProfileInfo.Thickness.EqualValue(wall) &&

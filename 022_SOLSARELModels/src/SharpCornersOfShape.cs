@@ -22,7 +22,7 @@ namespace SOLSAREL.Models
         {
             var IDataMap = new OCTopTools_IndexedDataMapOfShapeListOfShape();
             // Maps each edge to the faces that contain it.
-            OCTopExp.MapShapesAndAncestors(shape, OCTopAbs_ShapeEnum.EDGE, OCTopAbs_ShapeEnum.FACE, IDataMap);
+            OCTopExp.MapShapesAndAncestors(shape, OCTopAbs_ShapeEnum.TopAbs_EDGE, OCTopAbs_ShapeEnum.TopAbs_FACE, IDataMap);
             var n = IDataMap.Extent();
             List<OCTopoDS_Edge> hardSharpEdges = new List<OCTopoDS_Edge>();
             List<OCTopoDS_Edge> hardAllEdges = new List<OCTopoDS_Edge>();
@@ -37,7 +37,7 @@ namespace SOLSAREL.Models
                 {
                     OCTopoDS_Face f1 = shapes[0].AsFace();
                     OCTopoDS_Face f2 = shapes[1].AsFace();
-                    if (OCBRep_Tool.Continuity(edge, f1, f2) == OCGeomAbs_Shape.C0)
+                    if (OCBRep_Tool.Continuity(edge, f1, f2) == OCGeomAbs_Shape.GeomAbs_C0)
                     {
                         hardSharpEdges.Add(edge);
                     }

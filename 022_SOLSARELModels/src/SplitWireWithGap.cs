@@ -236,7 +236,7 @@ namespace SOLSAREL.Models
                 var curve = edge.Curve(out f, out l);
                 // Parameters are swapped for reversed edges so that f is always the start in the
                 // wire's direction.
-                if (edge.Orientation() == OCTopAbs_Orientation.REVERSED)
+                if (edge.Orientation() == OCTopAbs_Orientation.TopAbs_REVERSED)
                 {
                     var t = f;
                     f = l;

@@ -68,11 +68,11 @@ namespace SOLSAREL.Models
             OCTopTools_IndexedDataMapOfShapeListOfShape sideFacesMap = new OCTopTools_IndexedDataMapOfShapeListOfShape();
             // Maps each edge to the faces that contain it, so an edge's neighbouring faces can be
             // looked up directly.
-            OCTopExp.MapShapesAndAncestors(sideShell, OCTopAbs_ShapeEnum.EDGE, OCTopAbs_ShapeEnum.FACE, sideFacesMap);
+            OCTopExp.MapShapesAndAncestors(sideShell, OCTopAbs_ShapeEnum.TopAbs_EDGE, OCTopAbs_ShapeEnum.TopAbs_FACE, sideFacesMap);
 
 
             OCTopTools_IndexedDataMapOfShapeListOfShape outFacesMap = new OCTopTools_IndexedDataMapOfShapeListOfShape();
-            OCTopExp.MapShapesAndAncestors(outShell, OCTopAbs_ShapeEnum.EDGE, OCTopAbs_ShapeEnum.FACE, outFacesMap);
+            OCTopExp.MapShapesAndAncestors(outShell, OCTopAbs_ShapeEnum.TopAbs_EDGE, OCTopAbs_ShapeEnum.TopAbs_FACE, outFacesMap);
 
             foreach (var edge in outwire.EdgesOfWire())
             {
@@ -107,7 +107,7 @@ namespace SOLSAREL.Models
             Face = face;
 
             Normal = props.Normal();
-            if (face.Orientation() == OCTopAbs_Orientation.REVERSED)
+            if (face.Orientation() == OCTopAbs_Orientation.TopAbs_REVERSED)
             {
                 Normal.Reverse();
             }

@@ -170,11 +170,11 @@ namespace SOLSAREL.Models
             {
                 string layerId = LAYER_HOLES;
                 var wireInfo = TubeWindingMaker.GetWireOnTube(hole);
-                if (hole.HoleType == HoleType.CuttingContourBegin)
+                if (hole.HoleType == HoleType.StartContour)
                 {
                     layerId = LAYER_CUTS_START;
                 }
-                else if (hole.HoleType == HoleType.CuttingContourEnd)
+                else if (hole.HoleType == HoleType.EndContour)
                 {
                     layerId = LAYER_CUTS_END;
                 }
@@ -207,7 +207,7 @@ namespace SOLSAREL.Models
                     calculator,
                     wires,                    
                     segmentationParameters,
-                    contourName: null,
+                    sourceId: null,
                     layerId,
                     plasmaDirection).ToList();
                 contours.AddRange(items);
@@ -240,7 +240,7 @@ namespace SOLSAREL.Models
                 calculator, 
                 segmentationParameters);
             var layerId = LAYER_CAM_MARKERS;            
-            var items = ContoursItems.MakeContoursFromSketches(sketches, calculator, null, 1, contourName: null, layerId);
+            var items = ContoursItems.MakeContoursFromSketches(sketches, calculator, null, 1, sourceId: null, layerId);
             contours.InsertRange(0, items);
         }
 

@@ -1,5 +1,4 @@
 using GALRERIO.Cad.CoreLib;
-using GALRERIO.Cad.CoreLib.BaseItems;
 using GALRERIO.Cad.Utils;
 using WindMill.Archive;
 

@@ -1,6 +1,4 @@
 using GALRERIO.Cad.CoreLib;
-using GALRERIO.Cad.CoreLib.BaseItems;
-using GALRERIO.Cad.CoreLib.Cam;
 using GALRERIO.Cad.Translator;
 using GALRERIO.Cad.Utils;
 using System;
@@ -72,7 +70,7 @@ namespace SOLSAREL.Models
 
                         // machineOrderId is carried through every item and operation, so numbering
                         // continues across the whole bar.
-                        machineOrderId = trajects.AddContours(machineOrderId, contours);
+                        machineOrderId = TrajectHelpers.AddContours(machineOrderId, trajects, contours);
                     }
                 }
 

@@ -212,11 +212,11 @@ namespace SOLSAREL.Models
         private double GetDeltaAngleRad(NestItem item)
         {
             var profileInfo = item.Item.ProfileInfo;
-            if (profileInfo.ProfileType == ProfileType.L)
+            if (profileInfo.ProfileType == ProfileType.Angle)
             {
                 return 90.0.DegreesToRadians();
             }
-            else if (profileInfo.ProfileType == ProfileType.U)
+            else if (profileInfo.ProfileType == ProfileType.Channel)
             {
                return 90.0.DegreesToRadians();
             }

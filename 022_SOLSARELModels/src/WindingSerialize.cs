@@ -75,16 +75,16 @@ namespace SOLSAREL.Models
             }
 
 
-            // When ContourType is missing, a true "IsEnd" maps to FrameEnd; anything else stays
-            // Regular. A stored ContourType takes precedence over IsEnd.
-            int type = (int)ContourType.Regular;
+            // When ContourType is missing, a true "IsEnd" maps to CT_END; anything else stays
+            // CT_HOLE. A stored ContourType takes precedence over IsEnd.
+            int type = WireOnTube.CT_HOLE;
             if (valueData.Contains("ContourType"))
             {
                 type = valueData.GetInt32("ContourType");
             }
             else if (valueData.Contains("IsEnd") && valueData.GetBoolean("IsEnd"))
             {
-                type =(int)ContourType.FrameEnd;
+                type = WireOnTube.CT_END;
             }
 
             bool isOpenWire = false;

@@ -175,7 +175,7 @@ namespace VelviZa.Unbending
                 if (part.MarkerEdges is { } markers)
                 {
                     fixeds.AddEdgesAsCompound(part.MarkerEdges.Edges(),
-                        Color.Black, 4, OCAspect_TypeOfLine.Solid);
+                        Color.Black, 4, OCAspect_TypeOfLine.Aspect_TOL_SOLID);
                 }
             }
         }

@@ -157,6 +157,9 @@ namespace GALRERIO.Cad.CoreLib
         Square = 2,
         Channel = 3,
         Undefined = 4,
+        Angle = 5,
+        UPE = 6,
+        CountourContainHoles = 7,
     }
 
     /// <summary>

@@ -27,7 +27,7 @@ namespace SOLSAREL.ImportView
       OCgp_Pnt p2 = p1.Translated(info.Axis.Direction().ToVec(result.PrismInfo.Length));
       visualNode.AddPoint(p1, Color.Red, 2);
       visualNode.AddPoint(p2, Color.Blue, 2);
-      visualNode.AddEdge(result.PrismInfo.CenterEdge, Color.Black, 1, OCAspect_TypeOfLine.TOL_DOTDASH);
+      visualNode.AddEdge(result.PrismInfo.CenterEdge, Color.Black, 1, OCAspect_TypeOfLine.Aspect_TOL_DOTDASH);
       // Each triad arm is 10 units long, centered on the location, so it runs 5 units to each
       // side.
       double length = 10;
@@ -37,11 +37,11 @@ namespace SOLSAREL.ImportView
       var ax = pax.XDirection();
       var location = result.LocationCenter;
       OCTopoDS_Edge e1 = MakeCenterEdge(location, ax, length);
-      visualNode.AddEdge(e1, Color.Red, 3, OCAspect_TypeOfLine.TOL_SOLID);
+      visualNode.AddEdge(e1, Color.Red, 3, OCAspect_TypeOfLine.Aspect_TOL_SOLID);
       OCTopoDS_Edge e2 = MakeCenterEdge(location, ay, length);
-      visualNode.AddEdge(e2, Color.Green, 3, OCAspect_TypeOfLine.TOL_SOLID);
+      visualNode.AddEdge(e2, Color.Green, 3, OCAspect_TypeOfLine.Aspect_TOL_SOLID);
       OCTopoDS_Edge e3 = MakeCenterEdge(location, az, length);
-      visualNode.AddEdge(e3, Color.Blue, 3, OCAspect_TypeOfLine.TOL_SOLID);
+      visualNode.AddEdge(e3, Color.Blue, 3, OCAspect_TypeOfLine.Aspect_TOL_SOLID);
       visualNode.Show();
     }
 

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using BELTETRA.OCDotNet;
+using GALRERIO.Cad.CoreLib;
 using GALRERIO.Cad.View.Visualizers;
 
 namespace GALRERIO.Cad.View
@@ -21,6 +22,7 @@ namespace GALRERIO.Cad.View
         private readonly List<IMouseListener> mouseListeners = new List<IMouseListener>();
         private int updateCount;
         private bool gridVisible;
+        private GridDescription gridDescription;
         private Point downPoint;
         private MouseButtons downButton = MouseButtons.None;
 
@@ -34,7 +36,11 @@ namespace GALRERIO.Cad.View
             Context.SetAutomaticHilight(enableAutoHighLight);
             AllowRotating = allowRotating;
             OCView.SetProj(IsoMetric);
+            GridDescription = new GridDescription();
         }
+
+        /// <summary>Raised whenever GridDescription is set, also to the grid it has.</summary>
+        public event Action GridChanged;
 
         #region Settings
 
@@ -43,11 +49,34 @@ namespace GALRERIO.Cad.View
         /// <summary>The orientation SetIsometricView turns the view to.</summary>
         public OCV3d_TypeOfOrientation IsoMetric { get; set; } = OCV3d_TypeOfOrientation.V3d_XposYposZpos;
 
+        /// <summary>Shown while GridVisible and its own Visible are set.</summary>
         public bool GridVisible
         {
             get { return gridVisible; }
             set { gridVisible = value; Invalidate(); }
         }
+
+        /// <summary>
+        /// The grid (work plane) points are snapped to and the view shows. Setting it, even to
+        /// the grid the view has (after changing its plane directly), raises GridChanged; changes
+        /// the grid reports itself redraw the view.
+        /// </summary>
+        public GridDescription GridDescription
+        {
+            get { return gridDescription; }
+            set
+            {
+                if (gridDescription != null)
+                    gridDescription.GridChanged -= Grid_GridChanged;
+                gridDescription = value;
+                if (gridDescription != null)
+                    gridDescription.GridChanged += Grid_GridChanged;
+                Invalidate();
+                GridChanged?.Invoke();
+            }
+        }
+
+        private void Grid_GridChanged(object sender, EventArgs e) => Invalidate();
 
         public bool IsWireView { get; set; }
         public bool PerspectiveView { get; set; }
@@ -78,9 +107,32 @@ namespace GALRERIO.Cad.View
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
+            PaintGrid(e.Graphics);
             if (selectionWindow != null)
                 using (var pen = new Pen(Color.Black) { DashStyle = System.Drawing.Drawing2D.DashStyle.Dash })
                     e.Graphics.DrawRectangle(pen, selectionWindow.Value);
+        }
+
+        /// <summary>
+        /// The grid lines, every step from -size to +size in both directions of the grid plane (a
+        /// grid of more than 1000 lines a direction is left out); the renderer draws nothing, so
+        /// the control paints them.
+        /// </summary>
+        private void PaintGrid(Graphics g)
+        {
+            var grid = gridDescription;
+            if (!gridVisible || grid == null || !grid.Visible || !grid.ShowLines)
+                return;
+            int nx = (int)(grid.XSize / grid.XStep), ny = (int)(grid.YSize / grid.YStep);
+            if (nx > 500 || ny > 500)
+                return;
+            using (var pen = new Pen(Color.DarkGray))
+            {
+                for (int i = -nx; i <= nx; i++)
+                    g.DrawLine(pen, ConvertToScreenPoint(grid.ToGlobal(i * grid.XStep, -grid.YSize)), ConvertToScreenPoint(grid.ToGlobal(i * grid.XStep, grid.YSize)));
+                for (int j = -ny; j <= ny; j++)
+                    g.DrawLine(pen, ConvertToScreenPoint(grid.ToGlobal(-grid.XSize, j * grid.YStep)), ConvertToScreenPoint(grid.ToGlobal(grid.XSize, j * grid.YStep)));
+            }
         }
 
         public ViewSettings GetViewSettings()
@@ -128,6 +180,15 @@ namespace GALRERIO.Cad.View
                 visualizer.View = this;
                 visualizer.RootNode.DisplayShown();
             }
+        }
+
+        /// <summary>Removes every visualizer's nodes and shapes; the visualizers stay in the view.</summary>
+        public void RemoveAll()
+        {
+            BeginUpdate();
+            foreach (var visualizer in visualizers.ToList())
+                visualizer.RemoveAll();
+            EndUpdate();
         }
 
         /// <summary>The visualizer's nodes leave the view with it.</summary>
@@ -194,6 +255,16 @@ namespace GALRERIO.Cad.View
             ZoomAll();
         }
 
+        /// <summary>Looks onto the grid plane along its normal.</summary>
+        internal void ViewToGrid()
+        {
+            if (gridDescription == null)
+                return;
+            var normal = gridDescription.Axis.Direction();
+            OCView.SetProj(normal.X(), normal.Y(), normal.Z());
+            ZoomAll();
+        }
+
         public void ViewTop()
         {
             OCView.SetProj(OCV3d_TypeOfOrientation.V3d_Zpos);
@@ -237,6 +308,26 @@ namespace GALRERIO.Cad.View
             double X = 0, Y = 0, Z = 0, vx = 0, vy = 0, vz = 0;
             OCView.ConvertWithProj(x, y, ref X, ref Y, ref Z, ref vx, ref vy, ref vz);
             return new OCGeom_Line(new OCgp_Pnt(X, Y, Z), new OCgp_Dir(-vx, -vy, -vz));
+        }
+
+        /// <summary>
+        /// The point of the grid plane under the pixel, snapped to the nearest step of the grid
+        /// in both directions of the plane; null without a grid or when the line of sight runs
+        /// along the plane.
+        /// </summary>
+        public OCgp_Pnt GetGridPoint(int x, int y)
+        {
+            var grid = gridDescription;
+            if (grid == null)
+                return null;
+            var line = GetViewLine(x, y).Position();
+            var plane = grid.Axis;
+            var along = plane.Direction().Dot(line.Direction());
+            if (Math.Abs(along) < 1e-9)
+                return null;
+            var t = new OCgp_Vec(plane.Direction()).Dot(new OCgp_Vec(line.Location(), plane.Location())) / along;
+            var local = grid.ToLocal(line.Location().Translated(new OCgp_Vec(line.Direction()).Multiplied(t)));
+            return grid.ToGlobal(Math.Round(local.X() / grid.XStep) * grid.XStep, Math.Round(local.Y() / grid.YStep) * grid.YStep);
         }
 
         /// <summary>
@@ -526,6 +617,8 @@ namespace GALRERIO.Cad.View
                 mouseListeners.Clear();
                 foreach (var visualizer in visualizers.ToList())
                     RemoveVisualizer(visualizer);
+                if (gridDescription != null)
+                    gridDescription.GridChanged -= Grid_GridChanged;
             }
             base.Dispose(disposing);
         }

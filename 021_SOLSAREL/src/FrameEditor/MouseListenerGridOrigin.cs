@@ -83,7 +83,7 @@ namespace FrameEditor
 				View.BeginUpdate();
 				visual.Clear();
 				visual.AddPoint(snapP, pointAspect);
-				visual.SetSelectionMode(OCSelectionMode.EDGE, check: true);
+				visual.SetSelectionMode(OCSelectionMode.Edges, check: true);
 				visual.Show();
 				View.EndUpdate();
 				lastPointOnGrid = snapP;

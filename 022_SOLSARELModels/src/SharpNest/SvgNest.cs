@@ -6,7 +6,6 @@ using System.Diagnostics;
 using System.Linq;
 
 using BELTETRA.OCDotNet;
-using SOLSAREL.PlasmaTech.Profile;
 
 
 

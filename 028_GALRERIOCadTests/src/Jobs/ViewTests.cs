@@ -132,5 +132,37 @@ namespace GALRERIO.Cad.Tests
             node.SetSelectionMode(-1);
             Assert.IsFalse(view.Context.IsActivated(ais));
         }
+
+        [TestMethod]
+        public void GridPointIsSnappedOnTheGridPlane()
+        {
+            var view = new View3D { Width = 400, Height = 300 };
+            view.GridDescription.XStep = 10;
+            view.GridDescription.YStep = 10;
+            view.GridDescription.Offset = 50;
+            view.SetProjection(OCV3d_TypeOfOrientation.V3d_Zpos);
+            var p = view.GetGridPoint(view.Width / 2 + 13, view.Height / 2 - 27);
+            Assert.AreEqual(10, p.X(), 1e-9);
+            Assert.AreEqual(30, p.Y(), 1e-9);
+            Assert.AreEqual(50, p.Z(), 1e-9);
+            view.SetProjection(OCV3d_TypeOfOrientation.V3d_Xpos);
+            Assert.IsNull(view.GetGridPoint(200, 150), "a line of sight along the plane meets no grid point");
+        }
+
+        [TestMethod]
+        public void ShowWithoutDeepLeavesChildrenHidden()
+        {
+            var view = new View3D();
+            var node = new ObjectVisualizer(view).RootNode.AddChild(new Item());
+            var own = node.AddEdge(Edge(0), Color.Black);
+            var child = node.AddChildByName("child").AddEdge(Edge(10), Color.Black);
+            node.Show(false);
+            Assert.IsTrue(view.Context.IsDisplayed(own));
+            Assert.IsFalse(view.Context.IsDisplayed(child));
+            node.Show();
+            node.Hide(false);
+            Assert.IsFalse(view.Context.IsDisplayed(own));
+            Assert.IsTrue(view.Context.IsDisplayed(child));
+        }
     }
 }

@@ -30,7 +30,13 @@ namespace GALRERIO.Cad.View.Visualizers
             parent?.children.Add(this);
         }
 
-        public object Subject { get; }
+        /// <summary>A child of the parent named after the subject.</summary>
+        public VisualNode(object subject, ObjectVisualizer visualizer, VisualNode parent)
+            : this(subject, subject?.ToString(), visualizer, parent)
+        {
+        }
+
+        public object Subject { get; set; }
         public string Name { get; }
         public ObjectVisualizer Visualizer { get; }
         public VisualNode Parent { get; private set; }
@@ -84,6 +90,19 @@ namespace GALRERIO.Cad.View.Visualizers
         public VisualNode AddChild(object subject)
         {
             return new VisualNode(subject, subject?.ToString(), Visualizer, this);
+        }
+
+        /// <summary>Makes the node a child of this one (taking it from its parent); a child already stays once.</summary>
+        public VisualNode AddChild(VisualNode node)
+        {
+            if (node.Parent != this)
+            {
+                node.Parent?.children.Remove(node);
+                node.Parent = this;
+            }
+            if (!children.Contains(node))
+                children.Add(node);
+            return node;
         }
 
         public VisualNode AddChildByName(string name)
@@ -175,12 +194,25 @@ namespace GALRERIO.Cad.View.Visualizers
             return ais;
         }
 
+        /// <summary>A shape in the renderer's default colour.</summary>
+        public OCAIS_Shape AddShape(OCTopoDS_Shape shape)
+        {
+            return Add(new OCAIS_Shape(shape));
+        }
+
         /// <summary>A shaded shape in the colour; transparency 0 is opaque, 1 invisible.</summary>
         public OCAIS_Shape AddShape(OCTopoDS_Shape shape, Color color, double transparency = 0)
         {
             var ais = NewShape(shape, color);
             ais.SetTransparency(transparency);
             return Add(ais);
+        }
+
+        /// <summary>One AIS object per shape.</summary>
+        public void AddShapes(IEnumerable<OCTopoDS_Shape> shapes, Color color, double transparency = 0)
+        {
+            foreach (var shape in shapes)
+                AddShape(shape, color, transparency);
         }
 
         private OCAIS_Shape AddLine(OCTopoDS_Shape shape, Color color, double width, OCAspect_TypeOfLine lineType)
@@ -201,6 +233,15 @@ namespace GALRERIO.Cad.View.Visualizers
         {
             foreach (var edge in edges)
                 AddLine(edge, color, width, lineType);
+        }
+
+        /// <summary>The edges of the shape in one compound, shown as one AIS object.</summary>
+        public OCAIS_Shape AddEdges(OCTopoDS_Shape shape, Color color, double width = 1)
+        {
+            var edges = new List<OCTopoDS_Edge>();
+            for (var ex = new OCTopExp_Explorer(shape, OCTopAbs_ShapeEnum.TopAbs_EDGE); ex.More(); ex.Next())
+                edges.Add(OCTopoDS.Edge(ex.Current()));
+            return AddEdgesAsCompound(edges, color, width);
         }
 
         /// <summary>All edges in one compound, shown as one AIS object.</summary>
@@ -239,15 +280,23 @@ namespace GALRERIO.Cad.View.Visualizers
             return AddVertex(new OCBRepBuilderAPI_MakeVertex(point).Vertex(), aspect);
         }
 
+        /// <summary>A vertex drawn with the point aspect, the object itself in the colour.</summary>
+        public OCAIS_Shape AddVertex(OCgp_Pnt point, Color color, OCPrs3d_PointAspect aspect)
+        {
+            var ais = AddVertex(point, aspect);
+            ais.SetColor(OCColors.ToOCCColor(color));
+            return ais;
+        }
+
         public OCAIS_Shape AddPoint(OCgp_Pnt point, OCPrs3d_PointAspect aspect)
         {
             return AddVertex(point, aspect);
         }
 
-        /// <summary>A point drawn as a ring marker of the colour and size.</summary>
-        public OCAIS_Shape AddPoint(OCgp_Pnt point, Color color, double size)
+        /// <summary>A point drawn as a marker (a ring unless given) of the colour and size.</summary>
+        public OCAIS_Shape AddPoint(OCgp_Pnt point, Color color, double size, OCAspect_TypeOfMarker marker = OCAspect_TypeOfMarker.Aspect_TOM_RING1)
         {
-            return AddVertex(point, new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Aspect_TOM_RING1, OCColors.ToOCCColor(color), size));
+            return AddVertex(point, new OCPrs3d_PointAspect(marker, OCColors.ToOCCColor(color), size));
         }
 
         /// <summary>An arrow-less axis: the edge of the length from the point along the direction, and the point marked when size is above 0.</summary>
@@ -258,6 +307,14 @@ namespace GALRERIO.Cad.View.Visualizers
             if (originSize > 0)
                 AddPoint(point, color, originSize);
             return ais;
+        }
+
+        /// <summary>The three axes of the placement in red (X), green (Y) and blue (Z), each of the length.</summary>
+        public void AddAxis2(OCgp_Ax2 axis, double length)
+        {
+            AddAxis(axis.XDirection(), axis.Location(), length, Color.Red, 0);
+            AddAxis(axis.YDirection(), axis.Location(), length, Color.Green, 0);
+            AddAxis(axis.Direction(), axis.Location(), length, Color.Blue, 0);
         }
 
         /// <summary>The three axes of the frame in red (X), green (Y) and blue (Z); the origin marked when size is above 0.</summary>
@@ -287,28 +344,35 @@ namespace GALRERIO.Cad.View.Visualizers
         }
 
         /// <summary>Shows this node and its subtree.</summary>
-        public void Show()
+        public void Show() => Show(true);
+
+        /// <summary>Shows this node's objects, with deep its subtree too (each child through its own Show).</summary>
+        public virtual void Show(bool deep)
         {
-            foreach (var node in SelfAndDescendants())
-            {
-                node.IsVisible = true;
-                foreach (var ais in node.aisObjects)
-                    node.Display(ais);
-            }
-            View?.UpdateView();
+            View?.BeginUpdate();
+            IsVisible = true;
+            foreach (var ais in aisObjects)
+                Display(ais);
+            if (deep)
+                foreach (var child in children.ToList())
+                    child.Show(true);
+            View?.EndUpdate();
         }
 
         /// <summary>Hides this node and its subtree; the objects stay in the node.</summary>
-        public void Hide()
+        public void Hide() => Hide(true);
+
+        /// <summary>Hides this node's objects, with deep its subtree too (each child through its own Hide).</summary>
+        public virtual void Hide(bool deep)
         {
-            var context = Context;
-            foreach (var node in SelfAndDescendants())
-            {
-                node.IsVisible = false;
-                foreach (var ais in node.aisObjects)
-                    context?.Erase(ais, false);
-            }
-            View?.UpdateView();
+            View?.BeginUpdate();
+            IsVisible = false;
+            foreach (var ais in aisObjects)
+                Context?.Erase(ais, false);
+            if (deep)
+                foreach (var child in children.ToList())
+                    child.Hide(true);
+            View?.EndUpdate();
         }
 
         public void SetVisibleDeep(bool visible)
@@ -340,9 +404,17 @@ namespace GALRERIO.Cad.View.Visualizers
         }
 
         /// <summary>Removes this node's own objects; the children stay.</summary>
-        public void Clear()
+        public virtual void Clear()
         {
             RemoveAis();
+            View?.UpdateView();
+        }
+
+        /// <summary>Removes all child nodes; the node's own objects stay.</summary>
+        public void RemoveChildren()
+        {
+            foreach (var child in children.ToList())
+                child.Remove();
             View?.UpdateView();
         }
 
@@ -400,7 +472,11 @@ namespace GALRERIO.Cad.View.Visualizers
         /// <summary>The colour of the lines (edges, wires, face boundaries).</summary>
         public void SetLineColor(Color color) => ForEachAis(false, a => SetLine(a, color, null));
         public void SetLineColorDeep(Color color) => ForEachAis(true, a => SetLine(a, color, null));
+        public void SetLineWidth(double width) => ForEachAis(false, a => SetLine(a, null, width));
         public void SetLineWidthDeep(double width) => ForEachAis(true, a => SetLine(a, null, width));
+
+        /// <summary>The polygon offsets of the node's shapes (pushes their faces back in depth).</summary>
+        public void SetPolygonOffset(int mode, float factor) => ForEachAis(false, a => (a as OCAIS_Shape)?.SetPolygonOffsets(mode, factor));
 
         /// <summary>Gives the subtree's objects the non-reflecting material; a transparency of 0 or more is set with it.</summary>
         public void RemoveMaterial(double transparency = -1)

@@ -1,7 +1,8 @@
 // Part of the BELTETRA.OCDotNet stand-in: the AIS presentation objects, their aspects and the
 // interactive context. Rendering draws nothing and never throws. AIS objects hold their shape,
 // colour, transparency, width, material and transformation; the context holds what is displayed,
-// activated for selection and selected, so GALRERIO.Cad.View can read it all back. There is no
+// activated for selection and selected, so GALRERIO.Cad.View can read it all back; an object whose
+// own selection mode is -1 is never activated. There is no
 // picking: nothing is ever detected under the mouse, and a pick (Select, ShiftSelect) leaves the
 // selection as SetSelected / AddOrRemoveSelected made it.
 using System.Collections.Generic;
@@ -79,6 +80,8 @@ namespace BELTETRA.OCDotNet
         public void SetMaterial(OCGraphic3d_MaterialAspect aspect) { material = aspect; }
         public OCGraphic3d_MaterialAspect Material() => material;
         public OCPrs3d_Drawer Attributes() => drawer;
+        internal int selectionPriority;
+        public void SetSelectionPriority(int priority) { selectionPriority = priority; }
         public void SetToUpdate() { }
         public void Redisplay(bool allModes = false) { }
     }
@@ -118,7 +121,7 @@ namespace BELTETRA.OCDotNet
         public void Display(OCAIS_InteractiveObject obj, bool updateViewer = true)
         {
             if (!displayed.Contains(obj)) displayed.Add(obj);
-            if (autoActivateSelection && !activated.ContainsKey(obj)) activated[obj] = new List<int> { 0 };
+            if (autoActivateSelection && obj.selectionMode >= 0 && !activated.ContainsKey(obj)) activated[obj] = new List<int> { 0 };
         }
         /// <summary>The object stays known to the context, selectable again once displayed.</summary>
         public void Erase(OCAIS_InteractiveObject obj, bool updateViewer = true) { displayed.Remove(obj); selected.Remove(obj); }
@@ -129,6 +132,7 @@ namespace BELTETRA.OCDotNet
 
         public void Activate(OCAIS_InteractiveObject obj, int mode = 0)
         {
+            if (obj.selectionMode < 0) return;
             if (!activated.TryGetValue(obj, out var modes)) activated[obj] = modes = new List<int>();
             if (!modes.Contains(mode)) modes.Add(mode);
         }

@@ -48,7 +48,7 @@ namespace SOLSAREL.FrameEditor
                 {
                     var wire = ((FEBendedTube)this.Item).MakeNeutralWire();
                     if (wire != null)
-                        base.AddWire(wire, Color.Yellow, 1, OCAspect_TypeOfLine.OCAspect_TOL_DASH);
+                        base.AddWire(wire, Color.Yellow, 1, OCAspect_TypeOfLine.Aspect_TOL_DASH);
                 }
             }
             else if (this.Item as FETubeStraightPart != null)
@@ -58,10 +58,10 @@ namespace SOLSAREL.FrameEditor
                 {
                     var wire = tubeStraightPart.MakeNeutralWire();
                     if (wire != null)
-                        base.AddWire(wire, Color.Yellow, 1, OCAspect_TypeOfLine.OCAspect_TOL_DASH);
+                        base.AddWire(wire, Color.Yellow, 1, OCAspect_TypeOfLine.Aspect_TOL_DASH);
                     wire = tubeStraightPart.GetCenterWire();
                     if (wire != null)
-                        base.AddWire(wire, Color.Gray, 1, OCAspect_TypeOfLine.OCAspect_TOL_DOTDASH);
+                        base.AddWire(wire, Color.Gray, 1, OCAspect_TypeOfLine.Aspect_TOL_DOTDASH);
                 }
             }
             else if (this.Item as FETubeBendPart != null)
@@ -73,7 +73,7 @@ namespace SOLSAREL.FrameEditor
                 {
                     var wire = bendTubePart.GetCenterWire();
                     if (wire != null)
-                        base.AddWire(wire, Color.Gray, 1, OCAspect_TypeOfLine.OCAspect_TOL_DOTDASH);
+                        base.AddWire(wire, Color.Gray, 1, OCAspect_TypeOfLine.Aspect_TOL_DOTDASH);
                 }
             }
             else if (this.Item as FETubeWedgePart != null)

@@ -261,7 +261,7 @@ namespace SOLSAREL.FrameEditor
                     if (p != null && !p.Point.EqualPoint(hoverPoint))
                     {
                         OCTopoDS_Edge myEdge = p.Point.MakeEdgeTo(hoverPoint);
-                        visualNode.AddEdge(myEdge, color, size, OCAspect_TypeOfLine.OCAspect_TOL_DASH);
+                        visualNode.AddEdge(myEdge, color, size, OCAspect_TypeOfLine.Aspect_TOL_DASH);
                     }
                 }
             }
@@ -283,7 +283,7 @@ namespace SOLSAREL.FrameEditor
                 if (lastPoint != null && !point.Point.EqualPoint(lastPoint.Point) )
                 {
                     OCTopoDS_Edge myEdge = lastPoint.Point.MakeEdgeTo(point.Point);
-                    visualNode.AddEdge(myEdge, Color.Black, 2, OCAspect_TypeOfLine.OCAspect_TOL_SOLID);
+                    visualNode.AddEdge(myEdge, Color.Black, 2, OCAspect_TypeOfLine.Aspect_TOL_SOLID);
                 }
                 visualNode.AddPoint(point.Point, Color.Blue, 3);
                 lastPoint = point;

@@ -164,7 +164,7 @@ namespace SOLSAREL.FrameEditor
           node.AddPoint(hoverPoint, cursorPointAspect);
           // The marker is excluded from selection so it never hides the item under the cursor from
           // picking.
-          node.SetSelectionMode(OCSelectionMode.Null, true);
+          node.SetSelectionMode(OCSelectionMode.None, true);
         }
 
         node.Show();

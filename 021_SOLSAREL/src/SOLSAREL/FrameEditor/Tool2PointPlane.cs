@@ -168,7 +168,7 @@ namespace SOLSAREL.FrameEditor {
             var wireOnGrid = MakeWire(currentPoint);
 
             if (wireOnGrid != null) {
-                visual.AddWire(wireOnGrid, Color.Black, 2, OCAspect_TypeOfLine.Dash);
+                visual.AddWire(wireOnGrid, Color.Black, 2, OCAspect_TypeOfLine.Aspect_TOL_DASH);
             }
             visual.Show();
             View.EndUpdate();

@@ -112,7 +112,7 @@ namespace SOLSAREL.FrameEditor {
                 // made.
                 if (pnt1 != null && !pnt1.EqualPoint(pnt2)) {
                     var edge = MakeEdge(pnt1, pnt2);
-                    visual.AddEdge(edge, Color.Black, 2, OCAspect_TypeOfLine.Dash);
+                    visual.AddEdge(edge, Color.Black, 2, OCAspect_TypeOfLine.Aspect_TOL_DASH);
                 }
             }
             visual.Show();

@@ -30,7 +30,7 @@ namespace SOLSAREL.FrameEditor
             if(data!=null)
             {
                 // The folder name must match the "ViewSettings" name used when storing.
-                WindMill.StructStorage.DataDictionary dataDictionary = WindMill.StructStorage.ArchiveProvider.Instance.OpenExistingArchive(data).RootFolder.LoadDataDictionary("ViewSettings");
+                WindMill.Archive.DataDictionary dataDictionary = WindMill.StructStorage.ArchiveProvider.Instance.OpenExistingArchive(data).RootFolder.LoadDataDictionary("ViewSettings");
                 return ViewSettings.FromDataDictionary(dataDictionary);
             }
 
