@@ -235,7 +235,7 @@ namespace SOLSAREL.ModelUI
             // 
             this.buttonEdit.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
-            this.buttonEdit.Image = ((System.Drawing.Image)(resources.GetObject("buttonEdit.Image")));
+            this.buttonEdit.Image = new System.Drawing.Bitmap(16, 16); // blank placeholder for the missing buttonEdit.Image resource
             this.buttonEdit.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
             this.buttonEdit.Location = new System.Drawing.Point(4, 71);
             this.buttonEdit.Margin = new System.Windows.Forms.Padding(4, 4, 4, 4);

@@ -64,7 +64,7 @@ namespace SOLSAREL.ModelUI
             // 
             // imageList1
             // 
-            this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList1.ImageStream")));
+            for (int i = 0; i < 2; i++) this.imageList1.Images.Add(new System.Drawing.Bitmap(16, 16)); // blank placeholders for the missing imageList1.ImageStream resource
             this.imageList1.TransparentColor = System.Drawing.Color.Transparent;
             this.imageList1.Images.SetKeyName(0, "rect.JPG");
             this.imageList1.Images.SetKeyName(1, "round.JPG");
@@ -85,7 +85,7 @@ namespace SOLSAREL.ModelUI
             // 
             // imageList2
             // 
-            this.imageList2.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList2.ImageStream")));
+            for (int i = 0; i < 6; i++) this.imageList2.Images.Add(new System.Drawing.Bitmap(16, 16)); // blank placeholders for the missing imageList2.ImageStream resource
             this.imageList2.TransparentColor = System.Drawing.Color.Empty;
             this.imageList2.Images.SetKeyName(0, "statusIconError_16px.png");
             this.imageList2.Images.SetKeyName(1, "dialog-clean.png");

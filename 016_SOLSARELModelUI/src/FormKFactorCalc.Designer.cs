@@ -215,7 +215,7 @@ namespace SOLSAREL.ModelUI
             this.Controls.Add(this.unitTextBoxCLR);
             this.Controls.Add(this.unitTextBoxL);
             this.Controls.Add(this.pictureBox1);
-            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            // The $this.Icon resource is missing: the form keeps the default icon.
             this.Margin = new System.Windows.Forms.Padding(4);
             this.MaximizeBox = false;
             this.MinimizeBox = false;

@@ -1,17 +1,11 @@
 using System;
 using System.Windows.Forms;
 using BELTETRA.OCDotNet.Foundation;
-using BELTETRA.OCDotNet.ModelingAlgorithms;
 using GALRERIO.Cad.CoreLib;
-using GALRERIO.Cad.CoreLib.Geom.Pnts;
 using GALRERIO.Cad.Translator;
 using GALRERIO.Cad.View;
 using GALRERIO.Cad.View.Visualizers;
-using GALRERIO.Cad.View.Visualizers.Trihedron;
-using GALRERIO.Cad.View.Visualizers.VisualFactories;
 using SOLSAREL.AppFrameWork;
-using SOLSAREL.Model.UI.Controls;
-using SOLSAREL.Model.UI.Dialogs;
 using SOLSAREL.UI.Utils;
 using SOLSAREL.Utils;
 

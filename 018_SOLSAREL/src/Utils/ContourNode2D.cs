@@ -1,6 +1,5 @@
 using System.Drawing;
 using BELTETRA.OCDotNet;
-using BELTETRA.OCDotNet.Visualization;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
 using GALRERIO.Cad.View;

@@ -1,6 +1,5 @@
 using System.Drawing;
 using BELTETRA.OCDotNet;
-using BELTETRA.OCDotNet.Visualization;
 using GALRERIO.Cad.CoreLib;
 using GALRERIO.Cad.View;
 using GALRERIO.Cad.View.Visualizers;
@@ -10,7 +9,7 @@ namespace SOLSAREL.Utils
 {
     /// <summary>
     /// 3D visual of one contour's path, with normal edges added only for contours whose operation
-    /// uses a laser tool.
+    /// uses the plasma tool.
     /// </summary>
     public class ContourNode3D : ContourNodeBase
     {
@@ -71,7 +70,7 @@ namespace SOLSAREL.Utils
                         {
                             // Any missing model or operation leaves this false and no normal edges
                             // are drawn.
-                            foundMachineType = op.Tool.ToolType == MachineToolType.Laser;
+                            foundMachineType = op.Tool.ToolType == MachineToolType.Plasma;
                         }
                     }
 

@@ -20,5 +20,22 @@ namespace SOLSAREL.Utils
 
             return tubeCamModel;
         }
+
+        /// <summary>
+        /// Load as a T; null when the file holds something else.
+        /// </summary>
+        public static T LoadFromFile<T>(string filename) where T : JD2Node
+        {
+            return Load(filename) as T;
+        }
+
+        /// <summary>
+        /// A saved model (.jd2job, .jd2pjob, .jd2frame) with its file path; null when the file holds
+        /// another kind of model.
+        /// </summary>
+        public static T LoadModel<T>(string filename) where T : JD2Model
+        {
+            return LoadFromFile<T>(filename);
+        }
     }
 }

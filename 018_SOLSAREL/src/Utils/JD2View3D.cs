@@ -3,7 +3,6 @@ using GALRERIO.Cad.View;
 using GALRERIO.Cad.View.Controls;
 using System.Windows.Forms;
 using BELTETRA.OCDotNet;
-using BELTETRA.OCDotNet.Visualization;
 
 namespace SOLSAREL.Utils
 {
@@ -55,7 +54,7 @@ namespace SOLSAREL.Utils
 
         private void InitJD2View()
         {
-            IsoMetric = OCV3d_TypeOfOrientation.OCV3d_XposYposZpos;
+            IsoMetric = OCV3d_TypeOfOrientation.V3d_XposYposZpos;
 
             SetIsometricView();
         }
@@ -75,7 +74,7 @@ namespace SOLSAREL.Utils
             string path = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(
                 System.Reflection.Assembly.GetExecutingAssembly().Location), name);
             if (System.IO.File.Exists(path))
-                base.SetBackgroundImage(path, OCAspect_FillMethod.OCAspect_FM_STRETCH);
+                base.SetBackgroundImage(path, OCAspect_FillMethod.Aspect_FM_STRETCH);
         }
 
         protected override void OnResize(EventArgs e)

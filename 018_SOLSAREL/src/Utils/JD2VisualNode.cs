@@ -1,7 +1,6 @@
 using System.Linq;
 using GALRERIO.Cad.View;
 using GALRERIO.Cad.View.Visualizers;
-using GALRERIO.Cad.View.Visualizers.VisualFactories;
 using SOLSAREL.AppFrameWork;
 
 namespace SOLSAREL.Utils

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
-using GALRERIO.Cad.ViewExtensions;
 using GALRERIO.Cad.Translator;
 
 namespace SOLSAREL.Utils{
@@ -121,7 +120,7 @@ namespace SOLSAREL.Utils{
         /// <param name="project"></param>
         private static void AddPartsToProject(List<TubeCamItem> tubes, JD2Project project) {
             // sorting groups tubes with equal profiles.
-            foreach (var keyValue in tubes.SortByProfile()) {
+            foreach (var keyValue in ModelConvert.SortByProfile(tubes)) {
                 var model = project.FindOrCreateModelByProfile(keyValue.Key);
                 model.AddUniqueCamItems(keyValue.Value);
                 // A model that FindOrCreateModelByProfile has just created is not in the project

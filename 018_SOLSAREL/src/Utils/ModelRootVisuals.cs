@@ -1,6 +1,5 @@
 using GALRERIO.Cad.View;
 using GALRERIO.Cad.View.Visualizers;
-using GALRERIO.Cad.View.Visualizers.VisualFactories;
 using SOLSAREL.AppFrameWork;
 using SOLSAREL.Models;
 

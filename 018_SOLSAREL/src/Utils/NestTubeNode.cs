@@ -156,7 +156,7 @@ namespace SOLSAREL.Utils {
 
             // The raw tube, dimensions and chuck are made unselectable with every selection mode,
             // so picks reach the nested tubes.
-            rawTubeVisuals.SetSelectionMode(OCSelectionMode.All, false);
+            rawTubeVisuals.SetSelectionMode(OCSelectionMode.None, false);
             rawTubeVisuals.Show();
 
             // Done after the shapes are added, because the transformation moves the whole raw tube

@@ -1,7 +1,6 @@
 using SOLSAREL.Models;
 using SOLSAREL.AppFrameWork;
 using System;
-using GALRERIO.Cad.ViewExtensions;
 using System.Windows.Forms;
 using GALRERIO.Cad.Translator;
 

@@ -50,7 +50,7 @@ namespace SOLSAREL.Utils
 
 		/// <summary>
 		/// Draws each path point's reversed normal as an edge one plate thickness long, only for
-		/// le_Tool operations on a plate whose model thickness is non-zero.
+		/// plasma operations on a plate whose model thickness is non-zero.
 		/// </summary>
 		public static void AddNormalEdges3DPlate(VisualNode node, ContourItem contourItem)
 		{
@@ -62,7 +62,7 @@ namespace SOLSAREL.Utils
 				var plate = contourItem.AncestorOfType<PlateCamItem>();
 				if (opr != null && plate != null)
 				{
-					if (opr.Tool.ToolType == MachineToolType.le_Tool)
+					if (opr.Tool.ToolType == MachineToolType.Plasma)
 					{
 						var thickness = plate.GetModelThickness();
 						if (!thickness.IsZero())
@@ -226,7 +226,7 @@ namespace SOLSAREL.Utils
 			node.AddEdge(point.MakeEdgeTo(dir.ToVec(length)), Color.Yellow, 3);
 		}
 
-		public static void AddEdges(VisualNode node, OCTopoDS_Shape? edges, Color color, double lineWidth)
+		public static void AddEdges(VisualNode node, OCTopoDS_Shape? edges, Color color, double lineWidth = 1)
 		{
 			if (edges == null)
 				return;
@@ -354,7 +354,7 @@ namespace SOLSAREL.Utils
 		public static void AddFeed(VisualNode node, CamPath part)
 		{
 			if (part == null) return;
-			var points = part.PointsByMotionType(MotionType.mt_Feed);
+			var points = part.PointsByMotionType(MotionType.Feed);
 			AddEdges(node, points.WireFromPoints(), Color.Black, 2);
 		}
 		/// <summary>
@@ -366,19 +366,19 @@ namespace SOLSAREL.Utils
 		{
 			if (path == null) return;
 
-			var points = path.PointsByMotionType(MotionType.mt_Feed);
+			var points = path.PointsByMotionType(MotionType.Feed);
 			if (arrows)
 			{
 				AddEdges(node, MakeArrows(points), color, lineWidth);
 			}
 			else
 			{
-				AddEdges(node, points.MakeEdges(), color, lineWidth);
+				AddEdges(node, DebugShapes.MakeEdges(points), color, lineWidth);
 
 			}
 			if (path.HasLeadIn)
 			{
-				points = path.PointsByMotionType(MotionType.mt_Start);
+				points = path.PointsByMotionType(MotionType.LeadIn);
 				AddEdges(node, MakeArrows(points), Color.Red, 5);
 			}
 			else
@@ -389,13 +389,13 @@ namespace SOLSAREL.Utils
 
 			if (path.HasOvercut)
 			{
-				points = path.PointsByMotionType(MotionType.mt_Cutting);
+				points = path.PointsByMotionType(MotionType.Overcut);
 				AddEdges(node, MakeArrows(points), Color.Blue, 5);
 			}
 
 			if (path.HasLeadOut)
 			{
-				points = path.PointsByMotionType(MotionType.mt_End);
+				points = path.PointsByMotionType(MotionType.LeadOut);
 				AddEdges(node, MakeArrows(points), Color.Green, 5);
 			}
 			else

@@ -1,0 +1,6 @@
+namespace SOLSAREL.ModelUI.Translaters
+{
+    public static class UITranslater
+    {
+    }
+}

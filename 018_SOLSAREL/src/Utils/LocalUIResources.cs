@@ -1,0 +1,6 @@
+namespace SOLSAREL.Utils
+{
+    public static class LocalUIResources
+    {
+    }
+}
