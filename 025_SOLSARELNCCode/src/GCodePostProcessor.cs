@@ -2,9 +2,8 @@ using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
 using GALRERIO.Cad.Utils;
-using Solsarel.Tech.Plasma.Helpers;
 using SOLSAREL.Models;
-#pragma warning disable CS0618
+#pragma warning disable CS0618, CS0169, CS0649
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -1103,7 +1102,7 @@ namespace SOLSAREL.NCCode
 
                 // Drills skip the coolant dwell because OnDrill applies its own dwell for coolant
                 // 2.
-                if(currOp.Tool.ToolType == MachineToolType.DrillBottom || currOp.Tool.ToolType == MachineToolType.DrillTop)
+                if(currOp.Tool.ToolType == MachineToolType.DrillHead1 || currOp.Tool.ToolType == MachineToolType.DrillHead2)
                 {
                     dwell = 0;
                 }
@@ -1139,7 +1138,7 @@ namespace SOLSAREL.NCCode
             AttachmentOff();
             if(post.CurrentTool != null)
             {
-                if(post.CurrentTool.ToolType == MachineToolType.DrillBottom || post.CurrentTool.ToolType == MachineToolType.DrillTop)
+                if(post.CurrentTool.ToolType == MachineToolType.DrillHead1 || post.CurrentTool.ToolType == MachineToolType.DrillHead2)
                 {
                     DrillCoverOff(post.CurrentTool.ToolType);
                 }
@@ -1211,11 +1210,11 @@ namespace SOLSAREL.NCCode
                 DrillCoverOff(post.CurrentTool.ToolType);
             }
 
-            if(post.CurrentTool.ToolType == MachineToolType.DrillBottom)
+            if(post.CurrentTool.ToolType == MachineToolType.DrillHead1)
             {
                 PostWriteLine("M110 P1 (Purge Drill 1)");
             }
-            else if(post.CurrentTool.ToolType == MachineToolType.DrillTop)
+            else if(post.CurrentTool.ToolType == MachineToolType.DrillHead2)
             {
                 PostWriteLine("M110 P2 (Purge Drill 2)");
             }
@@ -1246,11 +1245,11 @@ namespace SOLSAREL.NCCode
             {
                 WritePierceLogic(currPosition_);
             }
-            else if(post.CurrentTool.ToolType == MachineToolType.MarkerBottom || post.CurrentTool.ToolType == MachineToolType.MarkerTop)
+            else if(post.CurrentTool.ToolType == MachineToolType.Scriber || post.CurrentTool.ToolType == MachineToolType.Marker)
             {
                 WriteAttachementPlungeLogic(post.CurrentTool.ToolType, currPosition_);
             }
-            else if(post.CurrentTool.ToolType == MachineToolType.DrillBottom || post.CurrentTool.ToolType == MachineToolType.DrillTop)
+            else if(post.CurrentTool.ToolType == MachineToolType.DrillHead1 || post.CurrentTool.ToolType == MachineToolType.DrillHead2)
             {
                 BrakeOn();
             }
@@ -1418,7 +1417,7 @@ namespace SOLSAREL.NCCode
             modalState_.FeedMode = PostFeedMode.G94;
             modalState_.MotionType = PostMotionType.G00;
 
-            if(post.CurrentTool.ToolType == MachineToolType.MarkerBottom || post.CurrentTool.ToolType == MachineToolType.MarkerTop)
+            if(post.CurrentTool.ToolType == MachineToolType.Scriber || post.CurrentTool.ToolType == MachineToolType.Marker)
             {
                 modalState_.AssignAxisToken(AxisMask.Z, active_att_rapid_height_str_);
             }
@@ -1523,16 +1522,16 @@ namespace SOLSAREL.NCCode
             
             switch(toolName)
             {
-                case MachineToolType.MarkerBottom:
+                case MachineToolType.Scriber:
                     newAtt = 5;
                     break;
-                case MachineToolType.MarkerTop:
+                case MachineToolType.Marker:
                     newAtt = 6;
                     break;
-                case MachineToolType.DrillBottom:
+                case MachineToolType.DrillHead1:
                     newAtt = 8;
                     break;
-                case MachineToolType.DrillTop:
+                case MachineToolType.DrillHead2:
                     newAtt = 9;
                     break;
             }
@@ -1573,23 +1572,23 @@ namespace SOLSAREL.NCCode
 
             var toolName = post.CurrentTool.ToolType;
             // Each head has its own on flag, so repeated calls do not write the M-code again.
-            if(toolName == MachineToolType.MarkerBottom && !scriberStatus_)
+            if(toolName == MachineToolType.Scriber && !scriberStatus_)
             {
                 WriteLine("M150 P{0} Q1({1} On)", attNumber_, toolName);
                 scriberStatus_ = true;
             }
-            else if(toolName == MachineToolType.MarkerTop && !markerStatus_)
+            else if(toolName == MachineToolType.Marker && !markerStatus_)
             {
                 markerStatus_ = true;
                 WriteLine("M150 P{0} Q1({1} On)", attNumber_, toolName);
             }
-            else if(toolName == MachineToolType.DrillBottom && !drillHead1Status_)
+            else if(toolName == MachineToolType.DrillHead1 && !drillHead1Status_)
             {
                 drillHead1Status_ = true;
                 WriteLine(@"M133 P1 Q1.0 (Drill 1 On)");
                 WriteLine(@"M111 P1 (Lower Drill Head 1)");
             }
-            else if(toolName == MachineToolType.DrillTop && !drillHead2Status_)
+            else if(toolName == MachineToolType.DrillHead2 && !drillHead2Status_)
             {
                 drillHead2Status_ = true;
                 WriteLine(@"M133 P2 Q1.0 (Drill 2 On)");
@@ -1600,17 +1599,17 @@ namespace SOLSAREL.NCCode
         private void AttachmentOff()
         {
             var toolName = post.CurrentTool.ToolType;
-            if(toolName == MachineToolType.MarkerBottom && scriberStatus_)
+            if(toolName == MachineToolType.Scriber && scriberStatus_)
             {
                 WriteLine("M151 P{0} Q1({1} Off)", attNumber_, toolName);
                 scriberStatus_ = false;
             }
-            else if(toolName == MachineToolType.MarkerTop && markerStatus_)
+            else if(toolName == MachineToolType.Marker && markerStatus_)
             {
                 markerStatus_ = false;
                 WriteLine("M151 P{0} Q1({1} Off)", attNumber_, toolName);
             }
-            else if(toolName == MachineToolType.DrillBottom && drillHead1Status_)
+            else if(toolName == MachineToolType.DrillHead1 && drillHead1Status_)
             {
                 drillHead1Status_ = false;
                 WriteLine(@"M135 P1 (Drill 1 Off)");
@@ -1618,7 +1617,7 @@ namespace SOLSAREL.NCCode
                 // Drill heads turn off coolant 2, which OnDrill started.
                 Coolant2Off();
             }
-            else if(toolName == MachineToolType.DrillTop && drillHead2Status_)
+            else if(toolName == MachineToolType.DrillHead2 && drillHead2Status_)
             {
                 drillHead2Status_ = false;
                 WriteLine(@"M135 P2 (Drill 2 Off)");
@@ -1757,11 +1756,11 @@ namespace SOLSAREL.NCCode
                 case MachineToolType.Plasma:
                     switch(motionType)
                     {
-                        case MotionType.COLDSTART_CUT:
+                        case MotionType.LeadIn:
                             TorchOn();
                             ThcOff();
                             break;
-                        case MotionType.CUT:
+                        case MotionType.Feed:
                             TorchOn();
                             if(forceThcOff)
                             {
@@ -1772,11 +1771,8 @@ namespace SOLSAREL.NCCode
                                 ThcOn();
                             }
                             break;
-                        case MotionType.HOTSTART_CUT:
-                            ThcOff();
-                            break;
-                        case MotionType.RAPID:
-                            TorchOff();
+                        case MotionType.Overcut:
+                        case MotionType.LeadOut:
                             ThcOff();
                             break;
                         default:
@@ -1786,11 +1782,11 @@ namespace SOLSAREL.NCCode
                     }
                     break;
 
-                case MachineToolType.MarkerBottom:
+                case MachineToolType.Scriber:
                     ThcOff();
                     break;
 
-                case MachineToolType.MarkerTop:
+                case MachineToolType.Marker:
                     ThcOff();
                     break;
                 default:
@@ -1929,7 +1925,7 @@ namespace SOLSAREL.NCCode
                 return false;
             }
 
-            if(tool == MachineToolType.DrillBottom)
+            if(tool == MachineToolType.DrillHead1)
             {
                 if(!drillCover1Status_)
                 {
@@ -1938,7 +1934,7 @@ namespace SOLSAREL.NCCode
                     return drillCover1Status_;
                 }
             }
-            else if(tool == MachineToolType.DrillTop)
+            else if(tool == MachineToolType.DrillHead2)
             {
                 if(!drillCover2Status_)
                 {
@@ -1958,7 +1954,7 @@ namespace SOLSAREL.NCCode
                 return false;
             }
 
-            if(tool == MachineToolType.DrillBottom)
+            if(tool == MachineToolType.DrillHead1)
             {
                 if(drillCover1Status_)
                 {
@@ -1967,7 +1963,7 @@ namespace SOLSAREL.NCCode
                     return drillCover1Status_;
                 }
             }
-            else if(tool == MachineToolType.DrillTop)
+            else if(tool == MachineToolType.DrillHead2)
             {
                 if(drillCover2Status_)
                 {
@@ -2088,7 +2084,7 @@ namespace SOLSAREL.NCCode
                 return true;
             }
 
-            if(profile.ProfileType == ProfileType.Rectangle)
+            if(profile.ProfileType == ProfileType.Rectangular)
             {
                 return true;
             }

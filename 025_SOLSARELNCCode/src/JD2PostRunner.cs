@@ -247,7 +247,7 @@ public class JD2PostRunner : IJD2PostRunner
 	{
 		if (IsTubeJob())
 		{
-			if (ProfileInfo.ProfileType == ProfileType.Rund)
+			if (ProfileInfo.ProfileType == ProfileType.Round)
 			{
 				return 0.5 * ProfileInfo.Diameter;
 			}
@@ -271,12 +271,12 @@ public class JD2PostRunner : IJD2PostRunner
 
 	public MotionType MotionType
 	{
-		// Before the first point is set, this reports Approach.
+		// Before the first point is set, this reports LeadIn.
 		get
 		{
 			if (CurrentPoint == null)
 			{
-				return MotionType.Approach;
+				return MotionType.LeadIn;
 			}
 			return CurrentPoint.MotionType;
 		}
@@ -344,7 +344,7 @@ public class JD2PostRunner : IJD2PostRunner
 		PreviousPoint = null;
 		NextPoint = null;
 		// Drills emit a single OnDrill at the path centre and do not advance CurentPointIndex.
-		if (CurrentOperation.Tool.ToolType == MachineToolType.RotationDrill || CurrentOperation.Tool.ToolType == MachineToolType.SpecialRotationDrill)
+		if (CurrentOperation.Tool.ToolType == MachineToolType.DrillHead1 || CurrentOperation.Tool.ToolType == MachineToolType.DrillHead2)
 		{
 			CurrentPoint = path.CenterPoint;
 			NextPoint = nextPath?.CenterPoint;

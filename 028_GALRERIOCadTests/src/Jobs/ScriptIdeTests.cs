@@ -32,6 +32,10 @@ namespace GALRERIO.Cad.Tests
         [TestMethod]
         public void EditorShowsThePostRunsItInTheHostShowsDebugLinesAndCloses()
         {
+            // The editor compiles against the assemblies the host has loaded, as the program has
+            // them loaded when it edits a post.
+            foreach (var name in typeof(SOLSAREL.NCCode.GCodePostProcessorBase).Assembly.GetReferencedAssemblies())
+                System.Reflection.Assembly.Load(name);
             var ide = IDEStarter.Instance;
             var started = new ManualResetEventSlim();
             ide.OnExecuteStarted += (p) => started.Set();
