@@ -16,7 +16,8 @@ namespace GALRERIO.Cad.Tests
     {
         [DllImport("libX11.so.6")] static extern IntPtr XOpenDisplay(string name);
         [DllImport("libX11.so.6")] static extern int XCloseDisplay(IntPtr display);
-        [DllImport("libX11.so.6")] static extern int XGetInputFocus(IntPtr display, out IntPtr window, out int revertTo);
+        [DllImport("libX11.so.6")] static extern IntPtr XDefaultRootWindow(IntPtr display);
+        [DllImport("libX11.so.6")] static extern bool XQueryPointer(IntPtr display, IntPtr window, out IntPtr root, out IntPtr child, out int rootX, out int rootY, out int x, out int y, out uint mask);
         [DllImport("libX11.so.6")] static extern byte XKeysymToKeycode(IntPtr display, IntPtr keysym);
         [DllImport("libX11.so.6")] static extern int XSendEvent(IntPtr display, IntPtr window, bool propagate, IntPtr mask, ref XKeyEvent e);
 
@@ -65,12 +66,12 @@ namespace GALRERIO.Cad.Tests
         }
 
         /// <summary>
-        /// Presses a key in the window that has the input focus: the editor, once brought to the front.
+        /// Presses a key in the top window under the pointer: the editor, once brought to the front.
         /// </summary>
         static void PressKey(int keysym)
         {
             var display = XOpenDisplay(null);
-            XGetInputFocus(display, out var window, out _);
+            XQueryPointer(display, XDefaultRootWindow(display), out _, out var window, out _, out _, out _, out _, out _);
             var key = new XKeyEvent { type = 2, display = display, window = window, keycode = XKeysymToKeycode(display, (IntPtr)keysym), same_screen = 1 };
             XSendEvent(display, window, true, (IntPtr)1, ref key); // KeyPress
             key.type = 3;
