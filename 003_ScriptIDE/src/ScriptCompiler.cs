@@ -69,6 +69,9 @@ namespace ScriptIDE
             // next build; a missing or bad file throws here.
             var deserialized = JsonConvert.DeserializeObject<List<string>>(File.ReadAllText(Path.Combine(GlobalPaths.WorkFolder, GlobalPaths.LoadedAssembliesFilename)));
             parameters.ReferencedAssemblies.AddRange(deserialized.ToArray());
+            // Under Mono, mscorlib has System.Span too, so a loaded System.Memory.dll (SharpZipLib's)
+            // draws warning CS1685, which would count as an error; the compiler uses mscorlib's.
+            parameters.CompilerOptions = "/nowarn:1685";
             return parameters;
         }
     }

@@ -33,9 +33,11 @@ namespace GALRERIO.Cad.Tests
         public void EditorShowsThePostRunsItInTheHostShowsDebugLinesAndCloses()
         {
             // The editor compiles against the assemblies the host has loaded, as the program has
-            // them loaded when it edits a post.
-            foreach (var name in typeof(SOLSAREL.NCCode.GCodePostProcessorBase).Assembly.GetReferencedAssemblies())
-                System.Reflection.Assembly.Load(name);
+            // them loaded when it edits a post: the posts' and those of SharpZipLib (its files),
+            // whose System.Memory clashes with Mono's mscorlib.
+            foreach (var type in new[] { typeof(SOLSAREL.NCCode.GCodePostProcessorBase), typeof(ICSharpCode.SharpZipLib.Zip.ZipFile) })
+                foreach (var name in type.Assembly.GetReferencedAssemblies())
+                    System.Reflection.Assembly.Load(name);
             var ide = IDEStarter.Instance;
             var started = new ManualResetEventSlim();
             ide.OnExecuteStarted += (p) => started.Set();
