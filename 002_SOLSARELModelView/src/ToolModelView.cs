@@ -307,14 +307,13 @@ namespace SOLSAREL.ModelView
 
         /// <summary>
         /// Undo and redo buttons on the given tab; UpdateRibbonButtons keeps their state and
-        /// tooltips.
+        /// tooltips once a model is attached.
         /// </summary>
         protected void MakeUndoButtons(string tabName)
         {
             var panelName = GALRERIO.Cad.Translator.TR.Translate("Undo");
             undoButton = AddRibbonButton(GALRERIO.Cad.Translator.TR.Translate("Undo"), tabName, panelName, ImageIndices.Undo, Undo);
             redoButton = AddRibbonButton(GALRERIO.Cad.Translator.TR.Translate("Redo"), tabName, panelName, ImageIndices.Redo, Redo);
-            UpdateRibbonButtons();
         }
 
         public bool IsTopDockView()

@@ -78,7 +78,7 @@ namespace FrameEditor
          // toolStripButtonSelectOrigin
          // 
          toolStripButtonSelectOrigin.DisplayStyle = ToolStripItemDisplayStyle.Text;
-         toolStripButtonSelectOrigin.Image = (Image)resources.GetObject("toolStripButtonSelectOrigin.Image");
+         toolStripButtonSelectOrigin.Image = new System.Drawing.Bitmap(16, 16); // blank placeholder for the missing toolStripButtonSelectOrigin.Image resource
          toolStripButtonSelectOrigin.ImageTransparentColor = Color.Magenta;
          toolStripButtonSelectOrigin.Name = "toolStripButtonSelectOrigin";
          toolStripButtonSelectOrigin.Size = new Size(96, 24);
@@ -88,7 +88,7 @@ namespace FrameEditor
          // toolStripButtonXY
          // 
          toolStripButtonXY.DisplayStyle = ToolStripItemDisplayStyle.Text;
-         toolStripButtonXY.Image = (Image)resources.GetObject("toolStripButtonXY.Image");
+         toolStripButtonXY.Image = new System.Drawing.Bitmap(16, 16); // blank placeholder for the missing toolStripButtonXY.Image resource
          toolStripButtonXY.ImageTransparentColor = Color.Magenta;
          toolStripButtonXY.Name = "toolStripButtonXY";
          toolStripButtonXY.Size = new Size(30, 24);
@@ -98,7 +98,7 @@ namespace FrameEditor
          // toolStripButtonYZ
          // 
          toolStripButtonYZ.DisplayStyle = ToolStripItemDisplayStyle.Text;
-         toolStripButtonYZ.Image = (Image)resources.GetObject("toolStripButtonYZ.Image");
+         toolStripButtonYZ.Image = new System.Drawing.Bitmap(16, 16); // blank placeholder for the missing toolStripButtonYZ.Image resource
          toolStripButtonYZ.ImageTransparentColor = Color.Magenta;
          toolStripButtonYZ.Name = "toolStripButtonYZ";
          toolStripButtonYZ.Size = new Size(30, 24);
@@ -108,7 +108,7 @@ namespace FrameEditor
          // toolStripButtonZX
          // 
          toolStripButtonZX.DisplayStyle = ToolStripItemDisplayStyle.Text;
-         toolStripButtonZX.Image = (Image)resources.GetObject("toolStripButtonZX.Image");
+         toolStripButtonZX.Image = new System.Drawing.Bitmap(16, 16); // blank placeholder for the missing toolStripButtonZX.Image resource
          toolStripButtonZX.ImageTransparentColor = Color.Magenta;
          toolStripButtonZX.Name = "toolStripButtonZX";
          toolStripButtonZX.Size = new Size(31, 24);
@@ -256,7 +256,7 @@ namespace FrameEditor
          // toolStripButton1
          // 
          toolStripButton1.DisplayStyle = ToolStripItemDisplayStyle.Text;
-         toolStripButton1.Image = (Image)resources.GetObject("toolStripButton1.Image");
+         toolStripButton1.Image = new System.Drawing.Bitmap(16, 16); // blank placeholder for the missing toolStripButton1.Image resource
          toolStripButton1.ImageTransparentColor = Color.Magenta;
          toolStripButton1.Name = "toolStripButton1";
          toolStripButton1.Size = new Size(94, 24);

@@ -90,7 +90,7 @@ namespace FrameEditor
 			}
 		}
 
-		private static OCPrs3d_PointAspect pointAspect = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.OCAspect_TOM_RING1
+		private static OCPrs3d_PointAspect pointAspect = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Aspect_TOM_RING1
 			, OCColors.ToOCCColor(Color.Red), 3);
 
         public enum SelectionType

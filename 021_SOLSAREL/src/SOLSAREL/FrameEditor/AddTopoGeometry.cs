@@ -178,6 +178,6 @@ namespace SOLSAREL.FrameEditor
       }
     }
 
-    protected static OCPrs3d_PointAspect ASPECT_RING = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.RING1, GALRERIO.Cad.CCUtils.OCColors.GetOCCColor(Color.Black), 1);
+    protected static OCPrs3d_PointAspect ASPECT_RING = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Aspect_TOM_RING1, GALRERIO.Cad.CCUtils.OCColors.GetOCCColor(Color.Black), 1);
   }
 }

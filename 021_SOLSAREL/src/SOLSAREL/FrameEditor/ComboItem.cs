@@ -16,11 +16,11 @@ namespace SOLSAREL.FrameEditor
         {
             if (ConnectionType == ConnectionType.Bend)
                 return "Bend";
-            if (ConnectionType == ConnectionType.Miter)
+            if (ConnectionType == ConnectionType.Mitter)
                 return "Miter";
-            if (ConnectionType == ConnectionType.TangentBend)
+            if (ConnectionType == ConnectionType.TangBendCW)
                 return "Tangent Bend";
-            if (ConnectionType == ConnectionType.TangentBendReversed)
+            if (ConnectionType == ConnectionType.TangBendCCW)
                 return "Tangent Bend Reversed";
             // Any type not listed, including None, shows as "None".
             return ConnectionType == ConnectionType.Wedge ? "Wedge" : "None";

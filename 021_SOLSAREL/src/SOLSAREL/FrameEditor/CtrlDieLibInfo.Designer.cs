@@ -15,7 +15,7 @@ namespace SOLSAREL.FrameEditor {
             // 
             // buttonSelectActiveDieSet
             // 
-            this.buttonSelectActiveDieSet.Image = ((System.Drawing.Image)(resources.GetObject("buttonSelectActiveDieSet.Image")));
+            this.buttonSelectActiveDieSet.Image = new System.Drawing.Bitmap(16, 16); // blank placeholder for the missing buttonSelectActiveDieSet.Image resource
             this.buttonSelectActiveDieSet.Location = new System.Drawing.Point(21, 20);
             this.buttonSelectActiveDieSet.Name = "buttonSelectActiveDieSet";
             this.buttonSelectActiveDieSet.Size = new System.Drawing.Size(228, 39);

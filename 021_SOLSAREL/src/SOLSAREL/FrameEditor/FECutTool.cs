@@ -8,12 +8,10 @@ using GALRERIO.Cad.Translator;
 using GALRERIO.Cad.View;
 using GALRERIO.Cad.View.Visualizers;
 using SOLSAREL.AppFrameWork;
-using SOLSAREL.AppFrameWork.Visualizers;
 using VelviZa.FrameEditor.Tools;
 using SOLSAREL.Models;
 using SOLSAREL.ModelView;
 using SOLSAREL.UI.Utils;
-using SOLSAREL.UI.Utils.Ext;
 
 namespace SOLSAREL.FrameEditor
 {
@@ -123,7 +121,7 @@ namespace SOLSAREL.FrameEditor
                 // An empty FECutInfos replaces the whole list once the frames are rebuilt.
                 if (FrameUpdater.UpdateDocument(Document, result, TR.Translate("Remove all cits")))
                 {
-                    Execute(new ChangePropertyCommand(Document, FEDocument.CutInfosPropName, newCutInfos), true);
+                    Execute(new ChangePropertyCommand(Document, nameof(FEDocument.CutInfos), newCutInfos), true);
                 }
 
                 View.EndUpdate();
@@ -149,7 +147,7 @@ namespace SOLSAREL.FrameEditor
                 var result = FECutInfoUpdater.UpdateCuts(Document, newFrames, newCutInfos);
                 if (FrameUpdater.UpdateDocument(Document, result, TR.Translate("Remove cuts")))
                 {
-                    Execute(new ChangePropertyCommand(Document, FEDocument.CutInfosPropName, newCutInfos), true);
+                    Execute(new ChangePropertyCommand(Document, nameof(FEDocument.CutInfos), newCutInfos), true);
                 }
 
                 View.EndUpdate();
@@ -176,7 +174,7 @@ namespace SOLSAREL.FrameEditor
                 // document keeps its old list.
                 if (FrameUpdater.UpdateDocument(Document, result, TR.Translate("Cut items")))
                 {
-                    Execute(new ChangePropertyCommand(Document, FEDocument.CutInfosPropName, newCutInfos), true);
+                    Execute(new ChangePropertyCommand(Document, nameof(FEDocument.CutInfos), newCutInfos), true);
                 }
 
                 View.EndUpdate();

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using GALRERIO.Cad.View;
-using GALRERIO.Cad.Interactive;
 using GALRERIO.Cad.Translator;
 using SOLSAREL.AppFrameWork;
 using SOLSAREL.Model.UI;

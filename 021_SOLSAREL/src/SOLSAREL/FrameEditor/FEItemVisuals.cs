@@ -7,7 +7,6 @@ using System.Drawing;
 using SOLSAREL.Utils;
 using SOLSAREL.Models;
 using GALRERIO.Cad.View.Visualizers;
-using BELTETRA.OCDotNet.Visualization;
 
 namespace SOLSAREL.FrameEditor
 {
@@ -67,7 +66,7 @@ namespace SOLSAREL.FrameEditor
             else if (this.Item as FETubeBendPart != null)
             {
                 FETubeBendPart bendTubePart = (FETubeBendPart)this.Item;
-                bool axisOnCenterLine = bendTubePart.AxisOnCenter;
+                var axisOnCenterLine = bendTubePart.AxisOnCenter;
                 
                 if (!this.Item.IsAncesterHelperItem())
                 {
@@ -79,7 +78,7 @@ namespace SOLSAREL.FrameEditor
             else if (this.Item as FETubeWedgePart != null)
             {
                 FETubeWedgePart wedgeTubePart = (FETubeWedgePart)this.Item;
-                bool axisOnCenterLine = wedgeTubePart.AxisOnCenter;
+                var axisOnCenterLine = wedgeTubePart.AxisOnCenter;
 
                 // The wedge branch adds no geometry; it only makes the node visible.
                 base.SetVisibleDeep(true);
@@ -231,10 +230,10 @@ namespace SOLSAREL.FrameEditor
         /// These aspects are static and shared by all point visuals, so changing one affects every
         /// point.
         /// </summary>
-        static OCPrs3d_PointAspect refAspect = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.OCAspect_TOM_RING3, OCColors.ToOCCColor(Color.Blue), 5);
-        static OCPrs3d_PointAspect slaveAspect = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.OCAspect_TOM_RING3, OCColors.ToOCCColor(Color.Yellow), 4);
-        static OCPrs3d_PointAspect aspect = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.OCAspect_TOM_RING3, OCColors.ToOCCColor(Color.Green), 2);
-        static OCPrs3d_PointAspect selectAspect = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.OCAspect_TOM_RING3, OCColors.ToOCCColor(Color.Red), 6);
+        static OCPrs3d_PointAspect refAspect = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Aspect_TOM_RING3, OCColors.ToOCCColor(Color.Blue), 5);
+        static OCPrs3d_PointAspect slaveAspect = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Aspect_TOM_RING3, OCColors.ToOCCColor(Color.Yellow), 4);
+        static OCPrs3d_PointAspect aspect = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Aspect_TOM_RING3, OCColors.ToOCCColor(Color.Green), 2);
+        static OCPrs3d_PointAspect selectAspect = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Aspect_TOM_RING3, OCColors.ToOCCColor(Color.Red), 6);
 
         public SOLSAREL.Models.FEXYZPoint XYZPoint { get { return this.Node as SOLSAREL.Models.FEXYZPoint; } }
 
@@ -263,6 +262,7 @@ namespace SOLSAREL.FrameEditor
         }
     }
 
+#if false // FERefTransformationVisuals stands twice; FERefTransformationVisuals.cs holds the fuller copy
     public class FERefTransformationVisuals : FEItemVisuals
     {
         public SOLSAREL.Models.FERefTransformation RefTransformation { get { return Node as SOLSAREL.Models.FERefTransformation; } }
@@ -276,6 +276,7 @@ namespace SOLSAREL.FrameEditor
         {
         }
     }
+#endif
     
     
 }

@@ -9,7 +9,6 @@ using SOLSAREL.AppFrameWork;
 using SOLSAREL.ModelView;
 using SOLSAREL.UI.Utils;
 using BELTETRA.OCDotNet;
-using GALRERIO.Cad.CoreLib.GridSystem;
 
 namespace SOLSAREL.FrameEditor
 {

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 
-using BELTETRA.OCDotNet.ModelingData;
 
 using GALRERIO.Cad.CoreLib;
 using GALRERIO.Cad.Translator;
@@ -634,7 +633,7 @@ namespace SOLSAREL.FrameEditor
 
                 this.AddListItem("Profile Type", profInfo.ProfileType.ToString());
 
-                if (profInfo.ProfileType == ProfileType.Circular)
+                if (profInfo.ProfileType == ProfileType.Round)
                 {
                     this.AddListItem("OD", profInfo.Diameter);
                 }

@@ -77,7 +77,7 @@ namespace SOLSAREL.FrameEditor
         {
             listView.Items.Clear();
             FEFrame frame = FEFrame.NewEmptyFrame(BendToolsLibrary.Instance.Selected);
-            var p = frame.XyzPoints.AddPoint(0, 0, 0, ConnectionType.TUBE);
+            var p = frame.XyzPoints.AddPoint(0, 0, 0, ConnectionType.None);
             p.InitialPoint = false;
             frame.XyzPoints.MakeAbsoluteAll();
             SetCurrentFrame(frame);
@@ -132,7 +132,7 @@ namespace SOLSAREL.FrameEditor
                 pickPoint = false;
                 currentPoint.MasterID = null;
                 currentPoint.InitialPoint = false;
-                this.clonedPoints.ChangePoint(currentPoint, c, makeAbsolute: true);
+                this.clonedPoints.ChangePoint(currentPoint, c, true);
                 OnPointChanged(currentPoint);
                 ShowCurrentPoint(currentPoint);
             }
@@ -190,7 +190,7 @@ namespace SOLSAREL.FrameEditor
                 {
                     pnt = last.GetPoint();
                 }
-                var p = this.clonedPoints.AddPoint(pnt, ConnectionType.LINE);
+                var p = this.clonedPoints.AddPoint(pnt, ConnectionType.None);
                 p.InitialPoint = true;
                 this.listView.SetPoints(this.clonedPoints);
                 SetCurrentPoint(p);

@@ -129,14 +129,14 @@ namespace SOLSAREL.FrameEditor {
 
         public ConnectionType GetConnectionType()
         {
-            if (currentFrame == null) return ConnectionType.PipeBend;
+            if (currentFrame == null) return ConnectionType.Bend;
             // A profile with the default ProfileType gets pipe bends, and any other profile gets
             // tube bends. With no current frame, pipe bends are used.
             if (currentFrame.GetProfile().ProfileInfo.ProfileType == default(ProfileType))
             {
-                return ConnectionType.PipeBend;
+                return ConnectionType.Bend;
             }
-            return ConnectionType.TubeBend;
+            return ConnectionType.Bend;
         }
 
         private void MakeRefPoint()
@@ -385,7 +385,7 @@ namespace SOLSAREL.FrameEditor {
                 {
                     pnt = last.GetPoint();
                 }
-                var vrt = clonedPoints.AddPoint(pnt, ConnectionType.PipeBend);
+                var vrt = clonedPoints.AddPoint(pnt, ConnectionType.Bend);
                 // A new point starts as a copy of the last point, or of the origin when the list
                 // is empty, and is marked as an initial point until the user edits it.
                 vrt.InitialPoint = true;

@@ -407,10 +407,10 @@ namespace SOLSAREL.FrameEditor
             }
         }
 
-        public static OCPrs3d_PointAspect BaseAspect = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Ring3,
+        public static OCPrs3d_PointAspect BaseAspect = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Aspect_TOM_RING3,
             OCColors.ToOCCColor(System.Drawing.Color.Blue), 4);
 
-        public static OCPrs3d_PointAspect TargetAspect = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Ring3,
+        public static OCPrs3d_PointAspect TargetAspect = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Aspect_TOM_RING3,
                     OCColors.ToOCCColor(System.Drawing.Color.Red), 4);
     }
 }

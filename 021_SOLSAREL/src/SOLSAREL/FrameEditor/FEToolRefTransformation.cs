@@ -186,7 +186,7 @@ namespace SOLSAREL.FrameEditor
             UpdateUIAndVisuals();
         }
 
-        private static OCPrs3d_PointAspect pointAspect = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.OCAspect_TOM_RING3, OCColors.ToOCCColor(Color.Red), 6);
+        private static OCPrs3d_PointAspect pointAspect = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Aspect_TOM_RING3, OCColors.ToOCCColor(Color.Red), 6);
 
         private OCTopoDS_Shape MakeCompound()
         {

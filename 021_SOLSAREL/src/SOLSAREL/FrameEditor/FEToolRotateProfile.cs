@@ -110,7 +110,7 @@ namespace SOLSAREL.FrameEditor
                 if (firstStraightPart != null)
                 {
                     var dir = firstStraightPart.GetDir();
-                    var normal = dir.GetNormal();
+                    var normal = OCUtils.GetNormal(dir);
                     // The profile's up normal is turned about the straight part's own axis through
                     // P1 by the entered angle.
                     normal = normal.Rotated(new OCgp_Ax1(firstStraightPart.P1, dir), angle);
@@ -141,7 +141,7 @@ namespace SOLSAREL.FrameEditor
                 if (straightPart == null)
                     continue;
                 var dir = straightPart.GetDir();
-                var normal = dir.GetNormal();
+                var normal = OCUtils.GetNormal(dir);
                 normal = normal.Rotated(new OCgp_Ax1(straightPart.P1, dir), angle);
                 FEXYZPoints xyzPoints = feFrame.XyzPoints.DeepClone();
                 var profile = straightPart.GetProfile();

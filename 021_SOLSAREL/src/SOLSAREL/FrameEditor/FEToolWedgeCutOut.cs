@@ -1,5 +1,4 @@
 using BELTETRA.OCDotNet.Foundation;
-using BELTETRA.OCDotNet.GeometryFoundation;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
 using GALRERIO.Cad.Translator;
@@ -133,7 +132,7 @@ namespace SOLSAREL.FrameEditor
 
             foreach (var f in orginalFrames)
             {
-                batch.AddCommand (new ChangePropertyCommand (f, nameof (FrameBase.IsHelperItem), true));
+                batch.AddCommand (new ChangePropertyCommand (f, nameof (FEItem.IsHelperItem), true));
             }
 
             var newFrame = FEFrameMaker.MakeFrameFromPart (result.NewTube);
@@ -181,7 +180,7 @@ namespace SOLSAREL.FrameEditor
                 visualItems.Clear ();
             }
 
-            var hit = GetSelectedItemFace<FETubeStraightPart> (param);
+            var hit = GetSelectedItemFace<FETubeStraightPart> (param, false);
             // Bent tubes are never added, so only straight segments reach Calculate.
             if (hit != null && !hit.Item1.IsBend)
             {
@@ -245,9 +244,9 @@ namespace SOLSAREL.FrameEditor
 
 
             var parameters = new FECutWedgeParameters (
-                arcSlotWidth: asw,
-                outerBendRadius: obr,
-                arcSlotOffset: aso,
+                aSW: asw,
+                oBR: obr,
+                aSO: aso,
                 gap1: gap1,
                 gap2: gap2);
 

@@ -191,7 +191,7 @@ namespace SOLSAREL.FrameEditor
             // 
             // buttonApply
             // 
-            this.buttonApply.Image = ((System.Drawing.Image)(resources.GetObject("buttonApply.Image")));
+            this.buttonApply.Image = new System.Drawing.Bitmap(16, 16); // blank placeholder for the missing buttonApply.Image resource
             this.buttonApply.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
             this.buttonApply.Location = new System.Drawing.Point(23, 282);
             this.buttonApply.Name = "buttonApply";
@@ -211,7 +211,7 @@ namespace SOLSAREL.FrameEditor
             // 
             // pictureBox1
             // 
-            this.pictureBox1.Image = ((System.Drawing.Image)(resources.GetObject("pictureBox1.Image")));
+            this.pictureBox1.Image = new System.Drawing.Bitmap(16, 16); // blank placeholder for the missing pictureBox1.Image resource
             this.pictureBox1.Location = new System.Drawing.Point(23, 25);
             this.pictureBox1.Name = "pictureBox1";
             this.pictureBox1.Size = new System.Drawing.Size(17, 19);

@@ -1,5 +1,4 @@
 using BELTETRA.OCDotNet;
-using BELTETRA.OCDotNet.Visualization;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.View.Visualizers;
 using GALRERIO.Cad.Translator;

@@ -9,7 +9,6 @@ using SOLSAREL.Models;
 using SOLSAREL.UI.Utils;
 using VelviZa.FrameEditor;
 using SOLSAREL.Units;
-using FrameEditor.Properties;
 
 namespace SOLSAREL.FrameEditor
 {
@@ -403,7 +402,7 @@ namespace SOLSAREL.FrameEditor
       this.pictureBox1.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
             | System.Windows.Forms.AnchorStyles.Right)));
       this.pictureBox1.BackColor = System.Drawing.Color.White;
-      this.pictureBox1.Image = ((System.Drawing.Image)(resources.GetObject("pictureBox1.Image")));
+      this.pictureBox1.Image = new System.Drawing.Bitmap(16, 16); // blank placeholder for the missing pictureBox1.Image resource
       this.pictureBox1.Location = new System.Drawing.Point(3, 214);
       this.pictureBox1.Name = "pictureBox1";
       this.pictureBox1.Size = new System.Drawing.Size(404, 242);

@@ -1,9 +1,7 @@
 using System.Windows.Forms;
 using BELTETRA.OCDotNet.Foundation;
-using BELTETRA.OCDotNet.GeometryFoundation;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
-using GALRERIO.Cad.MessageDialogs;
 using GALRERIO.Cad.Translator;
 using GALRERIO.Cad.View;
 using GALRERIO.Cad.View.Visualizers;

@@ -29,7 +29,7 @@ namespace SOLSAREL.FrameEditor
       Point1 = new VisualPoint(FEToolBase.ASPECT_RING_RED, tool.RootVisuals);
       Point2 = new VisualPoint(FEToolBase.ASPECT_RING_BLUE, tool.RootVisuals);
       HoverPoint = new VisualPoint(FEToolBase.ASPECT_RING_RED, tool.RootVisuals);
-      Edge = new VisualEdge(Color.Black, 2, OCAspect_TypeOfLine.SOLID, tool.RootVisuals);
+      Edge = new VisualEdge(Color.Black, 2, OCAspect_TypeOfLine.Aspect_TOL_SOLID, tool.RootVisuals);
       Clear();
     }
 

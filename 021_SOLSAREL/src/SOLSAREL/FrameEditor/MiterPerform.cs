@@ -38,10 +38,10 @@ namespace SOLSAREL.FrameEditor
 
         var frame = miterResult.Tube.AncestorOfType<FEFrame>();
         var point = frame.XyzPoints.FindPoint(common);
-        // The shared point becomes a continuous-pipe joint only if the frame has a defining point
+        // The shared point becomes a mitre joint only if the frame has a defining point
         // at it.
         if (point != null)
-          point.ConnectionType = ConnectionType.ContinousPipes;
+          point.ConnectionType = ConnectionType.Mitter;
 
         miterResult.Tube.Shape = miterResult.ResultShape;
       }

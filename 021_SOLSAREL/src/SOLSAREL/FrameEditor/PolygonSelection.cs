@@ -30,7 +30,7 @@ namespace SOLSAREL.FrameEditor
             var c = GALRERIO.Cad.CCUtils.OCColors.GetOCCColor(color);
             layer.SetColor(c);
             layer.SetLineAttributes(la, 0.5);
-            layer.SetTextAttributes("Arial", OCAspect_TypeOfDisplayText.OCAspect_TODT_NORMAL, c);
+            layer.SetTextAttributes("Arial", OCAspect_TypeOfDisplayText.Aspect_TODT_NORMAL, c);
         }
 
         private OCgp_Pnt2d ConvertToLayerPoint(OCgp_Pnt2d p)
@@ -62,7 +62,7 @@ namespace SOLSAREL.FrameEditor
             ClearLayer();
 
             layer.Begin();
-            SetLayerAspects(Color.Black, OCAspect_TypeOfLine.OCAspect_TOL_DASH);
+            SetLayerAspects(Color.Black, OCAspect_TypeOfLine.Aspect_TOL_DASH);
 
             DrawPolygon(points2d);
             DrawPoint(points2d.FirstOrDefault(), Color.Red);
@@ -79,7 +79,7 @@ namespace SOLSAREL.FrameEditor
             if (pnt == null)
                 return;
 
-            SetLayerAspects(color, OCAspect_TypeOfLine.OCAspect_TOL_SOLID);
+            SetLayerAspects(color, OCAspect_TypeOfLine.Aspect_TOL_SOLID);
 
             pnt = ConvertToLayerPoint(pnt);
 
@@ -144,10 +144,10 @@ namespace SOLSAREL.FrameEditor
         OCVisual3d_Layer layer;
         private static OCVisual3d_Layer CreateLayer(GALRERIO.Cad.View.View3D view)
         {
-            var l = new OCVisual3d_Layer(view.ViewManager, OCAspect_TypeOfLayer.OCAspect_TOL_OVERLAY, false);
+            var l = new OCVisual3d_Layer(view.ViewManager, OCAspect_TypeOfLayer.Aspect_TOL_OVERLAY, false);
             l.SetViewport(view.Width, view.Height);
             // Top-left origin with Y running down matches screen coordinates from the mouse.
-            l.SetOrtho(0, view.Width, view.Height, 0, OCAspect_TypeOfConstraint.OCAspect_TOC_TOP_LEFT);
+            l.SetOrtho(0, view.Width, view.Height, 0, OCAspect_TypeOfConstraint.Aspect_TOC_TOP_LEFT);
             l.Clear();
 
             return l;

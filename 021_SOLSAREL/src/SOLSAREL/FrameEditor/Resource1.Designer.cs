@@ -75,8 +75,7 @@ namespace SOLSAREL.FrameEditor {
         /// </summary>
         internal static System.Drawing.Bitmap WedgeImage {
             get {
-                object obj = ResourceManager.GetObject("WedgeImage", resourceCulture);
-                return ((System.Drawing.Bitmap)(obj));
+                return new System.Drawing.Bitmap(16, 16); // blank placeholder: Resource1.resx is missing
             }
         }
     }

@@ -56,9 +56,9 @@ namespace SOLSAREL.FrameEditor
         /// </summary>
         protected virtual void UpdateSelected(MouseListenerParams param)
         {
-            UpdateSelected(LookupDocItem(param.SelectedObjects, OCTopAbs_ShapeEnum.OCTopAbs_SOLID));
-            UpdateSelected(LookupDocItem(param.SelectedObjects, OCTopAbs_ShapeEnum.OCTopAbs_COMPOUND));
-            UpdateSelected(LookupDocItem(param.SelectedObjects, OCTopAbs_ShapeEnum.OCTopAbs_SHELL));
+            UpdateSelected(LookupDocItem(param.SelectedObjects, OCTopAbs_ShapeEnum.TopAbs_SOLID));
+            UpdateSelected(LookupDocItem(param.SelectedObjects, OCTopAbs_ShapeEnum.TopAbs_COMPOUND));
+            UpdateSelected(LookupDocItem(param.SelectedObjects, OCTopAbs_ShapeEnum.TopAbs_SHELL));
             UpdateSelected(GetNearDocumentEdge(param));
             UpdateSelected(GetNearDocumentVertex(param));
         }

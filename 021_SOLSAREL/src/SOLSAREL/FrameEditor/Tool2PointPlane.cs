@@ -244,7 +244,7 @@ namespace SOLSAREL.FrameEditor {
                         h2 = -thickness;
                     }
 
-                    var prism = OCUtils.MakePrism(face, ax3.Direction(), h1, h2, copy: true);
+                    var prism = OCUtils.MakePrism(face, ax3.Direction(), h1, h2);
                     result = prism;
                 }
             }

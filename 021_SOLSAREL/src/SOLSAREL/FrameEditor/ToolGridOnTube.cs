@@ -1,6 +1,4 @@
 using BELTETRA.OCDotNet;
-using BELTETRA.OCDotNet.GC;
-using BELTETRA.OCDotNet.GP;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.View;
 using GALRERIO.Cad.View.Visualizers;

@@ -167,7 +167,7 @@ namespace SOLSAREL.FrameEditor
                 // compound and box are drawn, or nothing if both are null.
                 ShowWires(PlaceShapeOnGrid(faceShape));
 
-                ShowWires(GetBoundingShape(faceShape), Color.Gray, 3, OCAspect_TypeOfLine.Dash);
+                ShowWires(GetBoundingShape(faceShape), Color.Gray, 3, OCAspect_TypeOfLine.Aspect_TOL_DASH);
 
                 node.AddShape(plateShape, Color.Green, 0.9);
 
@@ -240,7 +240,7 @@ namespace SOLSAREL.FrameEditor
                         lower = -thickness;
                     }
 
-                    shape = shape.MakePrism(axis3.Direction(), upper, lower);
+                    shape = OCUtils.MakePrism(shape, axis3.Direction(), upper, lower);
                 }
 
                 return shape;
@@ -391,7 +391,7 @@ namespace SOLSAREL.FrameEditor
             return faceShape != null || allWires != null;
         }
 
-        void ShowWires(OCTopoDS_Shape shape, Color? color = null, double width = 2, OCAspect_TypeOfLine lineType = OCAspect_TypeOfLine.Solid)
+        void ShowWires(OCTopoDS_Shape shape, Color? color = null, double width = 2, OCAspect_TypeOfLine lineType = OCAspect_TypeOfLine.Aspect_TOL_SOLID)
         {
             if (shape == null) return;
             if (color == null) color = Color.Black;

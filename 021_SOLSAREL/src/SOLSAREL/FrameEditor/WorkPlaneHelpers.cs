@@ -1,8 +1,6 @@
 using System.Linq;
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
-using BELTETRA.OCDotNet.GP;
-using BELTETRA.OCDotNet.Visualization;
 using GALRERIO.Cad.View;
 using GALRERIO.Cad.View.Visualizers;
 using SOLSAREL.Models;

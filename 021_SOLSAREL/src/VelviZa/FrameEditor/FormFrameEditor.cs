@@ -6,11 +6,8 @@ using System.Linq;
 using System.Windows.Forms;
 using System.IO;
 
-using BELTETRA.NFW.Translators;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
-using GALRERIO.Cad.CoreLib.Misc;
-using GALRERIO.Cad.TopoDS;
 using GALRERIO.Cad.Translator;
 using SOLSAREL.AppFrameWork;
 using SOLSAREL.FrameEditor;
@@ -18,7 +15,6 @@ using SOLSAREL.ModelView;
 using SOLSAREL.Models;
 using SOLSAREL.UI.Utils;
 using SOLSAREL.Utils;
-using static SOLSAREL.Utils.LocalUIResources;
 
 namespace VelviZa.FrameEditor
 {
@@ -1390,7 +1386,7 @@ namespace VelviZa.FrameEditor
 			// 
 			// imageListButtons
 			// 
-			this.imageListButtons.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageListButtons.ImageStream")));
+			for (int i = 0; i < 40; i++) this.imageListButtons.Images.Add(new System.Drawing.Bitmap(16, 16)); // blank placeholders for the missing imageListButtons.ImageStream resource
 			this.imageListButtons.TransparentColor = System.Drawing.Color.Transparent;
 			this.imageListButtons.Images.SetKeyName(0, "center-alignment.png");
 			this.imageListButtons.Images.SetKeyName(1, "circle.png");
@@ -1480,7 +1476,7 @@ namespace VelviZa.FrameEditor
 			// 
 			// pictureBoxHint
 			// 
-			this.pictureBoxHint.Image = ((System.Drawing.Image)(resources.GetObject("pictureBoxHint.Image")));
+			this.pictureBoxHint.Image = new System.Drawing.Bitmap(16, 16); // blank placeholder for the missing pictureBoxHint.Image resource
 			this.pictureBoxHint.Location = new System.Drawing.Point(16, 39);
 			this.pictureBoxHint.Margin = new System.Windows.Forms.Padding(4);
 			this.pictureBoxHint.Name = "pictureBoxHint";
@@ -1537,7 +1533,7 @@ namespace VelviZa.FrameEditor
 			// 
 			// menuItemMakeJob
 			// 
-			this.menuItemMakeJob.Image = ((System.Drawing.Image)(resources.GetObject("menuItemMakeJob.Image")));
+			this.menuItemMakeJob.Image = new System.Drawing.Bitmap(16, 16); // blank placeholder for the missing menuItemMakeJob.Image resource
 			this.menuItemMakeJob.Name = "menuItemMakeJob";
 			this.menuItemMakeJob.Size = new System.Drawing.Size(272, 26);
 			this.menuItemMakeJob.Text = "Make job";
@@ -1650,7 +1646,7 @@ namespace VelviZa.FrameEditor
 			// 
 			// imageListMain
 			// 
-			this.imageListMain.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageListMain.ImageStream")));
+			for (int i = 0; i < 51; i++) this.imageListMain.Images.Add(new System.Drawing.Bitmap(16, 16)); // blank placeholders for the missing imageListMain.ImageStream resource
 			this.imageListMain.TransparentColor = System.Drawing.Color.Transparent;
 			this.imageListMain.Images.SetKeyName(0, "bold16.png");
 			this.imageListMain.Images.SetKeyName(1, "borderbottom16.png");
@@ -1763,7 +1759,7 @@ namespace VelviZa.FrameEditor
 			this.Controls.Add(this.panelDieLibHolder);
 			this.Controls.Add(this.panelToolInfo);
 			this.Controls.Add(this.listView1);
-			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+			// The $this.Icon resource is missing: the form keeps the default icon.
 			this.KeyPreview = true;
 			this.Margin = new System.Windows.Forms.Padding(4);
 			this.Name = "FormFrameEditor";

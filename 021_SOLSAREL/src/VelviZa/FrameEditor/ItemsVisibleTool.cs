@@ -58,7 +58,7 @@ namespace VelviZa.FrameEditor
         {
             ShapeTypes = new OCTopAbs_ShapeEnum[]
             {
-                OCTopAbs_ShapeEnum.VERTEX
+                OCTopAbs_ShapeEnum.TopAbs_VERTEX
             };
             Visible = false;
             Name = TR.Translate("Hide points");
@@ -75,7 +75,7 @@ namespace VelviZa.FrameEditor
         {
             ShapeTypes = new OCTopAbs_ShapeEnum[]
              {
-                OCTopAbs_ShapeEnum.VERTEX
+                OCTopAbs_ShapeEnum.TopAbs_VERTEX
              };
             Visible = true;
             Name = TR.Translate("Show points");
@@ -94,8 +94,8 @@ namespace VelviZa.FrameEditor
             // edges.
             ShapeTypes = new OCTopAbs_ShapeEnum[]
              {
-                 OCTopAbs_ShapeEnum.EDGE,
-                 OCTopAbs_ShapeEnum.WIRE
+                 OCTopAbs_ShapeEnum.TopAbs_EDGE,
+                 OCTopAbs_ShapeEnum.TopAbs_WIRE
              };
             Visible = false;
             Name = TR.Translate("Hide lines");
@@ -111,8 +111,8 @@ namespace VelviZa.FrameEditor
         {
             ShapeTypes = new OCTopAbs_ShapeEnum[]
              {
-                       OCTopAbs_ShapeEnum.EDGE,
-                    OCTopAbs_ShapeEnum.WIRE
+                       OCTopAbs_ShapeEnum.TopAbs_EDGE,
+                    OCTopAbs_ShapeEnum.TopAbs_WIRE
              };
             Visible = true;
             Name = TR.Translate("Show lines");
@@ -129,10 +129,10 @@ namespace VelviZa.FrameEditor
             // several faces or solids toggles with them.
             ShapeTypes = new OCTopAbs_ShapeEnum[]
              {
-                OCTopAbs_ShapeEnum.SHELL,
-                OCTopAbs_ShapeEnum.SOLID,
-                OCTopAbs_ShapeEnum.COMPOUND,
-                OCTopAbs_ShapeEnum.COMPSOLID
+                OCTopAbs_ShapeEnum.TopAbs_SHELL,
+                OCTopAbs_ShapeEnum.TopAbs_SOLID,
+                OCTopAbs_ShapeEnum.TopAbs_COMPOUND,
+                OCTopAbs_ShapeEnum.TopAbs_COMPSOLID
              };
 
 
@@ -150,10 +150,10 @@ namespace VelviZa.FrameEditor
         {
             ShapeTypes = new OCTopAbs_ShapeEnum[]
            {
-                OCTopAbs_ShapeEnum.SHELL,
-                OCTopAbs_ShapeEnum.SOLID,
-                OCTopAbs_ShapeEnum.COMPOUND,
-                OCTopAbs_ShapeEnum.COMPSOLID
+                OCTopAbs_ShapeEnum.TopAbs_SHELL,
+                OCTopAbs_ShapeEnum.TopAbs_SOLID,
+                OCTopAbs_ShapeEnum.TopAbs_COMPOUND,
+                OCTopAbs_ShapeEnum.TopAbs_COMPSOLID
            };
             Visible = true;
             Name = TR.Translate("Show solids");

@@ -41,7 +41,7 @@ namespace VelviZa.FrameEditor
                 anAspect.MakeText3d(false);
                 anAspect.TextAspect().SetHeight(10.0);
                 anAspect.MakeTextShaded(true);
-                anAspect.SetCommonColor(Color.Black.GetOCCColor());
+                anAspect.SetCommonColor(OCColors.GetOCCColor(Color.Black));
                 anAspect.MakeUnitsDisplayed(false);
                 anAspect.ArrowAspect().SetLength(20.0);
             }
@@ -98,7 +98,7 @@ namespace VelviZa.FrameEditor
             // nothing.
             if (null != p && p.EqualPoint(FirstPoint) == false)
             {
-                var dim = DimensionItem.CreateDimension(FirstPoint, p, 100, "", FirstPoint.GetNormal(p));
+                var dim = DimensionItem.CreateDimension(FirstPoint, p, 100, "", OCUtils.GetNormal(FirstPoint, p));
                 dim.SetDimensionAspect(MakeDimAspect());
                 node.AddAisShape(dim);
                 node.AddVertex(p, DefaultAspects.RedAspect);
@@ -118,7 +118,7 @@ namespace VelviZa.FrameEditor
             // The distance is measured along the unit direction from the first to the second
             // point; a negative value goes the opposite way, e.g. 5 places the point 5 units from
             // the first point towards the second.
-            var dir = FirstPoint.GetDir(SecondPoint);
+            var dir = OCUtils.GetDir(FirstPoint, SecondPoint);
             var translation = dir.ToVec(values[0]);
             var res = FirstPoint.Translated(translation);
             return res;
@@ -131,7 +131,7 @@ namespace VelviZa.FrameEditor
             var value = 0.0;
             if (double.TryParse(text, out value) == false)
                 return null;
-            var dir = FirstPoint.GetDir(SecondPoint);
+            var dir = OCUtils.GetDir(FirstPoint, SecondPoint);
             var translation = dir.ToVec(value);
             var res = FirstPoint.Translated(translation);
             return res;

@@ -1,23 +1,19 @@
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
-using GALRERIO.Cad.FrameworkBase;
 using GALRERIO.Cad.Translator;
 using GALRERIO.Cad.View;
 using GALRERIO.Cad.View.Visualizers;
 using SOLSAREL.AppFrameWork;
 using SOLSAREL.Models;
-using SOLSAREL.ModelUI.Translaters;
 using SOLSAREL.ModelView;
 using SOLSAREL.Units;
-using VelviZa.EditorDialogs;
 using VelviZa.FrameEditor.Tools;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Text;
-using static SOLSAREL.ModelUI.Translaters.UITranslater;
 
 namespace VelviZa.FrameEditor
 {
@@ -102,7 +98,7 @@ namespace VelviZa.FrameEditor
                 // The label sits two grid steps off the tube line, so its distance grows with the
                 // grid spacing.
                 var offSet = Grid.XStep * 2;
-                var dir1 = p1.GetDir(p2).GetNormal();
+                var dir1 = OCUtils.GetNormal(p1, p2);
 
 
                 var dis = p1.Distance(p2);

@@ -11,14 +11,14 @@ namespace VelviZa.FrameEditor
         /// selection stands out.
         /// </summary>
         public static readonly OCPrs3d_PointAspect POINT_ASPECT = new OCPrs3d_PointAspect
-            (OCAspect_TypeOfMarker.POINT, Color.Black.ToOCCColor(), 5);
+            (OCAspect_TypeOfMarker.Aspect_TOM_POINT, Color.Black.ToOCCColor(), 5);
 
         public static readonly OCPrs3d_PointAspect POINT_ASPECT_SELECTED = new OCPrs3d_PointAspect
-            (OCAspect_TypeOfMarker.POINT, Color.Aqua.ToOCCColor(), 6);
+            (OCAspect_TypeOfMarker.Aspect_TOM_POINT, Color.Aqua.ToOCCColor(), 6);
 
 
 
-        public static readonly OCAspect_TypeOfLine LINETYPE = OCAspect_TypeOfLine.SOLID;
+        public static readonly OCAspect_TypeOfLine LINETYPE = OCAspect_TypeOfLine.Aspect_TOL_SOLID;
 
 
         public static readonly Color LineColor = Color.Gray;

@@ -1,4 +1,3 @@
-using VelviZa.FrameEditor.Addins;
 using SOLSAREL.AppFrameWork;
 using SOLSAREL.Models;
 using SOLSAREL.ModelView;

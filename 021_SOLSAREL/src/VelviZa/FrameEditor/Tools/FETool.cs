@@ -1,10 +1,8 @@
-using VelviZa.FrameEditor.Addins;
 using SOLSAREL.AppFrameWork;
 using SOLSAREL.Models;
 using SOLSAREL.ModelView;
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
-using BELTETRA.OCDotNet.Visualization;
 using SOLSAREL.UI.Utils;
 using GALRERIO.Cad.View;
 using GALRERIO.Cad.View.MouseListeners;
@@ -134,7 +132,7 @@ namespace VelviZa.FrameEditor.Tools
                 var stp = item as FETubeStraightPart;
                 if (stp != null)
                 {
-                    var dir = stp.GetDir().GetNormal();
+                    var dir = OCUtils.GetNormal(stp.GetDir());
                     ax = new OCgp_Ax3(stp.P1, dir);
                 }
                 else

@@ -7,6 +7,7 @@ using SOLSAREL.AppFrameWork;
 using SOLSAREL.FrameEditor;
 using SOLSAREL.ModelView;
 using SOLSAREL.Models;
+using SOLSAREL.UI.Utils;
 using SOLSAREL.Utils;
 using System.Collections.Generic;
 using System.Drawing;
@@ -18,12 +19,12 @@ namespace VelviZa.FrameEditor.Tools
     {
         #region Aspect
 
-        public static OCPrs3d_PointAspect  ASPECT_RING_RED = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.OCAspect_TOM_RING1, OCColors.GetOCCColor(Color.Red), 4);
-        public static OCPrs3d_PointAspect ASPECT_RING_BLUE = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.OCAspect_TOM_RING1, OCColors.GetOCCColor(Color.Blue), 4);
-        public static OCPrs3d_PointAspect ASPECT_RING_BLACK = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.OCAspect_TOM_RING1, OCColors.GetOCCColor(Color.Black), 4);
-        public static OCPrs3d_PointAspect ASPECT_RING_BLACK5 = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.OCAspect_TOM_RING1, OCColors.GetOCCColor(Color.Black), 5);
+        public static OCPrs3d_PointAspect  ASPECT_RING_RED = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Aspect_TOM_RING1, OCColors.GetOCCColor(Color.Red), 4);
+        public static OCPrs3d_PointAspect ASPECT_RING_BLUE = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Aspect_TOM_RING1, OCColors.GetOCCColor(Color.Blue), 4);
+        public static OCPrs3d_PointAspect ASPECT_RING_BLACK = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Aspect_TOM_RING1, OCColors.GetOCCColor(Color.Black), 4);
+        public static OCPrs3d_PointAspect ASPECT_RING_BLACK5 = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Aspect_TOM_RING1, OCColors.GetOCCColor(Color.Black), 5);
 
-        public static OCPrs3d_PointAspect ASPECT_RING_BLACK2 = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.OCAspect_TOM_RING1, OCColors.GetOCCColor(Color.Black),2);
+        public static OCPrs3d_PointAspect ASPECT_RING_BLACK2 = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Aspect_TOM_RING1, OCColors.GetOCCColor(Color.Black),2);
         #endregion
 
         protected static int PixelSelectCriteria = 8;
@@ -53,12 +54,12 @@ namespace VelviZa.FrameEditor.Tools
 
         public FEItem LookupEdgeItem(IEnumerable<OCAIS_InteractiveObject> aisObjects)
         {
-            return LookupDocItem(aisObjects, OCTopAbs_ShapeEnum.OCTopAbs_EDGE);
+            return LookupDocItem(aisObjects, OCTopAbs_ShapeEnum.TopAbs_EDGE);
         }
 
         public FEItem LookupVertexItem(IEnumerable<OCAIS_InteractiveObject> aisObjects)
         {
-            return LookupDocItem(aisObjects, OCTopAbs_ShapeEnum.OCTopAbs_VERTEX);
+            return LookupDocItem(aisObjects, OCTopAbs_ShapeEnum.TopAbs_VERTEX);
         }
 
         public IEnumerable<FEItem> LookupAllItems(IEnumerable<OCAIS_InteractiveObject> aisObjects)
@@ -113,7 +114,7 @@ namespace VelviZa.FrameEditor.Tools
 
         public FETubePart LookupTubePart(MouseListenerParams param)
         {
-            var shape = LookupShape(param.SelectedObjects, OCTopAbs_ShapeEnum.OCTopAbs_SOLID, OCTopAbs_ShapeEnum.OCTopAbs_COMPOUND);
+            var shape = LookupShape(param.SelectedObjects, OCTopAbs_ShapeEnum.TopAbs_SOLID, OCTopAbs_ShapeEnum.TopAbs_COMPOUND);
             return Document.LookupByShape(shape) as FETubePart;
         }
 
@@ -182,8 +183,8 @@ namespace VelviZa.FrameEditor.Tools
             // SHELL is accepted here but not in LookupTubePart, so a bent tube picked through a
             // shell is still resolved.
             var shape = LookupShape(param.SelectedObjects, 
-            OCTopAbs_ShapeEnum.OCTopAbs_SOLID, 
-            OCTopAbs_ShapeEnum.OCTopAbs_COMPOUND,OCTopAbs_ShapeEnum.OCTopAbs_SHELL);
+            OCTopAbs_ShapeEnum.TopAbs_SOLID, 
+            OCTopAbs_ShapeEnum.TopAbs_COMPOUND,OCTopAbs_ShapeEnum.TopAbs_SHELL);
             return Document.LookupByShape<FEBendedTube>(shape);
         }
 
@@ -300,7 +301,7 @@ namespace VelviZa.FrameEditor.Tools
 
         protected OCTopoDS_Vertex LookupAisVertex(MouseListenerParams param)
         {
-            var shape = LookupAisShape(param.SelectedObjects, OCTopAbs_ShapeEnum.OCTopAbs_VERTEX);
+            var shape = LookupAisShape(param.SelectedObjects, OCTopAbs_ShapeEnum.TopAbs_VERTEX);
             if (shape != null)
                 return shape.AsVertex();
 
@@ -370,7 +371,7 @@ namespace VelviZa.FrameEditor.Tools
 
         protected OCgp_Pnt GetDocPoint(OCAIS_InteractiveObject[] slectedObjects)
         {
-            var item = LookupDocItem(slectedObjects, OCTopAbs_ShapeEnum.OCTopAbs_VERTEX);
+            var item = LookupDocItem(slectedObjects, OCTopAbs_ShapeEnum.TopAbs_VERTEX);
             if (item != null)
             {
                 return item.Shape.AsVertex().ToPoint();

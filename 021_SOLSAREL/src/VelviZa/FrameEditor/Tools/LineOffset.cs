@@ -1,10 +1,8 @@
-using VelviZa.FrameEditor.Addins;
 using SOLSAREL.AppFrameWork;
 using SOLSAREL.Models;
 using SOLSAREL.ModelView;
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
-using BELTETRA.OCDotNet.Visualization;
 
 namespace VelviZa.FrameEditor.Tools
 {

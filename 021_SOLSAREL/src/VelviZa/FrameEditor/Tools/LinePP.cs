@@ -1,5 +1,4 @@
 using BELTETRA.OCDotNet;
-using BELTETRA.OCDotNet.Visualization;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
 using GALRERIO.Cad.Translator;
@@ -87,7 +86,7 @@ namespace VelviZa.FrameEditor.Tools
             {
 
                 var offset = this.Grid.XStep * 2;
-                var dir = OCUtils.GetDir(p1, p2).GetNormal();
+                var dir = OCUtils.GetNormal(OCUtils.GetDir(p1, p2));
                 var l = p1.Distance(p2);
                 var name = string.Format("{0} [{1}]", GlobalUnitSystem.ToDisplayLengthString(l, 2), GlobalUnitSystem.LengthName());
                 var dim = DimensionItem.CreateDimension(p1, p2, offset, name, dir);

@@ -1,11 +1,9 @@
-using VelviZa.FrameEditor.Addins;
 using SOLSAREL.AppFrameWork;
 using SOLSAREL.Models;
 using SOLSAREL.ModelView;
 using System.Text;
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
-using BELTETRA.OCDotNet.Visualization;
 using GALRERIO.Cad.View;
 using GALRERIO.Cad.View.MouseListeners;
 using GALRERIO.Cad.CoreLib;

@@ -1,4 +1,3 @@
-using VelviZa.FrameEditor.Addins;
 using SOLSAREL.AppFrameWork;
 using SOLSAREL.Models;
 using SOLSAREL.ModelView;
@@ -63,7 +62,7 @@ namespace VelviZa.FrameEditor.Tools
                     }
                 }
 
-                var item3 = LookupBendedTube(param);
+                FEItem item3 = LookupBendedTube(param);
                 if (item3 != null)
                 {
                     var tube = item3 as FEBendedTube;

@@ -566,17 +566,17 @@ namespace SOLSAREL.FrameEditor.Tools.Tubes
 		private void SetComboBoxItems(bool alowBend)
 		{
 			comboBoxConType.Items.Clear();
-			comboBoxConType.Items.Add(new ComboItem(ConnectionType.Through));
+			comboBoxConType.Items.Add(new ComboItem(ConnectionType.None));
 			if (alowBend)
 			{
-				comboBoxConType.Items.Add(new ComboItem(ConnectionType.BendOnly));
-				comboBoxConType.Items.Add(new ComboItem(ConnectionType.Chamfer));
-				comboBoxConType.Items.Add(new ComboItem(ConnectionType.Radius));
+				comboBoxConType.Items.Add(new ComboItem(ConnectionType.Bend));
+				comboBoxConType.Items.Add(new ComboItem(ConnectionType.Mitter));
+				comboBoxConType.Items.Add(new ComboItem(ConnectionType.TangBendCW));
 			}
 			comboBoxConType.Items.Add(new ComboItem(ConnectionType.Wedge));
 
 
-			comboBoxConType.Items.Add(new ComboItem(ConnectionType.CamMarker));
+			comboBoxConType.Items.Add(new ComboItem(ConnectionType.TangBendCCW));
 		}
 
 		/// <summary>

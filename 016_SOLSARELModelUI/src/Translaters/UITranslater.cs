@@ -1,6 +1,0 @@
-namespace SOLSAREL.ModelUI.Translaters
-{
-    public static class UITranslater
-    {
-    }
-}

@@ -1,6 +1,0 @@
-namespace SOLSAREL.Utils
-{
-    public static class LocalUIResources
-    {
-    }
-}
