@@ -148,6 +148,12 @@ namespace BELTETRA.OCDotNet
         public static double Length(OCAdaptor3d_Curve c, double u1, double u2)
         {
             if (u1 > u2) { var t = u1; u1 = u2; u2 = t; }
+            // A line runs at constant speed: its length is exact, as the kernel gives it.
+            if (((c as OCGeomAdaptor_Curve)?.curve ?? (c as OCBRepAdaptor_Curve)?.curve) is OCGeom_Line)
+            {
+                c.Eval(u1, out _, out var speed, out _);
+                return speed.Modulus() * (u2 - u1);
+            }
             var cuts = new List<double> { u1 };
             cuts.AddRange(c.Breaks().Where(b => b > u1 && b < u2));
             cuts.Add(u2);

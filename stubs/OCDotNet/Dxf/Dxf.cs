@@ -24,7 +24,7 @@ namespace BELTETRA.OCDotNet
         internal double majorRadius, minorRadius;
         internal OCGeom_Ellipse() { }
         public OCGeom_Ellipse(OCgp_Elips e) : this(e.pos, e.majorRadius, e.minorRadius) { }
-        internal OCGeom_Ellipse(OCgp_Ax2 a, double major, double minor) { pos = new OCgp_Ax2(a); majorRadius = major; minorRadius = minor; }
+        public OCGeom_Ellipse(OCgp_Ax2 a, double major, double minor) { pos = new OCgp_Ax2(a); majorRadius = major; minorRadius = minor; }
         public OCgp_Ax1 XAxis() => new OCgp_Ax1(pos.loc, pos.x);
         public double MajorRadius() => majorRadius;
         public double MinorRadius() => minorRadius;
