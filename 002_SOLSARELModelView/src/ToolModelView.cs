@@ -20,6 +20,7 @@ namespace SOLSAREL.ModelView
         protected RibbonButton redoButton;
 
         protected ToolContext ToolContext { get; private set; }
+        public SOLSAREL.AppFrameWork.SelectionMgr SelectionMgr { get; } = new SOLSAREL.AppFrameWork.SelectionMgr();
         protected ToolsManager ToolsManager { get; private set; } = new ToolsManager();
         protected RibbonToolController RibbonController { get; private set; }
 

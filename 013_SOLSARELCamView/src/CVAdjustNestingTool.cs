@@ -1,8 +1,5 @@
-using BELTETRA.OCCAD;
 using BELTETRA.OCDotNet;
 using BELTETRA.OCDotNet.Foundation;
-using BELTETRA.OCDotNet.ModelingData;
-using BELTETRA.OCDotNet.ModelingGeometry.Base;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
 using GALRERIO.Cad.View;
@@ -15,17 +12,6 @@ using SOLSAREL.ModelView;
 using SOLSAREL.PlasmaTech;
 using SOLSAREL.Units;
 using SOLSAREL.UI.Utils;
-using SOLSAREL.UI.Utils.OCC;
-using SOLSAREL.UI.Utils.OCC.VisualHelpers;
-using OCC.AIS;
-using OCC.BRepBuilderAPI;
-using OCC.BRepPrimAPI;
-using OCC.Geom;
-using OCC.gp;
-using OCC.Graphic3d;
-using OCC.Prs3d;
-using OCC.Quantity;
-using OCC.TopoDS;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -277,7 +263,7 @@ namespace SOLSAREL.CamView
                 update.BeginUpdate();
                 unitBoxDisplacement.Value = 0;
                 unitBoxRotation.Value = 0;
-                CamModelView.ShowView(CamModelViewBase.ViewType.Sheet);
+                CamModelView.ShowView(CamModelViewBase.ViewType.Nesting);
                 UpdateVisualsAndUI();
                 update.EndUpdate();
             }

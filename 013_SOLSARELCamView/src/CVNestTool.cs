@@ -38,7 +38,7 @@ namespace SOLSAREL.CamView
         public override void OnMouseListenerActivate()
         {
             base.OnMouseListenerActivate();
-            CamModelView.ShowView(CamModelViewBase.ViewType.Sheet);
+            CamModelView.ShowView(CamModelViewBase.ViewType.Nesting);
         }
         private void Apply()
         {
@@ -93,7 +93,7 @@ namespace SOLSAREL.CamView
             }
             batch.AddCommand(AddCommand.Batch(CamModel.NestTubes, solutions, "Add items"));
             Execute(batch);
-            CamModelView.ShowView(CamModelViewBase.ViewType.Sheet);
+            CamModelView.ShowView(CamModelViewBase.ViewType.Nesting);
         }
 
         private bool HasValidContours()

@@ -199,7 +199,7 @@ namespace SOLSAREL.CamView
         public override void OnMouseListenerActivate()
         {
             base.OnMouseListenerActivate();            
-            CamModelView.ShowView(CamModelViewBase.ViewType.Contours);
+            CamModelView.ShowView(CamModelViewBase.ViewType.CamItem);
             contourSelection.Clear();
             listView.UpdateList(CamModel);
             hoverShape.Item = null;

@@ -306,7 +306,7 @@ namespace SOLSAREL.CamView
 		public override void OnMouseListenerActivate()
 		{
 			base.OnMouseListenerActivate();
-			this.CamModelView.ShowView(CamModelViewBase.ViewType.Nest);
+			this.CamModelView.ShowView(CamModelViewBase.ViewType.Nesting);
 			// The arrow must exist before ShowArrow, which dereferences arrowNode without a null
 			// check.
 			CreateArrowNode();
@@ -380,8 +380,8 @@ namespace SOLSAREL.CamView
 			// The two quarter turns about Y then Z orient the flat arrow to point at the tube; the
 			// order matters since rotations do not commute.
 			ax = new OCgp_Ax1(OCgp.Origin(), OCgp.DY());
-			face = face.Translate(vtx).AsFace();
-			wire = wire.Translate(vtx).AsWire();
+			face = face.Translate(vtx, false).AsFace();
+			wire = wire.Translate(vtx, false).AsWire();
 			face = face.Rotated(ax, a).AsFace();
 			wire = wire.Rotated(ax, a).AsWire();
 

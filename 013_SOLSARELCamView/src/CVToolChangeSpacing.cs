@@ -1,5 +1,4 @@
 using BELTETRA.OCDotNet;
-using BELTETRA.OCDotNet.ModelingGeometry.Base;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
 using GALRERIO.Cad.Translator;
@@ -34,7 +33,7 @@ namespace SOLSAREL.CamView
 
         public override void OnMouseListenerActivate()
         {
-            CamModelView.ShowView(CamModelViewBase.ViewType.Sheet);
+            CamModelView.ShowView(CamModelViewBase.ViewType.Nesting);
             // Subscribed on activate and removed on deactivate so a hidden tool doesn't redraw.
             // Unpaired activations would stack duplicate handlers.
             panel.FrontSpaceInputBox.ValueChanged += InputBox_ValueChanged;
@@ -92,8 +91,8 @@ namespace SOLSAREL.CamView
 
             var p1 = new OCgp_Pnt(x1, 0, 0);
             var p2 = new OCgp_Pnt(x2, 0, 0);
-            var dir1 = p1.GetDir(p2);
-            var normal = dir1.GetNormal();
+            var dir1 = OCUtils.GetDir(p1, p2);
+            var normal = OCUtils.GetNormal(dir1);
 
             string val = GlobalUnitSystem.ToDisplayLengthString(x2 - x1, 2);
 

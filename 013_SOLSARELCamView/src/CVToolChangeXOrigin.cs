@@ -84,7 +84,7 @@ namespace SOLSAREL.CamView
         public override void OnMouseListenerActivate()
         {
             base.OnMouseListenerActivate();
-            CamModelView.ShowView(CamModelViewBase.ViewType.Tube);
+            CamModelView.ShowView(CamModelViewBase.ViewType.Nesting);
             arrowVisuals.Clear();
 
             // With no tubes there is nothing to set an origin on; declining the default nesting
@@ -180,9 +180,9 @@ namespace SOLSAREL.CamView
                 return AxisPlacement.Manual;
 
             if (this.radioButtonPlaceAtChuck.Checked)
-                return AxisPlacement.Chuck;
+                return AxisPlacement.Start;
             else
-                return AxisPlacement.TubeEnd;
+                return AxisPlacement.End;
 
         }
     }

@@ -156,7 +156,7 @@ namespace SOLSAREL.CamView
 
             if (contour.Path != null)
             {
-                var points = contour.Path.Points2DByMotionType(MotionType.Trajec);
+                var points = contour.Path.Points2DByMotionType(MotionType.Feed);
                 return TopoCast.WireFromPoints(points);
             }
             return null;

@@ -1,6 +1,5 @@
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CoreLib;
-using GALRERIO.Cad.Snapping;
 using GALRERIO.Cad.Translator;
 using GALRERIO.Cad.View;
 using GALRERIO.Cad.View.Visualizers;

@@ -11,7 +11,6 @@ namespace SOLSAREL.CamView
     using SOLSAREL.CamViewBase;
     using SOLSAREL.Models;
     using SOLSAREL.Utils;
-    using Unit = SOLSAREL.Config.Unit;
 
     /// <summary>
     /// Control de usuario para visualizar tubos en 3D usando OpenCascade.
@@ -153,7 +152,7 @@ namespace SOLSAREL.CamView
         {
             if (Visualizer.LookupSelectedObject<TubeCamItem>() != null)
             {
-                TubeCamView.ShowView(TubeCamView.ViewType.CutView);
+                TubeCamView.ShowView(CamModelViewBase.ViewType.CamItem);
             }
         }
 

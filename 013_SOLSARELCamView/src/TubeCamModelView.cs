@@ -233,10 +233,10 @@ namespace SOLSAREL.CamView
 
     private void ContourOrderCombobox_SelectedIndexChanged(object sender, EventArgs e)
     {
-      // Index 0 is the first item, "From Chuck to Tube End", and maps to MinZFirst. Any other
-      // index maps to MaxZFirst. Keep this in step with the item order and with the reverse
+      // Index 0 is the first item, "From Chuck to Tube End", and maps to FromLowToHigh. Any other
+      // index maps to FromHighToLow. Keep this in step with the item order and with the reverse
       // mapping in UpdateRibbonButtons.
-      ContourOrderMethod contourOrderMethod = contourOrderCombobox.SelectedIndex == 0 ? ContourOrderMethod.MinZFirst : ContourOrderMethod.MaxZFirst;
+      ContourOrderMethod contourOrderMethod = contourOrderCombobox.SelectedIndex == 0 ? ContourOrderMethod.FromLowToHigh : ContourOrderMethod.FromHighToLow;
       TubeCamModel.ContourOrder = contourOrderMethod;
       // Changing the order makes the generated G-code stale, so it is invalidated here.
       TubeCamModel.InvalidateGCode();
@@ -736,7 +736,7 @@ namespace SOLSAREL.CamView
       buttonOrderContours.Enabled = TubeCamModel.ActiveTube != null;
       // Setting SelectedIndex here fires ContourOrderCombobox_SelectedIndexChanged whenever the
       // index actually changes. That handler writes ContourOrder back and invalidates the G-code.
-      contourOrderCombobox.SelectedIndex = (TubeCamModel.ContourOrder == ContourOrderMethod.MaxZFirst) ? 1 : 0;
+      contourOrderCombobox.SelectedIndex = (TubeCamModel.ContourOrder == ContourOrderMethod.FromHighToLow) ? 1 : 0;
     }
     internal void EditActiveTube()
     {
@@ -839,7 +839,7 @@ namespace SOLSAREL.CamView
       // 
       // imageListButtons
       // 
-      this.imageListButtons.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageListButtons.ImageStream")));
+      this.imageListButtons.Images.AddRange(Enumerable.Range(0, 40).Select(i => (System.Drawing.Image)new System.Drawing.Bitmap(16, 16)).ToArray()); // the image stream was not shipped: blank placeholders
       this.imageListButtons.TransparentColor = System.Drawing.Color.Transparent;
       this.imageListButtons.Images.SetKeyName(0, "center-alignment.png");
       this.imageListButtons.Images.SetKeyName(1, "circle.png");

@@ -91,7 +91,7 @@ namespace SOLSAREL.CamView
 
 
 			var result = new OCBRepAlgoAPI_Cut(tube, sp).Shape();
-			result.ShapeToStepFile(@"D:\develop\jd2git\TubeCam2018_11_16\dev9\JD2Cam\TestData\spriraltube.step");
+			OCSerialize.ShapeToStepFile(result, @"D:\develop\jd2git\TubeCam2018_11_16\dev9\JD2Cam\TestData\spriraltube.step");
 			shapes.AddShape("cut", result);
 
 			// The result is only written to file and recorded in the debug shapes; callers always

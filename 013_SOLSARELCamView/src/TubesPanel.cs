@@ -6,9 +6,6 @@ using System.Windows.Forms;
 using SOLSAREL.AppFrameWork;
 using SOLSAREL.CamViewBase;
 using SOLSAREL.Models;
-using SOLSAREL.Model.UI.Controls;
-using SOLSAREL.Model.UI.Icons;
-using SOLSAREL.UI.Controls.Extension;
 using SOLSAREL.UI.Utils;
 using SOLSAREL.Units;
 
@@ -323,7 +320,7 @@ namespace SOLSAREL.CamView
                 var item = tube.Tag as TubeCamItem;
                 if (item != null)
                 {
-                    TubeCamView.ShowView(CamModelViewBase.ViewType.ChangeToItem);
+                    TubeCamView.ShowView(CamModelViewBase.ViewType.CamItem);
                     TubeCamModel.Activate(item);
                 }
             }

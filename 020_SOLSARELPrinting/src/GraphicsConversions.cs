@@ -1,5 +1,4 @@
 using BELTETRA.OCDotNet;
-using BELTETRA.OCDotNet.Extensions;
 using GALRERIO.Cad.CoreLib;
 using System;
 using System.Drawing;
@@ -22,7 +21,7 @@ namespace SOLSAREL.Printing
         /// </summary>
         public static PointF Mid(this BoundsXYZ bounds)
         {
-            return Mid(bounds.Min(), bounds.Max());
+            return Mid(GraphicsConversions.Min(bounds), GraphicsConversions.Max(bounds));
         }
         public static PointF ToPointF(this OCgp_Pnt2d pnt)
         {

@@ -80,7 +80,8 @@ namespace SOLSAREL.Printing
             PaperSize result = null;
             foreach (var paperSize in paperSizes)
             {
-                if (allowedKind.Contains(paperSize.Kind))
+                // Mono reports the ISO sizes of a CUPS printer as Custom, under their names.
+                if (allowedKind.Contains(paperSize.Kind) || allowedKind.Any(k => k.ToString() == paperSize.PaperName))
                 {
                     var h = paperSize.Height.PaperToMM();
                     if (h >= wantedPageHeigh)

@@ -1,8 +1,8 @@
 using BELTETRA.OCDotNet;
-using BELTETRA.OCDotNet.Extensions;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
 using SOLSAREL.Models;
+using SOLSAREL.UI.Utils;
 using SOLSAREL.Units;
 using System;
 using System.Drawing;
@@ -114,11 +114,12 @@ namespace SOLSAREL.Printing
             
             
             ToolStripButton btnPrint = new ToolStripButton();
-            // Depends on the control order inside PrintPreviewDialog: index 1 is its toolbar and
-            // item 0 is its print button. That button is swapped for one that opens the print
-            // dialog first.
-            ToolStrip ts = (ToolStrip)printPrvDlg.Controls[1];
-
+            // Depends on the PrintPreviewDialog of .NET: its tool strip's item 0 is the print
+            // button. That button is swapped for one that opens the print dialog first. Mono's
+            // dialog has a ToolBar instead, whose print button is kept.
+            ToolStrip ts = printPrvDlg.Controls.OfType<ToolStrip>().FirstOrDefault();
+            if (ts != null)
+            {
             var tsi = ts.Items[0];
             btnPrint.Text = "Print";
             btnPrint.Image = (ts.ImageList.Images)[0];
@@ -128,6 +129,7 @@ namespace SOLSAREL.Printing
 
             ts.Items.RemoveAt(0);
             ts.Items.Insert(0, btnPrint);
+            }
      printPrvDlg.Shown += (o, e) => {
                 FormRestoreSize.RestoreSize((Form) printPrvDlg, nameof(printPrvDlg));
             };

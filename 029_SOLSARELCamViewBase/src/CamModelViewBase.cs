@@ -16,14 +16,12 @@ using System.Windows.Forms;
 using Solsarel.Core;
 using Solsarel.Core.Units;
 using Solsarel.Tech.Plasma;
-using static GALRERIO.Cad.Translator.TR;
+using GALRERIO.Cad.Translator;
 using SOLSAREL.PlasmaTech;
-using BELTETRA.OCDotNet.ModelingData;
 using System.IO;
 using System.Runtime.Remoting;
 using GALRERIO.Cad.View;
 using SOLSAREL.Model.UI;
-using System.Windows;
 
 namespace SOLSAREL.CamViewBase
 {

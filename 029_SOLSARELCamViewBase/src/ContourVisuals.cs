@@ -1,6 +1,7 @@
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
+using GALRERIO.Cad.View;
 using GALRERIO.Cad.View.Visualizers;
 using SOLSAREL.Model.UI;
 using SOLSAREL.Models;

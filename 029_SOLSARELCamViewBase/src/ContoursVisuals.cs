@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
 using BELTETRA.OCDotNet;
+using GALRERIO.Cad.View;
 using GALRERIO.Cad.View.Visualizers;
 using SOLSAREL.Utils;
 using SOLSAREL.Models;
@@ -45,7 +46,7 @@ namespace SOLSAREL.CamViewBase {
 		
 		public void Add(ContourItem item) {
 			if (!Contains(item)) {
-				var contourVis = new ContourVisuals(parentNode, Color.Red, 0.0, OCAspect_TypeOfLine.Solid, 1.0);
+				var contourVis = new ContourVisuals(parentNode, Color.Red, 0.0, OCAspect_TypeOfLine.Aspect_TOL_SOLID, 1.0);
 				// Only new visuals read ShowTextLabels; changing it later does not affect visuals
 				// already added.
 				contourVis.ShowTextLabels = ShowTextLabels;

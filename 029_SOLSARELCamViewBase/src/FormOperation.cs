@@ -273,7 +273,7 @@ namespace SOLSAREL.CamViewBase
                 {
                     // An inside offset is negative. With the numbers above, Inside gives -0.762
                     // and Outside or NoOffset gives +0.762.
-                    if (GetContourOffsetType() == ContourMethod.Inside)
+                    if (GetContourOffsetType() == ContourMethod.InsideOffset)
                         halfKerf = -halfKerf;
 
                     unitTextBoxManualOffset.Value = halfKerf;
@@ -379,11 +379,11 @@ namespace SOLSAREL.CamViewBase
         {
             comboBoxToolType.Items.Clear();
 
-            comboBoxToolType.Items.Add(new ToolComboItem() { ToolType = MachineToolType.Contour });
-            comboBoxToolType.Items.Add(new ToolComboItem() { ToolType = MachineToolType.PlasmaCut });
-            comboBoxToolType.Items.Add(new ToolComboItem() { ToolType = MachineToolType.Marking });
-            comboBoxToolType.Items.Add(new ToolComboItem() { ToolType = MachineToolType.Drill});
-            comboBoxToolType.Items.Add(new ToolComboItem() { ToolType = MachineToolType.Tap});
+            comboBoxToolType.Items.Add(new ToolComboItem() { ToolType = MachineToolType.Scriber });
+            comboBoxToolType.Items.Add(new ToolComboItem() { ToolType = MachineToolType.Plasma });
+            comboBoxToolType.Items.Add(new ToolComboItem() { ToolType = MachineToolType.Marker });
+            comboBoxToolType.Items.Add(new ToolComboItem() { ToolType = MachineToolType.DrillHead1});
+            comboBoxToolType.Items.Add(new ToolComboItem() { ToolType = MachineToolType.DrillHead2});
         }
 
         private ComboMethodItem Find(ContourMethod m)
@@ -408,13 +408,13 @@ namespace SOLSAREL.CamViewBase
             comboBoxContourMethod.Items.Clear();
             comboBoxContourMethod.Items.Add(new ComboMethodItem()
             {
-                Method = ContourMethod.Inside
+                Method = ContourMethod.InsideOffset
             }
             );
 
             comboBoxContourMethod.Items.Add(new ComboMethodItem()
             {
-                Method = ContourMethod.Outside
+                Method = ContourMethod.OutsideOffset
             });
 
             comboBoxContourMethod.Items.Add(new ComboMethodItem()
@@ -619,20 +619,20 @@ namespace SOLSAREL.CamViewBase
                 return;
             MachineToolType tp = GetToolType();
 
-            panelPlasmaTechPlaceholder.Visible = tp == MachineToolType.PlasmaCut;
-            panelCutSettings.Visible = tp == MachineToolType.PlasmaCut;
+            panelPlasmaTechPlaceholder.Visible = tp == MachineToolType.Plasma;
+            panelCutSettings.Visible = tp == MachineToolType.Plasma;
 
-            comboBoxContourMethod.Visible = tp == MachineToolType.PlasmaCut;
-            unitTextBoxLeadIn.Visible = tp == MachineToolType.PlasmaCut;
-            unitTextBoxLeadOut.Visible = tp == MachineToolType.PlasmaCut;
-            unitTextBoxOvercut.Visible = tp == MachineToolType.PlasmaCut;
-            groupBoxOffset.Visible = tp == MachineToolType.PlasmaCut;
-            groupBoxLeadin.Visible = tp == MachineToolType.PlasmaCut;
-            labelContourMethod.Visible = tp == MachineToolType.PlasmaCut;
+            comboBoxContourMethod.Visible = tp == MachineToolType.Plasma;
+            unitTextBoxLeadIn.Visible = tp == MachineToolType.Plasma;
+            unitTextBoxLeadOut.Visible = tp == MachineToolType.Plasma;
+            unitTextBoxOvercut.Visible = tp == MachineToolType.Plasma;
+            groupBoxOffset.Visible = tp == MachineToolType.Plasma;
+            groupBoxLeadin.Visible = tp == MachineToolType.Plasma;
+            labelContourMethod.Visible = tp == MachineToolType.Plasma;
 
             // Changing the tool type overwrites the coolant 2 choice. It is switched on for Drill
             // and Tap and off for all other types.
-            if (tp == MachineToolType.Drill || tp == MachineToolType.Tap)
+            if (tp == MachineToolType.DrillHead1 || tp == MachineToolType.DrillHead2)
                 checkBoxEnableCoolant2.Checked = true;            
             else
                 checkBoxEnableCoolant2.Checked = false;
@@ -644,7 +644,7 @@ namespace SOLSAREL.CamViewBase
             // Offered only for a new operation in a model that has no operations yet.
             buttonMakeOperationsForAllLyers.Visible = isInAddMode && model.Operations.Count == 0;
 
-            groupBoxDrill.Visible = (tp == MachineToolType.Drill) || (tp == MachineToolType.Tap);
+            groupBoxDrill.Visible = (tp == MachineToolType.DrillHead1) || (tp == MachineToolType.DrillHead2);
         }
         
 

@@ -13,7 +13,6 @@ using Solsarel.Core.Reactive;
 using Solsarel.Core.Translation;
 using Solsarel.Core.Units;
 using Solsarel.Tech.Plasma.Piercing;
-using Solsarel.Gui.Piercing.Winforms;
 using SOLSAREL.PlasmaTech;
 using GALRERIO.Cad.Translator;
 using SOLSAREL.Units;

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using SOLSAREL.Models;
 using SOLSAREL.Post;
 using SOLSAREL.AppFrameWork;
+using SOLSAREL.UI.Utils;
 using GALRERIO.Cad.Utils;
 using System.Diagnostics;
 

@@ -1,4 +1,3 @@
-using GALRERIO.Cad.Utils.DebugHelpers;
 using SOLSAREL.AppFrameWork;
 using SOLSAREL.Models;
 using SOLSAREL.UI.Utils;

@@ -13,7 +13,6 @@ using GALRERIO.Cad.View.Visualizers;
 using System.Drawing;
 using SOLSAREL.Models;
 using SOLSAREL.Dxf;
-using SOLSAREL.PostLib;
 
 namespace SOLSAREL.CamViewBase
 {
@@ -133,7 +132,7 @@ namespace SOLSAREL.CamViewBase
 
                 // Solid mode draws the shell with 0.9 as its value. The Faces mode passes the same
                 // value for its faces.
-                if (displayMode == DisplayMode.Solid)
+                if (displayMode == DisplayMode.Shape)
                 {
                     node.AddShape(shell, Color.Gray, 0.9);
                 }

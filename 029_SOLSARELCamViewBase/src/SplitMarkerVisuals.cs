@@ -60,7 +60,7 @@ namespace SOLSAREL.CamViewBase {
 				var edge = p1.MakeEdgeTo(p2);
 				node.AddEdge(edge, color,4);
 				// The marker cannot be picked, so it never hides the contour under the mouse.
-				node.SetSelectionMode(OCSelectionMode.AisSelectionMode_None, true);
+				node.SetSelectionMode(OCSelectionMode.None, true);
 				node.Show();
 			}
 			node.View.EndUpdate();

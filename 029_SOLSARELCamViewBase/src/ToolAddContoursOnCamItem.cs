@@ -381,7 +381,7 @@ namespace SOLSAREL.CamViewBase
             {
                 // The closed free boundaries of the whole shell come first; the face's own wires
                 // are used only when the shell has none.
-                faceWires = shell.GetClosedFreeBoudedWires(0.001);
+                faceWires = OCUtils.GetClosedFreeBoudedWires(shell, 0.001);
                 if (faceWires.Count == 0)
                 {
                     if (face != null)

@@ -4,8 +4,6 @@ using GALRERIO.Cad.Translator;
 using GALRERIO.Cad.View;
 using GALRERIO.Cad.View.MouseListeners;
 using SOLSAREL.AppFrameWork;
-using SOLSAREL.AppFrameWork.Models;
-using SOLSAREL.CamViewBase.CamModelViews;
 using SOLSAREL.Models;
 using SOLSAREL.ModelView;
 using SOLSAREL.UI.Utils;
@@ -56,7 +54,7 @@ namespace SOLSAREL.CamViewBase
             ToolCategory.ImageIndex = 36;
             ImageIndex = 36;
 
-            this.hoverShape = new ContourVisuals(RootVisuals, Color.Aqua, 0, OCAspect_TypeOfLine.OCAspect_TOL_SOLID, 3);
+            this.hoverShape = new ContourVisuals(RootVisuals, Color.Aqua, 0, OCAspect_TypeOfLine.Aspect_TOL_SOLID, 3);
             hoverShape.DiplayBoxFaces = true;
 
             this.contourSelection = new ContoursVisuals(RootVisuals, Color.Red, 0);

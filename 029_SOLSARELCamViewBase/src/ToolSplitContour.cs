@@ -2,8 +2,6 @@ using System.Windows.Forms;
 using GALRERIO.Cad.Translator;
 using GALRERIO.Cad.View;
 using SOLSAREL.AppFrameWork;
-using SOLSAREL.AppFrameWork.Models;
-using SOLSAREL.CamViewBase.CamModelViews;
 using SOLSAREL.Models;
 using SOLSAREL.ModelView;
 using SOLSAREL.UI.Utils;

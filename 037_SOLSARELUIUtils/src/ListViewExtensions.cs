@@ -14,6 +14,7 @@ namespace SOLSAREL.UI.Utils
             return listView.Items.Cast<ListViewItem>().FirstOrDefault(i => Equals(i.Tag, tag));
         }
 
+        public static IEnumerable<T> AllItem<T>(this ListView listView) where T : class => listView.Items.Cast<ListViewItem>().Select(i => i.Tag as T).Where(t => t != null);
         public static ListViewItem GetSelectedItemOrNull(this ListView listView)
         {
             return listView.SelectedItems.Count > 0 ? listView.SelectedItems[0] : null;

@@ -31,6 +31,7 @@ namespace SOLSAREL.UI.Utils
 
         public Control ParentControl { get; }
 
+        public T AddControl<T>(T control, int width, bool alignRight) where T : Control => AddControl(control, width);
         public T AddControl<T>(T control, int width) where T : Control
         {
             control.Location = new Point(left, top);

@@ -43,6 +43,7 @@ namespace Solsarel.Tech.Plasma
     {
         public int Id { get; set; }
         public string Name { get; set; }
+        public string Abbreviation { get; set; }
     }
 
     public class PlasmaProcess
@@ -54,10 +55,13 @@ namespace Solsarel.Tech.Plasma
     /// <summary>
     /// A set of consumables (nozzle, shield, electrode ...) known by one name.
     /// </summary>
+    public class Consumable { public string Name { get; set; } public string PartNumber { get; set; } public string Manufacturer { get; set; } }
+    public class ConsumableGroup { public EntitySet<Consumable> GroupMembers { get; set; } }
     public class ConsumableGroupAlias
     {
         public int Id { get; set; }
         public string Name { get; set; }
+        public ConsumableGroup AliasedGroup { get; set; }
     }
 
     public class PlasmaQualityWrapper
@@ -70,6 +74,7 @@ namespace Solsarel.Tech.Plasma
 
         public int Quality { get; }
         public string Name { get; }
+        public string DisplayValue => Name;
     }
 
     /// <summary>

@@ -261,7 +261,25 @@ namespace BELTETRA.OCDotNet
     /// <summary>Needs the kernel: an empty solid.</summary>
     public partial class OCBRepPrimAPI_MakeCylinder : OCBRepBuilderAPI_MakeShape
     {
-        public OCBRepPrimAPI_MakeCylinder(double r, double h) { result = EmptySolid(); }
+        /// <summary>
+        /// A solid bounded by its bottom and top circle faces; the side face needs the kernel.
+        /// </summary>
+        public OCBRepPrimAPI_MakeCylinder(double r, double h)
+        {
+            var b = new OCBRep_Builder();
+            var shell = new OCTopoDS_Shell();
+            b.MakeShell(shell);
+            foreach (var z in new[] { 0.0, h })
+            {
+                var circle = new OCgp_Circ(new OCgp_Ax2(new OCgp_Pnt(0, 0, z), new OCgp_Dir(0, 0, 1)), r);
+                var wire = new OCBRepBuilderAPI_MakeWire(new OCBRepBuilderAPI_MakeEdge(circle).Edge()).Wire();
+                b.Add(shell, new OCBRepBuilderAPI_MakeFace(wire, true).Face());
+            }
+            var solid = new OCTopoDS_Solid();
+            b.MakeSolid(solid);
+            b.Add(solid, shell);
+            result = solid;
+        }
     }
 
     /// <summary>Needs the kernel: an empty solid.</summary>

@@ -20,11 +20,32 @@ namespace BELTETRA.OCDotNet
 
     public partial class OCExtrema_ExtPC
     {
-        public OCExtrema_ExtPC(OCgp_Pnt p, OCAdaptor3d_Curve c) { }
-        public void Perform(OCgp_Pnt p) { }
+        private readonly OCAdaptor3d_Curve curve;
+        private OCExtrema_POnCurv nearest;
+
+        public OCExtrema_ExtPC(OCgp_Pnt p, OCAdaptor3d_Curve c) { curve = c; Perform(p); }
+
+        /// <summary>
+        /// The nearest point of the curve, found by sampling it at 4000 steps.
+        /// </summary>
+        public void Perform(OCgp_Pnt p)
+        {
+            nearest = null;
+            double first = curve.FirstParameter(), last = curve.LastParameter(), best = double.MaxValue;
+            for (int i = 0; i <= 4000; i++)
+            {
+                var u = first + (last - first) * i / 4000.0;
+                var q = curve.Value(u);
+                if (q.Distance(p) < best)
+                {
+                    best = q.Distance(p);
+                    nearest = new OCExtrema_POnCurv { point = q, param = u };
+                }
+            }
+        }
         public bool IsDone() => true;
-        public int NbExt() => 0;
-        public OCExtrema_POnCurv Point(int i) => new OCExtrema_POnCurv();
+        public int NbExt() => nearest == null ? 0 : 1;
+        public OCExtrema_POnCurv Point(int i) => nearest;
     }
 
     public partial class OCExtrema_ExtCC
