@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
-using GALRERIO.Cad.Core;
 using GALRERIO.Cad.CoreLib;
 using GALRERIO.Cad.Utils;
 using GALRERIO.Cad.View;
@@ -355,7 +354,7 @@ namespace VelviZa.Unbending
                 {
                     rotTilt = -rotTilt;
                 }
-                orgFace = orgFace.Rotated(OCgp.Origin(), OCgp.DX(), rotTilt);
+                orgFace = orgFace.Rotated(OCgp.Origin(), OCgp.DX(), rotTilt).AsFace();
             }
 
             group.SetProp("Step type", "Bending");
@@ -376,7 +375,7 @@ namespace VelviZa.Unbending
 
             if (bendLocation == BendLocation.End)
             {
-                axis = axis.Translated(axis.Direction().GetVec(leadIn));
+                axis = axis.Translated(axis.Direction().ToVec(leadIn));
             }
 
             int anz = 10;
@@ -394,7 +393,7 @@ namespace VelviZa.Unbending
             var startPoint = OCIt.Edges(part.NeutralLine).First().FirstVertex().ToPoint();
             if (bendLocation == BendLocation.End)
             {
-                startPoint = startPoint.Translated(OCgp.DX().GetVec(-leadIn));
+                startPoint = startPoint.Translated(OCgp.DX().ToVec(-leadIn));
             }
 
             for (int i = 0; i < anz; i++)
@@ -442,18 +441,18 @@ namespace VelviZa.Unbending
                     var lastFace = bend.Profile.GetFaceAt(axis.Location(), axis.Direction(), axis.XDirection());
 
                     // This prism is replaced on the next line.
-                    OCTopoDS_Shape tube1 = lastFace.MakePrism(axis.Direction(), 0, restLength);
+                    OCTopoDS_Shape tube1 = OCUtils.MakePrism(lastFace, axis.Direction(), 0, restLength);
                     var dir = axis.Direction();
                     if (bendLocation == BendLocation.End)
                     {
                         dir.Reverse();
                     }
 
-                    tube1 = lastFace.MakePrism(dir, 0, restLength);
+                    tube1 = OCUtils.MakePrism(lastFace, dir, 0, restLength);
 
                     OCCBuilder.Add(part.PartShape, tube1);
 
-                    var line = OCIt.Edges(part.NeutralLine).First().LastVertex().ToPoint().ToVertex().MakePrism(dir, 0, restLength);
+                    var line = OCUtils.MakePrism(OCIt.Edges(part.NeutralLine).First().LastVertex().ToPoint().ToVertex(), dir, 0, restLength);
 
                     OCCBuilder.Add(part.NeutralLine, line.AsEdge());
                 }
@@ -462,7 +461,7 @@ namespace VelviZa.Unbending
 
                 // For this die type the whole step, die included, is rotated back by the swept
                 // angle, so the bent tube moves and the die stays still.
-                if (model.DiceType == DieType.TA_Bro)
+                if (model.DiceType == DieType.Static)
                 {
                     var rotStep = RotateStep(step, rotAxis, -ang);
 
@@ -538,15 +537,15 @@ namespace VelviZa.Unbending
 
                 // The next straight part is moved so that its axis lines up with the free end of
                 // the remaining straight length.
-                var startAxis = axis.Translated(axis.Direction().GetVec(restLength));
+                var startAxis = axis.Translated(axis.Direction().ToVec(restLength));
 
                 var endAxis = bendedTubePart.Axis;
                 if (bendLocation == BendLocation.End)
                 {
                     // For End bends the free end is behind the axis, and the part before is lined
                     // up by its far end, which is its axis plus its own length.
-                    startAxis = axis.Translated(axis.Direction().GetVec(-restLength));
-                    endAxis = endAxis.Translated(endAxis.Direction().GetVec(bendedTubePart.TubePart.GetLength()));
+                    startAxis = axis.Translated(axis.Direction().ToVec(-restLength));
+                    endAxis = endAxis.Translated(endAxis.Direction().ToVec(bendedTubePart.TubePart.GetLength()));
                 }
 
 
@@ -618,7 +617,7 @@ namespace VelviZa.Unbending
             var maxSize = Math.Max(x, y);
             // The neutral line runs maxSize + 2 above the axis along Z, just above the largest
             // profile extent.
-            var p0 = OCgp.Origin().Translated(dir.GetVec(maxSize + 2));
+            var p0 = OCgp.Origin().Translated(dir.ToVec(maxSize + 2));
             foreach (var part in model.BendedTube.Parts)
             {
                 double length = part.GetLength();
@@ -638,7 +637,7 @@ namespace VelviZa.Unbending
 
                     var face = part.Profile.GetFaceAt(axis.Location(), OCgp.DX(), dir);
 
-                    ap.PartShape = face.MakePrism(OCgp.DX(), 0, length);
+                    ap.PartShape = OCUtils.MakePrism(face, OCgp.DX(), 0, length);
 
                     OCgp_Ax2 sideAxis = new OCgp_Ax2(OCgp.Origin(), OCgp.DX(), OCgp.DY());
 
@@ -651,7 +650,7 @@ namespace VelviZa.Unbending
                     length = wedge.GetUnbentLength();
                     var face = part.Profile.GetFaceAt(axis.Location(), OCgp.DX(), dir);
 
-                    ap.PartShape = face.MakePrism(OCgp.DX(), 0, length);
+                    ap.PartShape = OCUtils.MakePrism(face, OCgp.DX(), 0, length);
                 }
                 else
                 {
@@ -665,7 +664,7 @@ namespace VelviZa.Unbending
                 }
 
                 var p1 = p0;
-                var p2 = p1.Translated(OCgp.DX().GetVec(length));
+                var p2 = p1.Translated(OCgp.DX().ToVec(length));
 
                 ap.NeutralLine = OCCBuilder.WireFromEdge(p1.MakeEdgeTo(p2));
                 ap.TubePart = part;
@@ -676,7 +675,7 @@ namespace VelviZa.Unbending
                 index++;
                 // The axis moves forward by each part's length, so part i + 1 starts where part i
                 // ends.
-                axis.Translate(OCgp.DX().GetVec(length));
+                axis.Translate(OCgp.DX().ToVec(length));
             }
 
             return step;

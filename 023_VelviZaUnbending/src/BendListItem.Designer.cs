@@ -62,7 +62,7 @@ namespace VelviZa.Unbending
             // buttonUp
             // 
             this.buttonUp.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right;
-            this.buttonUp.Image = (System.Drawing.Image)resources.GetObject("buttonUp.Image");
+            this.buttonUp.Image = new System.Drawing.Bitmap(16, 16); // blank placeholder for the missing buttonUp.Image resource
             this.buttonUp.Location = new System.Drawing.Point(259, 5);
             this.buttonUp.Margin = new System.Windows.Forms.Padding(4, 4, 4, 4);
             this.buttonUp.Name = "buttonUp";
@@ -74,7 +74,7 @@ namespace VelviZa.Unbending
             // buttonDown
             // 
             this.buttonDown.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right;
-            this.buttonDown.Image = (System.Drawing.Image)resources.GetObject("buttonDown.Image");
+            this.buttonDown.Image = new System.Drawing.Bitmap(16, 16); // blank placeholder for the missing buttonDown.Image resource
             this.buttonDown.Location = new System.Drawing.Point(307, 5);
             this.buttonDown.Margin = new System.Windows.Forms.Padding(4, 4, 4, 4);
             this.buttonDown.Name = "buttonDown";

@@ -23,7 +23,7 @@ namespace VelviZa.Unbending
 
             // While nothing is selected, the getter falls back to FROM_START, so this assignment
             // is a no-op. The next line makes the actual selection.
-            BendLocation = SOLSAREL.Models.BendLocation.FROM_START;
+            BendLocation = SOLSAREL.Models.BendLocation.Start;
             comboBoxStartEnd.SelectedItem = FromStart;
             UpdateUI();
 
@@ -40,12 +40,12 @@ namespace VelviZa.Unbending
             {
                 switch (comboBoxStartEnd.Text)
                 {
-                    case FromStart: return SOLSAREL.Models.BendLocation.FROM_START;
-                    case FromCenter: return SOLSAREL.Models.BendLocation.FROM_CENTER;
-                    case FromEnd: return SOLSAREL.Models.BendLocation.FROM_END;
+                    case FromStart: return SOLSAREL.Models.BendLocation.Start;
+                    case FromCenter: return SOLSAREL.Models.BendLocation.Center;
+                    case FromEnd: return SOLSAREL.Models.BendLocation.End;
 
                 }
-                return SOLSAREL.Models.BendLocation.FROM_START;
+                return SOLSAREL.Models.BendLocation.Start;
             }
             set
             {
@@ -54,13 +54,13 @@ namespace VelviZa.Unbending
                     switch (value)
                     {
 
-                        case SOLSAREL.Models.BendLocation.FROM_START:
+                        case SOLSAREL.Models.BendLocation.Start:
                             comboBoxStartEnd.SelectedItem = FromStart;
                             break;
-                        case SOLSAREL.Models.BendLocation.FROM_CENTER:
+                        case SOLSAREL.Models.BendLocation.Center:
                             comboBoxStartEnd.SelectedItem = FromCenter;
                             break;
-                        case SOLSAREL.Models.BendLocation.FROM_END:
+                        case SOLSAREL.Models.BendLocation.End:
                             comboBoxStartEnd.SelectedItem = FromEnd;
                             break;
                         // Values outside the three known locations show as From start.

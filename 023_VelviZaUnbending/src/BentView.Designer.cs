@@ -98,7 +98,7 @@ namespace VelviZa.Unbending
             // 
             // buttonPrev
             // 
-            buttonPrev.Image = (System.Drawing.Image)resources.GetObject("buttonPrev.Image");
+            buttonPrev.Image = new System.Drawing.Bitmap(16, 16); // blank placeholder for the missing buttonPrev.Image resource
             buttonPrev.Location = new System.Drawing.Point(142, 27);
             buttonPrev.Margin = new System.Windows.Forms.Padding(4, 4, 4, 4);
             buttonPrev.Name = "buttonPrev";
@@ -110,7 +110,7 @@ namespace VelviZa.Unbending
             // 
             // buttonNext
             // 
-            buttonNext.Image = (System.Drawing.Image)resources.GetObject("buttonNext.Image");
+            buttonNext.Image = new System.Drawing.Bitmap(16, 16); // blank placeholder for the missing buttonNext.Image resource
             buttonNext.Location = new System.Drawing.Point(374, 27);
             buttonNext.Margin = new System.Windows.Forms.Padding(4, 4, 4, 4);
             buttonNext.Name = "buttonNext";
@@ -122,7 +122,7 @@ namespace VelviZa.Unbending
             // 
             // buttonAnimate
             // 
-            buttonAnimate.Image = (System.Drawing.Image)resources.GetObject("buttonAnimate.Image");
+            buttonAnimate.Image = new System.Drawing.Bitmap(16, 16); // blank placeholder for the missing buttonAnimate.Image resource
             buttonAnimate.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
             buttonAnimate.Location = new System.Drawing.Point(19, 27);
             buttonAnimate.Margin = new System.Windows.Forms.Padding(4, 4, 4, 4);
@@ -265,7 +265,7 @@ namespace VelviZa.Unbending
             // 
             // imageListButtons
             // 
-            imageListButtons.ImageStream = (System.Windows.Forms.ImageListStreamer)resources.GetObject("imageListButtons.ImageStream");
+            for (int i = 0; i < 40; i++) imageListButtons.Images.Add(new System.Drawing.Bitmap(16, 16)); // blank placeholders for the missing imageListButtons.ImageStream resource
             imageListButtons.TransparentColor = System.Drawing.Color.Transparent;
             imageListButtons.Images.SetKeyName(0, "center-alignment.png");
             imageListButtons.Images.SetKeyName(1, "circle.png");
@@ -318,7 +318,7 @@ namespace VelviZa.Unbending
             Controls.Add(tabControl1);
             Controls.Add(panelBendItems);
             Controls.Add(panel2);
-            Icon = (System.Drawing.Icon)resources.GetObject("$this.Icon");
+            // The $this.Icon resource is missing: the form keeps the default icon.
             Margin = new System.Windows.Forms.Padding(4, 4, 4, 4);
             Name = "FormUnbending";
             Text = "Bending tube";

@@ -46,7 +46,7 @@ namespace VelviZa.Unbending
 
             // Starting the comparison at FROM_START means a first bend from the center or end gets
             // a Flip row above it.
-            BendLocation prevLocation = BendLocation.FROM_START;
+            BendLocation prevLocation = BendLocation.Start;
             foreach (FETubeBendPart bend in bTube.OrderedBends())
             {
                 if (prevLocation != bend.BendParameters.BendLocation)
@@ -147,10 +147,10 @@ namespace VelviZa.Unbending
             };
             // Any location other than center or end shows as From start.
             string bendDirClockWise = TR.Translate("From start");
-            if (bend.BendParameters.BendLocation == BendLocation.FROM_CENTER)
+            if (bend.BendParameters.BendLocation == BendLocation.Center)
                 bendDirClockWise = TR.Translate("From center");
             else
-            if (bend.BendParameters.BendLocation == BendLocation.FROM_END)
+            if (bend.BendParameters.BendLocation == BendLocation.End)
                 bendDirClockWise = TR.Translate("From end");
             row.Add(bendDirClockWise);
             return row.ToArray();

@@ -248,7 +248,7 @@ namespace VelviZa.Unbending
             // Flyout is 5 × the tube diameter.
             angle.SetFlyout(5 * innerDiameter);
             angle.SetDimensionAspect(aspect);
-            angle.SetDisplaySpecialSymbol(OCAIS_DisplaySpecialSymbol.OCAIS_DSS_No);
+            angle.SetDisplaySpecialSymbol(OCAIS_DisplaySpecialSymbol.AIS_DSS_No);
             angle.SetDisplayUnits(new OCTCollection_AsciiString("text"));
 
 

@@ -75,7 +75,7 @@ namespace VelviZa.Unbending
                 var loc = TR.Translate("From start");
                 if (bend.BendParameters.BendLocation == BendLocation.End)
                     loc = TR.Translate("From end");
-                else if (bend.BendParameters.BendLocation == BendLocation.Middle)
+                else if (bend.BendParameters.BendLocation == BendLocation.Center)
                     loc = TR.Translate("From center");
                 Prop(TR.Translate("Bend location"), loc);
             }

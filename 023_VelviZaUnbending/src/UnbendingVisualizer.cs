@@ -294,7 +294,7 @@ namespace VelviZa.Unbending
                 {
                     pl = bend.P1;
                 }
-                else if (bl == BendLocation.Middle)
+                else if (bl == BendLocation.Center)
                 {
                     pl = bend.P1;
                 }
@@ -340,7 +340,7 @@ namespace VelviZa.Unbending
             {
                 dict.Add("Bend from", "start");
             }
-            else if (bendLocation == BendLocation.Middle)
+            else if (bendLocation == BendLocation.Center)
             {
                 dict.Add("Bend from", "center");
             }

@@ -1,3 +1,4 @@
+using GALRERIO.Cad.CCUtils;
 using SOLSAREL.Models;
 
 namespace SOLSAREL.ImportView
@@ -26,7 +27,7 @@ namespace SOLSAREL.ImportView
       var pfs = new System.Collections.Generic.List<BELTETRA.OCDotNet.OCTopoDS_Wire>();
       foreach (var p in result.Wires)
       {
-        pfs.Add(p.Transformed(t).AsWire());
+        pfs.Add(p.TransformShape(t).AsWire());
       }
 
       var face = result.Face;

@@ -348,7 +348,7 @@ namespace SOLSAREL.ImportView
       // 
       // imageList1
       // 
-      this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList1.ImageStream")));
+      for (int i = 0; i < 93; i++) this.imageList1.Images.Add(new System.Drawing.Bitmap(16, 16)); // blank placeholders for the missing imageList1.ImageStream resource
       this.imageList1.TransparentColor = System.Drawing.Color.Transparent;
       this.imageList1.Images.SetKeyName(0, "redo.jpg");
       this.imageList1.Images.SetKeyName(1, "undo.jpg");

@@ -44,7 +44,7 @@ namespace SOLSAREL.ImportView
 			// 
 			// imageList1
 			// 
-			this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList1.ImageStream")));
+			for (int i = 0; i < 3; i++) this.imageList1.Images.Add(new System.Drawing.Bitmap(16, 16)); // blank placeholders for the missing imageList1.ImageStream resource
 			this.imageList1.TransparentColor = System.Drawing.Color.Transparent;
 			this.imageList1.Images.SetKeyName(0, "empty.ico");
 			this.imageList1.Images.SetKeyName(1, "empty.ico");
@@ -111,7 +111,7 @@ namespace SOLSAREL.ImportView
 			this.Controls.Add(this.panelTextInfoPlaceholder);
 			this.Controls.Add(this.panelMainView);
 			this.Font = new System.Drawing.Font("Courier New", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+			// The $this.Icon resource is missing: the form keeps the default icon.
 			this.Name = "FormImport";
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "Import";

@@ -138,7 +138,7 @@ namespace SOLSAREL.ImportView
 			// The active document is built from the model only once, and the editor document is a
 			// deep clone of it. Edits in the editor therefore never touch the active document
 			// until SetDocument commits them.
-			if (ImportModel.ActiveDocument == null) ImportModel.ActiveDocument = ImportModel.ToDocument();
+			if (ImportModel.ActiveDocument == null) ImportModel.ActiveDocument = FEConvert.ToDocument(ImportModel);
 			if (ImportModel.EditorDocument == null) ImportModel.EditorDocument = ImportModel.ActiveDocument.DeepClone();
 			return ImportModel.EditorDocument;
 		}
@@ -150,7 +150,7 @@ namespace SOLSAREL.ImportView
 		/// </summary>
 		internal void SetDocument(FEDocument editorDoc)
 		{
-			var newItems = editorDoc.ToImportModel().Children.ToList();
+			var newItems = ImportModelFromFEDocument.ToImportModel(editorDoc).Children.ToList();
 
             View.BeginUpdate();
 
@@ -354,7 +354,7 @@ namespace SOLSAREL.ImportView
 			ProgressForm.ShowProgressAction(
 				()=>
 				{
-					features= unknowns.Detect();
+					features= FeatureDetection.Detect(unknowns);
 				},
 				()=>
 				{
@@ -596,7 +596,7 @@ namespace SOLSAREL.ImportView
 			var models = new List<ImportModel>();
 			var lastStep = Path.GetFileName(stepfiles.Last());
 			var label = string.Format(TR.Translate("Importing step file {0} .."), lastStep);
-			this.VelviZa.FormWait.RunAsync(label,
+			VelviZa.FormWait.RunAsync(label,
 				()=>
 				{
 					foreach (var stepfile in stepfiles)
@@ -818,7 +818,7 @@ namespace SOLSAREL.ImportView
 		/// </summary>
 		private void MakePlateJobs(List<PlateCamItem> plates)
 		{
-			foreach (var plateGroup in plates.SortPlatesByThickness())
+			foreach (var plateGroup in ModelConvert.SortPlatesByThickness(plates))
 			{
 				var plateCamModel = this.Project.FindOrCreatePlateModelByThickness(plateGroup.Key);
 				plateCamModel.AddUniqueCamItems(plateGroup.Value);
@@ -836,7 +836,7 @@ namespace SOLSAREL.ImportView
 		/// </summary>
 		private void MakeTubesJobs(List<TubeCamItem> tubeItems)
 		{
-			var sorted = tubeItems.SortByProfile();
+			var sorted = ModelConvert.SortByProfile(tubeItems);
 			foreach (var kvp in sorted)
 			{
 				TubeCamModel targetModel = this.Project.FindOrCreateModelByProfile(kvp.Key);
@@ -1028,16 +1028,16 @@ namespace SOLSAREL.ImportView
 			var label = string.Format("{0} {1}", TR.Translate("Calculating path's"), this.Model.Name);
 			List<TubeCamItem> tubeCamItems = new List<TubeCamItem>();
 			List<PlateCamItem> plateCamItems = new List<PlateCamItem>();
-			this.VelviZa.FormWait.RunAsync(label,
+			VelviZa.FormWait.RunAsync(label,
 				()=>
 				{
 					if (LicensedFeatures.Instance.PlatesEnabled)
 					{
-						plateCamItems = importItems.MakePlateCamItems();
+						plateCamItems = ModelConvert.MakePlateCamItems(importItems);
 					}
 					if (LicensedFeatures.Instance.TubesEnabled)
 					{
-						tubeCamItems = importItems.MakeTubeCamItems();
+						tubeCamItems = ModelConvert.MakeTubeCamItems(importItems);
 					}
 				}, () =>
 				{

@@ -100,7 +100,7 @@ namespace SOLSAREL.ImportView
                 }
 
                 var plateName = $"name";
-                var plate = PlateMaker.MakePlate(plateName, facePlate);
+                var plate = PlateMaker.MakePlate(plateName, facePlate, 0);
 
                 //lage shape som kan ligge i 3d rommet det originale planen lå i.
                 var shape = ImportModel.LookupByFace(face).GetShape();
