@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 
@@ -42,7 +43,9 @@ namespace VelviZa
             form.Show();
             var ui = TaskScheduler.FromCurrentSynchronizationContext();
             form.task = Task.Run(work);
-            form.task.ContinueWith(form.Finish, ui);
+            // HideScheduler: tasks that after starts (e.g. the script pipes' endless loops) go to
+            // the thread pool, not onto this thread through TaskScheduler.Current.
+            form.task.ContinueWith(form.Finish, CancellationToken.None, TaskContinuationOptions.HideScheduler, ui);
         }
 
         public static bool HasJobs()

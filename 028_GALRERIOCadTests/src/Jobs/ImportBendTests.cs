@@ -41,6 +41,8 @@ namespace GALRERIO.Cad.Tests
                 SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             RegisterModelItems.Register();
             JD2ViewRegister.Register(typeof(ImportModel), typeof(ImportModelView));
+            JD2ViewRegister.Register(typeof(TubeCamModel), typeof(SOLSAREL.CamView.TubeCamModelView));
+            JD2ViewRegister.Register(typeof(PlateCamModel), typeof(SOLSAREL.PlateCamView.PlateCamModelView));
             var app = new App();
             for (int i = 0; i < 100; i++)
                 app.Images.Images.Add(new Bitmap(16, 16));
@@ -71,7 +73,7 @@ namespace GALRERIO.Cad.Tests
             {
                 timer.Tick += (s, e) =>
                 {
-                    foreach (var dlg in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    foreach (var dlg in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
                     {
                         if (dlg.Text == "Save As")
                         {
@@ -131,9 +133,10 @@ namespace GALRERIO.Cad.Tests
             model.AddChild(StraightTube("Rail", 600));
             model.AddChild(new UnknownShape(OCUtils.MakeRectangleFace(300, 200)) { Name = "Sheet" });
             var level = LicensedFeatures.Instance.LicenseLevel;
+            var file = Path.Combine(Path.GetTempPath(), "ImportBendTests" + Guid.NewGuid().ToString("N") + ".jd2job");
             var (form, app, view) = Open(model);
             using (form)
-            using (var answer = new Answerer(null))
+            using (var answer = new Answerer(file))
             {
                 try
                 {
@@ -156,6 +159,8 @@ namespace GALRERIO.Cad.Tests
                 }
                 var tubeJob = app.ActiveProject.ItemsOfType<TubeCamModel>().Single();
                 Assert.AreEqual(600, tubeJob.Tubes.Children.Single().Length, 1e-6);
+                Assert.IsTrue(File.Exists(file), "the new tube job is saved as");
+                File.Delete(file);
                 Assert.AreEqual(1, app.ActiveProject.ItemsOfType<PlateCamModel>().Single().Plates.Children.Count());
             }
         }
@@ -179,10 +184,7 @@ namespace GALRERIO.Cad.Tests
             }
         }
 
-        /// <summary>
-        /// Needs the kernel: the animation sweeps the profile and unbends the tube (prisms, revolutions,
-        /// fuse), which the OC stand-in leaves empty, so the view's animation cannot be built on it.
-        /// </summary>
+        /// <summary>"Edit bends" opens the bend view on the bent tube; "Next" steps the unbend animation.</summary>
         [TestMethod, Ignore("the OC stand-in sweeps no solids and cannot unbend a tube")]
         public void BendViewListsTheBendsAndStepsTheUnbendAnimation()
         {
