@@ -13,6 +13,8 @@ namespace GALRERIO.Cad.CCUtils
         public const double LIN_TOLERANCE = 0.001;
         public const double PARAM_TOLERANCE = 0.01;
         public const double ANG_TOLERANCE = 0.01;
+        /// <summary>The tolerance EqualValue, EqualPoint, EqualXYZ and IsZero use when none is given.</summary>
+        public const double Precision = LIN_TOLERANCE;
 
         /// <summary>
         /// This is the lock object for ThreadSafeOCBRep_ToolSurface. It is static, so a single lock

@@ -33,7 +33,8 @@ namespace GALRERIO.Cad.CCUtils
             Consolas,
             Constantia,
             Corbel,
-            Stencil
+            Stencil,
+            Segoeui
         }
 
         /// <summary>

@@ -119,6 +119,8 @@ namespace GALRERIO.Cad.CoreLib
         Dimension = 3,
         Profile = 4,
         Contour = 5,
+        Minimum = 6,
+        Maximum = 7,
     }
 
     public enum ModelErrorType
@@ -129,6 +131,7 @@ namespace GALRERIO.Cad.CoreLib
         AutoRecoverable = 3,
         Recoverable = 4,
         Harmless = 5,
+        Critical = 6,
     }
 
     public delegate void ModelItemEventHandler(object sender, ModelItemEventArgs args);

@@ -103,10 +103,13 @@ namespace GALRERIO.Cad.CoreLib
         }
 
         /// <summary>
-        /// A prism of the profile from p1 to p2, the profile's Y axis along up.
+        /// A prism of the profile from p1 to p2, the profile's Y axis along up. An empty profile
+        /// (no outer contour) gives no shape.
         /// </summary>
         public static OCTopoDS_Shape MakePrismFromProfile(Profile2D profile, OCgp_Pnt p1, OCgp_Pnt p2, OCgp_Dir up)
         {
+            if (profile.OuterContour == null)
+                return null;
             OCgp_Dir dir = OCUtils.GetDir(p1, p2);
             return OCUtils.MakePrism(profile.GetFaceAt(p1, dir, up), dir, 0, p1.Distance(p2));
         }

@@ -207,15 +207,23 @@ namespace GALRERIO.Cad.Tests
         }
 
         
+        /// <summary>Shows one shape in the debug view (only while a debugger is attached).</summary>
+        protected static void ShowShape(OCTopoDS_Shape shape, string caption)
+        {
+            var shapes = new DebugShapes(caption);
+            shapes.AddShape(caption, shape);
+            DebugView.ShowDebugShapes(shapes);
+        }
+
         public static void ShowProjectInDebugView(Project project)
         {
             MakeDebugShapes(project);
         }
 
-        public static void AddShapeItems(string name, DebugShapes parent, IEnumerable<ShapeItem> items)
+        public static void AddShapeItems(string name, DebugShapes parent, IEnumerable<GALRERIO.Cad.CoreLib.ShapeItem> items)
         {
             DebugShapes debugs = parent.AddSubShape(name);
-            foreach (ShapeItem item in items)
+            foreach (GALRERIO.Cad.CoreLib.ShapeItem item in items)
             {
                 debugs.AddShape(item.Name, item.Shape);
             }

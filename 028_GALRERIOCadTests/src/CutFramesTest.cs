@@ -36,8 +36,8 @@ namespace GALRERIO.Cad.Tests
             FECutInfo fECutInfo = FECutInfo.New();
             // The cutting frame is registered as the tool and the first frame as the shape to cut,
             // both by ID.
-            fECutInfo.AddTool(cuttingFrame.ID);
-            fECutInfo.AddShapeToCut(frameToCut.ID);
+            fECutInfo.AddTool(cuttingFrame.ID, 0);
+            fECutInfo.AddShapeToCut(frameToCut.ID, 0);
             fEDocument.CutInfos.AddChild(fECutInfo);
             FEXYZItemUpdateResult rr = FECutInfoUpdater.UpdateCuts(fEDocument, null);
             // Only the cut frame is expected back as an updated item, keeping its original ID.

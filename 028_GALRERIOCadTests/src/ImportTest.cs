@@ -51,7 +51,7 @@ namespace GALRERIO.Cad.Tests
             // Calculate must run before CalcStatus or TubeProfile are read; the asserts below
             // depend on its result.
             candidate.Calculate();
-            Assert.AreEqual(candidate.CalcStatus, TubeCandidateStatus.Valid, "TubeCandidateStatus");
+            Assert.AreEqual(candidate.CalcStatus, TubeCandidateStatus.Calculated, "TubeCandidateStatus");
             Assert.IsTrue(candidate.TubeProfile.IsDetermined, "IsDetermined");
             Assert.IsTrue(candidate.TubeProfile.IsCircular, "IsCircular");
             // Expected values come from the material description rather than literals, so the test
@@ -70,7 +70,7 @@ namespace GALRERIO.Cad.Tests
             // is checked on geometry it did not create itself.
             FeatureCandidate candidate = new FeatureCandidate(LoadSolidShapeFromResource(Shapes.round_tube_129x2), true);
             candidate.Calculate();
-            Assert.AreEqual(candidate.CalcStatus, TubeCandidateStatus.Valid, "TubeCandidateStatus");
+            Assert.AreEqual(candidate.CalcStatus, TubeCandidateStatus.Calculated, "TubeCandidateStatus");
             Assert.IsTrue(candidate.IsTube, "IsTube");
             Assert.IsNotNull(candidate.TubeProfile, "candidate.ProfileInformation");
             Assert.IsTrue(candidate.TubeProfile.IsDetermined, "IsDetermined");
@@ -88,7 +88,7 @@ namespace GALRERIO.Cad.Tests
         {
             FeatureCandidate candidate = new FeatureCandidate(LoadSolidShapeFromResource(Shapes.D33x2), true);
             candidate.Calculate();
-            Assert.AreEqual(candidate.CalcStatus, TubeCandidateStatus.Valid, "TubeCandidateStatus");
+            Assert.AreEqual(candidate.CalcStatus, TubeCandidateStatus.Calculated, "TubeCandidateStatus");
             Assert.IsNotNull(candidate.TubeProfile, "candidate.ProfileInformation");
             Assert.IsTrue(candidate.TubeProfile.IsDetermined, "IsDetermined");
             Assert.IsTrue(candidate.TubeProfile.IsCircular, "IsCircular");
@@ -115,7 +115,7 @@ namespace GALRERIO.Cad.Tests
             Assert.IsTrue(featureMaker.Candidates.Count == 1);
             FeatureCandidate candidate = featureMaker.Candidates[0];
             candidate.Calculate();
-            Assert.AreEqual(candidate.CalcStatus, TubeCandidateStatus.Valid, "TubeCandidateStatus");
+            Assert.AreEqual(candidate.CalcStatus, TubeCandidateStatus.Calculated, "TubeCandidateStatus");
             Assert.IsTrue(candidate.TubeProfile.IsDetermined, "IsDetermined");
             Assert.IsTrue(candidate.TubeProfile.IsRectangular, "IsRectangular");
             Assert.AreEqual(candidate.TubeProfile.Width, materialProfile.MaterialDescription.SizeX, 0.001);
@@ -144,7 +144,7 @@ namespace GALRERIO.Cad.Tests
             featureMaker.Candidates.Add(new FeatureCandidate(OCTopoDS.Solid(OCUtils.GetLargestSolid(tube.MostCompleteShape)), true));
             FeatureCandidate candidate = featureMaker.Candidates[0];
             candidate.Calculate();
-            Assert.AreEqual(candidate.CalcStatus, TubeCandidateStatus.Valid, "TubeCandidateStatus");
+            Assert.AreEqual(candidate.CalcStatus, TubeCandidateStatus.Calculated, "TubeCandidateStatus");
             Assert.IsTrue(candidate.TubeProfile.IsDetermined, "IsDetermined");
             Assert.IsTrue(candidate.TubeProfile.IsSquare, "IsSquare");
             Assert.AreEqual(candidate.TubeProfile.Width, materialProfile.MaterialDescription.SizeX, 0.001);

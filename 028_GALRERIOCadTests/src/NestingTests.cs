@@ -62,7 +62,7 @@ namespace GALRERIO.Cad.Tests
             var frame = FEFrameMaker.MakeFrame(feXyz, null, btool);
 
             var straightTube = frame.GetFirstBendTube();
-            var camItem = straightTube.MakeCamItemFromBentTube();
+            var camItem = ModelConvert.MakeCamItemFromBentTube(straightTube);
             // The contours are refreshed before the item is nested, so the nesting sees current
             // geometry.
             camItem.UpdateContours();

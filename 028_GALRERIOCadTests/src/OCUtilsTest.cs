@@ -65,21 +65,21 @@ public class OCUtilsTest : CADTestBase
 
     // trasform shape as partner shape
     var trf = OCgp.DX();
-    var nShape = shape.TranslateShape(trf, 10, false);
+    var nShape = OCUtils.TranslateShape(shape, trf, 10, false);
     Assert.IsTrue(shape.IsPartner(nShape), "Expect partner");
 
-    foreach (var item in nShape.Faces(OCTopAbs_ShapeEnum.OCTopAbs_SHAPE))
+    foreach (var item in nShape.Faces(OCTopAbs_ShapeEnum.TopAbs_SHAPE))
     {
       Assert.IsFalse(faceMap.Contains(item));
       Assert.IsFalse(this.ContainsSurface(faceMap, item.Surface()));
     }
 
     // trasform shape as not partner shape
-    nShape = shape.TranslateShape(trf, 10, true);
+    nShape = OCUtils.TranslateShape(shape, trf, 10, true);
     Assert.IsFalse(shape.IsPartner(nShape), "Dont expect partner");
 
     // the surface cannot be the same also the location, so we have to copy all geometry
-    foreach (var item in nShape.Faces(OCTopAbs_ShapeEnum.OCTopAbs_SHAPE))
+    foreach (var item in nShape.Faces(OCTopAbs_ShapeEnum.TopAbs_SHAPE))
     {
       Assert.IsFalse(faceMap.Contains(item));
       Assert.IsFalse(this.ContainsSurface(faceMap, item.Surface()));
@@ -151,7 +151,7 @@ public class OCUtilsTest : CADTestBase
     Assert.IsTrue(edgeF.FirstVertex().ToPoint().EqualPoint(points[0]));
     Assert.IsTrue(edgeL.LastVertex().ToPoint().EqualPoint(points[points.Length - 1]));
 
-    points = points.Reverse().ToArray();
+    points = Enumerable.Reverse(points).ToArray();
     Assert.IsFalse(points.To2D().IsClockWise(), "Expect non clockwise");
 
     wire = points.WireFromPoints();
@@ -175,7 +175,7 @@ public class OCUtilsTest : CADTestBase
     Assert.AreEqual(6000, this.GetTotalVolume(shape));
 
     // copy shape, the faces use the same surfaces
-    var shape2 = shape.TranslateShape(OCgp.DX(), 10);
+    var shape2 = OCUtils.TranslateShape(shape, OCgp.DX(), 10);
     Assert.AreEqual(6, this.GetFaceCount(shape2));
     Assert.AreEqual(6000, this.GetTotalVolume(shape));
 
@@ -202,11 +202,11 @@ public class OCUtilsTest : CADTestBase
     // all faces must be sewed
     var cilinder = new OCBRepPrimAPI_MakeCylinder(OCgp.YOZ(), 10, 10);
     var shape = cilinder.Shape();
-    Assert.AreEqual(OCTopAbs_ShapeEnum.OCTopAbs_SOLID, shape.ShapeType());
+    Assert.AreEqual(OCTopAbs_ShapeEnum.TopAbs_SOLID, shape.ShapeType());
     Assert.AreEqual(3, this.GetFaceCount(shape));
 
-    var shape2 = shape.TranslateShape(OCgp.DX(), 10, true);
-    Assert.AreEqual(OCTopAbs_ShapeEnum.OCTopAbs_SOLID, shape2.ShapeType());
+    var shape2 = OCUtils.TranslateShape(shape, OCgp.DX(), 10, true);
+    Assert.AreEqual(OCTopAbs_ShapeEnum.TopAbs_SOLID, shape2.ShapeType());
     Assert.AreEqual(3, this.GetFaceCount(shape2));
 
     var sewing = CreateSewing();
@@ -215,7 +215,7 @@ public class OCUtilsTest : CADTestBase
     sewing.Perform();
     var shape3 = sewing.SewedShape();
     Assert.IsFalse(shape3.IsNull());
-    Assert.AreEqual(OCTopAbs_ShapeEnum.OCTopAbs_SHELL, shape3.ShapeType());
+    Assert.AreEqual(OCTopAbs_ShapeEnum.TopAbs_SHELL, shape3.ShapeType());
     Assert.AreEqual(3, this.GetFaceCount(shape3));
 
     var solid = new OCBRepBuilderAPI_MakeSolid(OCTopoDS.Shell(shape3));
@@ -227,7 +227,7 @@ public class OCUtilsTest : CADTestBase
   private OCTopoDS_Shape SewFaces(OCTopoDS_Shape shape)
   {
     var sewing = CreateSewing();
-    foreach (var item in shape.Faces(OCTopAbs_ShapeEnum.OCTopAbs_SHAPE))
+    foreach (var item in shape.Faces(OCTopAbs_ShapeEnum.TopAbs_SHAPE))
     {
       sewing.Add(item);
     }
@@ -257,7 +257,7 @@ public class OCUtilsTest : CADTestBase
     Assert.AreEqual(6000, this.GetTotalVolume(shape));
 
     // copy shape, the faces use the same surfaces
-    var shape2 = shape.TranslateShape(OCgp.DX(), 10, false);
+    var shape2 = OCUtils.TranslateShape(shape, OCgp.DX(), 10, false);
     Assert.AreEqual(6, this.GetFaceCount(shape2));
     Assert.AreEqual(6000, this.GetTotalVolume(shape2));
 
@@ -268,7 +268,7 @@ public class OCUtilsTest : CADTestBase
     Assert.IsFalse(fuseShape.IsNull());
     Assert.AreEqual(10, this.GetFaceCount(fuseShape));
     Assert.AreEqual(12000, this.GetTotalVolume(fuseShape));
-    Assert.AreEqual(OCTopAbs_ShapeEnum.OCTopAbs_COMPOUND, fuseShape.ShapeType());
+    Assert.AreEqual(OCTopAbs_ShapeEnum.TopAbs_COMPOUND, fuseShape.ShapeType());
 
     var sewedFuseShape = this.SewFaces(fuseShape);
     sewedFuseShape.ShapeType();
@@ -288,7 +288,7 @@ public class OCUtilsTest : CADTestBase
     Assert.AreEqual(6000, this.GetTotalVolume(shape));
 
     // copy shape, the faces use the same surfaces
-    var shape2 = shape.TranslateShape(OCgp.DX(), 10, false);
+    var shape2 = OCUtils.TranslateShape(shape, OCgp.DX(), 10, false);
     Assert.AreEqual(6, this.GetFaceCount(shape2));
     Assert.AreEqual(6000, this.GetTotalVolume(shape2));
 
@@ -349,19 +349,19 @@ public class OCUtilsTest : CADTestBase
     // p on plane, distance 0
     var p = Origin();
     var pl = XZPlane();
-    var d = p.SignedDistance(pl);
+    var d = OCUtils.SignedDistance(p, pl);
     Assert.AreEqual(0, d);
 
     // p outside of plane
     p = YPnt(100);
     pl = XZPlane();
-    d = p.SignedDistance(pl);
+    d = OCUtils.SignedDistance(p, pl);
     Assert.AreEqual(100, d);
 
     // p inside of plane
     p = Pnt(10, -100, 10);
     pl = XZPlane();
-    d = p.SignedDistance(pl);
+    d = OCUtils.SignedDistance(p, pl);
     Assert.AreEqual(-100, d);
 
   }
@@ -400,7 +400,7 @@ public class OCUtilsTest : CADTestBase
   {
     var rect = OCUtils.MakeRectangleWire(100, 100);
     double segLenght = 20;
-    Assert.IsTrue(rect.SegmentWire_EqualSpaced(segLenght).Count > 1);
+    Assert.IsTrue(OCUtils.SegmentWire_EqualSpaced(rect, segLenght).Count > 1);
   }
 
   [TestMethod]
@@ -414,7 +414,7 @@ public class OCUtilsTest : CADTestBase
     var v2 = OCUtils.MakeVertex(p0);
     var edge0 = OCUtils.MakeEdge(v0, v1);
     var edge1 = OCUtils.MakeEdge(v1, v2);
-    Assert.IsNotNull(OCUtils.GetConnectionPoint(edge0, edge1), "exact point");
+    Assert.IsNotNull(OCUtils.GetConnectionPoint(edge0, edge1, OCUtils.Precision), "exact point");
 
     // check tranformed location
     OCgp_Trsf trf = new OCgp_Trsf();
@@ -422,7 +422,7 @@ public class OCUtilsTest : CADTestBase
     edge0.Location(new OCTopLoc_Location(trf));
     edge1.Location(new OCTopLoc_Location(trf));
     p = p.Transformed(trf);
-    var pp = OCUtils.GetConnectionPoint(edge0, edge1);
+    var pp = OCUtils.GetConnectionPoint(edge0, edge1, OCUtils.Precision);
     Assert.IsNotNull(pp);
     Assert.IsTrue(OCUtils.EqualPoint(pp, p));
   }
@@ -696,7 +696,7 @@ public class OCUtilsTest : CADTestBase
     var box = new OCBRepPrimAPI_MakeBox(100, 100, 100);
     var box1Shape = box.Shape();
 
-    var faces = box1Shape.Faces(OCTopAbs_ShapeEnum.OCTopAbs_SHAPE).ToList();
+    var faces = box1Shape.Faces(OCTopAbs_ShapeEnum.TopAbs_SHAPE).ToList();
     Assert.IsTrue(faces.Count == 6);
 #if DEBUG
     ShowShape(box1Shape, "box");
@@ -733,7 +733,7 @@ public class OCUtilsTest : CADTestBase
     var box = new OCBRepPrimAPI_MakeBox(2, 5, 6);
     var shape = box.Shape();
     var item = new StepItem() { Shape = shape, Name = "box" };
-    var faces = shape.Faces(OCTopAbs_ShapeEnum.OCTopAbs_SHAPE).ToList();
+    var faces = shape.Faces(OCTopAbs_ShapeEnum.TopAbs_SHAPE).ToList();
     item.AddSubItem(new StepItem() { Name = "face0", Shape = faces[0], Color = System.Drawing.Color.Blue });
     item.AddSubItem(new StepItem() { Name = "face1", Shape = faces[1], Color = System.Drawing.Color.Green });
     item.AddSubItem(new StepItem() { Name = "face2", Shape = faces[2], Color = System.Drawing.Color.Yellow });
@@ -868,7 +868,7 @@ public class OCUtilsTest : CADTestBase
   public void GetFacesTest()
   {
     var face = OCUtils.CreateCircularFace(10);
-    var results = new List<OCTopoDS_Face>(OCIt.Faces(face, OCTopAbs_ShapeEnum.OCTopAbs_SHAPE));
+    var results = new List<OCTopoDS_Face>(OCIt.Faces(face, OCTopAbs_ShapeEnum.TopAbs_SHAPE));
     Assert.IsTrue(results.Count > 0);
   }
   private static OCTopoDS_Shape FuseShapes(IEnumerable<OCTopoDS_Shape> shapes)
@@ -1205,7 +1205,7 @@ public class OCUtilsTest : CADTestBase
   {
     DebugShapes debugShapes = new DebugShapes("Offset test");
     var offset = 4.0;
-    var joinType = OCGeomAbs_JoinType.OCGeomAbs_Arc;
+    var joinType = OCGeomAbs_JoinType.GeomAbs_Arc;
     var isOpenResult = true;
     var p1 = OC.Pnt(0, 0, 0);
     var p2 = OC.Pnt(6, 10, 0);
@@ -1217,7 +1217,7 @@ public class OCUtilsTest : CADTestBase
     result = OffsetWire("test1", points.WireFromPoints(), offset, joinType, isOpenResult);
     debugShapes.AddSubShape(result);
 
-    points = points.Reverse().ToArray();
+    points = Enumerable.Reverse(points).ToArray();
     result = OffsetWire("test1 reversed", points.WireFromPoints(), offset, joinType, isOpenResult);
     debugShapes.AddSubShape(result);
 
@@ -1225,7 +1225,7 @@ public class OCUtilsTest : CADTestBase
     result = OffsetWire("test2", points.WireFromPoints(), offset, joinType, isOpenResult);
     debugShapes.AddSubShape(result);
 
-    points = points.Reverse().ToArray();
+    points = Enumerable.Reverse(points).ToArray();
     result = OffsetWire("test2 reversed", points.WireFromPoints(), offset, joinType, isOpenResult);
     debugShapes.AddSubShape(result);
     DebugView.ShowDebugShapes(debugShapes);
@@ -1275,7 +1275,7 @@ public class OCUtilsTest : CADTestBase
   [TestCategory("OCC")]
   public void CurveFromEdgeTest()
   {
-    var crv = OCUtils.MakeEdge(Origin(), XPnt(100)).CurveFromEdge();
+    var crv = OCUtils.CurveFromEdge(OCUtils.MakeEdge(Origin(), XPnt(100)));
     Assert.IsNotNull(crv);
     var pnt = crv.Value(1);
     this.AssertEqual(Pnt(1, 0, 0), pnt, "Value(1)");
@@ -1294,11 +1294,11 @@ public class OCUtilsTest : CADTestBase
     var contour2D = Contour2D.CreateCircularContour(radius, Pnt2D());
     Assert.IsNotNull(contour2D);
     var edges = contour2D.Edges;
-    var first = edges[0].GetFirstVertex();
-    var last = edges[edges.Length - 1].GetLastVertex();
+    var first = OCUtils.GetFirstVertex(edges[0]);
+    var last = OCUtils.GetLastVertex(edges[edges.Length - 1]);
 
-    var pf = first.VertextToPnt();
-    var pl = last.VertextToPnt();
+    var pf = OCUtils.VertextToPnt(first);
+    var pl = OCUtils.VertextToPnt(last);
   }
 
   #endregion

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using GALRERIO.Cad.CoreLib;
+using GALRERIO.Cad.CoreLib.WindingMaking;
 using GALRERIO.Cad.CoreLib.Algorithms;
 using GALRERIO.Cad.Tests.Resources;
 using Microsoft.VisualStudio.TestTools.UnitTesting;

@@ -126,7 +126,7 @@ public class PlateCamTests : CADTestBase
         {
             OCTopoDS_Wire origWire = co.BaseWires.OuterWire2D;
             // Only the cut motions of the path are joined into the compensated wire.
-            OCTopoDS_Wire compWire = co.Path.Points2DByMotionType(MotionType.Cut).WireFromPoints();
+            OCTopoDS_Wire compWire = co.Path.Points2DByMotionType(MotionType.Feed).WireFromPoints();
             bool fullOrig = origWire.PointsOfWire().To2D().IsClockWise();
             WindingCoordinates.LengthOfWire(origWire);
             WindingCoordinates.LengthOfWire(compWire);

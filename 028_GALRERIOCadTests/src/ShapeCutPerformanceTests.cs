@@ -71,7 +71,7 @@ namespace GALRERIO.Cad.Tests
             Assert.AreEqual(numberOfCuttingCylinders, cuttingShapes.Count);
             Assert.IsNotNull(baseShape);
             OCTopAbs_ShapeEnum shapeType = baseShape.ShapeType();
-            Assert.AreEqual(OCTopAbs_ShapeEnum.OCTopAbs_SOLID, shapeType, "BaseShape After Create");
+            Assert.AreEqual(OCTopAbs_ShapeEnum.TopAbs_SOLID, shapeType, "BaseShape After Create");
         }
 
         [TestMethod]
@@ -104,7 +104,7 @@ namespace GALRERIO.Cad.Tests
             OCTopAbs_ShapeEnum shapeType = baseShape.ShapeType();
             // A cut result is checked as a compound holding exactly one solid, so the cuts must
             // not split the base into pieces.
-            Assert.AreEqual(OCTopAbs_ShapeEnum.OCTopAbs_COMPOUND, shapeType, "BaseShape After Cut");
+            Assert.AreEqual(OCTopAbs_ShapeEnum.TopAbs_COMPOUND, shapeType, "BaseShape After Cut");
             var solids = new List<OCTopoDS_Solid>(baseShape.Solids());
             Assert.AreEqual(1, solids.Count, "expected 1 solid in base");
 

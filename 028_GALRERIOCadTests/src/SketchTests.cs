@@ -4,6 +4,7 @@ using System.Linq;
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
+using GALRERIO.Cad.CoreLib.WindingMaking;
 using GALRERIO.Cad.Tests.Resources;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
@@ -55,7 +56,7 @@ namespace GALRERIO.Cad.Tests
 
             // The centre sits halfway along the tube; it is the common origin of the circle and
             // the arrow.
-            var pnt0 = tube.Point(0.5 * tube.Length, 20).To3D();
+            var pnt0 = OC.Pnt(0.5 * tube.Length, 20).To3D();
             var edgeOnTube = OC.Edge(new OCGeom_Circle(new OCgp_Ax2(pnt0, OC.Dir(0, 0, 1)), 40));
             var sketchMaker = new SketchWindingMaker(tube.GetSurfaceCalculator(), segmentationParameters);
             // The same maker is reused for every edge, so the circle, the arrow edges and the text

@@ -10,7 +10,6 @@ using System.IO;
 using WindMill.Archive;
 using WindMill.StructStorage;
 using BELTETRA.OCDotNet.Foundation;
-using BELTETRA.OCDotNet.ModelingData;
 
 namespace GALRERIO.Cad.Tests
 {
@@ -209,7 +208,7 @@ namespace GALRERIO.Cad.Tests
             var wc = new OCgp_Pnt2d(10.0, 10.0);
             Assert.IsTrue(tube.GetSurfaceCoordinate(wc, out OCgp_Pnt pnt, out OCgp_Dir dir));
             // The surface direction returned is normal to the tube axis.
-            Assert.IsTrue(dir.IsNormal(tube.Dir), "IsNormal");
+            Assert.IsTrue(dir.IsNormal(tube.Dir, OCUtils.ANG_TOLERANCE), "IsNormal");
             var wc2 = tube.GetWindingCoordinate(pnt);
 
             double U1 = pnt.X();
@@ -327,13 +326,13 @@ namespace GALRERIO.Cad.Tests
 
             // Without preserving the id the clone gets a new one; with it, both share the id while
             // remaining distinct objects.
-            var newTube = tube.Clone(preserveId: false);
+            var newTube = tube.Clone(keepId: false);
 
             Assert.IsNotNull(newTube);
             Assert.AreNotSame(newTube, tube);
             Assert.AreNotEqual(tube.Id, newTube.Id);
 
-            newTube = tube.Clone(preserveId: true);
+            newTube = tube.Clone(keepId: true);
             Assert.IsNotNull(newTube);
             Assert.AreNotSame(newTube, tube);
             Assert.AreEqual(tube.Id, newTube.Id);

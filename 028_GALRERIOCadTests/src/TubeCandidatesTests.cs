@@ -263,13 +263,13 @@ namespace GALRERIO.Cad.Tests
             // Points on the chosen face are checked against the profile wire with a tolerance of
             // 0.2, and the outcome only sorts them into debug groups; nothing is asserted in this
             // loop.
-            var profileWindingCalculator = new ProfileWindingCalculator(tubeData, ProfileWindingCalculator.InnerOrOuterType.OuterFirst);
+            var profileWindingCalculator = new ProfileWindingCalculator(tubeData, ProfileWindingCalculator.InnerOrOuterType.Outer);
             var surfaceCoordCalculator = TubeSurfaceCoordCalculator.Make(tubeData);
             var debugShapes = new DebugShapes("Debug");
             var debugInvalids = debugShapes.AddSubShape("invalidPoints");
             var debugValid = debugShapes.AddSubShape("validPoints");
 
-            foreach (var vert in cylindricalFace.MapVertex().ToList())
+            foreach (var vert in cylindricalFace.MapVertex().ToList<OCTopoDS_Vertex>())
             {
                 var pnt = vert.ToPoint();
                 var pntOnWire = profileWindingCalculator.GetPointOnProfileWire(pnt).To3D();

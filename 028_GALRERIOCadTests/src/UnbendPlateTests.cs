@@ -86,7 +86,7 @@ namespace GALRERIO.Cad.Tests
             watch.Stop();
 
             var face = bendedPlate.TopPlanerFace();
-            Assert.AreEqual(UnbendResultType.Ok, result);
+            Assert.AreEqual(UnbendResultType.OK, result);
             Assert.IsNotNull(bendedPlate.UnBendedShape, "plate.UnBendedShape = null");
             Assert.IsNotNull(face, "plate.PlanerFace = null");
 
@@ -94,7 +94,7 @@ namespace GALRERIO.Cad.Tests
             // depends on this tolerance, so changing it can change 55.
             var wiresBoundingXY = bendedPlate.GetDxfExportItems().ClosedCuttings.ConnectEdgesToWires(0.001, false);
             // The bordered wires are computed with a looser 0.1 tolerance but are not asserted.
-            var borders = face.GetClosedFreeBoudedWires(0.1);
+            var borders = OCUtils.GetClosedFreeBoudedWires(face, 0.1);
 
             // 55 is the number of closed cut outlines expected for this resource.
             Assert.AreEqual(55, wiresBoundingXY.Count, "wring wiresXY");
@@ -111,7 +111,7 @@ namespace GALRERIO.Cad.Tests
             // shape are required.
             UnbendResultType result = bendedPlate.UnbendPlate(false);
             
-            Assert.AreEqual(UnbendResultType.Ok, result);
+            Assert.AreEqual(UnbendResultType.OK, result);
             Assert.IsNotNull(bendedPlate.UnBendedShape, "plate.UnBendedShape = null");
         }
 
@@ -126,7 +126,7 @@ namespace GALRERIO.Cad.Tests
             var bendedPlate = FeatureMake.MakeBendedPlate(featureCandidate);
             UnbendResultType result = bendedPlate.UnbendPlate(false);
 
-            Assert.AreEqual(UnbendResultType.Ok, result);
+            Assert.AreEqual(UnbendResultType.OK, result);
             Assert.IsNotNull(bendedPlate.UnBendedShape, "plate.UnBendedShape = null");
             Assert.IsNotNull(bendedPlate.TopPlanerFace(), "plate.PlanerFace = null");
 
@@ -163,7 +163,7 @@ namespace GALRERIO.Cad.Tests
             Assert.IsNotNull(root, "shape is NULL");
 
             // Only the largest solid is taken, so smaller bodies in the file are ignored.
-            var shape = root.GetLargestSolid();
+            var shape = OCUtils.GetLargestSolid(root);
             Assert.IsNotNull(shape, "shape has no solid");
 
             var wiresXYAssemblyTest = new FeatureCandidates()
@@ -173,7 +173,7 @@ namespace GALRERIO.Cad.Tests
             var bendedPlate = wiresXYAssemblyTest[0] as BendedPlate;
             Assert.IsNotNull(bendedPlate, "Not bended");
             var unbend = bendedPlate.UnbendPlate(false);
-            Assert.AreEqual(UnbendResultType.Ok, unbend, $"{UnbendResultType.Ok} != {unbend}");
+            Assert.AreEqual(UnbendResultType.OK, unbend, $"{UnbendResultType.OK} != {unbend}");
 
             var wiresBoundingXY = bendedPlate.GetDxfExportItems().ClosedCuttings.ConnectEdgesToWires(0.001, false);
             Assert.IsNotNull(wiresBoundingXY, "bendedPlate.WiresXY");
@@ -346,7 +346,7 @@ namespace GALRERIO.Cad.Tests
             Assert.AreEqual(1, plates.Count, "Expect 1 plate detected");
             // ReSharper disable once SuspiciousTypeConversion.Global
             BendedPlate bended = plates[0] as BendedPlate;
-            Assert.IsTrue(bended.UnbendPlate(false) == UnbendResultType.Ok, "Expect UnbendResultType.OK");
+            Assert.IsTrue(bended.UnbendPlate(false) == UnbendResultType.OK, "Expect UnbendResultType.OK");
             // The check result is reset after unfolding so the angle check runs on the unfolded
             // state; without it an earlier result could be returned.
             bended.InvalidateItemCheckResult();

@@ -31,7 +31,7 @@ public class WireTests : CADTestBase
 			var wire = hole.OuterWire;
 			db.AddShape("Org wire", wire, System.Drawing.Color.Black);
 			OCBRepOffset_MakeOffset offsetMakerAlt = new();
-			offsetMakerAlt.Initialize(wire, 0.5, 0.001, OCBRepOffset_Mode.Skin, true);
+			offsetMakerAlt.Initialize(wire, 0.5, 0.001, OCBRepOffset_Mode.BRepOffset_Skin, true);
 			offsetMakerAlt.MakeOffsetShape();
 			// Holes whose offset fails are just left out of the view, so the test has no
 			// assertions and is checked by eye.
@@ -55,7 +55,7 @@ public class WireTests : CADTestBase
 		var curve1 = new OCGeomAdaptor_Curve(circle1, p1, p2);
 		// Sample spacing comes from CurveUniform, so the point count depends on that routine and
 		// the radius.
-		List<double> curvePars = CurveUniform.Uniform(curve1);
+		List<double> curvePars = CurveUniform.Uniform(curve1, false, false).ToList();
 		List<OCgp_Pnt> points = new();
 		foreach (var item in curvePars)
 		{
@@ -113,20 +113,20 @@ public class WireTests : CADTestBase
 		// compared side by side.
 		DebugShapes dbo = db.AddSubShape($"offset = {offset}");
 		var wirePos10 = TopoCast.WireFromPoints(points);
-		var offsetPos10 = OffsetMaker.GetOffsetWire2DWithApi(wirePos10, offset);
+		var offsetPos10 = OffsetMaker.GetOffsetWire2DWithApi(wirePos10, offset, true);
 		dbo.AddShape("wire", MakeArrows(wirePos10), System.Drawing.Color.Blue);
 		dbo.AddShape("offset", MakeArrows(offsetPos10), System.Drawing.Color.Red);
 		offset = -10;
 		dbo = db.AddSubShape($"offset = {offset}");
 		wirePos10 = TopoCast.WireFromPoints(points);
-		offsetPos10 = OffsetMaker.GetOffsetWire2DWithApi(wirePos10, offset);
+		offsetPos10 = OffsetMaker.GetOffsetWire2DWithApi(wirePos10, offset, true);
 		dbo.AddShape("wire", MakeArrows(wirePos10), System.Drawing.Color.Blue);
 		dbo.AddShape("offset", MakeArrows(offsetPos10), System.Drawing.Color.Red);
 		offset = 10;
 		wirePos10 = wirePos10.Reversed().AsWire();
 		dbo = db.AddSubShape($"reverse offset = {offset}");
 		wirePos10 = TopoCast.WireFromPoints(points);
-		offsetPos10 = OffsetMaker.GetOffsetWire2DWithApi(wirePos10, offset);
+		offsetPos10 = OffsetMaker.GetOffsetWire2DWithApi(wirePos10, offset, true);
 		dbo.AddShape("wire", MakeArrows(wirePos10), System.Drawing.Color.Blue);
 		dbo.AddShape("offset", MakeArrows(offsetPos10), System.Drawing.Color.Red);
 	}
@@ -148,10 +148,10 @@ public class WireTests : CADTestBase
 		double offset = 2;
 		dbNonRev.AddShape($"nonReversed {wirePos.Orientation()}", points1, System.Drawing.Color.Blue);
 		dbNonRev.AddShape($"nonReversed {wirePos.Orientation()}", wirePos, System.Drawing.Color.Blue);
-		dbNonRev.AddShape($"offset {offset}", OffsetMaker.GetOffsetWire2DWithApi(wirePos, offset), System.Drawing.Color.Yellow);
+		dbNonRev.AddShape($"offset {offset}", OffsetMaker.GetOffsetWire2DWithApi(wirePos, offset, true), System.Drawing.Color.Yellow);
 		dbRev.AddShape($"reversed {wireReversed.Orientation()}", points2, System.Drawing.Color.Green);
 		dbRev.AddShape($"reversed {wireReversed.Orientation()}", wireReversed, System.Drawing.Color.Green);
-		dbRev.AddShape($"offset {offset}", OffsetMaker.GetOffsetWire2DWithApi(wireReversed, offset), System.Drawing.Color.Yellow);
+		dbRev.AddShape($"offset {offset}", OffsetMaker.GetOffsetWire2DWithApi(wireReversed, offset, true), System.Drawing.Color.Yellow);
 	}
 
 

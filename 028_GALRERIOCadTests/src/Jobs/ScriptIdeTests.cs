@@ -95,7 +95,7 @@ namespace GALRERIO.Cad.Tests
         {
             if (!File.Exists(file))
                 return "";
-            using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+            using (var reader = new StreamReader(new System.IO.FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
                 return reader.ReadToEnd().Substring(offset);
         }
     }
