@@ -1,7 +1,7 @@
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using GALRERIO.Cad.CoreLib;
 using SOLSAREL.Model;
-using SOLSAREL.Model.ModelBase;
+using SOLSAREL.ModelBase;
 
 namespace GALRERIO.Cad.Tests
 {

@@ -208,7 +208,7 @@ namespace GALRERIO.Cad.Tests
             FEXYZPoints points = MakeXYZPoints();
 
             // Only the middle point can be a corner; the ends have a single neighbouring segment.
-            points.PointAt(1).ConnectionType = ConnectionType.Bent;
+            points.PointAt(1).ConnectionType = ConnectionType.Bend;
 
             BendTool tool = new BendTool
             {
@@ -254,7 +254,7 @@ namespace GALRERIO.Cad.Tests
 
             FEXYZPoints points = MakeXYZPoints();
 
-            points.PointAt(1).ConnectionType = ConnectionType.Miter;
+            points.PointAt(1).ConnectionType = ConnectionType.Mitter;
 
             Profile2D p = MaterialDescription.CreateRectangularProfile(40, 40, 3, 0).Profile;
             // A mitred corner needs no bending tool, so null is passed.

@@ -7,7 +7,7 @@ using GALRERIO.Cad.CoreLib.Plates;
 using GALRERIO.Cad.Tests.Resources;
 
 using SOLSAREL.Model;
-using SOLSAREL.Model.ModelBase;
+using SOLSAREL.ModelBase;
 
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 

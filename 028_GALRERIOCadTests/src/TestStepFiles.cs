@@ -3,7 +3,7 @@ using GALRERIO.Cad.CoreLib;
 using GALRERIO.Cad.Tests; using GALRERIO.Cad.CCUtils;
 
 using SOLSAREL.Model;
-using SOLSAREL.Model.ModelBase;
+using SOLSAREL.ModelBase;
 
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using BELTETRA.OCDotNet;
-using BELTETRA.OCDotNet.ModelingAlgorithms;
 
 namespace GALRERIO.Cad.Tests
 {
