@@ -170,13 +170,13 @@ namespace VelviZa
         {
             // The end button is tested first, then the start button. Anything else, including no
             // button checked at all, reads back as Manual.
-            get => radioButtonEnd.Checked ? AxisPlacement.AtTubeEnd : radioButtonStart.Checked ? AxisPlacement.OnChuck : AxisPlacement.Manual;
+            get => radioButtonEnd.Checked ? AxisPlacement.End : radioButtonStart.Checked ? AxisPlacement.Start : AxisPlacement.Manual;
             // Only MakeForm sets this. A value outside the three handled members leaves every
             // button unchecked, and the getter then reports Manual.
             private set
             {
-                radioButtonEnd.Checked = value == AxisPlacement.AtTubeEnd;
-                radioButtonStart.Checked = value == AxisPlacement.OnChuck;
+                radioButtonEnd.Checked = value == AxisPlacement.End;
+                radioButtonStart.Checked = value == AxisPlacement.Start;
                 radioButtonManual.Checked = value == AxisPlacement.Manual;
             }
         }
@@ -249,7 +249,7 @@ namespace VelviZa
         /// </summary>
         private void InitializeComponent ()
         {
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FormDefaultParams));
+            System.ComponentModel.ComponentResourceManager resources = new Properties.Resources(typeof(FormDefaultParams));
             this.unitTextBoxDeflection = new SOLSAREL.UI.Utils.UnitTextBox();
             this.unitTextBoxLeadinLength = new SOLSAREL.UI.Utils.UnitTextBox();
             this.pictureBox1 = new System.Windows.Forms.PictureBox();

@@ -289,7 +289,7 @@ namespace VelviZa
             System.Windows.Forms.ListViewItem listViewItem3 = new System.Windows.Forms.ListViewItem("li2");
             System.Windows.Forms.ListViewItem listViewItem4 = new System.Windows.Forms.ListViewItem("l4");
             System.Windows.Forms.ListViewItem listViewItem5 = new System.Windows.Forms.ListViewItem("jdj");
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FormGlobalTubeList));
+            System.ComponentModel.ComponentResourceManager resources = new Properties.Resources(typeof(FormGlobalTubeList));
             this.listViewTubes = new System.Windows.Forms.ListView();
             this.columnHeader1 = new System.Windows.Forms.ColumnHeader();
             this.imageList1 = new System.Windows.Forms.ImageList(this.components);
@@ -343,7 +343,7 @@ namespace VelviZa
             // 
             // imageList1
             // 
-            this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList1.ImageStream")));
+            this.imageList1.Images.AddRange(Properties.Resources.BlankImages(2));
             this.imageList1.TransparentColor = System.Drawing.Color.Transparent;
             this.imageList1.Images.SetKeyName(0, "dialog-clean.png");
             this.imageList1.Images.SetKeyName(1, "Clearwindowcontent_6304_32.bmp");

@@ -11,7 +11,7 @@ namespace VelviZa {
 
         private void InitializeComponent() {
             this.components = new System.ComponentModel.Container();
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FormMain));
+            System.ComponentModel.ComponentResourceManager resources = new Properties.Resources(typeof(FormMain));
             this.menuStrip = new System.Windows.Forms.MenuStrip();
             this.fileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.importStepFileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -289,7 +289,7 @@ namespace VelviZa {
             // 
             // imageList1
             // 
-            this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList1.ImageStream")));
+            this.imageList1.Images.AddRange(Properties.Resources.BlankImages(93));
             this.imageList1.TransparentColor = System.Drawing.Color.Transparent;
             this.imageList1.Images.SetKeyName(0, "redo.jpg");
             this.imageList1.Images.SetKeyName(1, "undo.jpg");
@@ -387,7 +387,7 @@ namespace VelviZa {
             // 
             // imageListButtons
             // 
-            this.imageListButtons.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageListButtons.ImageStream")));
+            this.imageListButtons.Images.AddRange(Properties.Resources.BlankImages(56));
             this.imageListButtons.TransparentColor = System.Drawing.Color.Transparent;
             this.imageListButtons.Images.SetKeyName(0, "center-alignment.png");
             this.imageListButtons.Images.SetKeyName(1, "circle.png");
