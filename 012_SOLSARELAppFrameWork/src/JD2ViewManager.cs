@@ -436,9 +436,13 @@ namespace SOLSAREL.AppFrameWork
         }
 
 
+        /// <summary>
+        /// Under Mono the dock panel tracks no focus, so ActiveContent stays unset; the active
+        /// document stands in for it then.
+        /// </summary>
         public ModelView GetActiveView()
         {
-            return MainDockPanel.ActiveContent as ModelView;
+            return (MainDockPanel.ActiveContent ?? MainDockPanel.ActiveDocument) as ModelView;
         }
 
         public JD2Model GetActiveModel()
