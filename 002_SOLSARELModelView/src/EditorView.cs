@@ -126,5 +126,15 @@ namespace SOLSAREL.ModelView
             GlobalUnitSystem.UnitSystemChanged -= UnitSystemChanged;
             base.OnClosed(e);
         }
+
+        /// <summary>
+        /// A view disposed with its dock panel is never closed: it stops following the units here.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                GlobalUnitSystem.UnitSystemChanged -= UnitSystemChanged;
+            base.Dispose(disposing);
+        }
     }
 }
