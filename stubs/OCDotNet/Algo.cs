@@ -1,5 +1,5 @@
 // Stand-in for the BELTETRA.OCDotNet CAD kernel wrapper: modelling algorithms that need the real
-// kernel (booleans, fillets, offsets, prisms, meshing, fixing, checking, classifying, free-bound
+// kernel (booleans, fillets, offsets, meshing, fixing, checking, classifying, free-bound
 // analysis) give a plain result here: done, with the input shape or an empty solid, and never
 // throw. ShapeAnalysis_FreeBounds really chains edges (or wires) whose ends meet into wires.
 using System;
@@ -11,12 +11,13 @@ namespace BELTETRA.OCDotNet
     public enum OCGeomAbs_JoinType { GeomAbs_Arc, GeomAbs_Tangent, GeomAbs_Intersection }
     public enum OCBRepOffset_Mode { BRepOffset_Skin, BRepOffset_Pipe, BRepOffset_RectoVerso }
 
-    /// <summary>Boolean operations need the kernel: the result is the first argument.</summary>
+    /// <summary>A fuse keeps both arguments, side by side in a compound (Bend/Fuse.cs); merging them needs the kernel.</summary>
     public partial class OCBRepAlgoAPI_Fuse : OCBRepBuilderAPI_MakeShape
     {
-        public OCBRepAlgoAPI_Fuse(OCTopoDS_Shape s1, OCTopoDS_Shape s2) { result = s1; }
+        public OCBRepAlgoAPI_Fuse(OCTopoDS_Shape s1, OCTopoDS_Shape s2) { result = Booleans.Joined(s1, s2); }
     }
 
+    /// <summary>Other boolean operations need the kernel: the result is the first argument.</summary>
     public partial class OCBRepAlgoAPI_Cut : OCBRepBuilderAPI_MakeShape
     {
         public OCBRepAlgoAPI_Cut(OCTopoDS_Shape s1, OCTopoDS_Shape s2) { result = s1; }
@@ -27,10 +28,10 @@ namespace BELTETRA.OCDotNet
         public OCBRepAlgoAPI_Common(OCTopoDS_Shape s1, OCTopoDS_Shape s2) { result = s1; }
     }
 
-    /// <summary>Needs the kernel: an empty solid.</summary>
+    /// <summary>The shape swept along the vector (Bend/Sweep.cs).</summary>
     public partial class OCBRepPrimAPI_MakePrism : OCBRepBuilderAPI_MakeShape
     {
-        public OCBRepPrimAPI_MakePrism(OCTopoDS_Shape s, OCgp_Vec v, bool copy = false, bool canonize = true) { result = EmptySolid(); }
+        public OCBRepPrimAPI_MakePrism(OCTopoDS_Shape s, OCgp_Vec v, bool copy = false, bool canonize = true) { result = Sweep.Prism(s, v); }
     }
 
     /// <summary>Needs the kernel: the face comes back without fillets.</summary>

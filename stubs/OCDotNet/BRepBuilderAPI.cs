@@ -1,6 +1,6 @@
 // Stand-in for the BELTETRA.OCDotNet CAD kernel wrapper: building shapes (BRepBuilderAPI_*,
 // BRepPrimAPI_MakeBox). Vertices, edges, wires, planar faces, solids, boxes, copies and transforms
-// are really built from their input; cylinders, cones and prisms give an empty solid.
+// are really built from their input; cylinders and cones give an empty solid.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -185,7 +185,7 @@ namespace GALRERIO.Cad.Tests
         }
 
         /// <summary>"Edit bends" opens the bend view on the bent tube; "Next" steps the unbend animation.</summary>
-        [TestMethod, Ignore("the OC stand-in sweeps no solids and cannot unbend a tube")]
+        [TestMethod]
         public void BendViewListsTheBendsAndStepsTheUnbendAnimation()
         {
             var model = new ImportModel();
