@@ -87,8 +87,8 @@ namespace GALRERIO.Cad.CCUtils
                 var e = exp.Current();
                 if (e != null)
                 {
-                    var p1 = e.FirstVertex().ToPoint();
-                    var p2 = e.LastVertex().ToPoint();
+                    var p1 = e.FirstVertex(true).ToPoint();
+                    var p2 = e.LastVertex(true).ToPoint();
                     if (points.Count == 0)
                     {
                         points.Add(p1);

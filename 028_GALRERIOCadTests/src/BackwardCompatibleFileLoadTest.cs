@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using BELTETRA.OCDotNet;
 using System.IO;
 using SOLSAREL.AppFrameWork;
-using GALRERIO.Cad.JobRunner;
+using GALRERIO.Cad.Jobs;
 using SOLSAREL.Model.UI;
 
 namespace GALRERIO.Cad.Tests

@@ -2,9 +2,9 @@ using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
 using GALRERIO.Cad.CoreLib.Algorithms;
-using GALRERIO.Cad.CoreLib.Export;
+using GALRERIO.Cad.CoreLib.Step;
 using GALRERIO.Cad.CoreLib.Import;
-using GALRERIO.Cad.JobRunner;
+using GALRERIO.Cad.Jobs;
 using GALRERIO.Cad.View;
 using SOLSAREL.AppFrameWork;
 using SOLSAREL.Dxf;
@@ -136,11 +136,11 @@ namespace GALRERIO.Cad.Tests {
 
             FEXYZPoints points = FEXYZPoints.New();
 
-            points.AddPoint(0, 0, 0,ConnectionType.First);
-            points.AddPoint(0, 1000, 0, ConnectionType.ByRadius);
+            points.AddPoint(0, 0, 0,ConnectionType.None);
+            points.AddPoint(0, 1000, 0, ConnectionType.TangBendCW);
             // The third point lies back beside the first, so the route turns back on itself and
             // the single bend between the legs must be 180 degrees.
-            points.AddPoint(200, 0, 00, ConnectionType.First);
+            points.AddPoint(200, 0, 00, ConnectionType.None);
 
             FEFrame frame = FEFrameMaker.MakeFrame(points, null, bendTool, false);
 
@@ -172,7 +172,7 @@ namespace GALRERIO.Cad.Tests {
             FEBendedTube bendedTube = MakeTestBendedTube(new List<OCgp_Pnt>() { Pnt(0, 0, 0),
             Pnt(0, 50, 0), Pnt(50, 50, 0), Pnt(80, 70, 40) }, 10);
             BendedTubeModel model = new BendedTubeModel(bendedTube);
-            Profile contour = bendedTube.Profile;
+            Profile2D contour = bendedTube.Profile;
             // The unbent shape is computed on demand and must exist before UnbendedShape is read.
             bendedTube.EnsureUnbendedShape();
             DebugShapes debugAlgo = new DebugShapes("ShowBendedTube");
@@ -182,7 +182,7 @@ namespace GALRERIO.Cad.Tests {
             // of each edge are drawn for visual comparison.
             var parameter = new SegmentationParameters(new PathMakerInputParams().Deflection, true, 0.0);
             ISurfaceCoordCalculator surfaceCalculator = unbendedTube.GetSurfaceCalculator();
-            SketchesOfContour sketchesOfContour = SketchMaker.Make(unbendedTube.GetTubeData(), bendedTube, surfaceCalculator, parameter);
+            SketchesOnTube sketchesOfContour = SketchMaker.Make(unbendedTube.GetTubeData(), bendedTube, surfaceCalculator, parameter);
             foreach (SketchesOfWire sketchesOfWire in sketchesOfContour.Sketches) {
                 foreach (SketchOfEdge edgeSketch in sketchesOfWire.SketchesOfEdges) {
                     List<OCgp_Pnt> pointsOfEdge2D = edgeSketch.PointsOfEdge2D;

@@ -166,7 +166,7 @@ namespace GALRERIO.Cad.Tests
                 
             var all_faces = new List<OCTopoDS_Face>(fuse_maker.Faces());
 
-            Assert.AreEqual(OCTopAbs_ShapeEnum.COMPOUND, fuse_maker.ShapeType()); // expect a compound shape
+            Assert.AreEqual(OCTopAbs_ShapeEnum.TopAbs_COMPOUND, fuse_maker.ShapeType()); // expect a compound shape
             // Sewing keeps every face: 3 cylinders times 3 faces each gives 9 faces in a compound.
             Assert.AreEqual(9, all_faces.Count);
 
@@ -236,7 +236,7 @@ namespace GALRERIO.Cad.Tests
             // Reversed returns a general shape, so it is cast back to a wire; the point order must
             // then run backward.
             poly_wire = TopoCast.AsWire(poly_wire.Reversed());
-            AssertSamePoints(TopoCast.PointsOfWire(poly_wire), pnts.Reverse(), "Open reversed");
+            AssertSamePoints(TopoCast.PointsOfWire(poly_wire), Enumerable.Reverse(pnts), "Open reversed");
 
 
             // Repeating p0 at the end closes the ring; the winding result must stay the same as
@@ -292,7 +292,7 @@ namespace GALRERIO.Cad.Tests
             var p1 = OC.Pnt(10, 0, 0);
 
             var e = p0.MakeEdgeTo(p1);
-            Assert.AreEqual(OCTopAbs_Orientation.FORWARD, e.Orientation());
+            Assert.AreEqual(OCTopAbs_Orientation.TopAbs_FORWARD, e.Orientation());
             double first, last;
             e.Curve(out first, out last);
             Assert.AreEqual(0, first);
@@ -301,7 +301,7 @@ namespace GALRERIO.Cad.Tests
             // Reversing only flips orientation; the underlying curve and its parameter range 0 to
             // 10 are unchanged.
             e = e.Reversed().AsEdge();
-            Assert.AreEqual(OCTopAbs_Orientation.REVERSED, e.Orientation());
+            Assert.AreEqual(OCTopAbs_Orientation.TopAbs_REVERSED, e.Orientation());
             e.Curve(out first, out last);
             Assert.AreEqual(0, first);
             Assert.AreEqual(10, last);
@@ -314,7 +314,7 @@ namespace GALRERIO.Cad.Tests
             var c = new[] { OC.Pnt(0, 0, 0), OC.Pnt(10, 0, 0) };
             var poly_edge = c[0].MakeEdgeTo(c[1]);
 
-            Assert.AreEqual(OCTopAbs_Orientation.FORWARD, poly_edge.Orientation());
+            Assert.AreEqual(OCTopAbs_Orientation.TopAbs_FORWARD, poly_edge.Orientation());
             Assert.IsTrue(poly_edge.FirstVertex().ToPoint().EqualPoint(c[0]), "Expect equal point first-0");
             Assert.IsTrue(poly_edge.LastVertex().ToPoint().EqualPoint(c[1]), "Expect equal point last-1");
 
@@ -336,7 +336,7 @@ namespace GALRERIO.Cad.Tests
 
             var rev_edge = (poly_edge.Reversed().AsEdge());
 
-            Assert.AreEqual(OCTopAbs_Orientation.REVERSED, rev_edge.Orientation());
+            Assert.AreEqual(OCTopAbs_Orientation.TopAbs_REVERSED, rev_edge.Orientation());
             Assert.IsTrue(rev_edge.FirstVertex().ToPoint().EqualPoint(c[0]), "Expect equal point first-0");
             Assert.IsTrue(rev_edge.LastVertex().ToPoint().EqualPoint(c[1]), "Expect equal point last-1");
 
@@ -360,7 +360,7 @@ namespace GALRERIO.Cad.Tests
             }
 
             pts = TopoCast.PointsOfWire(poly_wire);
-            AssertSamePoints(pts, c.Reverse(), "Reversed open");
+            AssertSamePoints(pts, Enumerable.Reverse(c), "Reversed open");
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using GALRERIO.Cad.CoreLib;
+using GALRERIO.Cad.CoreLib.Plates;
 
 using GALRERIO.Cad.Tests; using GALRERIO.Cad.CCUtils;
 
@@ -63,7 +64,7 @@ namespace GALRERIO.Cad.Tests
             var plates = project.Plates.GetItemsOfType<BendedPlate>();
 
             Assert.IsTrue(plates.Count == 1, "Expect 1 plate");
-            double area = plates[0].TopPlanerFace().GetArea();
+            double area = FaceInfo.GetArea(plates[0].TopPlanerFace());
             // The area is taken on the top planar face after import, so a change in which face
             // counts as top changes this value.
             Assert.AreEqual(624865.1583, area, 0.01, "area = 624865.1583");
@@ -116,7 +117,7 @@ namespace GALRERIO.Cad.Tests
 
             Assert.IsTrue(plate.TopPlanerFace() != null, "Expect planer face");
 
-            var area = plate.TopPlanerFace().GetArea();
+            var area = FaceInfo.GetArea(plate.TopPlanerFace());
 
             Assert.AreEqual(9690.37251, area, 0.01, "wrong area");
 

@@ -97,7 +97,7 @@ public class TubeCamTests : CADTestBase
 		var shell = surface.NonUniformOuterShell;
 
 		var ribs = debugShapes.AddSubShape("Sections");
-		var neutralWire = NonUniformNeutralWire.Make(surface.NonUniformOuterShell);
+		var neutralWire = NonUniformNeutralWire.Make(surface.NonUniformOuterShell, 20);
 
 		var sections = shell.SurfaceSections;
 		foreach (var section in sections)
@@ -122,8 +122,8 @@ public class TubeCamTests : CADTestBase
 				var color = Color.LightGray;
 			}
 
-			// Only the color of each section face depends on this check.
-			var isNeutral = section.AXType == NonUniformSurfaceSection.XType.Arc;
+			// Only the color depends on this check; Arc sections run V along the axis, U around it.
+			var isNeutral = section.AXType == NonUniformSurfaceSection.XType.V;
 			var color2 = isNeutral ? Color.Green : Color.Red;
 
 			ribs.AddShape("", section.Face, color2, 0.8);
@@ -137,7 +137,7 @@ public class TubeCamTests : CADTestBase
 		{
 			// Samples the free boundary wire at a deflection of 0.02; the first sample is marked
 			// in cyan to show where the wire starts.
-			var points = wire.UniformDeflectionOfWire(0.02);
+			var points = OCUtils.UniformDeflectionOfWire(wire, 0.02);
 			shape2d.AddPoint("", points.First(), 4, Color.Cyan);
 
 			shape2d.AddShape("", wire, Color.Green);
@@ -150,7 +150,7 @@ public class TubeCamTests : CADTestBase
 			var progressWith = 0.2;
 			// An open wire is offset as open and a closed one as closed, so the second argument is
 			// the negation of Closed().
-			var offsetWire2d = wire2d.MakeOffset(progressWith, !wire2d.Closed());
+			var offsetWire2d = Wire2DOffsetEx.MakeOffset(wire2d, progressWith, !wire2d.Closed());
 
 			shape2d.AddShape("", offsetWire2d, Color.Blue);
 
@@ -165,7 +165,7 @@ public class TubeCamTests : CADTestBase
 				var wire3d2 = surface.To3D(offsetWire2d.PointsOfWire().To2D()).WireFromPoints();
 				// Rebuilds the wire from its own points, so the yellow debug wire holds only
 				// straight segments between the mapped points.
-				wire3d2 = wire3d2.PointsOfWire().ConstructWire();
+				wire3d2 = ConstructWireFromPoints.ConstructWire(wire3d2.PointsOfWire());
 				shape2d.AddShape("", wire3d2, Color.Yellow);
 			}
 		}
@@ -213,7 +213,7 @@ public class TubeCamTests : CADTestBase
 		// The same deflection is used for every conversion in these tests, so the expected lengths
 		// depend on it.
 		var p0 = new SegmentationParameters(deflection, true);
-		var camItem = tubeItem.ToTubeCamItem(p0);
+		var camItem = ModelConvert.ToTubeCamItem(tubeItem, p0);
 		return camItem;
 	}
 
@@ -264,13 +264,13 @@ public class TubeCamTests : CADTestBase
 
 		var debugShapes = new DebugShapes("Right shock tube");
 		debugShapes.AddShape("tubeItem1.Shape", camItem.Shape);
-		// Only Nose motion points are taken, so the wire follows the cut path without the other
+		// Only Feed motion points are taken, so the wire follows the cut path without the other
 		// motion types.
-		var points = holes[0].Path.PointsByMotionType(MotionType.Nose).ToList();
+		var points = holes[0].Path.PointsByMotionType(MotionType.Feed).ToList();
 		Assert.IsTrue(points.Count > 10, $"Expect points {points.Count}");
 		debugShapes.AddWire("holes[0]", points.WireFromPoints());
 
-		points = holes[1].Path.PointsByMotionType(MotionType.Nose).ToList();
+		points = holes[1].Path.PointsByMotionType(MotionType.Feed).ToList();
 		debugShapes.AddWire("holes[1]", points.WireFromPoints());
 	}
 
@@ -300,7 +300,7 @@ public class TubeCamTests : CADTestBase
 		Assert.IsNotNull(bentTube);
 		// Asserts the length of the straight tube unrolled from the bent tube, with a tolerance of
 		// 0.001.
-		Assert.AreEqual(ModelConvert.MakeStraightInfoFromBentTube(bentTube!, true).TubeData.Length, 610.9558, 0.001, "Expect length 610.9558");
+		Assert.AreEqual(ModelConvert.MakeStraightInfoFromBentTube(bentTube!).TubeData.Length, 610.9558, 0.001, "Expect length 610.9558");
 	}
 
 	[TestMethod]
@@ -314,7 +314,7 @@ public class TubeCamTests : CADTestBase
 		var profileResult = FeatureMake.CreateMaterialProfileFromInformation(result.ProfileInformation);
 		var bentTube = FEBendedTubeMaker.Make(profileResult.Profile, result.Parts);
 		Assert.IsNotNull(bentTube);
-		Assert.AreEqual(ModelConvert.MakeStraightInfoFromBentTube(bentTube!, true).TubeData.Length, 2091.55, 0.001, "Expect length 2091.55");
+		Assert.AreEqual(ModelConvert.MakeStraightInfoFromBentTube(bentTube!).TubeData.Length, 2091.55, 0.001, "Expect length 2091.55");
 	}
 
 	[TestMethod]

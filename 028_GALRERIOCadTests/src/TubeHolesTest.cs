@@ -1,18 +1,12 @@
-using GALRERIO.Cad.Editing;
 using GALRERIO.Cad.Jobs;
-using GALRERIO.CadUtils.Command;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using System;
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
 using GALRERIO.Cad.CoreLib.PosHelpers;
-using GALRERIO.Cad.CoreLib.Serialization;
 using GALRERIO.Cad.Tests.Resources;
 using GALRERIO.Cad.Utils;
-using GALRERIO.Cad.Tests.TestSupport;
-using static GALRERIO.Cad.Tests.TubeStuff;
-using static GALRERIO.Cad.Tests.TubeStuff.Setup;
 namespace GALRERIO.Cad.Tests
 {
     [TestClass]
@@ -175,8 +169,8 @@ namespace GALRERIO.Cad.Tests
             // Overrides the 5 by 6 size set in CreatePosHelperInfo to a 5 by 5 marker.
             info.PosHelperSize.Width = 5;
             info.PosHelperSize.Length = 5;
-            info.Configuration.PosHelperNumberType = PosHelperNumberType.Number;
-            info.PosHelperType = PosHelperShapeType.PosHelperCircle;
+            info.Configuration.PosHelperNumberType = PosHelperNumberType.Single;
+            info.PosHelperType = PosHelperShapeType.MitterType;
             // These checks run after the info has already been written to, so a null info would
             // throw before reaching them.
             Assert.IsNotNull(info);
@@ -191,15 +185,15 @@ namespace GALRERIO.Cad.Tests
 
         private static PosHelperInfo CreatePosHelperInfo(Tube tube, OCGeom_Line viewLine)
         {
-            // Defaults: snapped to the middle, tube-mid width, no number; callers may override
+            // Defaults: snapped to the middle, all-same width, a single helper; callers may override
             // fields afterwards.
             return new PosHelperInfo
             {
                 Configuration = new PosHelperConfiguration
                 {
                     SnapToMid = true,
-                    PosHelperWidthType = PosHelperWidthType.TubeMid,
-                    PosHelperNumberType = PosHelperNumberType.None
+                    PosHelperWidthType = PosHelperWidthType.AllSameWidth,
+                    PosHelperNumberType = PosHelperNumberType.Single
                 },
                 PosHelperSize = new PosHelperSize
                 {

@@ -1,8 +1,6 @@
 using GALRERIO.Cad.CoreLib;
 using GALRERIO.Cad.Utils;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
-using static GALRERIO.Cad.Tests.TubeStuff;
-using static GALRERIO.Cad.CCUtils.Support.DirectionTools;
 
 namespace GALRERIO.Cad.Tests
 {

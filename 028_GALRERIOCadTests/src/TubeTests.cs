@@ -1,6 +1,5 @@
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
-using GALRERIO.Cad.JobRunner.GeneratedResources;
 using GALRERIO.Cad.Utils;
 using SOLSAREL.Models;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
@@ -10,9 +9,7 @@ using System.IO;
 using System.Linq;
 
 using BELTETRA.OCDotNet;
-using GALRERIO.Cad.CoreLib.Serialization;
-using GALRERIO.Cad.Tests.TestSupport;
-using static GALRERIO.Cad.Tests.TubeStuff;
+using WindMill.Archive;
 namespace GALRERIO.Cad.Tests
 {
     [TestClass]
@@ -58,7 +55,7 @@ namespace GALRERIO.Cad.Tests
             // Round-trips the project through memory; the position reset is needed so
             // deserialisation reads from the start.
             MemoryStream ms = new MemoryStream();
-            project.Serialize(ms);
+            project.Serialize(ms, StorageOptions.Default);
             ms.Position = 0;
             Project project2 = new Project();
             project2.DeSerialize(ms);
@@ -72,12 +69,12 @@ namespace GALRERIO.Cad.Tests
         }
 
         /// <summary>
-        /// Square tubes are expected to report both the square flag and a rectangle profile type.
+        /// Square tubes are expected to report both the square flag and the square profile type.
         /// </summary>
         private void AssertTubeIsSquare(Tube tube)
         {
             Assert.IsTrue(tube.MaterialDescription.IsSquare);
-            Assert.AreEqual(ProfileType.Rectangle,tube.MaterialDescription.ProfileInfo.ProfileType);
+            Assert.AreEqual(ProfileType.Square,tube.MaterialDescription.ProfileInfo.ProfileType);
         }
         [TestMethod]
         [TestCategory("Tubes")]
@@ -137,7 +134,7 @@ namespace GALRERIO.Cad.Tests
             var p2 = FEXYZPoint.New();
             p2.UsePolarCoordinates = true;
             p2.Length = 500;
-            p2.ConnectionType = ConnectionType.Bent;
+            p2.ConnectionType = ConnectionType.Bend;
 
             var p3 = FEXYZPoint.New();
             p3.UsePolarCoordinates = true;

@@ -22,8 +22,10 @@ namespace BELTETRA.OCDotNet
         }
     }
 
-    public partial class OCStandard_Transient
+    public partial class OCStandard_Transient : IDisposable
     {
+        /// <summary>Releases the handle; nothing is held outside managed memory here.</summary>
+        public void Dispose() { }
         public OCStandard_Type DynamicType() => new OCStandard_Type(GetType());
         public bool IsEqualTransient(OCStandard_Transient o) => ReferenceEquals(this, o);
         /// <summary>Writes the data that Load reads back (BRep shape streams).</summary>

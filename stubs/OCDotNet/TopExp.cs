@@ -218,4 +218,31 @@ namespace BELTETRA.OCDotNet
         public int Upper() => lower + items.Length - 1;
         public int Length() => items.Length;
     }
+
+    public partial class OCTColStd_ListOfInteger
+    {
+        internal readonly List<int> items = new List<int>();
+        public void Append(int v) => items.Add(v);
+        public int First => items[0];
+        public int Last => items[items.Count - 1];
+    }
+
+    /// <summary>A 1-based (lower..upper) array of kernel objects; unset items are null.</summary>
+    public partial class OCTColStd_Array1OfTransient
+    {
+        internal readonly int lower;
+        internal readonly OCStandard_Transient[] items;
+        public OCTColStd_Array1OfTransient(int low, int up) { lower = low; items = new OCStandard_Transient[Math.Max(0, up - low + 1)]; }
+        public void SetValue(int i, OCStandard_Transient v) => items[i - lower] = v;
+        public OCStandard_Transient ChangeValue(int i) => items[i - lower];
+    }
+
+    /// <summary>The handled (kernel object) form of OCTColStd_Array1OfReal.</summary>
+    public partial class OCTColStd_HArray1OfReal : OCStandard_Transient
+    {
+        internal readonly int lower;
+        internal readonly double[] items;
+        public OCTColStd_HArray1OfReal(int low, int up) { lower = low; items = new double[Math.Max(0, up - low + 1)]; }
+        public void SetValue(int i, double v) => items[i - lower] = v;
+    }
 }

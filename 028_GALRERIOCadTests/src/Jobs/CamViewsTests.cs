@@ -176,11 +176,12 @@ namespace GALRERIO.Cad.Tests
             JD2ViewRegister.Register(typeof(CamAnimationModel), typeof(TubeAnimationView));
             for (int i = 0; i < 60; i++)
                 app.Images.Images.Add(new Bitmap(16, 16));
-            var form = new Form { Width = 1400, Height = 900 };
+            var form = new ViewHostForm { Width = 1400, Height = 900 };
             form.Controls.Add(app.MainDockPanel);
             form.Controls.Add(app.Ribbon);
             form.Show();
             app.ViewManager = new JD2ViewManager(app) { Project = new JD2Project() };
+            form.ViewManager = app.ViewManager;
             app.ViewManager.Project.AddChild(job);
             view = (TView)app.ViewManager.FindViewForModel(job);
             Application.DoEvents();

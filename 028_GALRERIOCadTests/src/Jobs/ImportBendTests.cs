@@ -46,11 +46,12 @@ namespace GALRERIO.Cad.Tests
             var app = new App();
             for (int i = 0; i < 100; i++)
                 app.Images.Images.Add(new Bitmap(16, 16));
-            var form = new Form { Width = 1100, Height = 700 };
+            var form = new ViewHostForm { Width = 1100, Height = 700 };
             form.Controls.Add(app.MainDockPanel);
             form.Controls.Add(app.Ribbon);
             form.Show();
             app.ViewManager = new JD2ViewManager(app) { Project = app.ActiveProject };
+            form.ViewManager = app.ViewManager;
             app.ActiveProject.AddChild(model);
             Application.DoEvents();
             return (form, app, (ImportModelView)app.ViewManager.FindViewForModel(model));

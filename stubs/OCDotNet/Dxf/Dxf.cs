@@ -102,7 +102,6 @@ namespace BELTETRA.OCDotNet
 
     // 006 builds these in using blocks; they hold no native memory here.
     public partial class OCBRepBuilderAPI_MakeShape : IDisposable { }
-    public abstract partial class OCGeom_Curve : IDisposable { public void Dispose() { } }
     public partial class OCTColgp_Array1OfPnt : IDisposable { public void Dispose() { } }
     public partial class OCTColStd_Array1OfReal : IDisposable { public void Dispose() { } }
     public partial class OCTColStd_Array1OfInteger : IDisposable { public void Dispose() { } }

@@ -53,6 +53,17 @@ namespace GALRERIO.Cad.Tests
             return main;
         }
 
+        /// <summary>The main window, closed as the user closes it (saving no job) when the test is done.</summary>
+        static IDisposable Open(out FormMain main)
+        {
+            var form = main = OpenMain();
+            return System.Reactive.Disposables.Disposable.Create(() =>
+            {
+                Answering(form.Close, box => box.DialogResult = DialogResult.No);
+                form.Dispose();
+            });
+        }
+
         static void ClickRibbon(FormMain main, string text) => typeof(RibbonItem).GetMethod("PerformClick", BindingFlags.NonPublic | BindingFlags.Instance)
             .Invoke(main.AppContext.Ribbon.Tabs.SelectMany(t => t.Panels).SelectMany(p => p.Items).First(i => i.Text == text), null);
 
@@ -99,7 +110,7 @@ namespace GALRERIO.Cad.Tests
         [TestMethod]
         public void NewFramesAndSheetMetalJobOpenTheirViews()
         {
-            using (var main = OpenMain())
+            using (Open(out var main))
             {
                 ClickRibbon(main, "Create frame");
                 ClickRibbon(main, "Create frame");
@@ -126,7 +137,7 @@ namespace GALRERIO.Cad.Tests
             var leadIn = CalclationParameters.Default.LeadInLength;
             var axis = DefaultNestParams.AxisPlacement;
             var fontSize = DefaultVisuals.FontSize;
-            using (var main = OpenMain())
+            using (Open(out var main))
             {
                 Answering(() => ClickRibbon(main, "Units"),
                     d => { Find<ComboBox>(d, "comboBoxLength").SelectedItem = LengthUnit.Inch; ((Button)d.AcceptButton).PerformClick(); });
@@ -167,7 +178,7 @@ namespace GALRERIO.Cad.Tests
         {
             var path = TempPath("Rail frame.jd2frame");
             Directory.CreateDirectory(Path.GetDirectoryName(path));
-            using (var main = OpenMain())
+            using (Open(out var main))
             {
                 ClickRibbon(main, "Create frame");
                 Answering(Menu(main, "Save Active View As").PerformClick, d =>
@@ -198,7 +209,7 @@ namespace GALRERIO.Cad.Tests
         {
             var folder = TempPath("parts");
             Directory.CreateDirectory(folder);
-            using (var main = OpenMain())
+            using (Open(out var main))
             {
                 main.ActiveProject.AddChild(TubeJob("Rail"));
                 main.ActiveProject.ExportPath = folder;
@@ -216,7 +227,7 @@ namespace GALRERIO.Cad.Tests
         [TestMethod]
         public void WindowsCascadeTileAndCloseAll()
         {
-            using (var main = OpenMain())
+            using (Open(out var main))
             {
                 ClickRibbon(main, "Create frame");
                 ClickRibbon(main, "Create sheet metal job");
@@ -238,7 +249,7 @@ namespace GALRERIO.Cad.Tests
         [TestMethod]
         public void UpToDateWithoutUpdateAndRefusedLicenceIsBasic()
         {
-            using (var main = OpenMain())
+            using (Open(out var main))
             {
                 string message = null;
                 Answering(Menu(main, "Check for update").PerformClick, box => { message = MessageText(box); box.DialogResult = DialogResult.OK; });
@@ -259,7 +270,7 @@ namespace GALRERIO.Cad.Tests
             var path = TempPath("rails.jd2job");
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllBytes(path, TubeJob("Rail").ToByteArray());
-            using (var main = OpenMain())
+            using (Open(out var main))
             {
                 var drop = new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { path }), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy);
                 var onDragDrop = typeof(Control).GetMethod("OnDragDrop", BindingFlags.NonPublic | BindingFlags.Instance);
