@@ -9,21 +9,17 @@ using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
-using Newtonsoft.Json;
-using Solsarel.Core;
-using Solsarel.Core.Units;
-using Solsarel.Tech.Plasma;
 using SOLSAREL.AppFrameWork;
 using SOLSAREL.CamView;
 using SOLSAREL.CutAnimationView;
 using SOLSAREL.Dxf;
 using SOLSAREL.Models;
 using SOLSAREL.NCCode;
-using SOLSAREL.PlasmaTech;
 using SOLSAREL.PlateCamView;
 using SOLSAREL.Post;
 using SOLSAREL.UI.Utils;
 using WeifenLuo.WinFormsUI.Docking;
+using static GALRERIO.Cad.Tests.TestWindows;
 
 namespace GALRERIO.Cad.Tests
 {
@@ -34,18 +30,6 @@ namespace GALRERIO.Cad.Tests
     [TestClass]
     public class CamViewsTests
     {
-        /// <summary>The main window's services, as FormMain gives them to its views.</summary>
-        class AppContext : IJD2AppContext, IMainView
-        {
-            public DockPanel MainDockPanel { get; } = new PersistDockMgr().DockPanel;
-            public IMainView MainView => this;
-            public Ribbon Ribbon { get; } = new Ribbon();
-            public ImageList Images { get; } = new ImageList();
-            public JD2ViewManager ViewManager { get; set; }
-            public JD2Project ActiveProject => ViewManager.Project;
-            public void SaveModel(string fileName, JD2Model model) { }
-        }
-
         /// <summary>A post is compiled against the assemblies the program has loaded.</summary>
         [ClassInitialize]
         public static void LoadPostAssemblies(TestContext context)
@@ -55,9 +39,6 @@ namespace GALRERIO.Cad.Tests
         }
 
         static string TempPath(string name) => Path.Combine(Path.GetTempPath(), "CamViewsTests" + Guid.NewGuid().ToString("N") + name);
-
-        static T Find<T>(Control parent, Func<T, bool> match) where T : Control =>
-            parent.Controls.OfType<T>().FirstOrDefault(match) ?? parent.Controls.Cast<Control>().Select(c => Find(c, match)).FirstOrDefault(c => c != null);
 
         static Button Button(Control parent, string text) => Find<Button>(parent, b => b.Text == text && b.Visible)
             ?? throw new AssertFailedException("no button " + text);
@@ -147,19 +128,7 @@ namespace GALRERIO.Cad.Tests
             var items = new[] { MakeTubePart("Rail", 600), MakeTubePart("Beam", 900) };
             var model = new TubeCamModel(items[0].ProfileInfo);
             model.AddUniqueCamItems(items);
-            var repo = new PlasmaTechRepositoryFactory(new DefaultUnitDetailProvider(), new JsonObjectSerializer(
-                new JsonSerializerSettings { DefaultValueHandling = DefaultValueHandling.Ignore })).Create(MachineDefaultParams.Instance.ResolveMachineFile());
-            var material = PCC.GetDefaultMaterial(repo);
-            var controller = new PlasmaConsumableController(repo);
-            controller.SelectMany(new ConsumableSelectionState(material, PCC.FindThickness(repo, material, 2), null, null, null, null, null, null, null, null));
-            var cut = controller.Selection;
-            foreach (var layer in model.Layers.Children)
-            {
-                var operation = new Operation { LayerID = layer.ID };
-                operation.Tool.PlasmaData = new JD2PlasmaData(cut.ActiveMaterial, cut.ActiveShieldGas, cut.ActivePlasmaGas,
-                    cut.ActiveQuality, cut.ActiveConsumableGroup, cut.ActiveCutSetting, cut.ActiveProcess, cut.ActiveLinearUnits);
-                model.Operations.AddChild(operation);
-            }
+            TestWindows.AddPlasmaOperations(model);
             return model;
         }
 

@@ -12,27 +12,13 @@ using SOLSAREL.Models;
 using SOLSAREL.ModelView;
 using VelviZa.FrameEditor;
 using WeifenLuo.WinFormsUI.Docking;
+using static GALRERIO.Cad.Tests.TestWindows;
 
 namespace GALRERIO.Cad.Tests
 {
     [TestClass]
     public class FrameTests
     {
-        /// <summary>The main window's services, as FormMain gives them to its views.</summary>
-        class AppContext : IJD2AppContext, IMainView
-        {
-            public DockPanel MainDockPanel { get; } = new PersistDockMgr().DockPanel;
-            public IMainView MainView => this;
-            public Ribbon Ribbon { get; } = new Ribbon();
-            public ImageList Images { get; } = new ImageList();
-            public JD2ViewManager ViewManager { get; set; }
-            public JD2Project ActiveProject => ViewManager.Project;
-            public void SaveModel(string fileName, JD2Model model) { }
-        }
-
-        static T Find<T>(Control parent, Func<T, bool> match) where T : Control =>
-            parent.Controls.OfType<T>().FirstOrDefault(match) ?? parent.Controls.Cast<Control>().Select(c => Find(c, match)).FirstOrDefault(c => c != null);
-
         static Button Button(Control parent, string text) => Find<Button>(parent, b => b.Text == text);
 
         static void Tab(AppContext app, string text) => app.Ribbon.ActiveTab = app.Ribbon.Tabs.Single(t => t.Text == text);

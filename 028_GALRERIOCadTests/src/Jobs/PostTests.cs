@@ -9,14 +9,9 @@ using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
-using Newtonsoft.Json;
 using ScriptIDE;
-using Solsarel.Core;
-using Solsarel.Core.Units;
-using Solsarel.Tech.Plasma;
 using SOLSAREL.Models;
 using SOLSAREL.NCCode;
-using SOLSAREL.PlasmaTech;
 using SOLSAREL.Post;
 
 namespace GALRERIO.Cad.Tests
@@ -77,20 +72,7 @@ namespace GALRERIO.Cad.Tests
             var item = ModelConvert.ToTubeCamItem(ModelConvert.MakeTubeItem(part));
             var model = new TubeCamModel(item.ProfileInfo);
             model.AddUniqueCamItems(new[] { item });
-
-            var serializer = new JsonObjectSerializer(new JsonSerializerSettings { DefaultValueHandling = DefaultValueHandling.Ignore });
-            var repo = new PlasmaTechRepositoryFactory(new DefaultUnitDetailProvider(), serializer).Create(MachineDefaultParams.Instance.ResolveMachineFile());
-            var material = PCC.GetDefaultMaterial(repo);
-            var controller = new PlasmaConsumableController(repo);
-            controller.SelectMany(new ConsumableSelectionState(material, PCC.FindThickness(repo, material, 2), null, null, null, null, null, null, null, null));
-            var cut = controller.Selection;
-            foreach (var layer in model.Layers.Children)
-            {
-                var operation = new Operation { LayerID = layer.ID };
-                operation.Tool.PlasmaData = new JD2PlasmaData(cut.ActiveMaterial, cut.ActiveShieldGas, cut.ActivePlasmaGas,
-                    cut.ActiveQuality, cut.ActiveConsumableGroup, cut.ActiveCutSetting, cut.ActiveProcess, cut.ActiveLinearUnits);
-                model.Operations.AddChild(operation);
-            }
+            TestWindows.AddPlasmaOperations(model);
             model.UpdateContours();
             model.NestTubes.AddChilds(new TubeNestOptimized(new List<double>(), model.Tubes.Children, 6000, 50.8, 25.4, null, 20).NestTubes);
             return model;
