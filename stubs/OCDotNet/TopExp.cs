@@ -227,7 +227,7 @@ namespace BELTETRA.OCDotNet
         public int Last => items[items.Count - 1];
     }
 
-    /// <summary>A 1-based (lower..upper) array of kernel objects; unset items are null.</summary>
+    /// <summary>An array of kernel objects indexed from lower to upper; unset items are null.</summary>
     public partial class OCTColStd_Array1OfTransient
     {
         internal readonly int lower;
