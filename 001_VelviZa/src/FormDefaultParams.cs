@@ -41,7 +41,7 @@ namespace VelviZa
                 // the user would not reach the stored parameters.
                 dlg.UpdatePathParameters();
                 SOLSAREL.Models.DefaultNestParams.ChangeAndStore(dlg.AxisPlacement);
-                MachineDefaultParams.Instance.ChangeAndStore(dlg.MachinePanel.MachineFilename,dlg.MachinePanel.MachineFolder, dlg.MachinePanel.MaxTubeLength, dlg.MachinePanel.ReverseContours, dlg.MachinePanel.RotateOpposite, dlg.MachinePanel.DefaultCoolantDwellSeconds);
+                MachineDefaultParams.Instance.ChangeAndStore(dlg.MachinePanel.MachineFilename,dlg.MachinePanel.MachineFolder, dlg.MachinePanel.MaxTubeLength, dlg.MachinePanel.ReverseContours, dlg.MachinePanel.RotateOpposite, dlg.MachinePanel.DefaultCoolantDwellSeconds, dlg.MachinePanel.EnableBrake, dlg.MachinePanel.EnableWAxis, dlg.MachinePanel.EnableDrillSafetyCover);
                 DefaultVisuals.ChangeAndStore(dlg.colorPickCtrlLeadinColor.Color, dlg.colorPickCtrlBendColor.Color, dlg.FontSize);
                 ImportExportParameters.ChangeAndStore(dlg.ImportUnitsPanel.GetParameters());
                 CalclationParameters.ChangeAndStore(dlg.PathParams);

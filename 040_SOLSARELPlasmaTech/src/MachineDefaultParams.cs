@@ -63,7 +63,8 @@ namespace SOLSAREL.PlasmaTech
         }
 
         public void ChangeAndStore(string machineFileName, string machineFolder, double maxTubeLength,
-            bool reverseContours, bool rotateOpposite, double defaultCoolantDwellSeconds)
+            bool reverseContours, bool rotateOpposite, double defaultCoolantDwellSeconds,
+            bool enableBrake, bool enableWAxis, bool enableDrillSafetyCovers)
         {
             DefaultMachineFileName = machineFileName;
             MachineFolder = machineFolder;
@@ -71,6 +72,9 @@ namespace SOLSAREL.PlasmaTech
             ReverseContours = reverseContours;
             RotateOpposite = rotateOpposite;
             DefaultCoolantDwellSeconds = defaultCoolantDwellSeconds;
+            EnableBrake = enableBrake;
+            EnableWAxis = enableWAxis;
+            EnableDrillSafetyCovers = enableDrillSafetyCovers;
             ResourceManager.StoreObject(ID, this);
             Changed?.Invoke();
         }
