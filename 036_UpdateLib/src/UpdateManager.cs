@@ -58,7 +58,8 @@ namespace UpdateLib
         /// </summary>
         public void UnInstall()
         {
-            var running = Process.GetCurrentProcess().MainModule.FileName;
+            // The launcher's own file: under Mono the process's main module is the runtime.
+            var running = Assembly.GetEntryAssembly().Location;
             foreach (var file in Directory.GetFiles(InstallFolder, "*", SearchOption.AllDirectories))
             {
                 if (string.Equals(file, running, StringComparison.OrdinalIgnoreCase) || file == typeof(UpdateManager).Assembly.Location)
