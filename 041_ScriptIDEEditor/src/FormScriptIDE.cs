@@ -21,7 +21,9 @@ namespace ScriptIDE
         DataTransmission transmission;
         string scriptFile;
         List<string> runningScripts = new List<string>();
-        TextBox editor = new TextBox { Multiline = true, AcceptsTab = true, WordWrap = false, ScrollBars = ScrollBars.Both, Dock = DockStyle.Fill, Font = new Font(FontFamily.GenericMonospace, 10) };
+        // MaxLength 0 lifts the text box's default limit of 32767 characters: a post script is
+        // longer, and past the limit typed and pasted text is refused.
+        TextBox editor = new TextBox { Multiline = true, AcceptsTab = true, MaxLength = 0, WordWrap = false, ScrollBars = ScrollBars.Both, Dock = DockStyle.Fill, Font = new Font(FontFamily.GenericMonospace, 10) };
         TextBox output = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical, Dock = DockStyle.Fill, Font = new Font(FontFamily.GenericMonospace, 9) };
         ToolStripMenuItem runItem;
 
