@@ -41,5 +41,27 @@ namespace GALRERIO.Cad.Tests
             Assert.AreEqual(file, File.ReadAllText(received));
             Directory.Delete(install, true);
         }
+
+        /// <summary>
+        /// A silent uninstall removes the installed program but keeps the running launcher.
+        /// </summary>
+        [TestMethod]
+        public void UninstallKeepsTheRunningLauncher()
+        {
+            var output = Path.GetDirectoryName(typeof(UpdateLib.UpdateManager).Assembly.Location);
+            var install = Path.Combine(Path.GetTempPath(), "StartAppTest" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(install);
+            foreach (var name in new[] { "StartApp.exe", "StartApp.exe.config", "UpdateLib.dll", "CamALot.exe" })
+                File.Copy(Path.Combine(output, name), Path.Combine(install, name));
+
+            var mono = Type.GetType("Mono.Runtime") != null;
+            var launcher = Path.Combine(install, "StartApp.exe");
+            var start = new ProcessStartInfo(mono ? "mono" : launcher, (mono ? "\"" + launcher + "\" " : "") + "uninstall_silent") { UseShellExecute = false };
+            Assert.IsTrue(Process.Start(start).WaitForExit(30000));
+
+            Assert.IsFalse(File.Exists(Path.Combine(install, "CamALot.exe")));
+            Assert.IsTrue(File.Exists(launcher));
+            Directory.Delete(install, true);
+        }
     }
 }

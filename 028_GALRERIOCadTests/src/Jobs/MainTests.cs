@@ -282,5 +282,38 @@ namespace GALRERIO.Cad.Tests
                 Assert.IsInstanceOfType(main.ViewManager.FindViewForModel(job), typeof(SOLSAREL.CamView.TubeCamModelView));
             }
         }
+
+        // The settings dialog's machine flags.
+
+        /// <summary>
+        /// The machine panel's flags are stored where the posts read them and read back on
+        /// reopening; the old values are then put back.
+        /// </summary>
+        [TestMethod]
+        public void SettingsKeepTheMachineFlags()
+        {
+            var names = new[] { "checkBoxEnableBrake", "checkBoxEnableWAxis", "checkBoxEnableDrillSafetyCovers" };
+            var machine = SOLSAREL.PlasmaTech.MachineDefaultParams.Instance;
+            var old = new[] { machine.EnableBrake, machine.EnableWAxis, machine.EnableDrillSafetyCovers };
+            using (Open(out var main))
+            {
+                Answering(() => ClickRibbon(main, "Settings"), d =>
+                {
+                    foreach (var name in names)
+                        Find<CheckBox>(d, name).Checked = true;
+                    Find<Button>(d, "buttonOK").PerformClick();
+                });
+                var stored = SOLSAREL.Config.ResourceManager.GetTypedObject<SOLSAREL.PlasmaTech.MachineDefaultParams>("MachineDefaultParams");
+                CollectionAssert.AreEqual(new[] { true, true, true }, new[] { stored.EnableBrake, stored.EnableWAxis, stored.EnableDrillSafetyCovers });
+
+                Answering(() => ClickRibbon(main, "Settings"), d =>
+                {
+                    CollectionAssert.AreEqual(new[] { true, true, true }, names.Select(n => Find<CheckBox>(d, n).Checked).ToArray());
+                    for (int i = 0; i < names.Length; i++)
+                        Find<CheckBox>(d, names[i]).Checked = old[i];
+                    Find<Button>(d, "buttonOK").PerformClick();
+                });
+            }
+        }
     }
 }
