@@ -8,7 +8,7 @@ using System.Collections.Generic;
 namespace BELTETRA.OCDotNet
 {
     public enum OCTopAbs_ShapeEnum { TopAbs_COMPOUND, TopAbs_COMPSOLID, TopAbs_SOLID, TopAbs_SHELL, TopAbs_FACE, TopAbs_WIRE, TopAbs_EDGE, TopAbs_VERTEX, TopAbs_SHAPE }
-    public enum OCTopAbs_Orientation { TopAbs_FORWARD, TopAbs_REVERSED, TopAbs_INTERNAL, TopAbs_EXTERNAL }
+    public enum OCTopAbs_Orientation { TopAbs_FORWARD, TopAbs_REVERSED, TopAbs_INTERNAL }
     public enum OCTopAbs_State { TopAbs_IN, TopAbs_OUT, TopAbs_ON, TopAbs_UNKNOWN }
 
     /// <summary>The shared part of a shape: its type, what it was built from and its sub-shapes.</summary>
@@ -124,7 +124,6 @@ namespace BELTETRA.OCDotNet
             return TS.Type;
         }
         public OCTopAbs_Orientation Orientation() => Ori;
-        public void Orientation(OCTopAbs_Orientation o) => Ori = o;
         public OCTopoDS_Shape Oriented(OCTopAbs_Orientation o) => With(Loc, o);
         public OCTopLoc_Location Location() => Loc;
         public void Location(OCTopLoc_Location loc) => Loc = loc;
@@ -169,7 +168,6 @@ namespace BELTETRA.OCDotNet
         /// <summary>Shapes are keys by IsSame, as in the kernel's shape maps.</summary>
         public override bool Equals(object obj) => obj is OCTopoDS_Shape s && (TS == null ? s.TS == null : IsSame(s));
         public override int GetHashCode() => TS == null ? 0 : TS.GetHashCode() ^ Loc.Hash();
-        public void Dispose() { }
     }
 
     public partial class OCTopoDS_Vertex : OCTopoDS_Shape { }

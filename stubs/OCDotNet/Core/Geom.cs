@@ -86,7 +86,7 @@ namespace BELTETRA.OCDotNet
         internal override void Load(BinaryReader r) { basis = LoadObject<OCGeom_Surface>(r); u1 = r.ReadDouble(); u2 = r.ReadDouble(); v1 = r.ReadDouble(); v2 = r.ReadDouble(); }
     }
 
-    public enum OCGeomAbs_Shape { GeomAbs_C0, GeomAbs_G1, GeomAbs_C1, GeomAbs_G2, GeomAbs_C2, GeomAbs_C3, GeomAbs_CN }
+    public enum OCGeomAbs_Shape { GeomAbs_C0, GeomAbs_C1, GeomAbs_C2 }
 
     /// <summary>A surface of revolution of a basis curve about an axis (u: angle, v: curve parameter).</summary>
     public partial class OCGeom_SurfaceOfRevolution : OCGeom_Surface

@@ -4,15 +4,14 @@
 // activated for selection and selected, so GALRERIO.Cad.View can read it all back; an object whose
 // own selection mode is -1 is never activated. There is no
 // picking: nothing is ever detected under the mouse, and a pick (Select, ShiftSelect) leaves the
-// selection as SetSelected / AddOrRemoveSelected made it.
+// selection as SetSelected made it.
 using System.Collections.Generic;
-using System.Linq;
 
 namespace BELTETRA.OCDotNet
 {
-    public enum OCAspect_TypeOfLine { Aspect_TOL_SOLID, Aspect_TOL_DASH, Aspect_TOL_DOT, Aspect_TOL_DOTDASH }
-    public enum OCAspect_TypeOfMarker { Aspect_TOM_POINT, Aspect_TOM_PLUS, Aspect_TOM_STAR, Aspect_TOM_X, Aspect_TOM_O, Aspect_TOM_RING1, Aspect_TOM_RING2, Aspect_TOM_RING3, Aspect_TOM_BALL }
-    public enum OCGraphic3d_NameOfMaterial { Graphic3d_NOM_PLASTIC, Graphic3d_NOM_MATT, Graphic3d_NOM_DEFAULT, Graphic3d_NOM_SILVER }
+    public enum OCAspect_TypeOfLine { Aspect_TOL_SOLID, Aspect_TOL_DASH, Aspect_TOL_DOTDASH }
+    public enum OCAspect_TypeOfMarker { Aspect_TOM_POINT, Aspect_TOM_O, Aspect_TOM_O_POINT, Aspect_TOM_RING1, Aspect_TOM_RING3, Square, Circle, Cross }
+    public enum OCGraphic3d_NameOfMaterial { Graphic3d_NOM_MATT, Graphic3d_NOM_DEFAULT, Graphic3d_NOM_SILVER }
 
     public partial class OCPrs3d_LineAspect
     {
@@ -32,8 +31,6 @@ namespace BELTETRA.OCDotNet
         internal double scale;
         public OCPrs3d_PointAspect(OCAspect_TypeOfMarker type, OCQuantity_Color color, double scale) { this.type = type; this.color = color; this.scale = scale; }
         public OCQuantity_Color Color() => color;
-        public OCAspect_TypeOfMarker Type() => type;
-        public double Scale() => scale;
     }
 
     public partial class OCPrs3d_Drawer
@@ -52,7 +49,6 @@ namespace BELTETRA.OCDotNet
         internal double transparency;
         public OCGraphic3d_MaterialAspect(OCGraphic3d_NameOfMaterial name) { this.name = name; }
         public void SetTransparency(double value) { transparency = value; }
-        public double Transparency() => transparency;
     }
 
     public partial class OCAIS_InteractiveObject
@@ -68,7 +64,6 @@ namespace BELTETRA.OCDotNet
         public bool HasColor() => color != null;
         /// <summary>The colour given last; null when none was given.</summary>
         public OCQuantity_Color Color() => color;
-        public void UnsetColor() { color = null; }
         public void SetTransparency(double value) { transparency = value; }
         public double Transparency() => transparency;
         public void SetWidth(double value) { width = value; }
@@ -76,14 +71,12 @@ namespace BELTETRA.OCDotNet
         public void SetLocalTransformation(OCgp_Trsf trsf) { localTransformation = trsf; }
         public bool HasTransformation() => localTransformation != null;
         public OCgp_Trsf LocalTransformation() => localTransformation ?? new OCgp_Trsf();
-        public void ResetTransformation() { localTransformation = null; }
         public void SetMaterial(OCGraphic3d_MaterialAspect aspect) { material = aspect; }
         public OCGraphic3d_MaterialAspect Material() => material;
         public OCPrs3d_Drawer Attributes() => drawer;
         internal int selectionPriority;
         public void SetSelectionPriority(int priority) { selectionPriority = priority; }
         public void SetToUpdate() { }
-        public void Redisplay(bool allModes = false) { }
     }
 
     public partial class OCAIS_Shape : OCAIS_InteractiveObject
@@ -140,10 +133,7 @@ namespace BELTETRA.OCDotNet
         public bool IsActivated(OCAIS_InteractiveObject obj) => activated.TryGetValue(obj, out var modes) && modes.Count > 0;
 
         public void SetSelected(OCAIS_InteractiveObject obj, bool updateViewer = true) { selected.Clear(); selected.Add(obj); }
-        public void AddOrRemoveSelected(OCAIS_InteractiveObject obj, bool updateViewer = true) { if (!selected.Remove(obj)) selected.Add(obj); }
         public void ClearSelected(bool updateViewer = true) { selected.Clear(); }
-        public bool IsSelected(OCAIS_InteractiveObject obj) => selected.Contains(obj);
-        public int NbSelected() => selected.Count;
         public void InitSelected() { selectedIndex = 0; }
         public bool MoreSelected() => selectedIndex < selected.Count;
         public void NextSelected() { selectedIndex++; }
@@ -165,11 +155,9 @@ namespace BELTETRA.OCDotNet
 
         public void AddFilter(OCSelectMgr_Filter filter) { if (!filters.Contains(filter)) filters.Add(filter); }
         public void RemoveFilters() { filters.Clear(); }
-        public IEnumerable<OCSelectMgr_Filter> Filters() => filters.ToList();
 
         public int OpenLocalContext(bool useDisplayedObjects = true, bool allowShapeDecomposition = true, bool acceptEraseOfObjects = false) => ++localContexts;
         public void CloseLocalContext(int index = -1) { if (localContexts > 0) localContexts--; standardMode = null; }
-        public bool HasOpenedContext() => localContexts > 0;
         public void ActivateStandardMode(OCTopAbs_ShapeEnum type) { standardMode = type; }
         public void SetAutomaticHilight(bool value) { automaticHilight = value; }
         public void SetAutoActivateSelection(bool value) { autoActivateSelection = value; }

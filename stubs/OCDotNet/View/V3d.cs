@@ -10,10 +10,9 @@ namespace BELTETRA.OCDotNet
 {
     public enum OCV3d_TypeOfOrientation
     {
-        V3d_Xpos, V3d_Ypos, V3d_Zpos, V3d_Xneg, V3d_Yneg, V3d_Zneg,
-        V3d_XposYposZpos, V3d_XposYnegZpos, V3d_XnegYposZpos, V3d_XnegYnegZpos
+        V3d_Xpos, V3d_Zpos, V3d_Yneg, V3d_XposYposZpos
     }
-    public enum OCAspect_FillMethod { Aspect_FM_NONE, Aspect_FM_CENTERED, Aspect_FM_TILED, Aspect_FM_STRETCH }
+    public enum OCAspect_FillMethod { Aspect_FM_STRETCH }
 
     public partial class OCV3d_Viewer
     {
@@ -44,10 +43,9 @@ namespace BELTETRA.OCDotNet
         public void SetWindowSize(int width, int height) { this.width = Math.Max(1, width); this.height = Math.Max(1, height); }
         public void MustBeResized() { }
         public void Redraw() { }
-        public void Update() { }
         public void SetBackgroundColor(OCQuantity_Color color) { background = color; }
         public void SetBgGradientColors(OCQuantity_Color color1, OCQuantity_Color color2, bool update = false) { gradient1 = color1; gradient2 = color2; }
-        public void SetBackgroundImage(string fileName, OCAspect_FillMethod fill = OCAspect_FillMethod.Aspect_FM_CENTERED, bool update = true) { backgroundImage = fileName; backgroundFill = fill; }
+        public void SetBackgroundImage(string fileName, OCAspect_FillMethod fill, bool update = true) { backgroundImage = fileName; backgroundFill = fill; }
         public void TriedronDisplay() { triedron = true; }
         public void TriedronErase() { triedron = false; }
 
@@ -56,15 +54,9 @@ namespace BELTETRA.OCDotNet
             switch (orientation)
             {
                 case OCV3d_TypeOfOrientation.V3d_Xpos: SetProj(1, 0, 0); break;
-                case OCV3d_TypeOfOrientation.V3d_Ypos: SetProj(0, 1, 0); break;
                 case OCV3d_TypeOfOrientation.V3d_Zpos: SetProj(0, 0, 1); break;
-                case OCV3d_TypeOfOrientation.V3d_Xneg: SetProj(-1, 0, 0); break;
                 case OCV3d_TypeOfOrientation.V3d_Yneg: SetProj(0, -1, 0); break;
-                case OCV3d_TypeOfOrientation.V3d_Zneg: SetProj(0, 0, -1); break;
                 case OCV3d_TypeOfOrientation.V3d_XposYposZpos: SetProj(1, 1, 1); break;
-                case OCV3d_TypeOfOrientation.V3d_XposYnegZpos: SetProj(1, -1, 1); break;
-                case OCV3d_TypeOfOrientation.V3d_XnegYposZpos: SetProj(-1, 1, 1); break;
-                case OCV3d_TypeOfOrientation.V3d_XnegYnegZpos: SetProj(-1, -1, 1); break;
             }
         }
 
@@ -134,7 +126,6 @@ namespace BELTETRA.OCDotNet
             scale = Math.Min(w > 1e-9 ? width * f / w : double.MaxValue, h > 1e-9 ? height * f / h : double.MaxValue);
             if (double.IsInfinity(scale) || scale == double.MaxValue) scale = 1;
         }
-        public void ZFitAll(double scaleFactor = 1) { }
 
         /// <summary>The model point shown at the pixel, on the plane through the point looked at.</summary>
         public void Convert(int x, int y, ref double X, ref double Y, ref double Z)

@@ -304,7 +304,7 @@ namespace SOLSAREL.FrameEditor
             }
         }
         private static OCPrs3d_PointAspect DEBUG_POINT_ASPECT = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Aspect_TOM_O, OCColors.ToOCCColor(Color.Red), 2);
-        public static readonly OCPrs3d_PointAspect DEBUG_POINT_ASPECT_START = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Aspect_TOM_O, OCColors.ToOCCColor(Color.Red), 6);
+        public static readonly OCPrs3d_PointAspect DEBUG_POINT_ASPECT_START = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Aspect_TOM_O_POINT, OCColors.ToOCCColor(Color.Red), 6);
         /// <summary>
         /// Recurses into the parts of a bended tube; a tube with no parts gets no debug shapes.
         /// </summary>

@@ -84,9 +84,9 @@ namespace SOLSAREL.FrameEditor
     {
       if (xyzPoints != null)
       {
-        OCPrs3d_PointAspect regularAspect = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Aspect_TOM_BALL, OCColors.ToOCCColor(Color.Green), 4);
-        OCPrs3d_PointAspect refAspect = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Aspect_TOM_O, OCColors.ToOCCColor(Color.Blue), 5);
-        OCPrs3d_PointAspect slaveAspect = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Aspect_TOM_X, OCColors.ToOCCColor(Color.Yellow), 6);
+        OCPrs3d_PointAspect regularAspect = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Square, OCColors.ToOCCColor(Color.Green), 4);
+        OCPrs3d_PointAspect refAspect = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Circle, OCColors.ToOCCColor(Color.Blue), 5);
+        OCPrs3d_PointAspect slaveAspect = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Cross, OCColors.ToOCCColor(Color.Yellow), 6);
 
         foreach (FEXYZPoint point in xyzPoints.Points)
         {
@@ -157,7 +157,7 @@ namespace SOLSAREL.FrameEditor
         VisualNode node = GetHoverVisuals();
         node.Clear();
 
-        OCPrs3d_PointAspect cursorPointAspect = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Aspect_TOM_X, OCColors.ToOCCColor(Color.Black), 3);
+        OCPrs3d_PointAspect cursorPointAspect = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Cross, OCColors.ToOCCColor(Color.Black), 3);
         if (hoverPoint != null)
         {
           node.AddPoint(hoverPoint, cursorPointAspect);
@@ -281,7 +281,7 @@ namespace SOLSAREL.FrameEditor
       return dim;
     }
 
-    private static OCPrs3d_PointAspect POINT_ASPECT = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Aspect_TOM_X, OCColors.ToOCCColor(Color.Red), 7);
-    static OCPrs3d_PointAspect hoverAspect = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Aspect_TOM_X, OCColors.ToOCCColor(Color.Red), 4);
+    private static OCPrs3d_PointAspect POINT_ASPECT = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Cross, OCColors.ToOCCColor(Color.Red), 7);
+    static OCPrs3d_PointAspect hoverAspect = new OCPrs3d_PointAspect(OCAspect_TypeOfMarker.Cross, OCColors.ToOCCColor(Color.Red), 4);
   }
 }
