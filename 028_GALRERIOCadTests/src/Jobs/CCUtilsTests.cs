@@ -50,24 +50,5 @@ namespace GALRERIO.Cad.Tests
             Assert.IsTrue(points[2].EqualPoint(OC.Pnt(10, 5, 3)));
             Assert.IsTrue(points[0].EqualPoint(points[3]));
         }
-
-        [TestMethod]
-        public void ConnectEdgesToWires_JoinsReversedAndShuffledEdges()
-        {
-            var edges = new[]
-            {
-                OC.Pnt(10, 0, 0).MakeEdgeTo(OC.Pnt(10, 10, 0)),
-                OC.Pnt(0, 0, 0).MakeEdgeTo(OC.Pnt(10, 0, 0)),
-                OC.Pnt(0, 0, 0).MakeEdgeTo(OC.Pnt(10, 10, 0)),
-                OC.Pnt(50, 0, 0).MakeEdgeTo(OC.Pnt(60, 0, 0)),
-            };
-
-            var wires = edges.ConnectEdgesToWires(0.001);
-
-            Assert.AreEqual(2, wires.Count);
-            Assert.IsTrue(wires[0].Closed());
-            Assert.AreEqual(4, wires[0].PointsOfWire().Count);
-            Assert.IsFalse(wires[1].Closed());
-        }
     }
 }

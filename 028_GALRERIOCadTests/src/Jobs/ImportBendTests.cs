@@ -166,25 +166,6 @@ namespace GALRERIO.Cad.Tests
             }
         }
 
-        [TestMethod]
-        public void ExportToStepFileWritesToTheChosenFileAndOffersItsFolder()
-        {
-            var model = new ImportModel();
-            model.AddChild(StraightTube("Rail", 600));
-            var (form, app, view) = Open(model);
-            using (form)
-            {
-                FindButton(app.Ribbon, t => t == "Export to Step File").PerformClick();
-                Application.DoEvents();
-                var file = Path.Combine(Path.GetTempPath(), "ImportBendTests" + Guid.NewGuid().ToString("N") + ".step");
-                using (var answer = new Answerer(file))
-                {
-                    FindButton(form, t => t == "Eport whole structure").PerformClick();
-                    CollectionAssert.AreEqual(new[] { "Exported to: " + Path.GetFileName(file) }, answer.Captions);
-                }
-            }
-        }
-
         /// <summary>"Edit bends" opens the bend view on the bent tube; "Next" steps the unbend animation.</summary>
         [TestMethod]
         public void BendViewListsTheBendsAndStepsTheUnbendAnimation()

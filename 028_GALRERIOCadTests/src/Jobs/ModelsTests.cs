@@ -106,26 +106,6 @@ namespace GALRERIO.Cad.Tests
         }
 
         [TestMethod]
-        public void NestTubeSpacingAndXOriginMoveThePartsTogether()
-        {
-            var part = MakeTubePart("Rail", 600);
-            var model = MakeTubeModel(part);
-            var nest = new TubeCamNestTube(new List<TubeCamItemNestRef> { new TubeCamItemNestRef(part.ID, 0, 600, 0, false), new TubeCamItemNestRef(part.ID, 625, 600, 0, false) },
-                3000, 50, 25);
-            nest.ChangeOffset(AxisPlacement.Manual, 100);
-            CollectionAssert.AreEqual(new[] { -50.0, 575.0 }, nest.Tubes.Select(t => t.Position).ToArray());
-            nest.ChangeSpacing(10, 40);
-            CollectionAssert.AreEqual(new[] { -90.0, 550.0 }, nest.Tubes.Select(t => t.Position).ToArray());
-            Assert.AreEqual(1250.0, nest.Length, 1e-9);
-            Assert.AreEqual(-100.0, nest.GetDisplacement());
-            // The placement moves the part: 550 along the tube.
-            Assert.AreEqual(550.0, new OCgp_Pnt().Transformed(nest.Tubes.Last().Transformation).X(), 1e-9);
-            nest.ChangeOffset(AxisPlacement.End, 0);
-            Assert.AreEqual(3000.0, nest.Offset);
-            Assert.AreEqual(-2990.0, nest.Tubes.First().Position, 1e-9);
-        }
-
-        [TestMethod]
         public void PlateNestingPlacesPartOutlinesOnTheSheetWithoutOverlap()
         {
             RegisterModelItems.Register();

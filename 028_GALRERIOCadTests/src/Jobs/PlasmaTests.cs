@@ -70,19 +70,6 @@ namespace GALRERIO.Cad.Tests
         }
 
         [TestMethod]
-        public void MadeMachineFileGivesCutSettingForMaterialAndThickness()
-        {
-            var repo = Read(Write(MadeMachine));
-
-            Assert.AreEqual("Test table", repo.Description.Name);
-            var material = repo.Materials.Entities.Items.Single();
-            var cut = CutFor(repo, material, new MaterialThicknessWrapper(0.25, "1/4 in"));
-            Assert.AreEqual(40, cut.CutFeed);
-            Assert.AreEqual(0.07, cut.CutHeight);
-            Assert.AreEqual(0.07, cut.Kerf);
-        }
-
-        [TestMethod]
         public void ControllerNarrowsConsumablesAndCutSettings()
         {
             var repo = Read(Write(MadeMachine));

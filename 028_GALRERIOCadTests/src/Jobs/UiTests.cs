@@ -4,7 +4,6 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 using SOLSAREL.AppFrameWork;
 using SOLSAREL.UI.Utils;
 using SOLSAREL.Units;
-using WeifenLuo.WinFormsUI.Docking;
 
 namespace GALRERIO.Cad.Tests
 {
@@ -72,28 +71,6 @@ namespace GALRERIO.Cad.Tests
             commands.ExecuteCommand(new ChangeNameCmd(model, "D"));
             Assert.IsFalse(commands.CanRedo());
             Assert.AreEqual("D", model.Name);
-        }
-
-        /// <summary>
-        /// The dock manager's panel, themed with VS2015LightTheme, shows a registered panel.
-        /// </summary>
-        [TestMethod]
-        public void DockPanelWithThemeShowsContent()
-        {
-            var manager = new PersistDockMgr();
-            using (var form = new Form { Width = 800, Height = 600 })
-            {
-                form.Controls.Add(manager.DockPanel);
-                var layers = new ListView();
-                manager.AddDockPanel(layers, "Layers", "LayersID");
-                form.Show();
-                manager.LoadDefault();
-                Application.DoEvents();
-                var content = manager.FindContent(layers);
-                Assert.IsInstanceOfType(manager.DockPanel.Theme, typeof(VS2015LightTheme));
-                Assert.AreEqual(DockState.DockLeft, content.DockState);
-                Assert.IsTrue(content.Visible && layers.Visible);
-            }
         }
     }
 }

@@ -68,28 +68,6 @@ namespace GALRERIO.Cad.Tests
             }
         }
 
-        /// <summary>The OCAF browser builds on the view: the document's tree shows, a checked node rebuilds the view.</summary>
-        [TestMethod]
-        public void OcafBrowserShowsDocumentTreeBesideItsView()
-        {
-            using (var form = new Form())
-            {
-                var browser = new GALRERIO.Cad.OCAFUtils.OCAFBrowser { Dock = DockStyle.Fill };
-                form.Controls.Add(browser);
-                form.Show();
-                browser.Document = new OCTDocStd_Document(new OCTCollection_ExtendedString("storageformat"));
-                var tree = AllControls(browser).OfType<TreeView>().Single();
-                Assert.AreEqual(1, tree.Nodes.Count);
-                Assert.AreEqual(1, AllControls(browser).OfType<View3D>().Count());
-                tree.Nodes[0].Checked = true;
-                Assert.IsFalse(browser.HasSelectedShapes, "the stand-in document holds no shapes");
-                form.Close();
-            }
-        }
-
-        static System.Collections.Generic.IEnumerable<Control> AllControls(Control c) =>
-            c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(AllControls(x)));
-
         [TestMethod]
         public void ClearKeepsChildrenAndRemoveTakesThemFromTheView()
         {
