@@ -53,15 +53,6 @@ namespace GALRERIO.Cad.Utils
             return result;
         }
 
-        /// <summary>
-        /// Converts a string value to a double; null when the text is empty or no number.
-        /// </summary>
-        public static double? StrToDouble(string text)
-        {
-            double result = StrToDouble(text, double.NaN);
-            return double.IsNaN(result) ? (double?)null : result;
-        }
-
         public static string DateTimeToSortString(DateTime datetime)
         {
             // Fields are written without zero padding, so hour 9 gives "9", not "09".

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Solsarel.Tech.Plasma.Piercing;
 
 namespace Solsarel.Tech.Plasma
 {
@@ -93,6 +92,5 @@ namespace Solsarel.Tech.Plasma
         public double CutFeed { get; set; }
         public double CutHeight { get; set; }
         public double Kerf { get; set; }
-        public PierceSetting Pierce { get; set; }
     }
 }

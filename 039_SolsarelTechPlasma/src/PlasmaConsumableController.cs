@@ -27,7 +27,6 @@ namespace Solsarel.Tech.Plasma
             ActiveQuality = activeQuality;
             ActiveCutSetting = activeCutSetting;
             ActiveLinearUnits = activeLinearUnits;
-            ActivePierceSetting = activePierceSetting;
         }
 
         public Material ActiveMaterial { get; }
@@ -39,7 +38,6 @@ namespace Solsarel.Tech.Plasma
         public PlasmaQualityWrapper ActiveQuality { get; }
         public CutSetting ActiveCutSetting { get; }
         public UnitDetail ActiveLinearUnits { get; }
-        public PierceSetting ActivePierceSetting { get; }
     }
 
     public interface IPlasmaConsumableController : INotifyPropertyChanged
@@ -141,7 +139,7 @@ namespace Solsarel.Tech.Plasma
 
             var cut = rows.FirstOrDefault();
             Selection = new ConsumableSelectionState(material, thickness, group, plasmaGas, shieldGas, process,
-                quality, cut, repo.LinearUnits, cut?.Pierce);
+                quality, cut, repo.LinearUnits, null);
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Selection)));
         }
 

@@ -127,19 +127,6 @@ namespace GALRERIO.Cad.CoreLib.KFactor
             return retVal;
         }
 
-        /// <summary>
-        /// An angle such as "90" or "90,5°" in degrees; null when it is empty or no number.
-        /// </summary>
-        public static double? ConvertAngleStrToDouble(string angle)
-        {
-            double result;
-            if (angle != null && double.TryParse(angle.Replace("\u00b0", "").Replace(",", ".").Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out result))
-            {
-                return result;
-            }
-            return null;
-        }
-
         public static bool OnlyAllowedValues(string s)
         {
             if (string.IsNullOrEmpty(s))
