@@ -76,6 +76,9 @@ namespace SOLSAREL.AppFrameWork
             this.context = context;
             // The handler is never removed, so the dock panel keeps this manager alive.
             MainDockPanel.ActiveContentChanged += MainDockPanel_ActiveContentChanged;
+            // Under Mono the dock panel tracks no focus, so ActiveContentChanged never fires; the
+            // active document still changes when the panel lays out.
+            MainDockPanel.ActiveDocumentChanged += MainDockPanel_ActiveContentChanged;
         }
 
         private void MainDockPanel_ActiveContentChanged(object sender, EventArgs e)
@@ -354,6 +357,7 @@ namespace SOLSAREL.AppFrameWork
 
             view.FormClosed += FormClosed;
             view.Activated += View_Activated;
+            view.VisibleChanged += View_VisibleChanged;
 
             view.Model = model;
 
@@ -369,6 +373,15 @@ namespace SOLSAREL.AppFrameWork
             ViewActivated?.Invoke(view);
         }
 
+        /// <summary>
+        /// A document tab click shows its view; the dock panel takes it as its active document
+        /// only when it lays out (under Mono no focus hook does it).
+        /// </summary>
+        private void View_VisibleChanged(object sender, EventArgs e)
+        {
+            MainDockPanel.PerformLayout();
+        }
+
         private void FormClosed(object sender, FormClosedEventArgs e)
         {
             ModelView view = sender as ModelView;
@@ -376,6 +389,7 @@ namespace SOLSAREL.AppFrameWork
             // to this manager.
             view.FormClosed -= FormClosed;
             view.Activated -= View_Activated;
+            view.VisibleChanged -= View_VisibleChanged;
             RemoveView(view);
             view.Dispose();
         }

@@ -127,6 +127,30 @@ namespace GALRERIO.Cad.Tests
         }
 
         /// <summary>
+        /// A click on a document's tab makes the view its pane's active content; the active view,
+        /// the title and the ribbon tabs follow it.
+        /// </summary>
+        [TestMethod]
+        public void ClickedDocumentTabMakesItsViewActive()
+        {
+            using (Open(out var main))
+            {
+                ClickRibbon(main, "Create frame");
+                ClickRibbon(main, "Create sheet metal job");
+                var frame = main.ViewManager.FindViewForModel(main.ActiveProject.FirstOfType<ImportModel>());
+                string[] Tabs() => main.AppContext.Ribbon.Tabs.Where(t => t.Visible).Select(t => t.Text).ToArray();
+                Assert.IsInstanceOfType(main.ViewManager.GetActiveView(), typeof(SOLSAREL.PlateCamView.PlateCamModelView));
+                CollectionAssert.Contains(Tabs(), "Plate Job");
+
+                frame.Pane.ActiveContent = frame;
+                Assert.AreSame(frame, main.ViewManager.GetActiveView());
+                Assert.AreEqual("Cam-A-Lot Rotary Frame1*", main.Text);
+                CollectionAssert.Contains(Tabs(), "Frame");
+                CollectionAssert.DoesNotContain(Tabs(), "Plate Job");
+            }
+        }
+
+        /// <summary>
         /// The settings are read back by opening the dialog again, which then puts the old values
         /// back.
         /// </summary>
