@@ -192,6 +192,7 @@ namespace SOLSAREL.CamView
       //filebased
       buttonOrderContours = AddTool(new CVOrderContours(ToolContext));
       buttonNestTubes = AddTool(new CVNestTool(ToolContext));
+      AddTool(new CVAdjustNestingTool(ToolContext));
       buttonRemoveAllNesting = AddRibbonButton(TR.Translate("Remove all nestings"), TR.Translate(camToolContext.DefaultTabName), TR.Translate("Nesting"), 18, RemoveAllNesting, null);
       buttonClearAllNesting = AddRibbonButton(TR.Translate("Clear all nestings"), TR.Translate(camToolContext.DefaultTabName), TR.Translate("Nesting"), 22, ClearAllNesting, null);
       // Clearing keeps each nesting and its raw length and only empties it. Removing deletes the
