@@ -246,6 +246,9 @@ namespace SOLSAREL.CamViewBase
             buttonAnimate = AddButtonOnMainTab("Animate".Translate(), CamBasePanelNames.Post, ImageIndices.Post, AnimateActiveTube);
             buttonMeasure = AddTool(new ToolMeasure(context));
             buttonStartPoints = AddTool(new ToolStartPointOnContour(context));
+            buttonResetStartPointAll = AddActionTool(new ToolResetStartPoints(context), ResetStartPoints);
+            buttonResetStartPointContours = AddActionTool(new ToolResetStartPointsSelectedContours(context), ResetStartPointsForSelectedContours);
+            buttonResetStartPointActive = AddActionTool(new ToolResetStartPointsForActiveTube(context), ResetStartPointForActiveTube);
             buttonSplitContours = AddTool(new ToolSplitContour(context));
             buttonEditContours = AddTool(new ToolEditContour(context));
             buttonAddContour = AddTool(new ToolAddContoursOnCamItem(context));
