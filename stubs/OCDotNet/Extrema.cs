@@ -1,7 +1,8 @@
 // Stand-in for the BELTETRA.OCDotNet CAD kernel wrapper: projections, extrema and intersections
 // (Extrema, GeomAPI, Geom2dInt, IntCurvesFace, GeomLib_Tool) need the real kernel and give a plain
 // result here: done with no solution (a nearest point is the input point). The elementary
-// helpers ElSLib, ProjLib (point on a plane) and Precision are real.
+// helpers ElSLib, ProjLib (point on a plane) and Precision are real, and so are the nearest
+// points of a curve to a point (sampled) and of two lines.
 using System;
 using System.IO;
 using System.Text;
@@ -79,14 +80,43 @@ namespace BELTETRA.OCDotNet
         public void Parameters(int i, ref double u, ref double v) { }
     }
 
+    /// <summary>
+    /// The nearest points of two lines (or lines trimmed), worked out on the lines' own points and
+    /// directions: one extremum when they lie within the curves' ranges. Parallel lines and other
+    /// curves need the kernel and give none.
+    /// </summary>
     public partial class OCGeomAPI_ExtremaCurveCurve
     {
-        public OCGeomAPI_ExtremaCurveCurve(OCGeom_Curve c1, OCGeom_Curve c2) { }
-        public OCGeomAPI_ExtremaCurveCurve(OCGeom_Curve c1, OCGeom_Curve c2, double u1min, double u1max, double u2min, double u2max) { }
-        public int NbExtrema() => 0;
-        public void NearestPoints(OCgp_Pnt p1, OCgp_Pnt p2) { }
-        public void LowerDistanceParameters(ref double u1, ref double u2) { }
-        public void Parameters(int i, ref double u1, ref double u2) { }
+        private readonly OCGeom_Curve curve1, curve2;
+        private readonly int count;
+        private readonly double param1, param2;
+
+        public OCGeomAPI_ExtremaCurveCurve(OCGeom_Curve c1, OCGeom_Curve c2)
+            : this(c1, c2, c1.FirstParameter(), c1.LastParameter(), c2.FirstParameter(), c2.LastParameter()) { }
+        public OCGeomAPI_ExtremaCurveCurve(OCGeom_Curve c1, OCGeom_Curve c2, double u1min, double u1max, double u2min, double u2max)
+        {
+            curve1 = c1; curve2 = c2;
+            OCGeom_Line l1 = Line(c1), l2 = Line(c2);
+            if (l1 == null || l2 == null) return;
+            // P1 + s D1 and P2 + t D2 are nearest where P1 + s D1 - P2 - t D2 is normal to D1 and D2.
+            OCgp_XYZ d1 = l1.pos.dir.c, d2 = l2.pos.dir.c, w = l1.pos.loc.c.Subtracted(l2.pos.loc.c);
+            double b = d1.Dot(d2), d = d1.Dot(w), e = d2.Dot(w), den = 1 - b * b;
+            if (den < 1e-12) return;
+            param1 = (b * e - d) / den;
+            param2 = (e - b * d) / den;
+            const double tol = 1e-9;
+            if (param1 >= u1min - tol && param1 <= u1max + tol && param2 >= u2min - tol && param2 <= u2max + tol) count = 1;
+        }
+        private static OCGeom_Line Line(OCGeom_Curve c) => ((c as OCGeom_TrimmedCurve)?.BasisCurve() ?? c) as OCGeom_Line;
+        public int NbExtrema() => count;
+        public void NearestPoints(OCgp_Pnt p1, OCgp_Pnt p2)
+        {
+            if (count == 0) return;
+            p1.c = curve1.Value(param1).c;
+            p2.c = curve2.Value(param2).c;
+        }
+        public void LowerDistanceParameters(ref double u1, ref double u2) { if (count > 0) { u1 = param1; u2 = param2; } }
+        public void Parameters(int i, ref double u1, ref double u2) => LowerDistanceParameters(ref u1, ref u2);
     }
 
     public partial class OCGeomAPI_IntCS
