@@ -240,6 +240,66 @@ namespace GALRERIO.Cad.Tests
             }
         }
 
+        /// <summary>
+        /// Adjust nesting moves the tubes picked in the nest view (as a click there selects them)
+        /// by the displacement typed in.
+        /// </summary>
+        [TestMethod]
+        public void PickedNestTubeIsMovedByAdjustNesting()
+        {
+            var app = new AppContext();
+            var job = MakeTubeJob();
+            using (Open(app, job, out TubeCamModelView view))
+            {
+                NestAll(app, view);
+                Button(app.Ribbon, "Adjust Nesting").PerformClick();
+                var panel = view.ActiveTool.GetPanel();
+                var picked = job.NestTubes.Nestings.Single().Tubes.OrderBy(t => t.Position).Last();
+                double position = picked.Position;
+                view.SelectionMgr.ToggelSelection(picked);
+                Box(panel, "Displacement").Value = 100;
+                Button(panel, "Apply to 1 tubes").PerformClick();
+                Assert.AreEqual(position + 100, job.NestTubes.Nestings.Single().GetFirstById(picked.ID).Position, 1e-6);
+            }
+        }
+
+        /// <summary>
+        /// The reset buttons of the Contours panel take the contours back to their own start, after
+        /// start points were picked on them: of the selected contour, of the active tube, then of all.
+        /// </summary>
+        [TestMethod]
+        public void PickedStartPointsAreResetBySelectionActiveTubeAndAll()
+        {
+            var app = new AppContext();
+            var job = MakeTubeJob();
+            using (Open(app, job, out TubeCamModelView view))
+            {
+                var contours = job.Tubes.Children.SelectMany(t => t.Contours.Children).ToList();
+                var start = contours.ToDictionary(c => c, c => c.Path.Points.First().Point);
+                foreach (var tube in job.Tubes.Children)
+                    foreach (var contour in tube.Contours.Children.ToList())
+                    {
+                        // As the start point tool puts it: the opposite side of the ring.
+                        var param = contour.ContourParameters.DeepClone();
+                        param.StartPointInfo = new StartPointInfo(contour.Path.Points.First().Point.Mirrored(new OCgp_Ax1(new OCgp_Pnt(), OCgp.DX())));
+                        tube.UpdateContour(contour, param, job.Layers, job.Operations);
+                    }
+                bool AtOwnStart(ContourItem c) => !c.HasStartPointInfo && c.Path.Points.First().Point.Distance(start[c]) < 1e-6;
+                Assert.IsFalse(contours.Any(AtOwnStart), "picked");
+
+                contours[0].Selected = true;
+                Button(app.Ribbon, "Reset Startpoints for Selected Contours").PerformClick();
+                CollectionAssert.AreEqual(new[] { true, false, false, false }, contours.Select(AtOwnStart).ToArray());
+
+                job.ActiveTube = job.Tubes.Children.Last();
+                Button(app.Ribbon, "Reset start points for active tube").PerformClick();
+                CollectionAssert.AreEqual(new[] { true, false, true, true }, contours.Select(AtOwnStart).ToArray());
+
+                Button(app.Ribbon, "Reset all startpoints").PerformClick();
+                Assert.IsTrue(contours.All(AtOwnStart));
+            }
+        }
+
         [TestMethod]
         public void ContoursOfTheActiveTubeAreReordered()
         {

@@ -134,6 +134,32 @@ namespace GALRERIO.Cad.Tests
             }
         }
 
+        /// <summary>
+        /// An L of two tubes whose corner point is set to Miter: the mitre finds the corner where
+        /// the tubes' axes meet and gives each tube its mitred shape, the fuse of the piece cut at
+        /// the mitre plane and the tube's rest, in place of its plain swept solid.
+        /// </summary>
+        [TestMethod]
+        public void TwoTubesAtACornerSetToMiterAreMitered()
+        {
+            var app = new AppContext();
+            using (Open(app, out _, out var editor))
+            {
+                var doc = editor.Document;
+                AddTube(app, editor);
+                Button(editor.ActiveTool.GetPanel(), "Add Point at end").PerformClick();
+                Type(editor, "textBoxAY", 300);
+                Until(() => doc.ItemsOfType<FEFrame>().Single().XyzPoints.PointCount == 3);
+                Assert.IsTrue(doc.ItemsOfType<FEFrame>().Single().AllStraightParts().All(p => p.Shape.ShapeType() == OCTopAbs_ShapeEnum.TopAbs_SOLID));
+
+                Find<ListView>(editor.ActiveTool.GetPanel(), l => l.GetType().Name == "PointsListView").Items[1].Selected = true;
+                var type = Find<ComboBox>(editor.ActiveTool.GetPanel(), c => c.Name == "comboBoxConType");
+                type.SelectedItem = type.Items.Cast<object>().Single(i => i.ToString() == "Miter");
+                Until(() => doc.ItemsOfType<FEFrame>().Single().AllStraightParts().Count(p => p.Shape.ShapeType() == OCTopAbs_ShapeEnum.TopAbs_COMPOUND) == 2);
+                Assert.AreEqual(ConnectionType.Mitter, doc.ItemsOfType<FEFrame>().Single().XyzPoints.Points.ElementAt(1).ConnectionType);
+            }
+        }
+
         [TestMethod]
         public void DxfOutlineIsInsertedAsAPlateOnTheGrid()
         {
