@@ -136,8 +136,8 @@ namespace GALRERIO.Cad.Tests
 
         /// <summary>
         /// An L of two tubes whose corner point is set to Miter: the mitre finds the corner where
-        /// the tubes' axes meet and gives each tube its mitred shape, the fuse of the piece cut at
-        /// the mitre plane and the tube's rest, in place of its plain swept solid.
+        /// the tubes' axes meet and gives each tube its result, the fuse of its mitre piece and its
+        /// rest, in place of its plain swept solid.
         /// </summary>
         [TestMethod]
         public void TwoTubesAtACornerSetToMiterAreMitered()
