@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
@@ -20,30 +19,42 @@ namespace GALRERIO.Cad.Tests
     public class PostTests
     {
         /// <summary>
-        /// A post is compiled against the assemblies the program has loaded; by the time it posts,
-        /// the program has loaded those the built-in post uses.
+        /// A fresh program's first post, here in a new application domain that has loaded only what
+        /// the post library needs: the post made from the template compiles against the list of
+        /// assemblies the host writes.
         /// </summary>
-        [ClassInitialize]
-        public static void LoadPostAssemblies(TestContext context)
+        [TestMethod]
+        public void DefaultPostFromTemplateCompilesInAFreshProgram()
         {
-            foreach (var name in typeof(GCodePostProcessorBase).Assembly.GetReferencedAssemblies())
-                Assembly.Load(name);
+            var domain = AppDomain.CreateDomain("PostTests", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.DoCallBack(MakeDefaultPost);
+                Assert.AreEqual(GCodeTemplate.TemplateCode(), File.ReadAllText(PostLibrary.GetFullScripFilename("PostTests_Default")));
+                Assert.AreEqual("PostTests_Default", domain.GetData("Selected"));
+                Assert.AreEqual("", domain.GetData("Errors"));
+                Assert.IsTrue((bool)domain.GetData("IsPost"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
         }
 
-        [TestMethod]
-        public void DefaultPostFromTemplateCompiles()
+        private static void MakeDefaultPost()
         {
             var lib = PostLibrary.Instance;
             var selected = lib.SelectedPP;
             try
             {
-                var file = lib.MakeFromTemplate("PostTests_Default");
-
-                Assert.AreEqual(GCodeTemplate.TemplateCode(), File.ReadAllText(file));
-                Assert.AreEqual("PostTests_Default", lib.SelectedPP);
+                var file = PostLibrary.GetFullScripFilename("PostTests_Default");
+                File.Delete(ScriptState.GetStateFile(file));
+                lib.MakeFromTemplate("PostTests_Default");
+                AppDomain.CurrentDomain.SetData("Selected", lib.SelectedPP);
                 var state = lib.GetSelectedPPState();
-                Assert.IsTrue(state.CanExecute());
-                Assert.IsInstanceOfType(PostLibrary.MakePP(state.Result.PathToAssembly), typeof(GCodePostProcessorBase));
+                var errors = (state?.Result ?? new ScriptCompilerProvider().CompileScript(file)).Errors;
+                AppDomain.CurrentDomain.SetData("Errors", string.Join("; ", errors.Select(e => e.Line + ": " + e.ErrorText)));
+                AppDomain.CurrentDomain.SetData("IsPost", state != null && PostLibrary.MakePP(state.Result.PathToAssembly) is GCodePostProcessorBase);
             }
             finally
             {
@@ -139,6 +150,9 @@ namespace GALRERIO.Cad.Tests
                     at++;
                 Assert.IsTrue(at < positions.Count, $"no move to {p.Point.X()} {p.Point.Y()} {p.Point.Z()}");
             }
+            // The ring is cut all round: the tube turns a full turn.
+            var turns = positions.Where(q => !double.IsNaN(q.B)).Select(q => q.B).ToList();
+            Assert.IsTrue(turns.Max() - turns.Min() >= 360, string.Join(" ", turns));
             // Z is the radius, 20 mm, in inches.
             var zs = result.CodeLines.Where(l => l.StartsWith("G01 Z[")).Select(l => double.Parse(l.Substring(l.LastIndexOf("+ ") + 2).Split(']')[0], CultureInfo.InvariantCulture)).ToList();
             Assert.IsTrue(zs.Count > 0 && zs.All(z => Math.Abs(Math.Abs(z) - 0.787) < 0.0005));

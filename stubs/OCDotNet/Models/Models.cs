@@ -1,8 +1,8 @@
 // Stand-in for the BELTETRA.OCDotNet CAD kernel wrapper, members 022 SOLSAREL.Models calls: gp math
 // (planes turned, three planes cut, a default 2d frame) and shapes built from what they were given
-// (a vertex swept to an edge, a shell of one face) are real; booleans, sections, volume making,
-// extrema, projections, point sampling and analytic tangents need the kernel and give a plain
-// result (done, empty, no solution, the input shape).
+// (a vertex swept to an edge, a shell of one face) and points along a curve within a deflection
+// are real; booleans, sections, volume making, extrema, projections and analytic tangents need the
+// kernel and give a plain result (done, empty, no solution, the input shape).
 using System;
 using System.Collections.Generic;
 
@@ -137,10 +137,12 @@ namespace BELTETRA.OCDotNet
         public OCgp_Pnt Point(int i) => new OCgp_Pnt(point);
     }
 
+    /// <summary>Points along the curve whose chords stay within the deflection.</summary>
     public partial class OCGCPnts_QuasiUniformDeflection
     {
-        public OCGCPnts_QuasiUniformDeflection(OCAdaptor3d_Curve c, double deflection, double u1, double u2) { }
-        public double Parameter(int i) => 0;
+        private readonly OCGCPnts_UniformDeflection points;
+        public OCGCPnts_QuasiUniformDeflection(OCAdaptor3d_Curve c, double deflection, double u1, double u2) { points = new OCGCPnts_UniformDeflection(c, deflection, u1, u2); }
+        public double Parameter(int i) => points.Parameter(i);
     }
 
     public enum OCGccEnt_Position { GccEnt_unqualified, GccEnt_enclosing, GccEnt_enclosed, GccEnt_outside, GccEnt_noqualifier }

@@ -287,6 +287,9 @@ namespace SOLSAREL.Post
         public static void WriteLoadedAssemblyFile()
         {
             string file = Path.Combine(GlobalPaths.WorkFolder, GlobalPaths.LoadedAssembliesFilename);
+            // The template post uses what SOLSAREL.NCCode references; a fresh program may not have
+            // loaded those yet.
+            foreach (AssemblyName name in typeof(GCodeTemplate).Assembly.GetReferencedAssemblies()) Assembly.Load(name);
             string json = JsonConvert.SerializeObject(GetLoadedAssemblies(), Formatting.Indented);
             File.WriteAllText(file, json);
         }
