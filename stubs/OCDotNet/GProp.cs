@@ -108,7 +108,7 @@ namespace BELTETRA.OCDotNet
             if (far1.Distance(bary) <= tolerance) { isPoint = true; return; }
             var far2 = pts.OrderByDescending(p => p.Distance(far1)).First();
             dir = new OCgp_Dir(new OCgp_Vec(far1, far2));
-            var line = new OCgp_Lin(bary, dir);
+            var line = new OCgp_Lin(far1, dir);
             var off = pts.OrderByDescending(p => line.Distance(p)).First();
             if (line.Distance(off) <= tolerance) { isLinear = true; return; }
             var normal = new OCgp_Vec(far1, far2).Crossed(new OCgp_Vec(far1, off));

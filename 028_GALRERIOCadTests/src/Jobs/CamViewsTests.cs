@@ -30,14 +30,6 @@ namespace GALRERIO.Cad.Tests
     [TestClass]
     public class CamViewsTests
     {
-        /// <summary>A post is compiled against the assemblies the program has loaded.</summary>
-        [ClassInitialize]
-        public static void LoadPostAssemblies(TestContext context)
-        {
-            foreach (var name in typeof(GCodePostProcessorBase).Assembly.GetReferencedAssemblies())
-                Assembly.Load(name);
-        }
-
         static string TempPath(string name) => Path.Combine(Path.GetTempPath(), "CamViewsTests" + Guid.NewGuid().ToString("N") + name);
 
         static Button Button(Control parent, string text) => Find<Button>(parent, b => b.Text == text && b.Visible)
@@ -275,7 +267,6 @@ namespace GALRERIO.Cad.Tests
             using (Open(app, job, out TubeCamModelView view))
             {
                 var contours = job.Tubes.Children.SelectMany(t => t.Contours.Children).ToList();
-                var start = contours.ToDictionary(c => c, c => c.Path.Points.First().Point);
                 foreach (var tube in job.Tubes.Children)
                     foreach (var contour in tube.Contours.Children.ToList())
                     {
@@ -284,7 +275,9 @@ namespace GALRERIO.Cad.Tests
                         param.StartPointInfo = new StartPointInfo(contour.Path.Points.First().Point.Mirrored(new OCgp_Ax1(new OCgp_Pnt(), OCgp.DX())));
                         tube.UpdateContour(contour, param, job.Layers, job.Operations);
                     }
-                bool AtOwnStart(ContourItem c) => !c.HasStartPointInfo && c.Path.Points.First().Point.Distance(start[c]) < 1e-6;
+                // A ring's default start is the middle of its longest segment, which any of its equal
+                // segments may be: a reset contour is one without a picked start.
+                bool AtOwnStart(ContourItem c) => !c.HasStartPointInfo;
                 Assert.IsFalse(contours.Any(AtOwnStart), "picked");
 
                 contours[0].Selected = true;
