@@ -116,19 +116,25 @@ namespace SOLSAREL.Printing
             ToolStripButton btnPrint = new ToolStripButton();
             // Depends on the PrintPreviewDialog of .NET: its tool strip's item 0 is the print
             // button. That button is swapped for one that opens the print dialog first. Mono's
-            // dialog has a ToolBar instead, whose print button is kept.
+            // dialog has a ToolBar instead, whose print button 0 prints nothing, so a click on it
+            // opens the print dialog as well.
             ToolStrip ts = printPrvDlg.Controls.OfType<ToolStrip>().FirstOrDefault();
             if (ts != null)
             {
-            var tsi = ts.Items[0];
-            btnPrint.Text = "Print";
-            btnPrint.Image = (ts.ImageList.Images)[0];
-            btnPrint.DisplayStyle = ToolStripItemDisplayStyle.ImageAndText;
+                var tsi = ts.Items[0];
+                btnPrint.Text = "Print";
+                btnPrint.Image = (ts.ImageList.Images)[0];
+                btnPrint.DisplayStyle = ToolStripItemDisplayStyle.ImageAndText;
 
-            btnPrint.Click += ShowPrintDlg;
+                btnPrint.Click += ShowPrintDlg;
 
-            ts.Items.RemoveAt(0);
-            ts.Items.Insert(0, btnPrint);
+                ts.Items.RemoveAt(0);
+                ts.Items.Insert(0, btnPrint);
+            }
+            else
+            {
+                ToolBar tb = printPrvDlg.Controls.OfType<ToolBar>().First();
+                tb.ButtonClick += (o, e) => { if (e.Button == tb.Buttons[0]) ShowPrintDlg(o, e); };
             }
      printPrvDlg.Shown += (o, e) => {
                 FormRestoreSize.RestoreSize((Form) printPrvDlg, nameof(printPrvDlg));
@@ -147,8 +153,9 @@ namespace SOLSAREL.Printing
             if (dlg.ShowDialog() == DialogResult.OK)
             {
                 // The preview has already moved the index to the end, so printing must start again
-                // from page 0.
+                // from page 0; Mono's preview leaves its own controller on the document.
                 CurrentPageIndex = 0;
+                printDocument.PrintController = new StandardPrintController();
                 printDocument.Print();
                 printPrvDlg.Close();
             }
