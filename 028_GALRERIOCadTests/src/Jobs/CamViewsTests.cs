@@ -402,5 +402,81 @@ namespace GALRERIO.Cad.Tests
                 Assert.IsFalse(Button(app.Ribbon, "Run Post Processor").Enabled, "no nesting yet");
             }
         }
+
+        /// <summary>
+        /// The print button of the cuts' preview (Mono's tool bar button 0) opens the print
+        /// dialog, and OK prints the pages: here into a file, as the dialog's Print to file does.
+        /// </summary>
+        [TestMethod]
+        public void CutsOfTheActiveTubeArePrintedFromThePreview()
+        {
+            var app = new AppContext();
+            var job = MakeTubeJob();
+            var file = TempPath(".ps");
+            try
+            {
+                using (Open(app, job, out TubeCamModelView view))
+                {
+                    Answering(() => Button(app.Ribbon, "Print Cuts").PerformClick(), f =>
+                    {
+                        Find<PrintPreviewControl>(f, c => true).Document.PrinterSettings.PrintFileName = file;
+                        var bar = Find<ToolBar>(f, b => true);
+                        var click = typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance);
+                        // Clicked once this answer returns; the preview closes even when printing fails.
+                        f.BeginInvoke((Action)(() =>
+                        {
+                            try { click.Invoke(bar, new object[] { new ToolBarButtonClickEventArgs(bar.Buttons[0]) }); }
+                            finally { f.Close(); }
+                        }));
+                    }, f =>
+                    {
+                        Find<CheckBox>(f, c => c.Text.StartsWith("Print to fil")).Checked = true;
+                        Press("OK")(f);
+                    });
+                    Until(() => File.Exists(file));
+                    Assert.AreEqual(2, File.ReadAllLines(file).Count(l => l.StartsWith("%%Page:")), "both pages of the tube");
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        /// <summary>
+        /// The contours of one tube, exported to DXF, are read back by the Dxf and Text tool and
+        /// applied onto every tube of the job as one undoable command.
+        /// </summary>
+        [TestMethod]
+        public void DxfOfATubeIsAppliedOntoAllTubes()
+        {
+            var app = new AppContext();
+            var job = MakeTubeJob();
+            var file = TempPath(".dxf");
+            try
+            {
+                using (Open(app, job, out TubeCamModelView view))
+                {
+                    ClickMenu(app.Ribbon, "Text contours", "Export to Dxf");
+                    Answering(() => Button(view.ActiveTool.GetPanel(), "Export Rail to DXF").PerformClick(), SaveAs(file), Press("No"));
+                    var counts = job.CamItems().Select(i => i.Contours.Count).ToList();
+
+                    ClickMenu(app.Ribbon, "Text contours", "Dxf and Text");
+                    var panel = view.ActiveTool.GetPanel();
+                    Answering(() => Button(panel, "Import DXF file").PerformClick(), f =>
+                    {
+                        Find<ComboBox>(f, c => c.DropDownStyle == ComboBoxStyle.DropDown && c.GetType() == typeof(ComboBox)).Text = file;
+                        Press("Open")(f);
+                    });
+                    Button(panel, "Apply to ALL cam items").PerformClick();
+                    CollectionAssert.AreEqual(counts.Select(c => c + 2).ToList(), job.CamItems().Select(i => i.Contours.Count).ToList());
+                    Assert.IsTrue(Button(app.Ribbon, "Undo").Enabled);
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }
