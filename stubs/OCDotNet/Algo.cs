@@ -1,7 +1,8 @@
 // Stand-in for the BELTETRA.OCDotNet CAD kernel wrapper: modelling algorithms that need the real
-// kernel (booleans, fillets, offsets, meshing, fixing, checking, classifying, free-bound
-// analysis) give a plain result here: done, with the input shape or an empty solid, and never
-// throw. ShapeAnalysis_FreeBounds really chains edges (or wires) whose ends meet into wires.
+// kernel (booleans, fillets, offsets, meshing, fixing, checking, classifying) give a plain result
+// here: done, with the input shape or an empty solid, and never throw. ShapeAnalysis_FreeBounds
+// really chains edges (or wires) whose ends meet into wires, and the free bounds of a shape are
+// found from the faces that use its edges.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -83,20 +84,63 @@ namespace BELTETRA.OCDotNet
         public bool Rejected() => false;
     }
 
-    /// <summary>Needs the kernel: no free bounds are found.</summary>
+    /// <summary>
+    /// The free bounds of a shape: the edges that only one of its faces uses (a seam, used twice by
+    /// its face, is not free), chained where their ends meet within the tolerance; a chain that
+    /// comes back to its start is a closed bound.
+    /// </summary>
     public partial class OCShapeAnalysis_FreeBoundsProperties
     {
-        public OCShapeAnalysis_FreeBoundsProperties(OCTopoDS_Shape s, double tolerance, bool splitClosed, bool splitOpen) { }
-        public bool Perform() => true;
-        public int NbFreeBounds() => 0;
-        public int NbClosedFreeBounds() => 0;
-        public int NbOpenFreeBounds() => 0;
-        public OCShapeAnalysis_FreeBoundData ClosedFreeBound(int i) => new OCShapeAnalysis_FreeBoundData();
+        private readonly OCTopoDS_Shape shape;
+        private readonly double tolerance;
+        private readonly List<OCTopoDS_Wire> closed = new List<OCTopoDS_Wire>(), open = new List<OCTopoDS_Wire>();
+        public OCShapeAnalysis_FreeBoundsProperties(OCTopoDS_Shape s, double tolerance, bool splitClosed, bool splitOpen) { shape = s; this.tolerance = tolerance; }
+
+        public bool Perform()
+        {
+            closed.Clear(); open.Clear();
+            var uses = new List<Tuple<OCTopoDS_Shape, int>>();
+            for (var f = new OCTopExp_Explorer(shape, OCTopAbs_ShapeEnum.TopAbs_FACE); f.More(); f.Next())
+                foreach (var e in new OCTopExp_Explorer(f.Current(), OCTopAbs_ShapeEnum.TopAbs_EDGE).All())
+                {
+                    int i = uses.FindIndex(u => u.Item1.IsSame(e));
+                    if (i < 0) uses.Add(Tuple.Create(e, 1));
+                    else uses[i] = Tuple.Create(uses[i].Item1, uses[i].Item2 + 1);
+                }
+            var free = uses.Where(u => u.Item2 == 1).Select(u => OCTopoDS.Edge(u.Item1)).ToList();
+            Func<OCTopoDS_Edge, OCgp_Pnt> start = e => OCBRep_Tool.Pnt(OCTopExp.FirstVertex(e, true));
+            Func<OCTopoDS_Edge, OCgp_Pnt> end = e => OCBRep_Tool.Pnt(OCTopExp.LastVertex(e, true));
+            while (free.Count > 0)
+            {
+                var chain = new List<OCTopoDS_Edge> { free[0] };
+                free.RemoveAt(0);
+                while (end(chain.Last()).Distance(start(chain[0])) > tolerance)
+                {
+                    var last = end(chain.Last());
+                    int i = free.FindIndex(e => start(e).Distance(last) <= tolerance || end(e).Distance(last) <= tolerance);
+                    if (i < 0) break;
+                    var next = free[i];
+                    free.RemoveAt(i);
+                    chain.Add(start(next).Distance(last) <= tolerance ? next : OCTopoDS.Edge(next.Reversed()));
+                }
+                var wire = new OCTopoDS_Wire();
+                var b = new OCBRep_Builder();
+                b.MakeWire(wire);
+                foreach (var e in chain) b.Add(wire, e);
+                (end(chain.Last()).Distance(start(chain[0])) <= tolerance ? closed : open).Add(wire);
+            }
+            return true;
+        }
+        public int NbFreeBounds() => closed.Count + open.Count;
+        public int NbClosedFreeBounds() => closed.Count;
+        public int NbOpenFreeBounds() => open.Count;
+        public OCShapeAnalysis_FreeBoundData ClosedFreeBound(int i) => new OCShapeAnalysis_FreeBoundData { wire = closed[i - 1] };
     }
 
     public partial class OCShapeAnalysis_FreeBoundData
     {
-        public OCTopoDS_Wire FreeBound() => new OCTopoDS_Wire();
+        internal OCTopoDS_Wire wire = new OCTopoDS_Wire();
+        public OCTopoDS_Wire FreeBound() => wire;
     }
 
     /// <summary>Needs the kernel: the order stays as the edges were added.</summary>

@@ -378,8 +378,13 @@ namespace BELTETRA.OCDotNet
         /// <summary>Needs the kernel: continuity across an edge is not known, C0.</summary>
         public static OCGeomAbs_Shape Continuity(OCTopoDS_Edge e, OCTopoDS_Face f1, OCTopoDS_Face f2) => OCGeomAbs_Shape.GeomAbs_C0;
         public static bool HasContinuity(OCTopoDS_Edge e) => false;
-        /// <summary>Needs the kernel: edges carry no curves on surfaces here (null).</summary>
-        public static OCGeom2d_Curve CurveOnSurface(OCTopoDS_Edge e, OCTopoDS_Face f, ref double first, ref double last) { Range(e, ref first, ref last); return null; }
+        /// <summary>The edge curve seen in the (u, v) of the face's surface; null without either.</summary>
+        public static OCGeom2d_Curve CurveOnSurface(OCTopoDS_Edge e, OCTopoDS_Face f, ref double first, ref double last)
+        {
+            var c = Curve(e, ref first, ref last);
+            var s = Surface(f);
+            return c == null || s == null ? null : new OCGeom2d_OnSurface(c, s);
+        }
         /// <summary>The (u, v) of the vertex on the face's surface.</summary>
         public static OCgp_Pnt2d Parameters(OCTopoDS_Vertex v, OCTopoDS_Face f)
         {
@@ -582,5 +587,14 @@ namespace BELTETRA.OCDotNet
         internal OCPrs3d_LineAspect wireAspect;
         public void SetTextAspect(OCPrs3d_TextAspect a) => textAspect = a;
         public void SetWireAspect(OCPrs3d_LineAspect a) => wireAspect = a;
+    }
+
+    /// <summary>A curve on a surface in the surface's (u, v): the point of the 3d curve, found on the surface.</summary>
+    internal class OCGeom2d_OnSurface : OCGeom2d_Curve
+    {
+        private readonly OCGeom_Curve curve;
+        private readonly OCGeom_Surface surface;
+        internal OCGeom2d_OnSurface(OCGeom_Curve c, OCGeom_Surface s) { curve = c; surface = s; }
+        internal override OCgp_XY Eval2d(double u) => surface.ParametersOf(curve.Value(u));
     }
 }
