@@ -180,7 +180,8 @@ namespace BELTETRA.OCDotNet
 
     /// <summary>
     /// Points along a curve whose chords stay within the deflection: each piece between breaks is
-    /// split into equal parameter steps, doubled until every chord fits.
+    /// split into equal parameter steps, doubled until every chord fits. As in the kernel, the
+    /// parameters rise whichever way the range is given.
     /// </summary>
     public partial class OCGCPnts_UniformDeflection
     {
@@ -193,6 +194,7 @@ namespace BELTETRA.OCDotNet
         public OCGCPnts_UniformDeflection(OCAdaptor3d_Curve c, double deflection, double u1, double u2, bool withControl = true)
         {
             curve = c;
+            if (u1 > u2) { var u = u1; u1 = u2; u2 = u; }
             var cuts = new List<double> { u1 };
             cuts.AddRange(c.Breaks().Where(b => b > u1 && b < u2));
             cuts.Add(u2);

@@ -89,7 +89,7 @@ namespace BELTETRA.OCDotNet
 
     /// <summary>
     /// Whether points lie (within the tolerance) on one point, one line or one plane, found from
-    /// their barycenter and the points farthest apart.
+    /// their barycenter, the points farthest apart and the point farthest from their line.
     /// </summary>
     public partial class OCGProp_PEquation
     {
@@ -108,7 +108,9 @@ namespace BELTETRA.OCDotNet
             if (far1.Distance(bary) <= tolerance) { isPoint = true; return; }
             var far2 = pts.OrderByDescending(p => p.Distance(far1)).First();
             dir = new OCgp_Dir(new OCgp_Vec(far1, far2));
-            var line = new OCgp_Lin(bary, dir);
+            // Measured from the line through the two points farthest apart, so a point off it
+            // spans a plane with them.
+            var line = new OCgp_Lin(far1, dir);
             var off = pts.OrderByDescending(p => line.Distance(p)).First();
             if (line.Distance(off) <= tolerance) { isLinear = true; return; }
             var normal = new OCgp_Vec(far1, far2).Crossed(new OCgp_Vec(far1, off));

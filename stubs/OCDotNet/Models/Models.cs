@@ -137,10 +137,12 @@ namespace BELTETRA.OCDotNet
         public OCgp_Pnt Point(int i) => new OCgp_Pnt(point);
     }
 
+    /// <summary>The points of a 3d curve are those of the uniform deflection (Adaptor.cs).</summary>
     public partial class OCGCPnts_QuasiUniformDeflection
     {
-        public OCGCPnts_QuasiUniformDeflection(OCAdaptor3d_Curve c, double deflection, double u1, double u2) { }
-        public double Parameter(int i) => 0;
+        private readonly OCGCPnts_UniformDeflection points;
+        public OCGCPnts_QuasiUniformDeflection(OCAdaptor3d_Curve c, double deflection, double u1, double u2) { points = new OCGCPnts_UniformDeflection(c, deflection, u1, u2); }
+        public double Parameter(int i) => points.Parameter(i);
     }
 
     public enum OCGccEnt_Position { GccEnt_unqualified, GccEnt_enclosing, GccEnt_enclosed, GccEnt_outside, GccEnt_noqualifier }
