@@ -32,6 +32,9 @@ namespace SOLSAREL.PlateCamView
 
         private JD2View3D view;
         private ObjectVisualizer visualizer;
+        private FileDlgFilter filter;
+
+        PlateCamModel PlateCamModel => Model as PlateCamModel;
 
         /// <summary>
         /// Parameterless constructor required by the view manager.
@@ -51,7 +54,64 @@ namespace SOLSAREL.PlateCamView
             MakePanels();
             SetMainPanel(view);
             InitTools((CamViewToolContextBase)ToolContext);
+            AddRibbonButton(TR.Translate("Nest Plates"), TabNames.PlateJob, TR.Translate("Nesting"), 35, () => MakeDefaulNestings(), null);
             ToolContext.SetActiveTool(defaultTool);
+        }
+
+        /// <summary>
+        /// The plate job file filter, built once.
+        /// </summary>
+        public override FileDlgFilter GetFileFilter()
+        {
+            if (filter == null)
+            {
+                filter = new FileDlgFilter();
+                filter.Category = "Plate Job";
+                filter.Extension = FileExtensions.Extensions[FileExtensions.PlateJob];
+            }
+            return filter;
+        }
+
+        /// <summary>
+        /// Run Post without a usable nesting offers to nest the plates first.
+        /// </summary>
+        protected override DialogResult AskToMakeDefaultNesting()
+        {
+            if (MessageBox.Show(TR.Translate("Make Nestings?"), TR.Translate("No Nestings in this job"), MessageBoxButtons.YesNo) == DialogResult.No)
+            {
+                return DialogResult.Cancel;
+            }
+            return MakeDefaulNestings() ? DialogResult.OK : DialogResult.Cancel;
+        }
+
+        /// <summary>
+        /// Nests every plate on raw sheets of the active plate size; the new nestings replace the
+        /// old ones in one command. The search runs until its time-out, here 3 s, not the 120 s
+        /// a full nesting gets, while the view waits.
+        /// </summary>
+        protected override bool MakeDefaulNestings()
+        {
+            if (!PlateCamModel.HasCamItems())
+            {
+                return false;
+            }
+            var size = PlateSizes.Instance.ActiveSize;
+            Cursor = Cursors.WaitCursor;
+            var raw = PlateMaker.MakeRawPlateNesting(size.Width, size.Height);
+            var nest = new PlateNest(raw.BinFace, PlateCamModel.Plates.Children, new NestOptions { TimeOutInSeconds = 3 });
+            nest.StartNesting();
+            Cursor = Cursors.Default;
+            if (nest.Nestings == null)
+            {
+                return false;
+            }
+
+            BatchCommand cmd = new BatchCommand(TR.Translate("Nest plates"));
+            cmd.AddCommand(RemoveCommand.Batch(PlateCamModel.PlateNestings, PlateCamModel.PlateNestings.Children));
+            cmd.AddCommand(AddCommand.Batch(PlateCamModel.PlateNestings, nest.Nestings, "Add items"));
+            CommandMgr.ExecuteCommand(cmd, false);
+            PlateCamModel.PlateNestings.ActiveNest = PlateCamModel.PlateNestings.Nestings.FirstOrDefault();
+            return true;
         }
 
         protected override int AddPanels()

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
 using GALRERIO.Cad.CoreLib;
+using GALRERIO.Cad.CoreLib.Plates;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using SOLSAREL.AppFrameWork;
 using SOLSAREL.CamView;
@@ -18,6 +19,7 @@ using SOLSAREL.NCCode;
 using SOLSAREL.PlateCamView;
 using SOLSAREL.Post;
 using SOLSAREL.UI.Utils;
+using SOLSAREL.Utils;
 using WeifenLuo.WinFormsUI.Docking;
 using static GALRERIO.Cad.Tests.TestWindows;
 
@@ -400,6 +402,81 @@ namespace GALRERIO.Cad.Tests
                 Assert.AreSame(job, view.Model);
                 Assert.IsTrue(app.Ribbon.Tabs.Single(t => t.Text == "Plate Job").Visible);
                 Assert.IsFalse(Button(app.Ribbon, "Run Post Processor").Enabled, "no nesting yet");
+            }
+        }
+
+        /// <summary>An outline of lines through the corners, with the arc through the given middle point at an arc's place.</summary>
+        static OCTopoDS_Wire Outline(params OCgp_Pnt[][] pieces)
+        {
+            var wire = new OCBRepBuilderAPI_MakeWire();
+            foreach (var p in pieces)
+                wire.Add(p.Length == 3 ? new OCBRepBuilderAPI_MakeEdge(new OCGC_MakeArcOfCircle(p[0], p[1], p[2]).Value()).Edge() : p[0].MakeEdgeTo(p[1]));
+            return wire.Wire();
+        }
+
+        /// <summary>A plate 3 thick on the wires, as the frame editor's Add DXF makes it.</summary>
+        static FEPlate Plate3(params OCTopoDS_Wire[] wires) =>
+            new FEPlate(OCUtils.MakePrism(FaceBuilder.BuildFaceFromWires(WireSorter.SortWiresByMass(wires.ToList()), true, true), OCgp.DZ(), -1.5, 1.5));
+
+        static OCgp_Pnt[] P(params double[] xy) => Enumerable.Range(0, xy.Length / 2).Select(i => new OCgp_Pnt(xy[2 * i], xy[2 * i + 1], 0)).ToArray();
+
+        /// <summary>
+        /// Plates 3 thick from the frame editor (200x100 with an R20 hole; an L with an R30 inner
+        /// corner) make a plate job. The job is saved from its view and loaded back; the plate view
+        /// nests it on a raw sheet, posts it behind the licence gate and animates it.
+        /// </summary>
+        [TestMethod]
+        public void PlateJobIsSavedLoadedNestedPostedAndAnimated()
+        {
+            RegisterModelItems.Register();
+            var frame = new FEDocument();
+            var hole = new OCBRepBuilderAPI_MakeWire(new OCBRepBuilderAPI_MakeEdge(new OCgp_Circ(new OCgp_Ax2(new OCgp_Pnt(100, 50, 0), OCgp.DZ()), 20)).Edge()).Wire();
+            frame.AddChild(Plate3(Outline(P(0, 0, 200, 0), P(200, 0, 200, 100), P(200, 100, 0, 100), P(0, 100, 0, 0)), hole));
+            frame.AddChild(Plate3(Outline(P(0, 0, 150, 0), P(150, 0, 150, 50), P(150, 50, 80, 50), P(80, 50, 58.787, 58.787, 50, 80), P(50, 80, 50, 150), P(50, 150, 0, 150), P(0, 150, 0, 0))));
+            var plates = ModelConvert.MakePlateCamItems(ImportModelFromFEDocument.ToImportModel(frame).Children);
+            CollectionAssert.AreEqual(new[] { 3.0, 3.0 }, plates.Select(p => Math.Round(p.Thickness, 6)).ToArray());
+            var job = PlateMaker.MakeDefaultModelWithMaterial(3);
+            job.AddUniqueCamItems(plates);
+            TestWindows.AddPlasmaOperations(job);
+            var file = TempPath(".jd2pjob");
+            var gcode = TempPath(".ngc");
+            var lib = PostLibrary.Instance;
+            var selected = lib.SelectedPP;
+            var level = LicensedFeatures.Instance.LicenseLevel;
+            try
+            {
+                using (Open(new AppContext(), job, out PlateCamModelView view))
+                    Answering(() => view.SaveModel(), SaveAs(file));
+                var loaded = FileLoader.LoadFromFile<PlateCamModel>(file);
+                lib.MakeFromTemplate("CamViewsTests_Post");
+                var app = new AppContext();
+                using (Open(app, loaded, out PlateCamModelView view))
+                {
+                    Button(app.Ribbon, "Nest Plates").PerformClick();
+                    var nest = loaded.PlateNestings.Nestings.Single();
+                    CollectionAssert.AreEquivalent(loaded.Plates.Children.Select(p => p.ID).ToList(), nest.Plates.Select(p => p.RefId).ToList());
+
+                    LicensedFeatures.Instance.LicenseLevel = LicensedFeatures.FeatureLevels.FL_INDUSTRIAL;
+                    Answering(() => Button(app.Ribbon, "Run Post Processor").PerformClick(), SaveAs(gcode));
+                    Until(() => File.Exists(gcode));
+                    Assert.IsTrue(nest.HasValidGCode());
+                    Assert.AreEqual(nest.PostResult.GCode, File.ReadAllText(gcode));
+                    Assert.IsTrue(nest.PostResult.CodeLines.Contains("M2 (Program end)"));
+                    // The outlines (600 and 587 round) and the hole (2 pi 20 round) are cut along many points each.
+                    CollectionAssert.AreEqual(new[] { 600.0, 125.0, 587.0 }, loaded.Plates.Children.SelectMany(p => p.Contours.Children).Select(c => Math.Round(c.Path.Length)).ToArray());
+                    Assert.AreEqual(3, nest.PostResult.CamTraject.PathResults.Count);
+                    Assert.IsTrue(nest.PostResult.CamTraject.PathResults.All(p => p.EndPointIndex - p.StartPointIndex > 4));
+
+                    Button(app.Ribbon, "Animate").PerformClick();
+                    Assert.AreEqual(1, app.ActiveProject.ItemsOfType<CamAnimationModel>().Count());
+                }
+            }
+            finally
+            {
+                LicensedFeatures.Instance.LicenseLevel = level;
+                lib.SelectedPP = selected;
+                File.Delete(file);
+                File.Delete(gcode);
             }
         }
     }

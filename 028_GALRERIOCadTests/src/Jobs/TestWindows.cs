@@ -21,7 +21,7 @@ namespace GALRERIO.Cad.Tests
         public ImageList Images { get; } = new ImageList();
         public JD2ViewManager ViewManager { get; set; }
         public JD2Project ActiveProject => ViewManager.Project;
-        public void SaveModel(string fileName, JD2Model model) { }
+        public void SaveModel(string fileName, JD2Model model) => System.IO.File.WriteAllBytes(fileName, model.ToByteArray());
     }
 
     /// <summary>
