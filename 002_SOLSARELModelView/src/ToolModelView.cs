@@ -276,6 +276,9 @@ namespace SOLSAREL.ModelView
             {
                 RibbonController.RemoveAllTabs();
             }
+            var mainDock = GetMainPanel();
+            if (mainDock != null)
+                mainDock.ActiveDocumentChanged -= ActiveDocumentChanged;
             base.OnClosed(e);
         }
 
