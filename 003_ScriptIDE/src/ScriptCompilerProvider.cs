@@ -37,10 +37,12 @@ namespace ScriptIDE
         {
             if (compileResult.Errors != null && compileResult.Errors.Count > 0)
             {
-                // Warnings are also in this collection and are added too, so a warning alone makes
-                // the result have errors.
+                // Warnings are also in this collection and are skipped, so a warning alone does not
+                // make the result have errors.
                 foreach (CompilerError err in compileResult.Errors)
                 {
+                    if (err.IsWarning)
+                        continue;
                     result.Errors.Add(new ScriptCompileError()
                     {
                         ErrorText = err.ErrorText,
