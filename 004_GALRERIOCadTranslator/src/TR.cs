@@ -434,7 +434,7 @@ namespace GALRERIO.Cad.Translator
                 return string.Empty;
             }
 
-            var currentCultureInfo = GetCultureInfo(TR.CurrentLanguage);
+            var currentCultureInfo = GetCultureInfo(language);
             var shortDatePattern = currentCultureInfo.DateTimeFormat.ShortDatePattern;
 
             // Reduce the year of the short date pattern to two digits.
@@ -442,7 +442,7 @@ namespace GALRERIO.Cad.Translator
 
             currentCultureInfo.DateTimeFormat.ShortDatePattern = shortDatePattern;
 
-            return date.ToString(format, GetCultureInfo(language));
+            return date.ToString(format, currentCultureInfo);
         }
 
         public string FormatDate(DateTime date, string language)
