@@ -35,7 +35,7 @@ namespace GALRERIO.Cad.Commands
                     _oldValue = _target.Color;
                     // Color arrives as an OC color name and is converted, but the old value is
                     // stored as a System.Drawing.Color.
-                    _target.Color = OCColors.GetColor((OCQuantity_NameOfColor)_newValue);
+                    _target.Color = _newValue is System.Drawing.Color ? (System.Drawing.Color)_newValue : OCColors.GetColor((OCQuantity_NameOfColor)_newValue);
                     break;
                 case "Offset":
                     _oldValue = _target.Offset;
@@ -63,8 +63,8 @@ namespace GALRERIO.Cad.Commands
             switch(_aspectName)
             {
                 case "Color": 
-                    // After undo, _newValue for Color holds a System.Drawing.Color. The cast in
-                    // Execute expects an OC color name, so on redo that cast does not match.
+                    // After undo, _newValue for Color holds a System.Drawing.Color. Execute
+                    // accepts either that or an OC color name, so redo applies it directly.
                     _newValue =  _target.Color; 
                     _target.Color = (System.Drawing.Color)_oldValue; break;
                 case "Offset": 
