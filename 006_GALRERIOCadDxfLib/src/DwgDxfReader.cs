@@ -255,7 +255,7 @@ namespace GALRERIO.Cad.DxfLib
             double[] bulges = new double[count];
             for (int i = 0; i < lwPolyline.Vertices.Count; i++)
             {
-                vertices[i] = (ecs2WorldMatrix * lwPolyline.Vertices[i].Position).ToOccPnt();
+                vertices[i] = (ecs2WorldMatrix * new Point3D(lwPolyline.Vertices[i].Position.X, lwPolyline.Vertices[i].Position.Y, lwPolyline.Elevation)).ToOccPnt();
                 bulges[i] = scale * lwPolyline.Vertices[i].Bulge;
             }
             CreatePolyline(lwPolyline, vertices, bulges, lwPolyline.Closed);

@@ -292,7 +292,7 @@ namespace WW.Cad.Model.Entities
         internal DxfPolyline2DBase() { }
         internal DxfVertex2DCollection Points = new DxfVertex2DCollection();
         public bool Closed { get; set; }
-        internal double Elevation { get; set; }
+        public double Elevation { get; set; }
 
         internal override void CopyLists()
         {
