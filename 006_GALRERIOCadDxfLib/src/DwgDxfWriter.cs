@@ -297,9 +297,15 @@ namespace GALRERIO.Cad.DxfLib
 
         DxfLineType GetOrCreateLineType(DwgDxfLineType lineType)
         {
-            // Builds a line type named after the enum value (e.g. "Dashed") with an empty pattern
-            // array.
-            return new DxfLineType(lineType.ToString(), Array.Empty<double>());
+            // Looks up, or builds and registers, a line type named after the enum value
+            // (e.g. "Dashed") with an empty pattern array.
+            var name = lineType.ToString();
+            if (!DxfModel.LineTypes.Contains(name))
+            {
+                DxfModel.LineTypes.Add(new DxfLineType(name, Array.Empty<double>()));
+            }
+
+            return DxfModel.LineTypes[name];
         }
 
         public DxfModel DxfModel { get; set; }

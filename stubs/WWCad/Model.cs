@@ -14,7 +14,7 @@ namespace WW.Cad.Model
         static readonly List<string> shxDirectories = new List<string>();
         public DxfModel() { Layers.Add(new DxfLayer("0")); }
         public DxfLayerCollection Layers { get; } = new DxfLayerCollection();
-        internal DxfLineTypeCollection LineTypes { get; } = new DxfLineTypeCollection();
+        public DxfLineTypeCollection LineTypes { get; } = new DxfLineTypeCollection();
         public DxfVPortCollection VPorts { get; } = new DxfVPortCollection();
         internal DxfBlockCollection Blocks { get; } = new DxfBlockCollection();
         public DxfLayout ModelLayout { get; } = new DxfLayout();
