@@ -9,11 +9,11 @@ namespace GALRERIO.Cad.DxfLib
 	public class MultiplierComparer : EqualityComparer<double>
 	{
 		/// <summary>
-		/// The hash is exact, so nearly equal values can hash apart and fail to merge.
+		/// All values share one hash, so Equals decides whether nearly equal values merge.
 		/// </summary>
 		public override int GetHashCode(double value)
 		{
-			return value.GetHashCode();
+			return 0;
 		}
 
 		public override bool Equals(double value1, double value2)
