@@ -15,10 +15,13 @@ namespace GALRERIO.Cad.Jobs
 
     private Tube ClonedTube;
 
+    private DateTime _cloneTime;
+
     public CutWireCalculateJob(Tube tube)
       : base(TR.Translate("Cutting wire calculation"))
     {
       Tube = tube;
+      _cloneTime = DateTime.Now;
       ClonedTube = Tube.HardClone();
       ClonedTube.Project = null;
     }
@@ -44,9 +47,9 @@ namespace GALRERIO.Cad.Jobs
     public override void PostProcessJob()
     {
       if (Aborted) return;
-      // A result is discarded if the tube's location changed after the calculation started,
+      // A result is discarded if the tube's location changed after the tube was cloned,
       // because it would be stale.
-      if (Tube.LocationModifiedDate < StartTime)
+      if (Tube.LocationModifiedDate < _cloneTime)
       {
         if (_exception == null)
         {
