@@ -189,8 +189,12 @@ namespace GALRERIO.Cad.Jobs
 
         // Only the job that is currently running is cleared, which protects a job that was started
         // after an abort.
-        if (job == _runningJob)
-          _runningJob = null;
+        if (job != _runningJob)
+        {
+          RaiseJobsFinishedOrInvoke(job);
+          return;
+        }
+        _runningJob = null;
 
         RaiseJobsFinishedOrInvoke(job);
 
