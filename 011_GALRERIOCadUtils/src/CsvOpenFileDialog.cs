@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Windows.Forms;
 using GALRERIO.Cad.Utils.Log;
@@ -77,19 +78,27 @@ public class CsvOpenFileDialog
                 // 获取数字的字符串
                 var result = string.Format("({0})", LastNumber);
                 // 处理主名
-                var HandledFileName = dialog.FileName.Substring(0, LastNumberBeginIndex) + result;
+                var HandledFileName = (LastNumberBeginIndex > -1
+                    ? dialog.FileName.Substring(0, LastNumberBeginIndex)
+                    : dialog.FileName) + result;
                 Loggerr.Info("文件重名,文件名为:", HandledFileName);
                 dialog.FileName = HandledFileName;
             }
 
             // 去掉文件尾部的“.csv”
-            var WithoutExtensionFilePath = Path.Substring(0, Path.Length - 4) + "(" + number + ").csv";
+            var WithoutExtensionFilePath = (Path.EndsWith(".csv", StringComparison.OrdinalIgnoreCase)
+                ? Path.Substring(0, Path.Length - 4)
+                : Path) + "(" + number + ").csv";
             // The loop stops at the first probed name that does not exist on disk.
-            if (!File.Exists(WithoutExtensionFilePath)) break;
+            if (!File.Exists(WithoutExtensionFilePath))
+            {
+                if (number != 0) dialog.FileName = WithoutExtensionFilePath;
+                break;
+            }
             number++;
         }
 
-        // This returns the adjusted dialog name, not the probed path.
+        // This returns the dialog name, set to the first free probed path once a probed candidate existed.
         return dialog.FileName;
     }
 }
