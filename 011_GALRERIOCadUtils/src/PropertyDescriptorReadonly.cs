@@ -26,7 +26,7 @@ namespace GALRERIO.Cad.Utils
 
         public override bool IsBrowsable
         {
-            get { return false; }
+            get { return _pd.IsBrowsable; }
         }
 
         public override AttributeCollection Attributes
