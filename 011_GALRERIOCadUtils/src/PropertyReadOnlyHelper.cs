@@ -18,6 +18,11 @@ namespace GALRERIO.Cad.Utils
                         TypeDescriptor.GetProperties(container.GetType())[name].
                             Attributes[typeof(ReadOnlyAttribute)];
 
+                if (ReferenceEquals(ro, ReadOnlyAttribute.Default)
+                    || ReferenceEquals(ro, ReadOnlyAttribute.Yes)
+                    || ReferenceEquals(ro, ReadOnlyAttribute.No))
+                    return;
+
                 ro.GetType().
                     GetField("isReadOnly",
                               System.Reflection.BindingFlags.NonPublic
