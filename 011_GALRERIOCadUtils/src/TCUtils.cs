@@ -46,7 +46,7 @@ namespace GALRERIO.Cad.Utils
                 return defaultValue;
             }
             double result;
-            if (!double.TryParse(text.Replace(",", "."), out result))
+            if (!double.TryParse(text.Replace(",", "."), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result))
             {
                 result = defaultValue;
             }
@@ -391,7 +391,7 @@ namespace GALRERIO.Cad.Utils
         {
             // If x1 equals x2 this divides by zero, giving infinity or NaN rather than an
             // exception.
-            return y1 + (x) * (y2 - y1) / (x2 - x1);
+            return y1 + (x - x1) * (y2 - y1) / (x2 - x1);
         }
 
         public static string GetColorNameFromARGBCol(Color col)
