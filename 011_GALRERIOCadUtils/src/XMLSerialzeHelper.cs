@@ -24,8 +24,9 @@ namespace GALRERIO.Cad.Utils
             }
             catch
             {
-                // Failures are only logged, so callers cannot tell whether the save succeeded.
+                // Failures are logged and passed on to the caller.
                 Logger.Logger.LogError("Error saving: " + fileName);
+                throw;
             }
         }
 
