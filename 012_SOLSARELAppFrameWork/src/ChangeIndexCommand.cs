@@ -24,13 +24,13 @@ namespace SOLSAREL.AppFrameWork
             parent.RemoveChild(item);
             // index is the final position after removal. Example for [a,b,c]: moving a to 2 gives
             // [b,c,a].
-            parent.InsertÇhild(index,item);            
+            parent.InsertChild(index,item);            
         }
 
         public override void Unexecute()
         {
             parent.RemoveChild(item);
-            parent.InsertÇhild(oldIndex,item);
+            parent.InsertChild(oldIndex,item);
         }
 
     }

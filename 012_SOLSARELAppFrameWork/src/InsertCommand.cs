@@ -18,7 +18,7 @@ namespace SOLSAREL.AppFrameWork
 
         public override void Execute()
         {
-            parent.InsertÇhild(index, item);
+            parent.InsertChild(index, item);
         }
         
         public override void Unexecute()

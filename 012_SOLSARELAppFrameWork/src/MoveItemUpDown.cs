@@ -25,7 +25,7 @@ namespace SOLSAREL.AppFrameWork
             int index = item.IndexOfMe();
             index = up ? index - 1 : index + 1;
             parent.RemoveChild(item);
-            parent.InsertÇhild(index, item);
+            parent.InsertChild(index, item);
         }
 
         public override void Unexecute()
@@ -36,7 +36,7 @@ namespace SOLSAREL.AppFrameWork
             index = up ? index + 1 : index - 1;
 
             parent.RemoveChild(item);
-            parent.InsertÇhild(index, item);
+            parent.InsertChild(index, item);
         }
     }
 

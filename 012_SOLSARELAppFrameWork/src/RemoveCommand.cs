@@ -32,7 +32,7 @@ namespace SOLSAREL.AppFrameWork
         public override void Unexecute()
         {
             // Uses the index from the latest Execute, so this is valid only after Execute has run.
-            parent.InsertÇhild(index, item);
+            parent.InsertChild(index, item);
         }
 
         public static BatchCommand Batch(JD2Node parent, IEnumerable<JD2Node> children)

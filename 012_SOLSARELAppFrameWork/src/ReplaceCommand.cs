@@ -24,14 +24,14 @@ namespace SOLSAREL.AppFrameWork
             // one: old at 2 means new is inserted at 2.
             index = parent.IndexOf(oldItem);
             parent.RemoveChild(oldItem);
-            parent.InsertÇhild( index, newItem);
+            parent.InsertChild( index, newItem);
         }
 
         public override void Unexecute()
         {
             index = parent.IndexOf(newItem);
             parent.RemoveChild(newItem);
-            parent.InsertÇhild(index, oldItem);
+            parent.InsertChild(index, oldItem);
         }
     }
 

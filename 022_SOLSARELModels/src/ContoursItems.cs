@@ -32,7 +32,7 @@ namespace SOLSAREL.Models
             // of existing contours.
             foreach (var contour in MakeContoursFromSketches(sketches, calculator, color, lineWidth, sourceId, layerId).ToList())
             {
-                InsertÇhild(0, contour);
+                InsertChild(0, contour);
             }
         }
 

@@ -59,7 +59,7 @@ namespace SOLSAREL.Models
 
         internal void Insert(int index, FEXYZPoint p)
         {
-            InsertÇhild(index,p);
+            InsertChild(index,p);
         }
 
         internal void Add(FEXYZPoint p)

@@ -116,7 +116,7 @@ namespace SOLSAREL.Models
                     var endCutLayer = base.Children.FirstOrDefault(x => x.ID.ToLowerInvariant() == "End Cuts".ToLowerInvariant());
                     if(endCutLayer != null)
                     {
-                        base.InsertÇhild(base.Children.Count() - 1, result);
+                        base.InsertChild(base.Children.Count() - 1, result);
                     }
                     else
                     {

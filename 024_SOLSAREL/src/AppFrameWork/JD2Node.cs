@@ -330,7 +330,7 @@ namespace SOLSAREL.AppFrameWork
         /// <summary>
         /// Out-of-range indexes are clamped: -3 becomes 0, and 10 with four children becomes 4.
         /// </summary>
-        public void InsertÇhild(int index, JD2Node child)
+        public void InsertChild(int index, JD2Node child)
         {
             if (child == null)
                 throw new ArgumentNullException("child");

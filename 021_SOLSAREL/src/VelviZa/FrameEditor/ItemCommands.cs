@@ -54,13 +54,13 @@ namespace VelviZa.FrameEditor
 			// Remove before insert so newItem takes the old slot: replacing B in [A,B,C] gives
 			// [A,C], then [A,N,C].
 			_document.RemoveChild(oldItem);
-			_document.InsertÇhild(index, newItem);
+			_document.InsertChild(index, newItem);
 		}
 
 		public override void Unexecute()
 		{
 			_document.RemoveChild(newItem);
-			_document.InsertÇhild(index, oldItem);
+			_document.InsertChild(index, oldItem);
 		}
 	}
 
@@ -115,7 +115,7 @@ namespace VelviZa.FrameEditor
 
 		public override void Unexecute()
 		{
-			_document.InsertÇhild(index, _item);
+			_document.InsertChild(index, _item);
 		}
 
 		public static UndoCommand Batch(FEDocument document, IEnumerable<FEItem> items)
