@@ -179,7 +179,7 @@ namespace SOLSAREL.AppFrameWork
             {
                 // Assigning the current single item does nothing; assigning null clears the
                 // selection and raises the event.
-                if (value != SingleSelected)
+                if (value != SingleSelected || selected.Count > 1)
                 {
                     selected.Clear();
                     if (value != null)
