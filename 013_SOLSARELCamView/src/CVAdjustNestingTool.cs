@@ -352,7 +352,7 @@ namespace SOLSAREL.CamView
                     double len = camTube.Length;
                     var trf2 = new OCgp_Trsf();
                     OCgp_Ax1 axis = TubeCamNestTube.ToolAxis;
-                    axis = new OCgp_Ax1(axis.Location().Translated(TubeCamNestTube.TubeDirection.ToVec(origPos + len * 0.5)), axis.Direction());
+                    axis = new OCgp_Ax1(axis.Location().Translated(TubeCamNestTube.TubeDirection.ToVec(newPos + len * 0.5)), axis.Direction());
                     trf2.SetRotation(axis, ConvertExtensions.ToRadians(180.0));
                     // Premultiplied, so the flip acts on the already rotated and shifted shape.
                     finalTrf = trf2.Multiplied(finalTrf);
