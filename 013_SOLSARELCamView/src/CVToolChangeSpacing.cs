@@ -73,7 +73,10 @@ namespace SOLSAREL.CamView
             {
                 var dim = MakeDim(0, ActiveNestTube.GetNestLength());
                 if (dim != null)
+                {
+                    root.AddAisShape(dim);
                     root.Show();
+                }
             }
             this.NestView3D.EndUpdate();
         }
