@@ -99,6 +99,7 @@ namespace SOLSAREL.CamView
             {
                 this.IsRowDragInProgress = true;
                 this.DoDragDrop(e.Item, DragDropEffects.Move);
+                this.IsRowDragInProgress = false;
             }
 
             base.OnItemDrag(e);
@@ -203,8 +204,8 @@ namespace SOLSAREL.CamView
                     var dragItem = (ListViewItem)drgevent.Data.GetData(typeof(ListViewItem));
                     // dropIndex is converted to an index in the list without dragItem. Example: A
                     // B C D E, drag B (1) onto D (3). Before gives 3 − 1 = 2, so the result is A C
-                    // B D E. After gives 2 + 1 = 3, so the result is A C D B E. When dragItem is
-                    // the last row, After adds nothing.
+                    // B D E. After gives 2 + 1 = 3, so the result is A C D B E. When dropIndex is
+                    // already the last position, After adds nothing.
                     int dropIndex = dropTargetItem.Index;
                     if ((dragItem.Index < dropIndex))
                     {
@@ -212,7 +213,7 @@ namespace SOLSAREL.CamView
                     }
 
                     if ((this.InsertionMode == InsertionMode.After) &&
-                        (dragItem.Index < (this.Items.Count - 1)))
+                        (dropIndex < (this.Items.Count - 1)))
                     {
                         dropIndex++;
                     }
