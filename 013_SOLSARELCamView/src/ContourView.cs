@@ -70,6 +70,7 @@ namespace SOLSAREL.CamView
             menuEditTube.Click += MenuEditTube_Click;
             menuEditAllTubes = new ToolStripMenuItem(GALRERIO.Cad.Translator.TR.Translate("Edit all tubes"));
             menuEditAllTubes.Click += MenuEditAllTubeTubes_Click;
+            contextMenu.Items.AddRange(new ToolStripItem[] { menuBendTube, menuEditTube, menuEditAllTubes });
         }
 
         private void InitCheckBoxTubesVisible()
