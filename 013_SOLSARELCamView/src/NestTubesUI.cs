@@ -106,6 +106,10 @@ namespace SOLSAREL.CamView
                         e.Cancel = true;
                     }
                 }
+                else
+                {
+                    e.Cancel = true;
+                }
             }
             else if (e.SubItem == ID_NAME)
             {
