@@ -539,8 +539,9 @@ namespace GALRERIO.Cad.OCAFUtils
             Visualizer.RemoveAll();
             _checkedShapes = new List<TreeNodeInfo>();
             // Only the first root node is walked, since FillTree adds a single root for the main
-            // label; with an empty tree Nodes[0] throws.
-            AddShapes(treeView1.Nodes[0], _checkedShapes);
+            // label; with an empty tree no shapes are collected.
+            if (treeView1.Nodes.Count > 0)
+                AddShapes(treeView1.Nodes[0], _checkedShapes);
             foreach (TreeNodeInfo n in _checkedShapes)
             {
                 // The selected node's shape is drawn green so it stands out; the others use the
