@@ -36,7 +36,7 @@ namespace SOLSAREL.Units
         private static Dictionary<LengthUnit, double> LengthFrom = LengthTo.Inverted();
         private static Dictionary<VolumeUnit, double> VolumeTo = new Dictionary<VolumeUnit, double>()
         {
-            { VolumeUnit.CubicMeter, 1 },
+            { VolumeUnit.CubicMeter, 1 / Math.Pow(1000, 3) },
             { VolumeUnit.CubicFeet, 3.531466688252347e-08 },
             { VolumeUnit.Barrels, BARREL }
         };
