@@ -98,11 +98,15 @@ namespace SOLSAREL.Units
 
             if (ResourceManager.Exist(StorageID))
             {
-                // Enum.Parse throws if a stored name no longer exists in the enum.
+                // A stored name that no longer exists in the enum keeps the default for that unit.
                 UnitStore us = ResourceManager.GetObject(StorageID, null) as UnitStore;
-                units = new UnitSystem();
-                units.Length = (LengthUnit)Enum.Parse(typeof(LengthUnit), us.Length);
-                units.Volume = (VolumeUnit)Enum.Parse(typeof(VolumeUnit), us.Volume);
+                units = new UnitSystem() { Length = LengthUnit.Milimeter, Volume = VolumeUnit.Barrels };
+                LengthUnit length;
+                VolumeUnit volume;
+                if (us != null && Enum.TryParse(us.Length, out length))
+                    units.Length = length;
+                if (us != null && Enum.TryParse(us.Volume, out volume))
+                    units.Volume = volume;
             }
             else
             {
