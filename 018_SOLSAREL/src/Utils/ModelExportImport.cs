@@ -48,8 +48,10 @@ namespace SOLSAREL.Utils{
             Directory.CreateDirectory(profileSubFolder);
             
             var fileExtension = "." + PartImport.PartFileExtension;
+            var invalidChars = Path.GetInvalidFileNameChars();
             foreach (var tube in model.Tubes.Children) {
-                File.WriteAllBytes(Path.Combine(profileSubFolder, tube.Name + fileExtension), tube.ToByteArray());
+                var tubeFileName = string.Concat((tube.Name ?? "").Select(c => invalidChars.Contains(c) || c == '/' || c == '\\' || c == ':' ? '_' : c));
+                File.WriteAllBytes(Path.Combine(profileSubFolder, tubeFileName + fileExtension), tube.ToByteArray());
             }
             return true;
         }
