@@ -39,7 +39,7 @@ namespace SOLSAREL.Utils
 				var v2 = v1.Translated(tube.Axis3.Direction().ToVec(tube.Length));
 				node.AddEdge(v1.MakeEdgeTo(v2), Color.Black, 1d, OCAspect_TypeOfLine.Aspect_TOL_DOTDASH);
 
-				AddShape(node, tube.Shape, Color.Gray,0.7).SetSelectionMode(-1);
+				AddShape(node, tube.Shape, Color.Gray,0.7)?.SetSelectionMode(-1);
 
 				double length = tube.Profile.MaxProfileSize * 0.25;
 				// A default-constructed Ax3 is the global origin, not the tube axis.
