@@ -108,7 +108,8 @@ namespace SOLSAREL.Post
                 state = EnsureAssemblyIsUpToDate(fullScriptFilename, state);
 
                 //Make default if the rest failed
-                if (state == null) state = MakeDefaultPP();
+                if (state == null && MakeDefaultPP() != null)
+                    state = CompileScript(GetSelectedPPFullFilename());
 
                 //If still not valid state => error
                 return state == null ? PostLibValidateResult.ActiveScriptInvalid : PostLibValidateResult.AllOK;
