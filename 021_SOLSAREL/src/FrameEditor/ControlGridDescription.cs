@@ -132,7 +132,7 @@ namespace FrameEditor
 
       private void UpdateUI()
       {
-         if( update.IsInUpdate )
+         if( update.IsInUpdate || grid == null )
          {
             return;
          }
