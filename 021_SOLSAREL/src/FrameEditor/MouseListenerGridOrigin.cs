@@ -54,6 +54,7 @@ namespace FrameEditor
 					this.Visualizer.RemoveAll();
 					View.PopMouseListener();
 				}
+				PointSelected?.Invoke();
 			}
 			base.OnViewMouseClick(param);
 		}
