@@ -83,10 +83,10 @@ namespace SOLSAREL.FrameEditor
                             if (!toDelete.Contains(frame))
                             {
                                 toDelete.Add(frame);
-                                if (!cutInfosToRemove.Contains(cutInfo))
-                                {
-                                    cutInfosToRemove.Add(cutInfo);
-                                }
+                            }
+                            if (!cutInfosToRemove.Contains(cutInfo))
+                            {
+                                cutInfosToRemove.Add(cutInfo);
                             }
                         }
                     }
@@ -140,7 +140,7 @@ namespace SOLSAREL.FrameEditor
             }
             foreach (var frame in frames)
             {
-                if (item.IsAncestor(item))
+                if (item.IsAncestor(frame))
                 {
                     return frame;
                 }
