@@ -294,8 +294,9 @@ namespace SOLSAREL.FrameEditor {
             {
                 // Undo and redo can replace the frame object, so the frame is looked up again by
                 // ID and the point is restored from the fresh clone.
+                var editedPoint = currentPoint;
                 SelectionMgr.SingleSelected = Document.GetFirstById(currentFrame.ID);
-                this.SetCurrentPoint(currentPoint);
+                this.SetCurrentPoint(editedPoint);
             }
         }
 
@@ -304,7 +305,9 @@ namespace SOLSAREL.FrameEditor {
             // Changes to the list made by the tool itself are ignored, and only clicks by the user
             // move the selection.
             if (update.IsInUpdate) return;
-            SelectionMgr.SingleSelected = GetFramePoint(listView.SelectedPoint);
+            var framePoint = GetFramePoint(listView.SelectedPoint);
+            if (framePoint == null) this.SetCurrentPoint(listView.SelectedPoint);
+            else SelectionMgr.SingleSelected = framePoint;
         }
 
         private void UpdateFrames(FEXYZPoint pnt)
@@ -419,9 +422,9 @@ namespace SOLSAREL.FrameEditor {
 
         private void DeletePoint()
         {
-            // The removal is done on a fresh copy of the document frame's points, so the clone
+            // The removal is done on a fresh copy of the edited points, so the clone
             // being shown is not changed until the update is done.
-            var _points = ((FETubeBase)currentFrame).XyzPoints.DeepClone();
+            var _points = clonedPoints.DeepClone();
             _points.MakeAbsoluteAll();
             _points.RemovePointAt(currentPoint.IndexOfMe());
             _points.SolvePoints();
