@@ -61,8 +61,10 @@ namespace SOLSAREL.FrameEditor
             public override void Unexecute()
             {
                 toolPolygon.points.Remove(point);
+                toolPolygon.shape = toolPolygon.MakeShape();
                 toolPolygon.DrawPointsAndShape();
                 toolPolygon.DrawHover(null);
+                toolPolygon.UpdateButtonState();
             }
         }
 
