@@ -216,7 +216,7 @@ namespace SOLSAREL.FrameEditor
         id = Selected.IndexOfMe();
         FEWedgeParamLib.Instance.RemoveChild(Selected);
       }
-      FEWedgeParamLib.Instance.InsertÇhild(id, param);
+      FEWedgeParamLib.Instance.InsertChild(id, param);
       UpdateListView();
       Selected = param;
       update.EndUpdate();
