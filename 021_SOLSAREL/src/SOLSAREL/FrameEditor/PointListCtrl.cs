@@ -43,11 +43,16 @@ namespace SOLSAREL.FrameEditor
 				SetPoints(points);
 
 			updateCounter.EndUpdate();
+
+			DisableFirstCheckBox();
 		}
 
 		protected override void Dispose(bool disposing)
 		{
 			GlobalUnitSystem.UnitSystemChanged -= GlobalUnitSystem_UnitSystemChanged;
+			if (disposing && (components != null))
+				components.Dispose();
+			base.Dispose(disposing);
 		}
 
 		private void UpdateColumnHeaders()
@@ -169,7 +174,12 @@ namespace SOLSAREL.FrameEditor
 
 			if (rowIndex > 0
 				 && isRelative)
-				p = new BELTETRA.OCDotNet.OCgp_Pnt(GetPoint(rowIndex - 1).XYZ().Added(ptxyz.XYZ()));
+			{
+				var prev = GetPoint(rowIndex - 1);
+				if (prev == null)
+					return null;
+				p = new BELTETRA.OCDotNet.OCgp_Pnt(prev.XYZ().Added(ptxyz.XYZ()));
+			}
 
 			return p;
 		}
@@ -292,8 +302,8 @@ namespace SOLSAREL.FrameEditor
 			foreach (DataGridViewRow r in pointsGrid.Rows)
 			{
 				var t = r.Tag as RowTag;
-				// Assumes every row carries a RowTag, which SetPoints sets for each row it adds.
-				if (t.Point.EqualPoint(point))
+				// Rows without a RowTag, such as the new-row placeholder, are skipped.
+				if (t != null && t.Point.EqualPoint(point))
 				{
 					pointsGrid.CurrentCell = r.Cells[0];
 					return;
