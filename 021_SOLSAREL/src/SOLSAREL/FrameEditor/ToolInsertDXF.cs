@@ -365,6 +365,7 @@ namespace SOLSAREL.FrameEditor
             this.allWires = wires;
             //make effort to make planer face
             var face = FaceFromPlanerWires(wires);
+            faceShape = null;
 
             if (face != null)
             {
