@@ -1286,6 +1286,7 @@ namespace SOLSAREL.FrameEditor.Tools.Tubes
 			point.OverrideBendRadius = checkBoxOverrideBendRadius.Checked;
 			ActivateMe();
 			UpdateControls();
+			RaisePointsChanged();
 		}
 
 		private void checkBoxOnBend_CheckedChanged(object sender, EventArgs e) {
