@@ -52,6 +52,8 @@ namespace SOLSAREL.FrameEditor
                 if (points.IndexOfPoint(point) == 0)
                 {
                     var partLine = frame.AllStraightParts().FirstOrDefault();
+                    if (partLine == null)
+                        return;
                     var axis = partLine.GetAxis(0);
                     var xDir = axis.XDirection();
                     var yDir = axis.YDirection();
@@ -62,6 +64,8 @@ namespace SOLSAREL.FrameEditor
                 else if (points.IndexOfPoint(point) == points.PointCount - 1)
                 {
                     var partLine = frame.AllStraightParts().LastOrDefault();
+                    if (partLine == null)
+                        return;
                     var axis = partLine.GetAxis(1);
                     var xDir = axis.XDirection();
                     var yDir = axis.YDirection();
@@ -74,6 +78,8 @@ namespace SOLSAREL.FrameEditor
                     // Intermediate points keep their own position as origin but take their
                     // direction from the first straight part.
                     var partLine = frame.AllStraightParts().FirstOrDefault();
+                    if (partLine == null)
+                        return;
                     var axis = partLine.GetAxis(0);
                     var xDir = axis.XDirection();
                     var yDir = axis.YDirection();
