@@ -904,10 +904,10 @@ namespace VelviZa.FrameEditor
 
 		private void LoadDocument(string filename)
 		{
-			this.fileName = filename;
-			var result = FrameSerialize.Load(this.fileName);
+			var result = FrameSerialize.Load(filename);
 			if (result != null)
 			{
+				this.fileName = filename;
 				// Bend tools saved with the file are merged into the shared library before the
 				// items that use them are added.
 				if (result.Context.HasTools())
