@@ -114,11 +114,15 @@ namespace VelviZa.FrameEditor
                     if (vp.NbPoints() > 0)
                     {
                         var param1 = vp.LowerDistanceParameter();
-                        Apply(param1);
-                        // Reset only after a successful break, so a failed pick keeps the chosen
-                        // edge.
-                        _item = null;
-                        RemoveAllVisuals();
+                        _item.AsEdge().Curve(out double first, out double last);
+                        if (param1 > first && param1 < last)
+                        {
+                            Apply(param1);
+                            // Reset only after a successful break, so a failed pick keeps the chosen
+                            // edge.
+                            _item = null;
+                            RemoveAllVisuals();
+                        }
                     }
                 }
             }
