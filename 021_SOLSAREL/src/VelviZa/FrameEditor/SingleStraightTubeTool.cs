@@ -216,7 +216,8 @@ namespace VelviZa.FrameEditor
                 var frame = MakeFrame(p);
                 // Called only when IsValidPoint has passed; the shape is drawn gray with
                 // transparency 0.8.
-                v.AddShape(frame.Shape, Color.Gray, 0.8);
+                if (frame != null)
+                    v.AddShape(frame.Shape, Color.Gray, 0.8);
             }
             v.Show();
             v.View.EndUpdate();
