@@ -394,6 +394,7 @@ namespace VelviZa.FrameEditor.Tools
             {
                 selected.SelectionType = SelelectedPointType.Vertex;
                 selected.Point = vertex.ToPoint();
+                selected.OnWorkPlane = true;
                 return selected;
             }
 
