@@ -351,7 +351,7 @@ namespace SOLSAREL.Models
         public void Insert(int index, BendTool b)
         {
             // Insert does no duplicate-hash check, unlike Add.
-            this.InsertÇhild(index, b);
+            this.InsertChild(index, b);
             OnToolAdded(b);
         }
 
