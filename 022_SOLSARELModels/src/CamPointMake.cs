@@ -120,7 +120,7 @@ namespace SOLSAREL.Models
 
 
                     var angle = cutDir.AngleWithRef(normalToOutFace, tangent);
-                    Math.Abs(angle);
+                    angle = Math.Abs(angle);
 
 
                     // The cut direction is split in the tube's local frame. Angle is the rotation
