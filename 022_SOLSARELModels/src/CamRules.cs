@@ -48,10 +48,10 @@ namespace SOLSAREL.Models
                     else
                         instance = new CamRulesLibrary();
                 }
-                // Every read sets the active set back to the first child directly, with no
-                // ActiveSet event, so any set chosen through ActiveSet is lost on the next read of
-                // Instance. An empty library gives null.
-                instance.active = instance.Children.FirstOrDefault();
+                // When no set is active yet, the first child is taken directly, with no
+                // ActiveSet event. An empty library gives null.
+                if (instance.active == null)
+                    instance.active = instance.Children.FirstOrDefault();
                 return instance;
             }
         }
