@@ -30,7 +30,11 @@ namespace SOLSAREL.Models
             this.camItem = camItem;
             List<OCgp_Pnt2d> startPoints = new List<OCgp_Pnt2d>();
             List<OCgp_Pnt2d> endPoints = new List<OCgp_Pnt2d>();
-            GetStartAndEnd(camItem, startPoints, endPoints);
+            if (!GetStartAndEnd(camItem, startPoints, endPoints))
+            {
+                Polygon = new List<IntPoint>();
+                return;
+            }
             List<IntPoint> startPath = startPoints.ToClippPath();
             List<IntPoint> endPath = endPoints.ToClippPath();
             var scale = camItem.Profile.OuterContour.Period;
