@@ -31,8 +31,8 @@ namespace SOLSAREL.Models
         #endregion
 
         /// <summary>
-        /// Exceptions are caught and passed to Log, which does nothing, so a failure silently stops
-        /// the remaining contours.
+        /// Exceptions are caught per contour and passed to Log, so a failure in one contour does not
+        /// stop the remaining contours.
         /// </summary>
         public void UpdateContours(IEnumerable<ContourItem> contours, Layers layers = null, Operations operations = null)
         {
@@ -50,7 +50,14 @@ namespace SOLSAREL.Models
         {
             foreach (var contour in contours)
             {
-                UpdateContour(contour, contour.ContourParameters, layers, operations);
+                try
+                {
+                    UpdateContour(contour, contour.ContourParameters, layers, operations);
+                }
+                catch (Exception e)
+                {
+                    this.Log(e);
+                }
             }
         }
 
@@ -185,7 +192,7 @@ namespace SOLSAREL.Models
 
         private void Log(Exception e)
         {
-
+            System.Diagnostics.Trace.TraceError(e.ToString());
         }
 
     }
