@@ -201,7 +201,7 @@ namespace SOLSAREL.Models
             for (int index = 0; index < nrOfBends; index++)
             {
                 var newBendPart = newBends[index];
-                var bendPart = bends[index];
+                var bendPart = bends[nrOfBends - 1 - index];
                 if (newBendPart.BendParameters.BendLocation == BendLocation.Start)
                 {
                     newBendPart.BendParameters.BendLocation = BendLocation.End;
@@ -211,8 +211,8 @@ namespace SOLSAREL.Models
                     newBendPart.BendParameters.BendLocation = BendLocation.Start;
                 }
 
-                // The order is mirrored from the bend at the same index in this tube. With 3
-                // bends, order 0 becomes 2 and order 2 becomes 0.
+                // The order is mirrored from the matching bend of this tube, counted from the other
+                // end. With 3 bends, order 0 becomes 2 and order 2 becomes 0.
                 newBendPart.BendParameters.BendOrder = nrOfBends - bendPart.BendParameters.BendOrder -1;
 
             }
@@ -457,7 +457,11 @@ namespace SOLSAREL.Models
 
             // Rebuilds the compound shape from the moved parts. The cached unbent shape no longer
             // fits the new position and is dropped.
+            var bendOrders = BendParts.Select(b => b.BendParameters.BendOrder).ToList();
             SetItems(Parts.ToList(), false);
+            var bendIndex = 0;
+            foreach (var bend in BendParts)
+                bend.BendParameters.BendOrder = bendOrders[bendIndex++];
             UnbendedShape = null;
         }
 
