@@ -453,7 +453,7 @@ public sealed class FECutWedgeAlgo
                     {
                         // Here the common point's EndPoint is the far end of the chain head; the
                         // head is flipped so that end is its P2.
-                        if (!commonPoint.EndPoint.EqualPoint(firstitemResultList.Part.P1))
+                        if (!commonPoint.EndPoint.EqualPoint(firstitemResultList.Part.P2))
                         {
                             firstitemResultList.FlipStartEnd();
                         }
