@@ -34,8 +34,10 @@ namespace SOLSAREL.Models
         public OCTopoDS_Shape ApplyFuse(OCTopoDS_Shape shape)
         {
             // The cut plane is cut away first, then the fuse shape is added. If the cut fails,
-            // DoCut returns null and DoFuse returns only FuseShape, so the input shape is lost.
+            // null is returned, as for a failed fuse.
             shape = DoCut(shape, CutPlane);
+            if (shape == null)
+                return null;
             return DoFuse(shape, FuseShape);
         }
 
