@@ -146,8 +146,8 @@ namespace SOLSAREL.Models
 
             foreach (FEItem child in Children)
             {
-                // Matches by shape identity; a child with a null shape would throw here.
-                if (child.Shape.IsEqual(shape))
+                // Matches by shape identity; a child with a null shape is skipped.
+                if (child.Shape != null && child.Shape.IsEqual(shape))
                 {
                     return child;
                 }
@@ -170,7 +170,7 @@ namespace SOLSAREL.Models
 
             foreach (FEItem child in Children)
             {
-                if (child.Shape.IsEqual(shape) && child is T)
+                if (child.Shape != null && child.Shape.IsEqual(shape) && child is T)
                 {
                     return child as T;
                 }
@@ -212,7 +212,7 @@ namespace SOLSAREL.Models
                 {
                     // A child is returned once for each matching entry, so duplicate shape types
                     // return it more than once.
-                    if (sh.ShapeType() == shapeType)
+                    if (sh != null && sh.ShapeType() == shapeType)
                     {
                         yield return child;
                     }
