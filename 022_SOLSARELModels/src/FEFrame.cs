@@ -218,7 +218,7 @@ namespace SOLSAREL.Models
             // Cached; when there are no children it stays null and null is returned.
             if (polyPoints == null)
             {
-                var firstNode = this.FirstOfType<FETubeBase>();
+                var firstNode = parts.FirstOfType<FETubeBase>();
                 if (firstNode != null)
                 {
                     polyPoints = firstNode.GetPolyPoints();
