@@ -107,7 +107,7 @@ public class FETubeWedgePart : FEConnectionPart
     public override OCTopoDS_Edge GetCenterLineEdge()
     {
         // Mittelline ist einfache ein Kreisbogen um die Mitte auf die Biegung
-        var mak = new OCBRepBuilderAPI_MakeEdge(new OCgp_Circ(AxisOnCenter, BendRadius));
+        var mak = new OCBRepBuilderAPI_MakeEdge(new OCgp_Circ(AxisOnCenter, BendRadius), 0, BendAngle);
         return mak.Edge();
     }
 
