@@ -9,7 +9,7 @@ namespace SOLSAREL.Models
 {
 	/// <summary>
 	/// The stored library of wedge-cut parameter sets, together with the selected set. A static
-	/// Instance is loaded from the resources and written back by the finalizer.
+	/// Instance is loaded from the resources and written back when the process exits.
 	/// </summary>
 	public class FEWedgeParamLib : JD2ModelSameChildType<FECutWedgeParameters>
 	{
@@ -65,12 +65,15 @@ namespace SOLSAREL.Models
 		{
 			
 			Load();
-			
+			AppDomain.CurrentDomain.ProcessExit += (sender, e) => Store();
 		}
 
 		~FEWedgeParamLib()
 		{
-			Store();
+			if (ReferenceEquals(this, Instance))
+			{
+				Store();
+			}
 		}
 
 		/// <summary>
