@@ -221,8 +221,8 @@ namespace SOLSAREL.Models
         {
             if(WedgeParameters == null)
             {
-                // Assigns the library's selected instance itself, not a copy.
-                WedgeParameters = FEWedgeParamLib.Instance.Selected;
+                // Assigns a copy of the library's selected instance, not the instance itself.
+                WedgeParameters = CloneExtensions.DeepClone(FEWedgeParamLib.Instance.Selected);
             }
         }
 
