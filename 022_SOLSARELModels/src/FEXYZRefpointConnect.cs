@@ -358,10 +358,15 @@ namespace SOLSAREL.Models
             // iterate throuh all ends
             // find other
             // change endpoint of end
+            PartInfo target = null;
             foreach (var end in info.GetEnds())
             {
                 var other = info.GetOther(end);
-                ChangeEndPoint(end, other);
+                if (null == target)
+                {
+                    target = other;
+                }
+                ChangeEndPoint(end, target);
             }
         }
 
