@@ -202,7 +202,8 @@ namespace SOLSAREL.Models
             {
                 string name = "BendedTube_" + topName + (Count + 1).ToString();
                 var importBtube = AddBendedTube(btube, name);
-                importBtube.FileName = fileName;
+                if (importBtube != null)
+                    importBtube.FileName = fileName;
             }
         }
 
@@ -261,14 +262,15 @@ namespace SOLSAREL.Models
         TubeItem AddBendedTube(CompositeBendedTube bt, string name)
         {
             var t = MakeBentTubeItem(bt, name);
-            AddChild(t);
+            if (t != null)
+                AddChild(t);
             return t;
         }
 
         public static TubeItem MakeBentTubeItem(CompositeBendedTube bt, string name)
         {
             // Returns null when the bent tube or its CAM info cannot be built. AddBendedTube then
-            // passes that null to AddChild.
+            // adds nothing.
             var jd2BendedTube = FEBendedTubeMaker.Make(bt.Profile, bt.Parts);
             if (jd2BendedTube == null)
                 return null;
