@@ -301,6 +301,8 @@ namespace SOLSAREL.Models
         public static TubeData MakeTubeDataFromBendedTube(FEBendedTube bendedTube, bool toLocal)
         {
             StraightTubeInfo straightInfo = MakeStraightInfoFromBentTube(bendedTube);
+            if (straightInfo == null)
+                return null;
             TubeData tubeData = straightInfo.TubeData;
             if (toLocal)
             {
