@@ -15,6 +15,8 @@ namespace SOLSAREL.Models
         private double spacing;
         private double rawLengthNewTube;
         NestTube currentNestTube;
+        private int currentRawIndex = -1;
+        private double currentRawLength;
 
         public NestGeneration Generation { get; private set; }
 
@@ -55,6 +57,12 @@ namespace SOLSAREL.Models
                 if (!addPositioned)
                 {
                     var item = nestItems.First();
+                    if (currentNestTube.LastTube == null)
+                    {
+                        Generation.NestItems.Remove(currentNestTube);
+                        if (currentRawIndex >= 0)
+                            rawLengths.Insert(currentRawIndex, currentRawLength);
+                    }
                     // The new bar takes the first stock length that is at least the item length,
                     // or the default new length; the result is never shorter than the item.
                     MakeNewCurrentTube(item.Length);
@@ -115,7 +123,7 @@ namespace SOLSAREL.Models
 
             // Adds the spacing plus the last step back, to keep a gap to the closest position that
             // did not overlap.
-            rotatedItem.SetPostion(rotatedItem.Position + spacing + spacingInMm);
+            rotatedItem.SetPostion(nestLength + (spacing == 0 ? 5 : spacing) + spacingInMm);
             return rotatedItem;
         }
 
@@ -131,6 +139,7 @@ namespace SOLSAREL.Models
         private void MakeNewCurrentTube(double requiredLength = 0)
         {
             double rawLength = rawLengthNewTube;
+            currentRawIndex = -1;
             if(rawLengths.Count > 0)
             {
                 foreach(var len in rawLengths.ToList())
@@ -140,6 +149,8 @@ namespace SOLSAREL.Models
                     if(len >= requiredLength)
                     {
                         rawLength = len;
+                        currentRawIndex = rawLengths.IndexOf(len);
+                        currentRawLength = len;
                         rawLengths.Remove(len);
                         break;
                     }
