@@ -10,7 +10,7 @@ namespace SOLSAREL.Models
     /// </summary>
     public class NestOptions : JD2Node
     {
-        public BoolYesNo UseHoles { get; set; }
+        public BoolYesNo UseHoles { get; set; } = BoolYesNo.Yes;
 
         /// <summary>
         /// Only the base node data is archived here, so none of the properties below are stored by
