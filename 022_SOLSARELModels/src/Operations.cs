@@ -29,7 +29,7 @@ namespace SOLSAREL.Models
             int order = 0;
             foreach(var op in this.EnabledOperations())
             {
-                if(op.Tool.ToolType == toolType)
+                if(op.Tool?.ToolType == toolType)
                 {
                     return order;
                 }
