@@ -240,6 +240,8 @@ namespace SOLSAREL.Models
         /// </summary>
         private void MakeStartPointAndLeadsForOpenWire(List<PathPoint> pathPoints)
         {
+            if (pathPoints.Count < 2)
+                return;
             var overlap = 0.2;
             var item = pathPoints[0];
             var next = pathPoints[1];
@@ -247,10 +249,10 @@ namespace SOLSAREL.Models
 
             var dir = item.Point.Direction(next.Point);
             var startOffset = input.StartOffset;
-            // The 2D/3D round-trip can return null here, and the next line would then fail on
-            // item.Point.
-            item = MakePathPoint(item.Point.Translated(dir.ToVec(overlap)));
-            pathPoints[0] = MakePathPoint(item.Point.Translated(dir.ToVec(startOffset)));
+            // The 2D/3D round-trip can return null here, and the point is then kept where it
+            // was.
+            item = MakePathPoint(item.Point.Translated(dir.ToVec(overlap))) ?? item;
+            pathPoints[0] = MakePathPoint(item.Point.Translated(dir.ToVec(startOffset))) ?? item;
 
             if (!input.LeadInLength.IsZero())
             {
@@ -287,10 +289,10 @@ namespace SOLSAREL.Models
             // end offset pull the last point inward for positive values.
             dir = item.Point.Direction(next.Point);
             var endOffset = input.EndOffset;
-            item = MakePathPoint(item.Point.Translated(dir.ToVec(overlap)));
+            item = MakePathPoint(item.Point.Translated(dir.ToVec(overlap))) ?? item;
             pathPoints[pathPoints.Count - 1] = item;
 
-            pathPoints[pathPoints.Count - 1] = MakePathPoint(item.Point.Translated(dir.ToVec(endOffset)));
+            pathPoints[pathPoints.Count - 1] = MakePathPoint(item.Point.Translated(dir.ToVec(endOffset))) ?? item;
 
             if (!input.LeadOutLength.IsZero())
             {
@@ -371,7 +373,7 @@ namespace SOLSAREL.Models
                     var bb = new BoundsXYZ(pathPoints.ConvertAll(pp => pp.Point));
                     var p = bb.MidPoint();
                     var pathPoint2D = calculator.To2D(p);
-                    leadOutAndOvercut.LeadIn = MakePathPoint(pathPoint2D);
+                    leadOutAndOvercut.LeadIn = MakePathPoint(pathPoint2D) ?? leadOutAndOvercut.LeadIn;
                 }
 
                 leadOutAndOvercut.LeadIn.MotionType = MotionType.LeadIn;
@@ -696,7 +698,7 @@ namespace SOLSAREL.Models
             var pLeadOut = mid.Point.Translated(vec);
             var p2d = calculator.To2D(pLeadOut);
             var sc = calculator.To3D(p2d);
-            return MakePathPoint(sc);
+            return sc != null ? MakePathPoint(sc) : null;
         }
 
 
