@@ -19,12 +19,12 @@ namespace SOLSAREL.Models
         {
             var plist = points.ToList();
             OCgp_Dir axisDir = null;
-            for (int i = 0; i < plist.Count - 2; i++)
+            for (int i = 0; i < plist.Count - 1; i++)
             {
                 var d1 = plist[i].Side.Normal;
                 var d2 = plist[i + 1].Side.Normal;
                 // Side normals that differ by more than 1e-2 give an axis candidate from their
-                // cross product. With fewer than three points nothing is compared, so the result
+                // cross product. With fewer than two points nothing is compared, so the result
                 // is null.
                 if (!d1.IsEqual(d2, 1e-2))
                 {
