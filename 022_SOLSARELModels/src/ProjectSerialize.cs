@@ -134,8 +134,15 @@ namespace SOLSAREL.Models
             {
                 result = LoadFromArchive(id, archive);
                 // LoadFromArchive catches its own errors, so an error result has no Project and
-                // this line then throws a NullReferenceException, caught by Load.
-                result.Project.Name = System.IO.Path.GetFileName(filename);
+                // is logged and returned as it is.
+                if (result.HasError())
+                {
+                    Log.Error(result.Error);
+                }
+                else
+                {
+                    result.Project.Name = System.IO.Path.GetFileName(filename);
+                }
             }
             finally
             {
