@@ -246,7 +246,7 @@ namespace SharpNest
                 if (keyPair != null)
                 {
                     var pairKey = PlacementWorker.stringify(keyPair.key);
-                    if (keyPair.nfPolygons.Count > 0 && keyPair.nfPolygons.First() != null)
+                    if (keyPair.nfPolygons != null && keyPair.nfPolygons.Count > 0 && keyPair.nfPolygons.First() != null)
                     {
                         nfpCache[pairKey] = keyPair.nfPolygons;
                     }
