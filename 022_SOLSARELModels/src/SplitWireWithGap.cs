@@ -258,6 +258,7 @@ namespace SOLSAREL.Models
                             break;
                         }
                         result.Remove(edge);
+                        if (gap.EqualValue(end)) break;
                         // Assumes parameter is proportional to length. For example, an edge of
                         // length 10 over [0,20] trimmed by 3 from start 0 gives par = 6.
                         var par = f + (gap - start) / elen * (l - f);
@@ -298,7 +299,7 @@ namespace SOLSAREL.Models
 
             var par = pointOnWire.ParamOnEdge;
             // An empty half is skipped when the parameter coincides with an end. This uses the
-            // curve's own parameter range and ignores edge orientation.
+            // curve's own parameter range; halves of a reversed edge are reoriented below.
             if (!startp.EqualValue(par))
             {
                 e1 = new OCBRepBuilderAPI_MakeEdge(curve, startp, par).Edge();
@@ -307,6 +308,14 @@ namespace SOLSAREL.Models
             if (!endp.EqualValue(par))
             {
                 e2 = new OCBRepBuilderAPI_MakeEdge(curve, par, endp).Edge();
+            }
+            if (edge.Orientation() == OCTopAbs_Orientation.TopAbs_REVERSED)
+            {
+                if (e1 != null) e1.Reverse();
+                if (e2 != null) e2.Reverse();
+                var t = e1;
+                e1 = e2;
+                e2 = t;
             }
             return new Tuple<OCTopoDS_Edge, OCTopoDS_Edge>(e1, e2);
 
