@@ -469,6 +469,11 @@ namespace VelviZa.Unbending
                 }
                 else
                 {
+                    step.Compound = OCCBuilder.MakeCompound();
+                    foreach (var p in step.Parts)
+                    {
+                        OCCBuilder.Add(step.Compound, p.PartShape);
+                    }
                     result.Add(step, bend);
                 }
             }
