@@ -147,6 +147,7 @@ namespace VelviZa.Unbending
                             // Overwrites the frame set above. It places the label above the bend
                             // point along Z, centered vertically on blockRingY.
                             lcs = new OCgp_Ax2(startPoint.Translated(OCgp.DZ().ToVec(blockRingY + 0.5 * blockHeight)), OCgp.DY().Reversed(), OCgp.DX());
+                            TextureLabel.AddTextureLabel(block, node, lcs, blockRingY, maxWidth, blockHeight, 3, colorBackground, Color.Black, Color.Black);
                             var ax2 = new OCgp_Ax2(origin, OCgp.DX(), OCgp.DY());
 
                             var leadIn = BendSectioMaker.MakeLeadInShape(ax2, tubePart);
