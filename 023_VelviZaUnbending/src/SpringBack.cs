@@ -87,7 +87,7 @@ namespace VelviZa.Unbending
             var AB0C = Math.PI - afi1 - alpha1;
 
             // Half the CLR is used as the arc radius here.
-            var l = ((2 * Math.PI * ocArc1) / AB0C) + bc1;
+            var l = (ocArc1 * AB0C) + bc1;
 
             // With the sample values, ac = sqrt(250^2 - 150^2) = 200, so alpha = atan(200/150),
             // about 0.927 rad.
