@@ -128,6 +128,7 @@ public class JD2PostRunner : IJD2PostRunner
 		}
 		else
 		{
+			Tube = null;
 			XAxis = OCgp.DY();
 			ToolAxis = OCgp.DZ();
 		}
