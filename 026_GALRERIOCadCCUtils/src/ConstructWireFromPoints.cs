@@ -208,7 +208,7 @@ namespace GALRERIO.Cad.CCUtils
                 if (curve != null)
                 {
                     OCBRepBuilderAPI_MakeEdge me;
-                    if (IsClosed())
+                    if (IsClosed() && IsCircular())
                     {
                         me = new OCBRepBuilderAPI_MakeEdge(curve);
                     }
