@@ -256,10 +256,10 @@ namespace GALRERIO.Cad.CCUtils
                     {
                         OCgp_Pnt pnt0 = line.Value(p1);
                         OCgp_Pnt pnt1 = line.Value(p2);
-                        // The number of points is the length divided by the maximum length,
-                        // rounded to the nearest integer. For example, length 10 with max 3 gives
-                        // (int)(3.33+0.5)=3 points.
-                        int count = (int)(pnt0.Distance(pnt1) / maxLengthLineLength + 0.5);
+                        // The number of segments is the length divided by the maximum length,
+                        // rounded up, and there is one more point than segments. For example,
+                        // length 10 with max 3 gives 4 segments and 5 points.
+                        int count = (int)System.Math.Ceiling(pnt0.Distance(pnt1) / maxLengthLineLength) + 1;
                         // At least two points are kept so both ends are always present and the
                         // divisor below is never zero.
                         count = count < 2 ? 2 : count;
