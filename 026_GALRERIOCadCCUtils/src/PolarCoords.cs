@@ -46,7 +46,7 @@ namespace GALRERIO.Cad.CCUtils
             // 0.01), e.g. old pi and new -pi returns pi.
             if (oldAngleRad.EqualValue(newAngleRad, 0.01))
                 return oldAngleRad;
-            if((Math.Abs(newAngleRad - oldAngleRad) % (2*Math.PI)).IsZero(0.01))
+            if(Math.Abs(Math.IEEERemainder(newAngleRad - oldAngleRad, 2*Math.PI)).IsZero(0.01))
             {
                 return oldAngleRad;
             }else
