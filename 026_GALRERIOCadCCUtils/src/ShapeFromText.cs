@@ -193,7 +193,7 @@ namespace GALRERIO.Cad.CCUtils
         /// </summary>
         private class PathShape
         {
-            private List<SubShape> _subShapes;
+            private List<SubShape> _subShapes = new();
 
             public PathShape(GraphicsPath path, bool singleLine)
             {
