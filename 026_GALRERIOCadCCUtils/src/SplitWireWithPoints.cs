@@ -42,6 +42,7 @@ namespace GALRERIO.Cad.CCUtils
 
             this.wire = wire;
             adWire = new OCBRepAdaptor_CompCurve(wire, true);
+            extreme = new ExtremeOnWire(adWire);
             var pts = new List<PointOnWire>();
             foreach (var item in points)
             {
@@ -81,9 +82,8 @@ namespace GALRERIO.Cad.CCUtils
                 if (r.NewEdge1 != null)
                     edges.Insert(index, r.NewEdge1);
                 edges.Remove(edge);
-                // index + 1 is the position of NewEdge2 only when NewEdge1 exists; if it is null
-                // the rotation starts one edge later.
-                SetStartIndex(edges, index + 1);
+                // The rotation starts at NewEdge2, which follows NewEdge1 only when that exists.
+                SetStartIndex(edges, r.NewEdge1 != null ? index + 1 : index);
             }
 
             var wires = new List<OCTopoDS_Wire>();
