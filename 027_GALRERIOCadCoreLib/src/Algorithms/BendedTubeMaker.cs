@@ -52,6 +52,10 @@ namespace GALRERIO.Cad.CoreLib.Algorithms
                     // Each corner arc trims the preceding edge; its trimmed remainder NewEdgeB is
                     // carried forward as the edge for the next corner.
                     CornerParams corner = MakeCorner(prevEdge, edge, radius);
+                    if (corner == null)
+                    {
+                        return null;
+                    }
                     makeWire.Add(corner.NewEdgeA);
                     makeWire.Add(corner.CircleEdge);
                     // NewEdgeB is only assigned here and is not added to the wire until the loop
@@ -71,9 +75,9 @@ namespace GALRERIO.Cad.CoreLib.Algorithms
 
             if (firstEdge != null)
             {
-                // The profile is placed at the start of the path: the first trimmed edge when
-                // there were corners, otherwise the single segment.
-                line = firstEdge.Curve() as OCGeom_Line;
+                // The profile is placed at the start of the path, on the first straight segment
+                // running from the first point.
+                line = edges[0].Curve() as OCGeom_Line;
             }
 
             OCgp_Ax1 axis = line.Position();
