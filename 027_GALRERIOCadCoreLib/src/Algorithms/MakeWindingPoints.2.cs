@@ -76,7 +76,7 @@ namespace GALRERIO.Cad.CoreLib.Algorithms
                 windingCutPoint.CutPoint = cutpoint;
                 result.WindingCutPoints.Add(windingCutPoint);
 
-                prevPoint = p2d;
+                prevPoint = new OCgp_Pnt2d(p2d.X(), v);
                 // The raw V is stored, not the shifted one, so the seam test compares values that
                 // are both inside one period.
                 previousV = v;
