@@ -297,7 +297,7 @@ namespace GALRERIO.Cad.CoreLib.Algorithms
             double offset = 0.0;
 
             OCTopoDS_Shape cut1 = GetCuttingBox(boxSize, aidLocation, i1Dir, dz, offset, _input.MakePosAid, _input.PosAidSize, false, _input.PosAidShapeType);
-            OCTopoDS_Shape cut2 = GetCuttingBox(boxSize, aidLocation, i2Dir, dz, offset, _input.MakePosAid, _input.PosAidSize, false, _input.PosAidShapeType);
+            OCTopoDS_Shape cut2 = GetCuttingBox(boxSize, aidLocation, i2Dir, dz, offset, _input.MakePosAid, _input.PosAidSize, true, _input.PosAidShapeType);
 
             OCTopoDS_Shape cutShape1 = OCUtils.CutShape(i1.Shape, cut1);
             // When the cut fails, the shape from before is kept.
