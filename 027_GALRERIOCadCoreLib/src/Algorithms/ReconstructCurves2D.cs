@@ -122,7 +122,7 @@ namespace GALRERIO.Cad.CoreLib.Algorithms
                 else
                 {
                     // A new segment needs this point and the next one; with only one point left,
-                    // that point is skipped.
+                    // a line is drawn to that point.
                     if (i < windingCutPoints.Count - 1)
                     {
                         p1 = segment.P2;
@@ -144,6 +144,12 @@ namespace GALRERIO.Cad.CoreLib.Algorithms
                     }
                     else
                     {
+                        Segment2D lastSegment = MakeLineSegment(segment.P2, newPoint.P2d);
+                        if (lastSegment != null)
+                        {
+                            segment = lastSegment;
+                            result.Segments.Add(segment);
+                        }
                         i++;
                     }
                 }
