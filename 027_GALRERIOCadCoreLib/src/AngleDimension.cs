@@ -195,6 +195,7 @@ namespace GALRERIO.Cad.CoreLib
 
             OCBRepBuilderAPI_MakeEdge emk2 = new OCBRepBuilderAPI_MakeEdge(p2, org);
             OCTopoDS_Edge e2 = emk2.Edge();
+            aix = new OCAIS_AngleDimension(p1, org, p2);
 
             OCGeom_Plane cp = new OCGeom_Plane(org, dcross);
             // Converts radians to degrees, for example pi/2 gives 90.
