@@ -135,7 +135,12 @@ namespace GALRERIO.Cad.CoreLib
                 profileFace = OCTopoDS.Face(wexp.Current());
             }
 
-            OCgp_Dir d1 = OCUtils.GetDir(ipint, p11);
+            // The profile faces along the arc tangent at p11, oriented like the tangent at the first end point.
+            OCgp_Dir d1 = updir.Crossed(OCUtils.GetDir(ip, p11));
+            if (updir.Crossed(OCUtils.GetDir(ip, Point(0))).Dot(OCUtils.GetDir(ipint, Point(0))) < 0)
+            {
+                d1 = d1.Reversed();
+            }
             OCgp_Dir d2 = OCUtils.GetDir(p22, ipint);
 
             OCgp_Trsf trsf = OCUtils.GetTransformation(
