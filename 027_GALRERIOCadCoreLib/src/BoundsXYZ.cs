@@ -103,12 +103,21 @@ namespace GALRERIO.Cad.CoreLib
         }
         public void Join(BoundsXYZ other)
         {
-            X.Join(other.X.Max);
-            X.Join(other.X.Min);
-            Y.Join(other.Y.Max);
-            Y.Join(other.Y.Min);
-            Z.Join(other.Z.Max);
-            Z.Join(other.Z.Min);
+            if (other.X.Min <= other.X.Max)
+            {
+                X.Join(other.X.Max);
+                X.Join(other.X.Min);
+            }
+            if (other.Y.Min <= other.Y.Max)
+            {
+                Y.Join(other.Y.Max);
+                Y.Join(other.Y.Min);
+            }
+            if (other.Z.Min <= other.Z.Max)
+            {
+                Z.Join(other.Z.Max);
+                Z.Join(other.Z.Min);
+            }
         }
         public OCgp_Pnt Min() => new OCgp_Pnt(X.Min, Y.Min, Z.Min);
         public OCgp_Pnt Max() => new OCgp_Pnt(X.Max, Y.Max, Z.Max);
