@@ -69,9 +69,9 @@ namespace GALRERIO.Cad.CoreLib
 
 
             //make closed wire
-            if (last.Location.Distance(first.Location) > 0.001)
+            if (start.Location.Distance(first.Location) > 0.001)
             {
-                var edge = MakeEdge(last, first);
+                var edge = MakeEdge(start, first);
                 result.CombinedEdges.Add(edge);
             }
 
