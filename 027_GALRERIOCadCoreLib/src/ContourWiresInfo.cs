@@ -187,11 +187,14 @@ namespace GALRERIO.Cad.CoreLib
             this.CombinedWire3D = TransformWire(this.CombinedWire3D, transForm);
             this.OuterWire3D = TransformWire(this.OuterWire3D, transForm);
             this.InnerWire3D = TransformWire(this.InnerWire3D, transForm);
+            this.LegacyNormalizedWire2D = TransformWire(this.LegacyNormalizedWire2D, transForm);
+            this.ExperimentalNormalizedWire2D = TransformWire(this.ExperimentalNormalizedWire2D, transForm);
 
             // Transform shapes
             this.SideFacesCompound = TransformShape(this.SideFacesCompound, transForm)?.AsCompound();
             this.OuterShell = TransformShape(this.OuterShell, transForm);
             this.InnerShell = TransformShape(this.InnerShell, transForm);
+            this.TubeShape = TransformShape(this.TubeShape, transForm);
             this.OriginalWire = TransformWire(this.OriginalWire, transForm);
 
             // Transform points
