@@ -2,6 +2,7 @@ using BELTETRA.OCDotNet;
 using GALRERIO.Cad.CCUtils;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -1213,10 +1214,10 @@ namespace GALRERIO.Cad.CoreLib.DSTV
 
             double result;
 
-            // double.TryParse uses the current culture here, so on a system where the comma is the
-            // decimal separator a value such as "12.5" may parse differently. The token itself is
+            // double.TryParse uses the invariant culture here, so the point is always read as the
+            // decimal separator. The token itself is
             // built only from digits, one point and a leading sign.
-            if (!string.IsNullOrEmpty(number) && double.TryParse(number, out result))
+            if (!string.IsNullOrEmpty(number) && double.TryParse(number, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
             {
                 return new DSTVBlockParsingResult<double>
                 {
@@ -1370,14 +1371,14 @@ namespace GALRERIO.Cad.CoreLib.DSTV
             string dstvLine = GetNextNormalizedBlockContentsFromLine(dstvFile, parserState);
             // A missing or unparsable header value quietly becomes 0.0, so header numbers carry no
             // error flag.
-            return GetBlockDouble(dstvLine, 0).ResultValue;
+            return GetBlockDouble(dstvLine ?? string.Empty, 0).ResultValue;
         }
 
         private int GetIntFromEntireLine(DSTVFile dstvFile, DSTVParserState parserState)
         {
             string dstvLine = GetNextNormalizedBlockContentsFromLine(dstvFile, parserState);
             // A missing or unparsable quantity quietly becomes 0.
-            return GetBlockInt(dstvLine, 0).ResultValue;
+            return GetBlockInt(dstvLine ?? string.Empty, 0).ResultValue;
         }
     }
 }
