@@ -199,8 +199,12 @@ namespace GALRERIO.Cad.CoreLib
 							txt = string.Format("{0:F}", len);
 						}
 						OCgp_Dir e3 = up;
-						// A third point 10 units along up from p1 fixes the plane the dimension is
-						// drawn in, so p1, p2 and up must not be collinear.
+						if (OCUtils.IsParallel(up, OCUtils.GetDir(p1,p2)))
+						{
+							e3 = dir;
+						}
+						// A third point 10 units from p1 fixes the plane the dimension is drawn in;
+						// dir replaces up when p1-p2 runs along up, so the three points are not collinear.
 						OCgp_Pnt newpos = OCUtils.MovePoint(p1,e3,10);
 						OCGC_MakePlane aMakePlane = new OCGC_MakePlane(p1, p2, newpos);
 						result = new OCAIS_LengthDimension(OCUtils.MakeEdge(p1,p2), aMakePlane.Value().Pln());
@@ -238,8 +242,12 @@ namespace GALRERIO.Cad.CoreLib
 				OCgp_Ax1 ax1 = new OCgp_Ax1(dimension.FirstPoint,dimension.Direction);
 				dir = dimension.Up.Rotated(ax1,rad);
 			}
-			// CreateDimension may return null, which the next line does not check.
+			// CreateDimension may return null, which is passed on to the caller.
 			OCAIS_LengthDimension ais = CreateDimension(dimension.FirstPoint,dimension.LastPoint,dimension._offset,dimension.Text,dir,dimension.Direction);
+			if (ais == null)
+			{
+				return null;
+			}
 			ais.SetSelectionMode(0);
 			Color c;
 			c = dimension.Color;
