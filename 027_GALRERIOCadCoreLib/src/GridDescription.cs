@@ -153,6 +153,7 @@ namespace GALRERIO.Cad.CoreLib
             _RotationX = 0;
             _RotationY = 0;
             _RotationZ = 0;
+            cash.Clear();
 
             RaisePropertyChanged("");
         }
@@ -164,6 +165,7 @@ namespace GALRERIO.Cad.CoreLib
             _RotationY = 0;
             _RotationZ = 0;
             _Offset = 0;
+            cash.Clear();
 
             RaisePropertyChanged("");
         }
