@@ -690,6 +690,10 @@ namespace GALRERIO.Cad.CoreLib.Groups
             {
                 if (group.Count == 0)
                 {
+                    if (ReferenceEquals(group, _activeGroup))
+                    {
+                        _activeGroup = null;
+                    }
                     RemoveGroup(group);
                 }
             }
