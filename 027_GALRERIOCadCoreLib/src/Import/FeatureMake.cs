@@ -156,7 +156,7 @@ namespace GALRERIO.Cad.CoreLib.Import
 		/// </summary>
 		public static Tube MakeTube(FeatureCandidate s)
 		{
-			var profile = MakeProfile(s);
+			var profile = s.MaterialDescription != null ? MakeMaterialProfile(s, s.MaterialDescription) : MakeProfile(s);
 
 			if (profile == null)
 				return null;
