@@ -228,7 +228,7 @@ namespace GALRERIO.Cad.CoreLib.Import
               okOk = BoundingBoxOK(shape, ax1, p);
             }
             if (okOk)
-              SetResultOK(shape, result, ax, xmin, xmax, locationResult, points, f, p);
+              SetResultOK(shape, result, ax1, xmin, xmax, locationResult, points, f, p);
           }
         }
       }
