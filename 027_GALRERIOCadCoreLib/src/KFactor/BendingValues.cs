@@ -51,9 +51,9 @@ namespace GALRERIO.Cad.CoreLib.KFactor
                 }
                 else
                 {
-                    if (OnlyAllowedValues2(se))
+                    double cDouble;
+                    if (OnlyAllowedValues2(se) && double.TryParse(se, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.GetCultureInfo("en-US"), out cDouble))
                     {
-                        var cDouble = System.Convert.ToDouble(se, CultureInfo.GetCultureInfo("en-US"));
                         Values.Add(cDouble);
                     }
                 }
