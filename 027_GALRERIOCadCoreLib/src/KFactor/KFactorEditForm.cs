@@ -208,7 +208,7 @@ namespace GALRERIO.Cad.CoreLib.KFactor
                 if (_currentTable != value)
                 {
                     _currentTable = value;
-                    Table = _currentTable.Table;
+                    Table = _currentTable != null ? _currentTable.Table : null;
                     
                     UpdateFields();
 
@@ -518,7 +518,7 @@ namespace GALRERIO.Cad.CoreLib.KFactor
             contextMenuStripCopy.Items[0].Text = TR.Translate("Copy row(s)");
             contextMenuStripCopy.Items[1].Text = TR.Translate("Paste row(s)");
             contextMenuStripCopy.Items[1].Enabled = false;
-            if (copySelection.Count > 0 && CurrentTable != KFactorTables.Instance.FirstTable)
+            if (CanBeModified && copySelection.Count > 0 && CurrentTable != KFactorTables.Instance.FirstTable)
             {
                 contextMenuStripCopy.Items[1].Enabled = true;
             }
@@ -565,6 +565,13 @@ namespace GALRERIO.Cad.CoreLib.KFactor
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                KFactorTables.Instance.OnItemAdded -= new ModelItemEventHandler(Instance_OnItemAdded);
+                KFactorTables.Instance.OnItemRemoved -= new ModelItemEventHandler(Instance_OnItemRemoved);
+                KFactorTables.Instance.Changed -= new ModelItemEventHandler(Instance_Changed);
+                KFactorTables.Instance.ChildChanged -= new ModelItemEventHandler(Instance_ChildChanged);
             }
             base.Dispose(disposing);
         }
