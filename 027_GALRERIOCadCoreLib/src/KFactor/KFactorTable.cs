@@ -62,6 +62,7 @@ namespace GALRERIO.Cad.CoreLib.KFactor
             Table = new DataTable();
             TableName = "Table name";
             Table.RowChanged += Table_RowChanged;
+            Table.RowDeleted += Table_RowDeleted;
             // These are text columns so a cell can hold ranges and lists in the BendingValues
             // syntax. Only KFactor is numeric.
             Table.Columns.Add(fieldThickness, typeof(string));
