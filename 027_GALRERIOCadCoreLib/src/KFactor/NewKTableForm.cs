@@ -142,7 +142,16 @@ namespace GALRERIO.Cad.CoreLib.KFactor
             }
 
             // Get the files name
-            Image img = new Bitmap(dlg.FileName);
+            Image img;
+            try
+            {
+                img = new Bitmap(dlg.FileName);
+            }
+            catch (ArgumentException ex)
+            {
+                MessageBox.Show(ex.Message);
+                return;
+            }
             pictureBoxTableIcon.Image = img;
         }
 
