@@ -106,7 +106,7 @@ namespace GALRERIO.Cad.CoreLib
             facesToRemove.Append(theFaceToRemove);
             // The negative offset hollows the solid inward with walls myThickness / 50 thick,
             // which is 0.6 for thickness 30. The removed neck face becomes the opening.
-            myBody = new OCBRepOffsetAPI_MakeThickSolid(myBody, facesToRemove, -myThickness / 50, 0, OCBRepOffset_Mode.BRepOffset_Pipe, false, false, OCGeomAbs_JoinType.GeomAbs_Intersection).Shape();
+            myBody = new OCBRepOffsetAPI_MakeThickSolid(myBody, facesToRemove, -myThickness / 50, 1.0e-3, OCBRepOffset_Mode.BRepOffset_Pipe, false, false, OCGeomAbs_JoinType.GeomAbs_Intersection).Shape();
 
 
             OCgp_Ax3 cylAx3 = new OCgp_Ax3(neckAx2);
