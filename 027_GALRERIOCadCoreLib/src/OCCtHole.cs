@@ -105,7 +105,7 @@ namespace GALRERIO.Cad.CoreLib
         /// <summary>
         /// Two lines count as slot sides when they are parallel within 0.1, one end of e1 projects
         /// inside e2's range, and their gap is nonzero. Two circles count when their centres match;
-        /// dist is then the difference of the radii and is negative when c1 is the smaller one.
+        /// dist is then the absolute difference of the radii.
         /// </summary>
         public static bool AreSlotEdges(OCTopoDS_Edge e1, OCTopoDS_Edge e2, out double dist)
         {
@@ -135,7 +135,7 @@ namespace GALRERIO.Cad.CoreLib
                 var l2 = (c2 as OCGeom_Circle);
 
                 if (OCUtils.EqualPoint(l1.Position().Location(), l2.Position().Location())) {
-                    dist = l1.Radius() - l2.Radius();
+                    dist = Math.Abs(l1.Radius() - l2.Radius());
                     return !OCUtils.IsZero(dist);
                 }
             }
