@@ -84,7 +84,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
             {
                 // When ordered flat and an unfolded shape exists, the unfolded shape is displayed
                 // instead of the bent one.
-                if (OrderAsFlatPlate && UnBendedShape != null)
+                if (OrderAsFlatPlate && UnfoldResult != null && UnBendedShape != null)
                 {
                     return UnBendedShape;
                 }
