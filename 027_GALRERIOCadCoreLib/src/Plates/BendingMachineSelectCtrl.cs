@@ -73,10 +73,14 @@ namespace GALRERIO.Cad.CoreLib.Plates
         private void buttonEdit_Click(object sender, EventArgs e)
         {
             bool returnapply = true;
+            var selected = this.comboBoxMachines.SelectedItem;
             KFactorEditForm.ShowTableEditDialog(this.comboBoxMachines.SelectedItem as KFactorTable, returnapply);
-            // Rebuilds so edited tables appear; the selection returns to the first table without
+            // Rebuilds so edited tables appear; the previous selection is restored without
             // touching the plates.
             UpdateComboBox();
+            ++_update;
+            comboBoxMachines.SelectedItem = selected;
+            --_update;
         }
     }
 }
