@@ -169,7 +169,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
             {
                 var oldShape = set[ix];
                 var oldLoc = oldShape.Location();
-                oldLoc = location.Divided(oldLoc);
+                oldLoc = location.Multiplied(oldLoc);
                 var newShape = oldShape.Located(oldLoc);
                 set.Set(ix, newShape);
             }
