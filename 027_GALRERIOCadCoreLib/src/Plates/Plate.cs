@@ -1661,7 +1661,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
 			// With no open holes the existing open wires are kept. Otherwise both sides are
 			// emptied first, so repeated calls do not add wires twice. Pierced open holes match
 			// none of the branches and add nothing.
-			if (this.Holes.OpenHoles().FirstOrDefault() == null)
+			if (this.Holes == null || this.Holes.OpenHoles().FirstOrDefault() == null)
 				return;
 
 			// eerst weer leeg maken
