@@ -150,7 +150,8 @@ namespace GALRERIO.Cad.CoreLib.Plates
                 
                 // The largest cylinder angle is compared with 145 degrees plus a 0.01 radian
                 // margin; reaching that value counts as too sharp.
-                double minAngle = shapeInfo.GetCylindricalWithMaxAngle().GetAngle();
+                var maxAngleFace = shapeInfo.GetCylindricalWithMaxAngle();
+                double minAngle = maxAngleFace != null ? maxAngleFace.GetAngle() : 0.0d;
                 double maxAngle = 145 / 180.0d * Math.PI;
                 if (minAngle >= (maxAngle + 0.01))
                 {
