@@ -418,6 +418,13 @@ namespace GALRERIO.Cad.CoreLib.Plates
                 {
                     return true;
                 }
+
+                OCgp_Pnt p1 = e2.FirstVertex().ToPoint();
+                OCgp_Pnt p2 = e2.LastVertex().ToPoint();
+                if (PointOnEdge(e1, new OCgp_Pnt((p1.X() + p2.X()) / 2, (p1.Y() + p2.Y()) / 2, (p1.Z() + p2.Z()) / 2)))
+                {
+                    return true;
+                }
             }
 
             return false;
