@@ -240,8 +240,9 @@ namespace GALRERIO.Cad.CoreLib.Plates
             if ( File.Exists(xmlFile) ) File.Delete(xmlFile);
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(@"<PlateMaterial></PlateMaterial>");
-            // Any exception while building the elements is swallowed, and finally still saves, so
-            // the file may be left with only part of its elements.
+            // Any exception while building the elements is passed on, and the file is only saved
+            // when all elements were written.
+            bool completed = false;
             try
             {
                 WriteNameValue(doc, "PlateType", type.ToString());
@@ -255,11 +256,12 @@ namespace GALRERIO.Cad.CoreLib.Plates
                 WriteNameValue(doc, "Foilcoated", this.Foilcoated.ToString());
                 WriteNameValue(doc, "GrindingDirection", grindDirection);
                 WriteNameValue(doc, "Amount", this.Amount.ToString());
+                completed = true;
             }
-            catch {}
+            catch { throw; }
             finally
             {
-                doc.Save(xmlFile);
+                if ( completed ) doc.Save(xmlFile);
             }
         }
 
