@@ -202,7 +202,7 @@ namespace GALRERIO.Cad.CoreLib.PosHelpers
         {
             // Hook helpers keep one width; this may be because their shapes come from the shared
             // hook cache.
-            if ((config.PosHelperWidthType == PosHelperWidthType.AllSameWidth) && (this.PosHelperType != PosHelperShapeType.HookShape))
+            if ((config.PosHelperWidthType != PosHelperWidthType.AllSameWidth) && (this.PosHelperType != PosHelperShapeType.HookShape))
             {
                 this.AdjustPoshelpersWidth(helpers);
             }
