@@ -857,7 +857,12 @@ namespace GALRERIO.Cad.CoreLib
         public static Project LoadProject(string fileName)
         {
             Project project = new Project();
-            project.Load(fileName);
+            if (!project.Load(fileName))
+            {
+                project.Dispose();
+                return null;
+            }
+
             return project;
         }
 
