@@ -579,13 +579,12 @@ namespace GALRERIO.Cad.CoreLib
         }      
 
         /// <summary>
-        /// The new ShapeInfo keeps the original untransformed Shape, so Shape and Faces no longer
-        /// agree unless the caller resets it.
+        /// The new ShapeInfo builds its Shape from the transformed faces when first read.
         /// </summary>
         public ShapeInfo TransFormed(OCgp_Trsf tr)
         {
             return Faces == null ? null :
-                new ShapeInfo(FaceInfo.TransFormed(Faces, tr)) { Shape = this.Shape };
+                new ShapeInfo(FaceInfo.TransFormed(Faces, tr));
 
         }
 
