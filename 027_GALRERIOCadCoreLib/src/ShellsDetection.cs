@@ -179,7 +179,7 @@ namespace GALRERIO.Cad.CoreLib
                 return false;
             }
 
-            if (planeF2.Cylindrical.Axis().Direction().IsParallel(planeF2.Cylindrical.Axis().Direction(), 0.01))
+            if (!planeF1.Cylindrical.Axis().Direction().IsParallel(planeF2.Cylindrical.Axis().Direction(), 0.01))
             {
                 return false;
             }
