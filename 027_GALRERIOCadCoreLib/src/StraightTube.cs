@@ -455,8 +455,11 @@ namespace GALRERIO.Cad.CoreLib
             string materialID;
             file.LoadFromArchive(out materialID);
             var profile = Project.GetProfileByMaterialID(materialID);
-            Profile = profile.Profile;
-            MaterialDescription = profile.MaterialDescription;
+            if (profile != null)
+            {
+                Profile = profile.Profile;
+                MaterialDescription = profile.MaterialDescription;
+            }
             OCgp_Pnt p1 = new OCgp_Pnt(OCSerialize.LoadPointFromArchive(file));
             OCgp_Pnt p2 = new OCgp_Pnt(OCSerialize.LoadPointFromArchive(file));
             var d = OCUtils.GetDir(p1, p2);
@@ -476,7 +479,7 @@ namespace GALRERIO.Cad.CoreLib
                 var v = d.Crossed(up);
                 // In the older schema the axis is built from only a location and a direction, so
                 // its X direction is picked by the library.
-                axis = new OCgp_Ax3(p1, v);
+                axis = new OCgp_Ax3(p1, d);
             }
 
             file.Close();
