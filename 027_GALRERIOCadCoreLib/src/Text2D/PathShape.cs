@@ -98,6 +98,10 @@ namespace GALRERIO.Cad.CoreLib.Text2D
         /// </summary>
         public OCTopoDS_Shape CombinedShape()
         {
+            if (!this.HasSubShapes())
+            {
+                return null;
+            }
             OCTopoDS_Shape left = null;
             foreach (SubShape shape2 in this.NonContainedShapes)
             {
