@@ -774,6 +774,7 @@ namespace GALRERIO.Cad.CoreLib
             this._tubeExtreme = null;
             this._fransformationToLocal = null;
             this._transFormationXY = null;
+            this._InverseTransFormationXY = null;
             this._fittingBox = null;
         }
 
