@@ -139,7 +139,10 @@ namespace GALRERIO.Cad.CoreLib
 			List<Tube> crossingTubes = new List<Tube>();
 			foreach (Tube selectedTube in selectedTubes)
 			{
-				FindConnectedTubesCrossing(selectedTube, nonSelectedTubes, crossingTubes);
+				if (selectedTube is StraightTube)
+				{
+					FindConnectedTubesCrossing(selectedTube, nonSelectedTubes, crossingTubes);
+				}
 			}
 			return crossingTubes.ToArray();
 		}
@@ -149,7 +152,8 @@ namespace GALRERIO.Cad.CoreLib
 			List<Tube> hits = new List<Tube>();
 			// Adding the base tube first keeps the recursion from revisiting it, which ends the
 			// recursion once no new tubes are found.
-			result.Add(baseTube);
+			if (!result.Contains(baseTube))
+				result.Add(baseTube);
 			foreach (Tube other in others)
 			{
 				// The base tube is cast to StraightTube; a non-straight selected tube makes the
