@@ -375,6 +375,8 @@ namespace GALRERIO.Cad.CoreLib
 
             _xmax = double.NaN;
             _xmin = double.NaN;
+            if (points == null)
+                return;
             foreach (var p in points)
             {
                 var distance = OCUtils.SignedDistance(p, plane);
