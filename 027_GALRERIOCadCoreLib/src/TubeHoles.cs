@@ -534,7 +534,7 @@ namespace GALRERIO.Cad.CoreLib
                     start.HoleType = HoleType.StartContour;
                     _items.Remove(start);
                 }
-                if (end != null)
+                if (end != null && end != start)
                 {
                     end.HoleType = HoleType.EndContour;
                     _items.Remove(end);
@@ -556,7 +556,10 @@ namespace GALRERIO.Cad.CoreLib
                     item.HoleType = HoleType.Hole;
                     newList.Add(item);
                 }
-                newList.Add(end);
+                if (end != start)
+                {
+                    newList.Add(end);
+                }
                 _items = newList;
             }
             TubeHoles.GCCollect();
