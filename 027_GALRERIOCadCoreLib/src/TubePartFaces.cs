@@ -239,7 +239,7 @@ namespace GALRERIO.Cad.CoreLib
         {
             get
             {
-                if (AllSameRadius())
+                if (this.Count > 0 && AllSameRadius())
                 {
                     return Keys.First().TubeRadius;
                 }
