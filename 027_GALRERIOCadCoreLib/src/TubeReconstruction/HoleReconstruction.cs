@@ -579,9 +579,9 @@ namespace GALRERIO.Cad.CoreLib.TubeReconstruction
             //make sure the wire with the smaller parameter is the first wire,
             //so we can start slicing the tube at the first wire.
             var pStart1 = TubeReconstructionHelpers.GetFirstVertexOnWire(wires[0]);
-            // A negative tube parameter at the first wire means it lies before the origin, so the
+            // A positive tube parameter at the first wire means it lies past the origin, so the
             // wires are swapped and StartWire comes first along the axis.
-            if (tube.GetParam(pStart1) < 0) {
+            if (tube.GetParam(pStart1) > 0) {
                 TCUtils.Swap(ref Inner.StartWire, ref Inner.EndWire);
             }
             wires = OCUtils.GetClosedFreeBoudedWires(Outer.Shell, 1e-3);
@@ -591,7 +591,7 @@ namespace GALRERIO.Cad.CoreLib.TubeReconstruction
             //make sure the wire with the smaller parameter is the first wire,
             //so we can start slicing the tube at the first wire.
             var pStart2 = TubeReconstructionHelpers.GetFirstVertexOnWire(wires[0]);
-            if (tube.GetParam(pStart2) < 0) {
+            if (tube.GetParam(pStart2) > 0) {
                 TCUtils.Swap(ref Outer.StartWire, ref Outer.EndWire);
             }
         }
