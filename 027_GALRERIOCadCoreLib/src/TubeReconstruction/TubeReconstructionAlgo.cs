@@ -102,8 +102,8 @@ namespace GALRERIO.Cad.CoreLib.TubeReconstruction
 
         private bool SplitHoles(double deflection, double abscissa)
         {
-            // Never set to false, so SplitHoles always reports success; per-hole split failures
-            // surface later in AllHolesAreDone, which only runs when the debug shape is requested.
+            // Set to false when a hole's outer split fails; the remaining checks still run later
+            // in AllHolesAreDone, which only runs when the debug shape is requested.
             bool result = true;
             foreach (TubeHole hole in Tube.TubeHoles)
             {
@@ -112,7 +112,13 @@ namespace GALRERIO.Cad.CoreLib.TubeReconstruction
                 // The lookup helper also registers the reconstruction in HoleReconstructions, so
                 // only holes that are not Ignore get an entry. A TubeHole seen twice makes
                 // Dictionary.Add throw, which Build turns into a failure.
-                HoleReconstruction(hole, deflection, abscissa).Split(this);
+                HoleReconstruction hr = HoleReconstruction(hole, deflection, abscissa);
+                hr.Split(this);
+                if (!hr.Outer.SplitResult.IsDone)
+                {
+                    AppendFailureDescription(hr.Outer.SplitResult.FailureDescription);
+                    result = false;
+                }
                 // Collects garbage after each hole, presumably to free native geometry between
                 // heavy splits.
                 TubeHoles.GCCollect();
@@ -310,8 +316,8 @@ namespace GALRERIO.Cad.CoreLib.TubeReconstruction
             var algo = new TubeReconstructionAlgo(straightTube);
             var deflection= ReconstructionDeflection.Deflection(straightTube);
             var abscissa = ReconstructionDeflection.Abscissa(straightTube);
-            // Without the debug shape, IsDone reflects only the split pass, which always reports
-            // success unless an exception is thrown.
+            // Without the debug shape, IsDone reflects only the split pass, which reports
+            // failure when a hole's outer split fails or an exception is thrown.
             algo.Build(deflection, abscissa, false);
             if (algo.IsDone)
             {
