@@ -54,6 +54,10 @@ namespace GALRERIO.Cad.CoreLib.TubeReconstruction
             SplitResult result = new SplitResult();
             result.ShapeToSplit = shapeToSplit;
             result.SplitterShape = splitterShape;
+            if (shapeToSplit == null || splitterShape == null)
+            {
+                return result;
+            }
 
             OCBRepAlgo_Section section = new OCBRepAlgo_Section(shapeToSplit, splitterShape, false);
             
