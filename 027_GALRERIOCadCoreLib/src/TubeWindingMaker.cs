@@ -61,7 +61,7 @@ namespace GALRERIO.Cad.CoreLib
             var p2Ds = windingMaker3.To2D(p3Ds);
 
             // 把轮廓线压平到中间, 以便缠绕到正中间,不会跑偏
-            double xmid = 0.5 * tubeData.Point(0).Distance(tubeData.Point(1));
+            double xmid = x0 + 0.5 * tubeData.Point(0).Distance(tubeData.Point(1));
             p2Ds.ForEach(
                 pt =>
                 {
