@@ -299,9 +299,9 @@ namespace GALRERIO.Cad.CoreLib
             int index = first;
             for (int i = 0; i < points2D.Count; i++)
             {
-                // The wrap to 0 happens at the last index, not past it. With 4 points and a start
-                // of 1, the order is 1, 2, 0, 1.
-                if (index == points2D.Count - 1)
+                // The wrap to 0 happens past the last index. With 4 points and a start
+                // of 1, the order is 1, 2, 3, 0.
+                if (index == points2D.Count)
                 {
                     index = 0;
                 }
