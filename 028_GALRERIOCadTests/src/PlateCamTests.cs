@@ -211,9 +211,9 @@ public class PlateCamTests : CADTestBase
         List<PlateCamItem> ps = new() { p };
         OCTopoDS_Face f = PlateMaker.MakeBinFace(l, w);
         NestOptions opt = new();
-        // With the override off, the desired count of 4 is still expected to be placed, giving
+        // With the override on, the desired count of 4 applies to all plates and is placed, giving
         // four 100 x 100 parts on one 2000 x 1000 sheet.
-        opt.OverrideDesiredNumberForAll = BoolYesNo.No;
+        opt.OverrideDesiredNumberForAll = BoolYesNo.Yes;
         opt.DesiredNumberForAll = 4;
         // A one second time-out keeps the test short; the small parts are expected to fit well
         // within it.
