@@ -220,9 +220,9 @@ namespace GALRERIO.Cad.Tests
             Assert.IsNotNull(holes.EndContour);
             // A plain tube with no cuts has only its start and end contours, so two holes.
             Assert.AreEqual(holes.Count, 2);
-            // Exact equality with no tolerance, so any rounding in the wire length fails this
-            // assert.
-            Assert.AreEqual(holes.StartContour.OuterWire.LengthOfWire(), Math.PI * OD);
+            // Compared within the geometric confusion tolerance, so small rounding in the wire
+            // length is accepted.
+            Assert.AreEqual(holes.StartContour.OuterWire.LengthOfWire(), Math.PI * OD, OCPrecision.Confusion());
         }
     }
 }
