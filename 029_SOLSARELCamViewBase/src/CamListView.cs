@@ -21,6 +21,7 @@ namespace SOLSAREL.CamViewBase
             DrawColumnHeader += listView_DrawColumnHeader;
             // Only this handler is attached; listView_DrawItem is not subscribed.
             DrawItem += Test;
+            DrawSubItem += (s, e) => e.DrawDefault = e.ColumnIndex > 0;
         }
 
         private void Test(object sender, DrawListViewItemEventArgs e)
@@ -33,11 +34,11 @@ namespace SOLSAREL.CamViewBase
             {
                 if (e.Item.Checked)
                 {
-                    ControlPaint.DrawCheckBox(e.Graphics, x, e.Bounds.Top + 1, 15, 15, ButtonState.Checked | ButtonState.Flat);
+                    ControlPaint.DrawCheckBox(e.Graphics, e.Bounds.X + x, e.Bounds.Top + 1, 15, 15, ButtonState.Checked | ButtonState.Flat);
                 }
                 else
                 {
-                    ControlPaint.DrawCheckBox(e.Graphics, x, e.Bounds.Top + 1, 15, 15, ButtonState.Flat);
+                    ControlPaint.DrawCheckBox(e.Graphics, e.Bounds.X + x, e.Bounds.Top + 1, 15, 15, ButtonState.Flat);
                 }
                 // 23 pixels skips the 15-pixel check box and the gap after it.
                 x += 23;
