@@ -80,7 +80,7 @@ namespace SOLSAREL.CamViewBase {
 				if (Item.Offsets != null && Item.Offsets.OffsetWire3D != null) {
 					itemNode.AddWire(Item.Offsets.OffsetWire3D, Color.Cyan, 4.0);
 				}
-				if (this.ShowTextLabels) {
+				if (this.ShowTextLabels && Item.Path != null && Item.Path.Points != null && Item.Path.Points.Any()) {
 					// Labels start at 1, so the first contour in its list shows 1.
 					var idx = Item.IndexOfMe()+1;
 					var marker = new OCAIS_TextLabel();
