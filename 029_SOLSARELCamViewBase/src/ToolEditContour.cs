@@ -132,6 +132,7 @@ namespace SOLSAREL.CamViewBase
             #region "tab page advanced"
             var tabPageAdvanced = new TabPage("Advanced");
             tabPageAdvanced.ImageIndex = ImageIndices.Command;
+            tab.TabPages.Add(tabPageAdvanced);
             var builder3 = new UiVBuilder(tabPageAdvanced, AppContext.Images, 3, 5);
             builder3.AddSpace(3);
             //panel segmentation
@@ -356,12 +357,11 @@ namespace SOLSAREL.CamViewBase
                 }
                 int contourType = contourWires.ContourType;
                 WireOnTube wots = new WireOnTube(outWire3D, innerWire3D, contourType);
-                // The combined wires are written into the existing wire info, which the new item
-                // then takes over. The contour is rebuilt with fresh default parameters, so its
-                // earlier edits are not carried over.
-                TubeWindingMaker.MakeCombinedWires(wots, shellsDetection, parameters, surfaceCalculator);
+                // The combined wires come back as new wire info, which the new item takes over,
+                // so the old item keeps its own for undo. The contour is rebuilt with fresh default
+                // parameters, so its earlier edits are not carried over.
+                ContourWiresInfo newContourWires = TubeWindingMaker.MakeCombinedWires(wots, shellsDetection, parameters, surfaceCalculator);
 
-                ContourWiresInfo newContourWires = contourWires;
                 ContourItem newContourItem = new ContourItem(newContourWires);
                 newContourItem.LayerID = contourItem.LayerID;
                 contourCalculator.UpdateContour(newContourItem, new ContourParameters(), CamModel.Layers, CamModel.Operations);
