@@ -211,6 +211,8 @@ namespace SOLSAREL.CutAnimationView
         private Operation GetCurrentOperation()
         {
             var pResult = GetCurrentPathResult();
+            if (pResult == null)
+                return null;
             return CamTraject.Model.GetOperationForContour(pResult.Contour);
         }
 
@@ -441,6 +443,11 @@ namespace SOLSAREL.CutAnimationView
         {
             var path = GetCurrentPath();
             var operation = GetCurrentOperation();
+            if (path == null || operation == null)
+            {
+                infoText.Text = String.Empty;
+                return;
+            }
             var tool = operation.Tool;
 
             var pp = AllPoints[AnimationState.CurrentIndex];
