@@ -158,10 +158,18 @@ namespace ScriptIDE
         /// </summary>
         private void Executer_ScriptExecuteFinish(IGCodePostProcessor script, PostPResult result, PostStartInfo info)
         {
-            if (RunningJobs.ContainsKey(script))
+            bool found;
+            StartExecuteScripInfo startInfo;
+            lock (RunningJobs)
             {
-                var startInfo = RunningJobs[script];
-                RunningJobs.Remove(script);
+                found = RunningJobs.TryGetValue(script, out startInfo);
+                if (found)
+                {
+                    RunningJobs.Remove(script);
+                }
+            }
+            if (found)
+            {
                 // send to IDE that the script is finish
                 var finish = new ExecuteScriptFinishInfo
                 {
@@ -224,7 +232,11 @@ namespace ScriptIDE
 
         private IGCodePostProcessor FindProcesor(string scriptFile)
         {
-            var item = RunningJobs.Where(v => v.Value.ScriptFile == scriptFile).FirstOrDefault();
+            KeyValuePair<IGCodePostProcessor, StartExecuteScripInfo> item;
+            lock (RunningJobs)
+            {
+                item = RunningJobs.Where(v => v.Value.ScriptFile == scriptFile).FirstOrDefault();
+            }
             // With no match, FirstOrDefault yields a default pair whose Key is null.
             if (item.Key != null)
             {
@@ -255,14 +267,17 @@ namespace ScriptIDE
             {
                 RunningScripts = new List<ScriptInfo>()
             };
-            foreach(var job in RunningJobs.Values)
+            lock (RunningJobs)
             {
-                var script = new ScriptInfo
+                foreach(var job in RunningJobs.Values)
                 {
-                    AssemblyFile = job.AssemblyFile,
-                    ScriptFile = job.ScriptFile
-                };
-                respone.RunningScripts.Add(script);
+                    var script = new ScriptInfo
+                    {
+                        AssemblyFile = job.AssemblyFile,
+                        ScriptFile = job.ScriptFile
+                    };
+                    respone.RunningScripts.Add(script);
+                }
             }
             return respone;
 
@@ -272,7 +287,10 @@ namespace ScriptIDE
         {
             get
             {
-                return RunningJobs.Count > 0;
+                lock (RunningJobs)
+                {
+                    return RunningJobs.Count > 0;
+                }
             }
         }
 
@@ -290,7 +308,10 @@ namespace ScriptIDE
                 var pp = PostLibrary.MakePP(info.AssemblyFile);
                 // Registered before Start because the started and finish handlers run on the
                 // background task and look the job up here.
-                RunningJobs[pp] = info;
+                lock (RunningJobs)
+                {
+                    RunningJobs[pp] = info;
+                }
 
                 var sInfo = new PostStartInfo(postData, PostRunner);
 
