@@ -108,7 +108,7 @@ namespace ScriptIDE
             if (info == null)
                 return;
             var state = PostLibrary.Instance.GetSelectedPPState();
-            if (state != null)
+            if (state != null && state.CanExecute())
             {
                 isRunning = true;
                 ExecuteScript(state, info);
