@@ -195,6 +195,26 @@ namespace GALRERIO.Cad.Tests
         }
 
         /// <summary>
+        /// A post that compiles with only a warning (an unused variable) has no errors and can run.
+        /// </summary>
+        [TestMethod]
+        public void PostWithOnlyAWarningCanRun()
+        {
+            var file = PostLibrary.GetFullScripFilename("PostTests_Warning");
+            File.WriteAllText(file, GCodeTemplate.TemplateCode().Replace("WriteLine(\"M2 (Program end)\");", "int unused; WriteLine(\"M2 (Program end)\");"));
+            try
+            {
+                var result = new ScriptCompilerProvider().CompileScript(file);
+                Assert.AreEqual(0, result.Errors.Count, string.Join("; ", result.Errors.Select(e => e.Line + ": " + e.ErrorText)));
+                Assert.IsTrue(result.CanExecute());
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        /// <summary>
         /// The selection is stored and read back by the PostLibrary of the next start, here one in
         /// a new application domain.
         /// </summary>
