@@ -69,7 +69,7 @@ namespace SOLSAREL.CamView
             else if (e.SubItem == ID_DESIRED_NUMBER)
             {
                 int desiredNumber;
-                // Text that does not parse as an integer is ignored without cancelling the edit,
+                // Text that does not parse as an integer cancels the edit, so the cell reverts
                 // and the tube keeps its previous desired number.
                 if (int.TryParse(str, out desiredNumber))
                 {
@@ -77,6 +77,10 @@ namespace SOLSAREL.CamView
                     // The row is refreshed right away so the colour reflects the new desired
                     // number against the current usage count.
                     UpdateListItem(tube);
+                }
+                else
+                {
+                    e.Cancel = true;
                 }
             }
             else if (e.SubItem == ID_NAME)
