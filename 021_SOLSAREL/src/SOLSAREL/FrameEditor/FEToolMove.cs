@@ -316,7 +316,7 @@ namespace SOLSAREL.FrameEditor
             {
                 OCgp_Pnt point = base.GetPoint(param);
 
-                if (selectionState == SelectionState.Target)
+                if (selectionState == SelectionState.Target && point != null)
                 {
                     SetTargetPoint(point);
                 }
