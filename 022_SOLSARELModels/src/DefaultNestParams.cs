@@ -6,12 +6,12 @@ namespace SOLSAREL.Models
 
         static DefaultNestParams()
         {
-            // A stored value that is not an AxisPlacement name makes Enum.Parse throw inside the
-            // static constructor, which makes the type unusable.
+            // A stored value that is not an AxisPlacement name keeps the default.
             string p = Config.ResourceManager.GetTypedObject<string>("DefaultNestParams.AxisPlacement");
-            if (p != null && !string.IsNullOrEmpty(p))
+            AxisPlacement axisPlacement;
+            if (p != null && System.Enum.TryParse(p, out axisPlacement))
             {
-                AxisPlacement = (AxisPlacement)System.Enum.Parse(typeof(AxisPlacement), p);
+                AxisPlacement = axisPlacement;
             }
         }
         public static void ChangeAndStore(AxisPlacement axisPlacement)
