@@ -155,6 +155,25 @@ namespace GALRERIO.Cad.Tests
         }
 
         [TestMethod]
+        public void ExportWritesAPartWhoseNameHoldsASlash()
+        {
+            RegisterModelItems.Register();
+            var part = MakeTubePart("Rail 1/2", 600);
+            var model = new TubeCamModel(part.ProfileInfo) { Name = "Job" };
+            model.AddUniqueCamItems(new[] { part });
+            var project = new JD2Project { Name = "Slash" };
+            project.AddChild(model);
+            var folder = TempPath("");
+            Directory.CreateDirectory(folder);
+
+            var export = new PartExport().ExportParts(project, folder);
+            Assert.IsTrue(export.IsDone, export.ErrorMessage);
+            CollectionAssert.AreEqual(new[] { "Rail 1_2.jd2part" },
+                Directory.GetFiles(Path.Combine(export.ExportFolder, "Job")).Select(Path.GetFileName).ToArray());
+            Directory.Delete(folder, true);
+        }
+
+        [TestMethod]
         public void SavedJobsAndFramesLoadBackThroughFileLoader()
         {
             RegisterModelItems.Register();
