@@ -1,7 +1,9 @@
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using SOLSAREL.AppFrameWork;
+using SOLSAREL.Config;
 using SOLSAREL.UI.Utils;
 using SOLSAREL.Units;
 
@@ -37,6 +39,30 @@ namespace GALRERIO.Cad.Tests
             }
             finally
             {
+                GlobalUnitSystem.Units = before;
+            }
+        }
+
+        /// <summary>
+        /// A stored unit name this version does not know keeps the default unit, and the other
+        /// stored unit is still read.
+        /// </summary>
+        [TestMethod]
+        public void UnknownStoredUnitNameKeepsTheDefault()
+        {
+            var before = GlobalUnitSystem.Units;
+            var file = Path.Combine(ConfigPaths.ResourceFolder, "GlobalUnitSystem.2");
+            var saved = File.Exists(file) ? File.ReadAllText(file) : null;
+            try
+            {
+                ResourceManager.StoreObject("GlobalUnitSystem.2", new GlobalUnitSystem.UnitStore { Length = "Yard", Volume = "CubicFeet" });
+                typeof(GlobalUnitSystem).TypeInitializer.Invoke(null, null);
+                Assert.AreEqual(LengthUnit.Milimeter, GlobalUnitSystem.Units.Length);
+                Assert.AreEqual(VolumeUnit.CubicFeet, GlobalUnitSystem.Units.Volume);
+            }
+            finally
+            {
+                if (saved == null) File.Delete(file); else File.WriteAllText(file, saved);
                 GlobalUnitSystem.Units = before;
             }
         }
