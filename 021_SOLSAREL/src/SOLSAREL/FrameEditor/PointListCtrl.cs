@@ -396,6 +396,8 @@ namespace SOLSAREL.FrameEditor
 
 			bool relative = IsRowRelative(rowIndex);
 			var t = GetRowTag(rowIndex);
+			if (GetPoint(rowIndex - 1) == null)
+				return;
 
 			updateCounter.BeginUpdate();
 
