@@ -106,6 +106,16 @@ namespace GALRERIO.Cad.Tests
         }
 
         [TestMethod]
+        public void TubeNestingPlacesAPartThatHasNoCuts()
+        {
+            var shape = OCCBuilder.MakeCompound(new OCTopoDS_Shape[] { Ring(0, 20), Ring(800, 20) });
+            var part = ModelConvert.ToTubeCamItem(ModelConvert.MakeTubeItem(new FETubeStraightPart(new OCgp_Pnt(0, 0, 0), new OCgp_Pnt(800, 0, 0), OCgp.DZ(), shape,
+                MaterialProfile2D.CreateCircularProfle(40, 2)) { Name = "Bar" }));
+            var nests = Nest(MakeTubeModel(part));
+            Assert.AreEqual(1, nests.Sum(n => n.Count));
+        }
+
+        [TestMethod]
         public void PlateNestingPlacesPartOutlinesOnTheSheetWithoutOverlap()
         {
             RegisterModelItems.Register();
