@@ -405,6 +405,15 @@ public class OCUtilsTest : CADTestBase
 
   [TestMethod]
   [TestCategory("OCC")]
+  public void SegementateStraightEdge_MaxLengthTest()
+  {
+    // A line of length 10 with a maximum segment length of 5 needs two segments, so three points.
+    var edge = OCUtils.MakeEdge(new OCgp_Pnt(0, 0, 0), new OCgp_Pnt(10, 0, 0));
+    Assert.AreEqual(3, edge.GetSegementatedEdge(0.1, 5).Count());
+  }
+
+  [TestMethod]
+  [TestCategory("OCC")]
   public void ConnectionPointTest()
   {
     OCgp_Pnt p = new OCgp_Pnt(10, 13.5, 12.8775);
