@@ -32,6 +32,15 @@ namespace GALRERIO.Cad.Tests
 
         [TestMethod]
         [TestCategory("Sketch")]
+        public void TestShapeFromTextWithTab()
+        {
+            // A tab draws no outline; the glyphs around it are still made.
+            var faces = ShapeFromText.Make("My\ttest", ShapeFromText.FontTypes.Segoeui, true, 100, 1);
+            Assert.IsTrue(faces.Count > 0);
+        }
+
+        [TestMethod]
+        [TestCategory("Sketch")]
         public void TestMakeSketch()
         {
             // Every shape added below is gathered under this test's name for visual inspection;
