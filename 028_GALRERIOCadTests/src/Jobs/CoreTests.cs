@@ -107,6 +107,16 @@ namespace GALRERIO.Cad.Tests
             File.Delete(file);
         }
 
+        /// <summary>A file that is no project archive gives no project.</summary>
+        [TestMethod]
+        public void FileThatIsNoProjectDoesNotLoad()
+        {
+            var file = TempFile(".tub");
+            File.WriteAllText(file, "no project");
+            Assert.IsNull(Project.LoadProject(file));
+            File.Delete(file);
+        }
+
         /// <summary>Adding a tube through the command manager can be undone and redone.</summary>
         [TestMethod]
         public void AddTubeCommandUndoesAndRedoes()
