@@ -725,7 +725,7 @@ namespace GALRERIO.Cad.CoreLib.DSTV
             dstvHeader.ProfileType = GetProfileCode(dstvFile, parserState).ResultValue;
             parserState.CurrentLine++;
 
-            string lengthLine = GetNextNormalizedBlockContentsFromLine(dstvFile, parserState);
+            string lengthLine = GetNextNormalizedBlockContentsFromLine(dstvFile, parserState) ?? string.Empty;
             parserState.CurrentLine++;
 
             // The length line can hold a second value after a comma, the saw length. The first
@@ -733,8 +733,8 @@ namespace GALRERIO.Cad.CoreLib.DSTV
             DSTVBlockParsingResult<double> profileLengthResult = GetBlockDouble(lengthLine, 0);
             dstvHeader.Length = profileLengthResult.ResultValue;
 
-            // IndexOf would throw if lengthLine were null, which happens when that line is missing
-            // or has fewer than two leading spaces.
+            // lengthLine is empty, not null, when that line is missing or has fewer than two leading
+            // spaces, so IndexOf finds no comma.
             int sawLengthPosition = lengthLine.IndexOf(',');
 
             if (sawLengthPosition >= 0)
