@@ -76,6 +76,35 @@ namespace GALRERIO.Cad.Tests
         }
 
         /// <summary>
+        /// An NC1 file read where the comma is the decimal separator keeps its point-separated
+        /// values: the length 1250.00 stays 1250.
+        /// </summary>
+        [TestMethod]
+        public void Nc1FileIsReadAlikeUnderACommaDecimalCulture()
+        {
+            var file = TempFile(".nc1");
+            File.WriteAllLines(file, new[]
+            {
+                "ST", "  P1", "  D1", "  1", "  U100-1", "  S235JR", "  2", "  U100", "  U", "  1250.00",
+                "  100.00", "  50.00", "  8.50", "  6.00", "  8.50", "  10.60", "  0.37",
+                "  0.00", "  0.00", "  0.00", "  0.00", "  -", "  -", "  -", "  -", "EN"
+            });
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var dstv = new DSTVReader().ReadFile(file);
+                Assert.AreEqual(1250.0, dstv.HeaderBlock.Length, 1e-6);
+                Assert.AreEqual(100.0, dstv.HeaderBlock.ProfileHeight, 1e-6);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(file);
+            }
+        }
+
+        /// <summary>
         /// A project saved to a (zipped) archive file loads back with the same tubes, materials and
         /// project settings.
         /// </summary>
