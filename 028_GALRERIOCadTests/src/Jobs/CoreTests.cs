@@ -105,6 +105,20 @@ namespace GALRERIO.Cad.Tests
         }
 
         /// <summary>
+        /// A k-factor table cell with a malformed entry such as "1..5" skips that entry and still
+        /// matches on the cell's other values.
+        /// </summary>
+        [TestMethod]
+        public void KFactorLookupSkipsAMalformedCellEntry()
+        {
+            var table = new KFactorTable();
+            table.Table.Rows.Add("1..5:2", "0-180", "0-5", 0.3);
+            var lookup = table.LookupKFactor(null, 2, 90, 2);
+            Assert.AreEqual(LookupResults.Returns.Ok, lookup.Ret);
+            Assert.AreEqual(0.3, lookup.KFactor);
+        }
+
+        /// <summary>
         /// A project saved to a (zipped) archive file loads back with the same tubes, materials and
         /// project settings.
         /// </summary>
