@@ -50,8 +50,10 @@ namespace SOLSAREL.Models
         public OCTopoDS_Shape ApplyFuseAsBuild(OCTopoDS_Shape shape)
         {
             // Same order as ApplyFuse, but the as-built shape is fused in. A failed cut returns
-            // only AsBuildFuseShape.
+            // null.
             shape = DoCut(shape, CutPlane);
+            if (shape == null)
+                return null;
             return DoFuse(shape, AsBuildFuseShape);
         }
 
