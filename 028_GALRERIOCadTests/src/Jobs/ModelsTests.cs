@@ -116,6 +116,19 @@ namespace GALRERIO.Cad.Tests
         }
 
         [TestMethod]
+        public void TubeNestingLeavesNoEmptyRawTubeWhenTheFirstStockIsTooShort()
+        {
+            var part = MakeTubePart("Rail", 600);
+            var model = MakeTubeModel(part);
+            var nesting = new TubeNestOptimized(new List<double> { 500, 3000 }, model.Tubes.Children, MaxLength, FrontSpace, Spacing, null, 20);
+            Assert.IsNotNull(nesting.NestTubes, "nesting failed");
+
+            var nest = nesting.NestTubes.Single();
+            Assert.AreEqual(3000, nest.RawLength);
+            Assert.AreEqual(1, nest.Count);
+        }
+
+        [TestMethod]
         public void PlateNestingPlacesPartOutlinesOnTheSheetWithoutOverlap()
         {
             RegisterModelItems.Register();
