@@ -324,7 +324,7 @@ namespace SOLSAREL.CamView
         }
         public void EditAllTubes()
         {
-            modelView.EditÁllTubesTubes();
+            modelView.EditAllTubes();
         }
         private void MenuEditTube_Click(object sender, EventArgs e)
         {

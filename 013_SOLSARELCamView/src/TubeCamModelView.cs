@@ -706,7 +706,7 @@ namespace SOLSAREL.CamView
       ViewHelpers.ShowBendView(ViewMgr, Project, btadt);
     }
 
-    public void EditÁllTubesTubes()
+    public void EditAllTubes()
     {
       if (TubeCamModel.Tubes.Count == 0)
       {
