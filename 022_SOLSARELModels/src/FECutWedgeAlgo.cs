@@ -396,7 +396,7 @@ public sealed class FECutWedgeAlgo
     static List<FECutWedgePartItem> MakeConnectedParts(IEnumerable<FETubeStraightPart> parts)
     {
         var großePartsListe = parts.ToList();
-        var numberTotaItemsl = großePartsListe.Count;
+        var numberTotalItems = großePartsListe.Count;
 
         // Ergebnisliste mit dem ersten Element
         var resultList = new List<FECutWedgePartItem>();
@@ -481,7 +481,7 @@ public sealed class FECutWedgeAlgo
         } while (somethingInnerListFound);
 
         // Leftover parts mean the input does not form one connected chain.
-        if (resultList.Count != numberTotaItemsl)
+        if (resultList.Count != numberTotalItems)
         {
             throw new Exception("No connected parts");
         }
