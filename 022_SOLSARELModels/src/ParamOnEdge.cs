@@ -33,7 +33,7 @@ namespace SOLSAREL.Models
 
         void Calculate()
         {
-            var param中 = Param;
+            var param = Param;
             var curveOnside = EdgeOnFaces.CurveOnSide;
             var curveOnOut = EdgeOnFaces.CurveOnOutface;
             var sideSurface = EdgeOnFaces.SideSurface;
@@ -43,7 +43,7 @@ namespace SOLSAREL.Models
             var deflection = EdgeOnFaces.CountourData.Deflection;
             var p = new OCgp_Pnt();
             var v = new OCgp_Vec();
-            curveOnFace.D1(param中, p, v);
+            curveOnFace.D1(param, p, v);
             Tangent = v;
             // For a reversed edge the tangent is flipped, so it follows the edge's orientation
             // rather than the parameter direction of the curve.
@@ -56,11 +56,11 @@ namespace SOLSAREL.Models
 
             // The same parameter is used on the 3D curve and on both 2D curves. This relies on the
             // three curves sharing one parameterisation.
-            var side2d = curveOnside.Value(param中);
+            var side2d = curveOnside.Value(param);
             var sideprop = new OCGeomLProp_SLProps(sideSurface, side2d.X(), side2d.Y(), resolution, deflection);
             Side = new UVOnSurface(this, sideprop, side2d, this.EdgeOnFaces.FaceOnSide);
 
-            var out2d = curveOnOut.Value(param中);
+            var out2d = curveOnOut.Value(param);
             var outprop = new OCGeomLProp_SLProps(outSurface, out2d.X(), out2d.Y(), resolution, deflection);
             Out = new UVOnSurface(this, outprop, out2d, this.EdgeOnFaces.FaceOnOut);
 
