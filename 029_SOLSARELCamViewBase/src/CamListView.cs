@@ -20,11 +20,11 @@ namespace SOLSAREL.CamViewBase
 
             DrawColumnHeader += listView_DrawColumnHeader;
             // Only this handler is attached; listView_DrawItem is not subscribed.
-            DrawItem += Test;
+            DrawItem += DrawItemWithCheckBox;
             DrawSubItem += (s, e) => e.DrawDefault = e.ColumnIndex > 0;
         }
 
-        private void Test(object sender, DrawListViewItemEventArgs e)
+        private void DrawItemWithCheckBox(object sender, DrawListViewItemEventArgs e)
         {
             e.DrawDefault = false;
 
