@@ -1215,8 +1215,8 @@ namespace GALRERIO.Cad.CoreLib.DSTV
             double result;
 
             // double.TryParse uses the invariant culture here, so the point is always read as the
-            // decimal separator. The token itself is
-            // built only from digits, one point and a leading sign.
+            // decimal separator. The token itself is built only from digits, one point and a
+            // leading sign.
             if (!string.IsNullOrEmpty(number) && double.TryParse(number, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
             {
                 return new DSTVBlockParsingResult<double>

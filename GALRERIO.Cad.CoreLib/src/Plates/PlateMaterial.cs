@@ -258,7 +258,6 @@ namespace GALRERIO.Cad.CoreLib.Plates
                 WriteNameValue(doc, "Amount", this.Amount.ToString());
                 completed = true;
             }
-            catch { throw; }
             finally
             {
                 if ( completed ) doc.Save(xmlFile);
