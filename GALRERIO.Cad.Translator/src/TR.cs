@@ -560,15 +560,18 @@ namespace GALRERIO.Cad.Translator
             // Read values
             for (int i = 2; i <= lines.Length; i++)
             {
-                var line = System.Text.RegularExpressions.Regex.Split(lines[i - 1], patternCSV);
+                // A quoted cell may hold line breaks: while the quotes are unbalanced the record
+                // goes on in the next line.
+                string record = lines[i - 1];
+                while (record.Count(c => c == '\"') % 2 == 1 && i < lines.Length)
+                    record += "\n" + lines[i++];
+                var line = System.Text.RegularExpressions.Regex.Split(record, patternCSV);
                 // Every row must have as many cells as the header, so a blank line anywhere in the
                 // body throws.
                 if (line.Length != header.Length)
                     throw new Exception(String.Format("CSV has an invalid line (#{0}) {1}", i, path));
 
-                // Trim removes all leading and trailing quote characters, while quotes inside a
-                // cell stay.
-                string key = line[0].Trim(new char[] { '\"' });
+                string key = UnescapeCSVCell(line[0]);
 
                 // Registers the key even when all its cells are empty. A repeated key in any
                 // casing merges into the same entry, and later non-empty cells overwrite earlier
@@ -579,7 +582,7 @@ namespace GALRERIO.Cad.Translator
                 {
                     string language = pair.Key;
                     int index = pair.Value;
-                    string translation = line[index].Trim(new char[] { '\"' });
+                    string translation = UnescapeCSVCell(line[index]);
                     // Empty cells are not stored, so the lookup falls back to en-US or the key.
                     if (!string.IsNullOrEmpty(translation))
                         result.SetTranslation(key, language, translation);
@@ -676,13 +679,25 @@ namespace GALRERIO.Cad.Translator
         /// </summary>
         private static string EscapeCSVCell(string field)
         {
-            // Only cells with a semicolon are quoted, so the ReadCSV pattern keeps them whole and
-            // the reader then trims the quotes.
-            if (field.Contains(";"))
+            // Cells with a semicolon, a quote or a line break are quoted and their quotes doubled,
+            // so the ReadCSV pattern keeps them whole and UnescapeCSVCell gives them back.
+            if (field.Contains(";") || field.Contains("\"") || field.Contains("\n") || field.Contains("\r"))
             {
-                return string.Format("\"{0}\"", field);
+                return string.Format("\"{0}\"", field.Replace("\"", "\"\""));
             }
             return field;
+        }
+
+        /// <summary>
+        /// Undoes EscapeCSVCell: a quoted cell loses its enclosing quotes and its doubled quotes.
+        /// </summary>
+        private static string UnescapeCSVCell(string cell)
+        {
+            if (cell.Length >= 2 && cell.StartsWith("\"") && cell.EndsWith("\""))
+            {
+                return cell.Substring(1, cell.Length - 2).Replace("\"\"", "\"");
+            }
+            return cell;
         }
 #endregion
 

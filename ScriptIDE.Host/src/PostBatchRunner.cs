@@ -36,7 +36,10 @@ namespace ScriptIDE
         {
             if (this.Items.Count > 0)
             {
-                this.Starter.RunPost(this.Items[0]);
+                // A run that is not started never reports its finish, so the runner detaches as
+                // it does when the queue is empty.
+                if (!this.Starter.RunPost(this.Items[0]))
+                    this.Starter.WriterFinished -= Starter_WriterFinished;
             }
             else
             {

@@ -98,21 +98,23 @@ namespace ScriptIDE
 
         /// <summary>
         /// Ignored while a previous run has neither finished nor failed, when info is null, or when
-        /// no post-processor is selected.
+        /// no post-processor is selected; returns whether the run was started.
         /// </summary>
-        public void RunPost(PostInfo info)
+        public bool RunPost(PostInfo info)
         {
             if (isRunning)
-                return;
+                return false;
 
             if (info == null)
-                return;
+                return false;
             var state = PostLibrary.Instance.GetSelectedPPState();
             if (state != null && state.CanExecute())
             {
                 isRunning = true;
                 ExecuteScript(state, info);
+                return true;
             }
+            return false;
         }
 
         public void ExecuteScript(ScriptState state, PostInfo info)

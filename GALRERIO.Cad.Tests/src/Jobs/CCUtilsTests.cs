@@ -50,5 +50,29 @@ namespace GALRERIO.Cad.Tests
             Assert.IsTrue(points[2].EqualPoint(OC.Pnt(10, 5, 3)));
             Assert.IsTrue(points[0].EqualPoint(points[3]));
         }
+
+        /// <summary>
+        /// Texts with a quote, a line break or a semicolon come back the same from the CSV file
+        /// ExportToCSV writes and ReadCSV reads.
+        /// </summary>
+        [TestMethod]
+        public void TranslationsWithQuotesAndLineBreaksComeBackFromCSV()
+        {
+            var tr = new GALRERIO.Cad.Translator.TR();
+            tr.SetTranslation("Tube 2\" \"round\"", "de-DE", "Rohr 2\"\nrund; \"gebogen\"");
+            tr.SetTranslation("Line\nbreak", "de-DE", "Zeile;Umbruch");
+            var path = System.IO.Path.GetTempFileName();
+            try
+            {
+                tr.ExportToCSV(path);
+                var back = GALRERIO.Cad.Translator.TR.ReadCSV(path);
+                Assert.AreEqual("Rohr 2\"\nrund; \"gebogen\"", back.GetTranslation("Tube 2\" \"round\"", "de-DE", false));
+                Assert.AreEqual("Zeile;Umbruch", back.GetTranslation("Line\nbreak", "de-DE", false));
+            }
+            finally
+            {
+                System.IO.File.Delete(path);
+            }
+        }
     }
 }

@@ -62,6 +62,45 @@ namespace GALRERIO.Cad.Tests
             }
         }
 
+        /// <summary>
+        /// A start without a stored selection, here in a new application domain with a settings
+        /// folder of its own, finds the default post left by the user with a compile error: it is
+        /// selected and reported invalid, and not written over with the template.
+        /// </summary>
+        [TestMethod]
+        public void BrokenDefaultPostIsKeptOnStart()
+        {
+            var data = Path.Combine(Path.GetTempPath(), "PostTests" + Guid.NewGuid().ToString("N"));
+            var xdg = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
+            var domain = AppDomain.CreateDomain("PostTests", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.DoCallBack(StartWithBrokenDefaultPost);
+                Assert.IsTrue((string)domain.GetData("Code") == (string)domain.GetData("Kept"), "The default post was written over.");
+                Assert.AreEqual("DefaultPostProcessor.v2.0", domain.GetData("Selected"));
+                Assert.AreEqual(PostLibValidateResult.ActiveScriptInvalid, domain.GetData("Result"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", xdg);
+                Directory.Delete(data, true);
+            }
+        }
+
+        private static void StartWithBrokenDefaultPost()
+        {
+            var file = Path.Combine(SOLSAREL.Config.GlobalPaths.ScriptFolder, "DefaultPostProcessor.v2.0.cs");
+            var code = GCodeTemplate.TemplateCode().Replace("WriteLine(\"M2 (Program end)\");", "WriteLine(\"M2 (Program end)\";");
+            File.WriteAllText(file, code);
+            var lib = PostLibrary.Instance;
+            AppDomain.CurrentDomain.SetData("Result", lib.Validate());
+            AppDomain.CurrentDomain.SetData("Selected", lib.SelectedPP);
+            AppDomain.CurrentDomain.SetData("Code", code);
+            AppDomain.CurrentDomain.SetData("Kept", File.ReadAllText(file));
+        }
+
         static OCTopoDS_Wire Ring(double x)
         {
             var edge = new OCBRepBuilderAPI_MakeEdge(new OCgp_Circ(new OCgp_Ax2(new OCgp_Pnt(x, 0, 0), OCgp.DX()), 20)).Edge();

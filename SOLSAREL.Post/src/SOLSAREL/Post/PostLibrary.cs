@@ -117,15 +117,21 @@ namespace SOLSAREL.Post
         }
 
         /// <summary>
-        /// Tries the first script in the library; only when that one cannot execute does it write a
-        /// new script from the template under the default name and select it.
+        /// Tries the first script in the library; only when that one cannot execute does it select
+        /// the script of the default name, writing it from the template if it does not exist yet.
         /// </summary>
         private static ScriptState MakeDefaultPP()
         {
             ScriptState state = ScriptLib.GetDefaultScript();
             if (state == null || !state.CanExecute())
             {
-                string fullScriptFilename = Instance.MakeFromTemplate(DEFAULT_PP_NAME);
+                // An existing default script may hold the user's edits, so it is never overwritten;
+                // the assembly list its compile needs is written as the template path does.
+                string fullScriptFilename = GetFullScripFilename(DEFAULT_PP_NAME);
+                if (!File.Exists(fullScriptFilename))
+                    fullScriptFilename = Instance.MakeFromTemplate(DEFAULT_PP_NAME);
+                else
+                    WriteLoadedAssemblyFile();
                 if (!string.IsNullOrEmpty(fullScriptFilename))
                 {
                     state = ScriptState.LoadState(fullScriptFilename);
