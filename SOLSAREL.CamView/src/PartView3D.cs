@@ -87,9 +87,13 @@ namespace SOLSAREL.CamView
         private void SelectionMgr_SelectionChanged()
         {
             this.View.BeginUpdate();
-            // Nest references take precedence. If any are selected, only nest-reference colours
-            // are refreshed, and plain tubes are handled only when none are. With neither type
-            // selected, no colour changes.
+            // Every tube is recoloured first, so deselected tubes lose the highlight. Selected
+            // nest references then colour the tubes they refer to.
+            var tubes = this.TubeCamModel.Tubes.Children;
+            foreach (var tube in tubes)
+            {
+                this.UpdateSelectionColor(tube);
+            }
             if (SelectionMgr.HasItemsOfType<TubeCamItemNestRef>())
             {
                 var nestings = TubeCamModel.NestTubes.Children;
@@ -100,14 +104,6 @@ namespace SOLSAREL.CamView
                     {
                         this.UpdateSelectionColor(reft);
                     }
-                }
-            }
-            else if (SelectionMgr.HasItemsOfType<TubeCamItem>())
-            {
-                var tubes = this.TubeCamModel.Tubes.Children;
-                foreach (var tube in tubes)
-                {
-                    this.UpdateSelectionColor(tube);
                 }
             }
             this.View.EndUpdate();

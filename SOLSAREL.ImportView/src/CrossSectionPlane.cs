@@ -79,6 +79,7 @@ namespace SOLSAREL.ImportView
       var trsf = new OCgp_Trsf();
       trsf.SetDisplacement(new OCgp_Ax3(), axis);
       var result1 = face.Transformed(trsf).AsFace();
+      GetVisuals().AddShape(result1, Color.Gray, 0.5);
       GetVisuals().Show();
     }
   }

@@ -2,6 +2,7 @@ namespace GALRERIO.Cad.CoreLib.Plates
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.IO;
     using System.Xml;
 
@@ -247,9 +248,8 @@ namespace GALRERIO.Cad.CoreLib.Plates
             {
                 WriteNameValue(doc, "PlateType", type.ToString());
                 WriteNameValue(doc, "Id", this.Id.ToString());
-                // Thickness uses the current culture's number format, so the decimal separator can
-                // differ between machines.
-                WriteNameValue(doc, "Thickness", this.Thickness.ToString());
+                // Thickness is written with a point as decimal separator, whatever the culture.
+                WriteNameValue(doc, "Thickness", this.Thickness.ToString(CultureInfo.InvariantCulture));
                 WriteNameValue(doc, "CutTechn", this.CutTechnologie);
                 WriteNameValue(doc, "SilkMachine", this.SilkMachineName);
                 WriteNameValue(doc, "SilkTechnologie", silkTechnology.ToString());

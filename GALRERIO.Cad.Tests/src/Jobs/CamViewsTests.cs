@@ -258,6 +258,28 @@ namespace GALRERIO.Cad.Tests
         }
 
         /// <summary>
+        /// The 3D part view paints the selected tubes aqua, and gray again once they are deselected.
+        /// </summary>
+        [TestMethod]
+        public void TubesSelectedInThePartViewAreHighlightedUntilDeselected()
+        {
+            var app = new AppContext();
+            var job = MakeTubeJob();
+            using (Open(app, job, out TubeCamModelView view))
+            {
+                var partView = Find<PartView3D>(view, p => true);
+                var visualizer = (GALRERIO.Cad.View.ObjectVisualizer)typeof(PartView3D).GetProperty("Visualizer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(partView);
+                double Red(TubeCamItem tube) => visualizer.RootNode.GetNodeBySubject(tube).AisShapes.Single().Color().Red();
+                var tubes = job.Tubes.Children.ToList();
+
+                view.SelectionMgr.ToggelSelection(tubes[0]);
+                Assert.AreEqual(0, Red(tubes[0]), 1e-6, "aqua");
+                view.SelectionMgr.UnSelectAll();
+                Assert.AreEqual(Color.Gray.R / 255.0, Red(tubes[0]), 1e-6, "gray again");
+            }
+        }
+
+        /// <summary>
         /// The reset buttons of the Contours panel take the contours back to their own start, after
         /// start points were picked on them: of the selected contour, of the active tube, then of all.
         /// </summary>

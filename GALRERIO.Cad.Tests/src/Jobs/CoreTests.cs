@@ -105,6 +105,30 @@ namespace GALRERIO.Cad.Tests
         }
 
         /// <summary>
+        /// The material file of a plate job holds its thickness with a decimal point under a comma
+        /// culture too.
+        /// </summary>
+        [TestMethod]
+        public void PlateMaterialFileIsWrittenAlikeUnderACommaDecimalCulture()
+        {
+            var file = TempFile(".xml");
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                new GALRERIO.Cad.CoreLib.Plates.PlateMaterial("S235", true) { Thickness = 1.5 }.WriteMaterialXML(file, 2, GALRERIO.Cad.CoreLib.Plates.PlateMaterial.PlateTypes.FlatPlate, false, "0");
+                var doc = new System.Xml.XmlDocument();
+                doc.Load(file);
+                Assert.AreEqual("1.5", doc.DocumentElement["Thickness"].InnerText);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(file);
+            }
+        }
+
+        /// <summary>
         /// A k-factor table cell with a malformed entry such as "1..5" skips that entry and still
         /// matches on the cell's other values.
         /// </summary>

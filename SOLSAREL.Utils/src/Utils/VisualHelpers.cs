@@ -222,7 +222,7 @@ namespace SOLSAREL.Utils
 		public static void AddNeutralLine(VisualNode node, OCgp_Pnt point, OCgp_Dir dir, double length)
 		{
 
-			// The edge ends at the point given by the vector, not at point plus the vector.
+			// The edge runs from the point to the point plus the vector.
 			node.AddEdge(point.MakeEdgeTo(dir.ToVec(length)), Color.Yellow, 3);
 		}
 
