@@ -65,24 +65,24 @@ namespace GALRERIO.Cad.CCUtils
             });
 
             var edges = OCIt.EdgesOfWire(wire).ToList();
+            OCTopoDS_Edge firstEdge = null;
+            OCTopoDS_Edge firstRest = null;
             // A closed wire has no natural start, so it is first cut at the lowest-parameter point
-            // and the edge list is rotated to begin just after that cut. Without this the first
-            // and last sections would stay joined.
+            // and the edge list is rotated to begin at the cut edge, whose walk below goes on from
+            // the piece after that cut. Without this the first and last sections would stay joined.
             if (wire.Closed())
             {
                 PointOnWire prj = pts.First();
                 pts.Remove(prj);
-                SplittedEdge r = Split(prj, gap);
+                SplittedEdge r = Split(prj, prj.EdgeOnWire, gap);
                 int index = prj.IndexOfEdgeOnWire;
-                OCTopoDS_Edge edge = edges[index];
+                firstEdge = edges[index];
+                firstRest = r.NewEdge2;
 
-                // NewEdge2 is inserted first so that NewEdge1 ends up before it at the same index.
-                if (r.NewEdge2 != null)
-                    edges.Insert(index, r.NewEdge2);
+                // NewEdge1 goes before the cut edge, so it ends the last section.
                 if (r.NewEdge1 != null)
                     edges.Insert(index, r.NewEdge1);
-                edges.Remove(edge);
-                // The rotation starts at NewEdge2, which follows NewEdge1 only when that exists.
+                // The rotation starts at the cut edge, which follows NewEdge1 only when that exists.
                 SetStartIndex(edges, r.NewEdge1 != null ? index + 1 : index);
             }
 
@@ -91,26 +91,28 @@ namespace GALRERIO.Cad.CCUtils
             var section = new List<OCTopoDS_Edge>();
             foreach (var w in edges)
             {
-                // Only the head of the sorted list is checked, so at most one point is cut per
-                // edge.
+                // Every point on this edge is cut in turn from the piece the previous cut left.
+                var rest = w == firstEdge ? firstRest : w;
                 var pr = pts.FirstOrDefault();
-                if (pr != null && w.IsPartner(pr.EdgeOnWire))
+                while (pr != null && w.IsPartner(pr.EdgeOnWire))
                 {
                     pts.Remove(pr);
-                    SplittedEdge r = Split(pr, gap);
-                    if (r.NewEdge1 != null)
-                        section.Add(r.NewEdge1);
-                    // A section can be empty here when the cut falls at the wire start, producing
-                    // a wire from no edges.
-                    wires.Add(MakeWire(section));
-                    section = new List<OCTopoDS_Edge>();
-                    if (r.NewEdge2 != null)
-                        section.Add(r.NewEdge2);
+                    // A point inside the gap that already ends this edge needs no cut of its own.
+                    if (rest != null)
+                    {
+                        SplittedEdge r = Split(pr, rest, gap);
+                        if (r.NewEdge1 != null)
+                            section.Add(r.NewEdge1);
+                        // A section can be empty here when the cut falls at the wire start or right
+                        // after another cut, producing a wire from no edges.
+                        wires.Add(MakeWire(section));
+                        section = new List<OCTopoDS_Edge>();
+                        rest = r.NewEdge2;
+                    }
+                    pr = pts.FirstOrDefault();
                 }
-                else
-                {
-                    section.Add(w);
-                }
+                if (rest != null)
+                    section.Add(rest);
             }
 
             if (section.Count > 0)
@@ -120,15 +122,16 @@ namespace GALRERIO.Cad.CCUtils
         }
 
         /// <summary>
-        /// Trims half the gap off each side of the projected parameter. A piece shorter than zero,
-        /// or equal to the edge end, is left null, so a cut near an end yields one piece or none.
+        /// Trims half the gap off each side of the projected parameter within the given piece of
+        /// its edge. A piece shorter than zero, or equal to the piece end, is left null, so a cut
+        /// near an end yields one piece or none.
         /// </summary>
-        private SplittedEdge Split(PointOnWire prj, double gap)
+        private SplittedEdge Split(PointOnWire prj, OCTopoDS_Edge piece, double gap)
         {
             var halfGap = gap * 0.5;
             double first;
             double last;
-            OCGeom_Curve curve = prj.EdgeOnWire.Curve(out first, out last);
+            OCGeom_Curve curve = piece.Curve(out first, out last);
             OCTopoDS_Edge e1 = null;
             OCTopoDS_Edge e2 = null;
             double t1 = prj.ParamOnEdge - halfGap;

@@ -249,16 +249,15 @@ namespace GALRERIO.Cad.DxfLib
             Matrix4D ecs2WorldMatrix = DxfUtil.GetToWCSTransform(lwPolyline.ZAxis);
             int count = lwPolyline.Vertices.Count;
             OCgp_Pnt[] vertices = new OCgp_Pnt[count];
-            // The Z component of the mapped Z axis is -1 for a mirrored coordinate system, which
-            // flips every bulge's arc direction.
-            double scale = (ecs2WorldMatrix * new Vector3D(0.0, 0.0, 1.0)).Z;
             double[] bulges = new double[count];
             for (int i = 0; i < lwPolyline.Vertices.Count; i++)
             {
                 vertices[i] = (ecs2WorldMatrix * new Point3D(lwPolyline.Vertices[i].Position.X, lwPolyline.Vertices[i].Position.Y, lwPolyline.Elevation)).ToOccPnt();
-                bulges[i] = scale * lwPolyline.Vertices[i].Bulge;
+                bulges[i] = lwPolyline.Vertices[i].Bulge;
             }
-            CreatePolyline(lwPolyline, vertices, bulges, lwPolyline.Closed);
+            // Bulges turn about the entity's own Z axis, so the arcs are built around it; a
+            // mirrored (-Z) axis thereby reverses their direction as seen from world +Z.
+            CreatePolyline(lwPolyline, vertices, bulges, lwPolyline.Closed, lwPolyline.ZAxis.ToOccDir());
         }
 
         private void RenderAsPolylines(DxfEntity entity)
@@ -309,14 +308,13 @@ namespace GALRERIO.Cad.DxfLib
             Matrix4D ecs2WorldMatrix = DxfUtil.GetToWCSTransform(polyline2D.ZAxis);
             int count = polyline2D.Vertices.Count;
             OCgp_Pnt[] vertices = new OCgp_Pnt[count];
-            double scale = (ecs2WorldMatrix * new Vector3D(0.0, 0.0, 1.0)).Z;
             double[] bulges = new double[count];
             for (int i = 0; i < count; i++)
             {
                 vertices[i] = (ecs2WorldMatrix * polyline2D.Vertices[i].Position).ToOccPnt();
-                bulges[i] = scale * polyline2D.Vertices[i].Bulge;
+                bulges[i] = polyline2D.Vertices[i].Bulge;
             }
-            CreatePolyline(polyline2D, vertices, bulges, polyline2D.Closed);
+            CreatePolyline(polyline2D, vertices, bulges, polyline2D.Closed, polyline2D.ZAxis.ToOccDir());
         }
 
         private void ReadDxfPolyline3D(DxfPolyline3D polyline3D)
@@ -422,7 +420,7 @@ namespace GALRERIO.Cad.DxfLib
             }
         }
 
-        private void AddEdge(OCgp_Pnt firstPnt, OCgp_Pnt secondPnt, double bulge, DxfEntity entity)
+        private void AddEdge(OCgp_Pnt firstPnt, OCgp_Pnt secondPnt, double bulge, DxfEntity entity, OCgp_Dir normal)
         {
             // Segments shorter than 0.001 are skipped, like zero-length lines.
             if (firstPnt.IsEqual(secondPnt, 0.001))
@@ -448,30 +446,31 @@ namespace GALRERIO.Cad.DxfLib
                     double num3 = System.Math.Atan(System.Math.Abs(bulge)) * 4.0;
                     num = num2 / System.Math.Tan(0.5 * num3);
                 }
-                OCgp_Vec direction = TopoExtensions.Multiply(TopoExtensions.Direction(secondPnt, firstPnt).Crossed(OCgp.DZ()), num);
+                OCgp_Vec direction = TopoExtensions.Multiply(TopoExtensions.Direction(secondPnt, firstPnt).Crossed(normal), num);
                 OCgp_Pnt point = new OCgp_Pnt(secondPnt.XYZ().Added(firstPnt.XYZ()).Multiplied(0.5)).Translated(direction);
                 double radius = point.Distance(secondPnt);
-                // Bulged arcs are built with a +Z normal, which assumes the points already lie in
-                // a plane parallel to XY.
-                OCgp_Circ circ = new OCgp_Circ(new OCgp_Ax2(point, OCgp.DZ()), radius);
+                // Bulged arcs turn counter-clockwise about the polyline's normal, which assumes the
+                // points lie in a plane perpendicular to it.
+                OCgp_Circ circ = new OCgp_Circ(new OCgp_Ax2(point, normal), radius);
                 AddCirc(circ, firstPnt, secondPnt, entity);
                 return;
             }
             AddLine(firstPnt, secondPnt, entity);
         }
 
-        private void CreatePolyline(DxfEntity entity, OCgp_Pnt[] vertices, double[] bulges, bool closed)
+        private void CreatePolyline(DxfEntity entity, OCgp_Pnt[] vertices, double[] bulges, bool closed, OCgp_Dir normal = null)
         {
+            normal = normal ?? OCgp.DZ();
             var length = vertices.Length;
             // Bulge i belongs to the segment that leaves vertex i; the last bulge is used only
             // when the polyline is closed.
             for (int i = 0; i < length - 1; i++)
             {
-                AddEdge(vertices[i], vertices[i + 1], bulges[i], entity);
+                AddEdge(vertices[i], vertices[i + 1], bulges[i], entity, normal);
             }
             if (closed)
             {
-                AddEdge(vertices[length - 1], vertices[0], bulges[length - 1], entity);
+                AddEdge(vertices[length - 1], vertices[0], bulges[length - 1], entity, normal);
             }
         }
 

@@ -74,5 +74,24 @@ namespace GALRERIO.Cad.Tests
                 System.IO.File.Delete(path);
             }
         }
+
+        [TestMethod]
+        public void SplitWireWithPoints_CutsAtEveryPointOnOneEdge()
+        {
+            // Cuts at x = 3 and x = 6 on the edge (0,0)-(10,0), each leaving the default gap of 0.1;
+            // the stand-in projects the points to within 0.01.
+            var cuts = new[] { OC.Pnt(6, 0, 0), OC.Pnt(3, 0, 0) };
+            var open = new[] { OC.Pnt(0, 0, 0), OC.Pnt(10, 0, 0), OC.Pnt(10, 10, 0) }.WireFromPoints();
+            var pieces = new SplitWireWithPoints().SplitWire(open, cuts.Concat(new[] { OC.Pnt(10, 5, 0) })).Wires.ToList();
+            var expected = new[] { 2.95, 2.9, 3.95 + 4.95, 4.95 };
+            Assert.AreEqual(expected.Length, pieces.Count);
+            for (int i = 0; i < expected.Length; i++) Assert.AreEqual(expected[i], pieces[i].LengthOfWire(), 0.01);
+
+            // In the closed triangle the cut at x = 6 falls on what is left of the edge cut first.
+            pieces = new SplitWireWithPoints().SplitWire(Triangle(), cuts).Wires.ToList();
+            Assert.AreEqual(2, pieces.Count);
+            Assert.AreEqual(2.9, pieces[0].LengthOfWire(), 0.01);
+            Assert.AreEqual(3.95 + 5 + System.Math.Sqrt(125) + 2.95, pieces[1].LengthOfWire(), 0.01);
+        }
     }
 }

@@ -95,5 +95,25 @@ namespace GALRERIO.Cad.Tests
             Assert.IsTrue(midPoints.Any(p => p.Distance(new OCgp_Pnt(100, 2, 0)) < 1e-6), "the block's arc is turned to the top");
             File.Delete(file);
         }
+
+        [TestMethod]
+        public void DxfImportTurnsBulgesAboutThePolylineAxis()
+        {
+            // Half circles (bulge 1) from (0,0) to (10,0) in their own coordinate systems: one whose
+            // Z axis is world X at elevation 3, so X runs along world Y and Y along world Z, and a
+            // mirrored one whose Z axis is world -Z, so X runs along world -X.
+            var file = WriteDxf(new object[] { 0, "SECTION", 2, "ENTITIES",
+                0, "LWPOLYLINE", 8, "0", 90, 2, 70, 0, 38, 3, 10, 0, 20, 0, 42, 1, 10, 10, 20, 0, 210, 1, 220, 0, 230, 0,
+                0, "LWPOLYLINE", 8, "0", 90, 2, 70, 0, 10, 0, 20, 0, 42, 1, 10, 10, 20, 0, 210, 0, 220, 0, 230, -1,
+                0, "ENDSEC", 0, "EOF" });
+
+            var edges = DxfImport.ReadWiresFromDxfFile(file).SelectMany(w => w.EdgesOfWire()).ToList();
+            Assert.AreEqual(2, edges.Count);
+            foreach (var e in edges) Assert.AreEqual(5 * Math.PI, OCUtils.GetEdgeLength(e), 1e-6);
+            var midPoints = edges.Select(e => e.MidPoint()).ToList();
+            Assert.IsTrue(midPoints.Any(p => p.Distance(new OCgp_Pnt(3, 5, -5)) < 1e-6), "counter-clockwise about world X");
+            Assert.IsTrue(midPoints.Any(p => p.Distance(new OCgp_Pnt(-5, -5, 0)) < 1e-6), "counter-clockwise about world -Z");
+            File.Delete(file);
+        }
     }
 }
