@@ -152,6 +152,18 @@ namespace SOLSAREL.Models
 				var splitPart = BendedTubePartMaker.MakeStraightPart(splitPoint, P2, currentPart.GetProfile(), tubePart.UpDir);
 				partsToHandle.Insert(0, splitPart);
 			}
+			else
+			{
+				// No remainder part takes the copy as its start point. When a bend follows, the
+				// next point is its corner, so the copy starts the next frame here; otherwise the
+				// next point lies on the crossing and starts the next frame itself.
+				FEXYZPoint nextStart = pointsToHandle.First();
+				pointsToHandle.Remove(nextStart);
+				if (!pointsToHandle.First().EqualPoint(p))
+				{
+					pointsDone.Add(nextStart);
+				}
+			}
 			// Only the distance up to the crossing is added, because the remainder part is
 			// measured again when it is handled. For example, a part of 100 crossed at 40 adds 40,
 			// and the remainder adds 60.

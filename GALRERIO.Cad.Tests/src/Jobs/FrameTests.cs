@@ -217,5 +217,36 @@ namespace GALRERIO.Cad.Tests
                 }
             }
         }
+
+        /// <summary>
+        /// A tube with a cut part that no cut info names: Remove Cut's rebuilds it without the cut,
+        /// and undo brings the tube back with its cut part.
+        /// </summary>
+        [TestMethod]
+        public void CutPartsRemovedByRemoveCutsComeBackOnUndo()
+        {
+            var app = new AppContext();
+            using (Open(app, out _, out var editor))
+            {
+                var doc = editor.Document;
+                AddTube(app, editor);
+                var frame = doc.ItemsOfType<FEFrame>().Single();
+                var box = new OCBRepPrimAPI_MakeBox(new OCgp_Pnt(450, -50, -50), new OCgp_Pnt(550, 50, 50)).Shape();
+                frame.CutPartInfos.AddChild(new FECutPartInfo(box, frame.GetPaths(frame.AllStraightParts())));
+                frame.ApplyCutParts();
+
+                Button(app.Ribbon, "Cut Tubes").PerformClick();
+                var entry = app.Ribbon.Tabs.SelectMany(t => t.Panels).SelectMany(p => p.Items).OfType<RibbonButton>()
+                    .SelectMany(b => b.DropDownItems).First(i => i.Text == "Remove Cut's");
+                ((ToolStripDropDown)entry.Canvas).Items.Cast<ToolStripItem>().First(i => i.Text == "Remove Cut's").PerformClick();
+                editor.ActiveTool.SelectionMgr.SetSelected(new[] { frame });
+                Button(editor.ActiveTool.GetPanel(), "Delete cuts for 1 tubes").PerformClick();
+                Assert.AreEqual(0, doc.ItemsOfType<FEFrame>().Single().CutPartInfos.Count);
+
+                editor.Undo();
+                Assert.AreSame(frame, doc.ItemsOfType<FEFrame>().Single());
+                Assert.AreEqual(1, frame.CutPartInfos.Count);
+            }
+        }
     }
 }

@@ -214,5 +214,42 @@ namespace GALRERIO.Cad.Tests
             Assert.AreEqual(-125L, (-1.25).ToClipper());
             Assert.AreEqual(22500L, 2.25.ToClipperSqr());
         }
+
+        /// <summary>A frame of a round 30 x 2 tube through the points, with the given joint at its inner points.</summary>
+        static FEFrame MakeFrame(ConnectionType joint, params OCgp_Pnt[] points)
+        {
+            var xyz = new FEXYZPoints(points);
+            foreach (var p in xyz.Points.Skip(1).Take(points.Length - 2))
+                p.ConnectionType = joint;
+            var tool = new BendTool(30, 2, 90, "ModelsTests 30x2");
+            return FEFrameMaker.MakeFrame(xyz, tool.GetProfile(), tool);
+        }
+
+        /// <summary>The points of the pieces the tube is split into where the tools cross it, as "x,y" texts.</summary>
+        static string[] SplitPieces(FEFrame tube, params FEFrame[] tools) =>
+            FESplitTubeAlgo.SplitTubes(FESplitTubeAlgo.GetIntersections(new[] { tube }, tools)).Single().Modified.Cast<FEFrame>()
+                .Select(f => string.Join(" ", f.XyzPoints.GetPoints().Select(p => $"{p.X():0.###},{p.Y():0.###}"))).ToArray();
+
+        /// <summary>
+        /// Crossings right at the end of a straight part: the next piece starts at the corner once,
+        /// and where a bend follows, the piece keeps the bend's corner.
+        /// </summary>
+        [TestMethod]
+        public void TubeSplitAtTheEndOfAStraightPartKeepsTheCornerOnce()
+        {
+            RegisterModelItems.Register();
+            // An L with a plain corner at 500, 0 and a post standing through that corner.
+            var plain = MakeFrame(ConnectionType.None, new OCgp_Pnt(0, 0, 0), new OCgp_Pnt(500, 0, 0), new OCgp_Pnt(500, 300, 0));
+            CollectionAssert.AreEqual(new[] { "0,0 500,0", "500,0 500,300" },
+                SplitPieces(plain, MakeFrame(ConnectionType.None, new OCgp_Pnt(500, 0, -200), new OCgp_Pnt(500, 0, 200))));
+
+            // An L bent at 500, 0, whose bend starts at 410, 0: one post stands there, one on the
+            // other leg at 500, 400.
+            var bent = MakeFrame(ConnectionType.Bend, new OCgp_Pnt(0, 0, 0), new OCgp_Pnt(500, 0, 0), new OCgp_Pnt(500, 500, 0));
+            Assert.AreEqual(410, bent.AllStraightParts().First().P2.X(), 1e-6);
+            CollectionAssert.AreEqual(new[] { "0,0 410,0", "410,0 500,0 500,400", "500,400 500,500" },
+                SplitPieces(bent, MakeFrame(ConnectionType.None, new OCgp_Pnt(410, 0, -200), new OCgp_Pnt(410, 0, 200)),
+                    MakeFrame(ConnectionType.None, new OCgp_Pnt(500, 400, -200), new OCgp_Pnt(500, 400, 200))));
+        }
     }
 }

@@ -66,6 +66,7 @@ namespace SOLSAREL.FrameEditor
             List<FEFrame> frames = SelectionMgr.ItemsOfType<FEFrame>().ToList();
             List<FEFrame> toDelete = new List<FEFrame>();
             List<FECutInfo> cutInfosToRemove = new List<FECutInfo>();
+            List<FEFrame> cutPartsToClear = new List<FEFrame>();
             // Changes go to a deep copy, so the document's cut infos stay unchanged until the
             // property command replaces them and can be undone.
             var updateInfo = Document.CutInfos.DeepClone();
@@ -96,14 +97,14 @@ namespace SOLSAREL.FrameEditor
             // in case of incorrect cut info
             foreach (var frame in frames)
             {
-                // These frames are not covered by any cut info entry, so their cut part lists are
-                // cleared directly before the rebuild.
+                // These frames are not covered by any cut info entry, so they are rebuilt without
+                // their cut parts.
                 if (frame.CutPartInfos.Count > 0)
                 {
                     if (!toDelete.Contains(frame))
                     {
                         toDelete.Add(frame);
-                        frame.CutPartInfos.Clear();
+                        cutPartsToClear.Add(frame);
                     }
                 }
             }
@@ -114,7 +115,15 @@ namespace SOLSAREL.FrameEditor
                 foreach (var frame in toDelete)
                 {
                     // A frame whose rebuild returns null is left out of the update.
-                    FEFrame newframe = FEFrameMaker.RebuildFrame(frame);
+                    FEFrame source = frame;
+                    if (cutPartsToClear.Contains(frame))
+                    {
+                        // The cut parts are cleared on a copy, so the document's frame keeps them
+                        // for undo.
+                        source = frame.DeepClone();
+                        source.CutPartInfos.Clear();
+                    }
+                    FEFrame newframe = FEFrameMaker.RebuildFrame(source);
                     if (newframe != null)
                     {
                         update.Add(frame, newframe);
